@@ -1,0 +1,124 @@
+namespace Libraries
+{
+	using System;
+	using System.Data;
+	using Common;
+	using HM.DBUtility;
+	using Newtonsoft.Json;
+	using System.Data.SqlClient;
+	using DBComTables.SystemTables;
+	using HM.Model;
+
+	/// <summary>
+	/// 项目权限
+	/// </summary>
+	public class Empower_Project: BaseClass
+	{
+		public Empower_Project()
+		{
+			this.TableName = "Tb_Sys_RoleData";
+			this.TableView = "Tb_Sys_RoleData";
+			this.Key = "ID";
+		}
+
+		public string GetList(DataRow dr)
+		{
+			string sqlex = string.Empty;
+			
+			// 角色值
+			string strMRoleValue = dr["hdRoleValue"].ToString().Trim('|');
+			
+			string strRoleValue = string.Empty;
+
+			string RoleCodes = "OrganCode,CommID,ParentCode";
+			if (!string.IsNullOrEmpty(strMRoleValue))
+			{
+				string[] arrRole = strMRoleValue.Split('|');
+				foreach (string itemRole in arrRole)
+				{
+					strRoleValue += "," + itemRole.Split(',')[0];
+				}
+				RoleCodes += strRoleValue;
+				strRoleValue = strRoleValue.Trim(',');
+			}
+
+			SqlParameter[] pars = {
+								  new SqlParameter("@SQLEx",SqlDbType.VarChar,3999),
+								  new SqlParameter("@RoleCode",SqlDbType.VarChar,3999),
+							  };
+			pars[0].Value = sqlex;
+			pars[1].Value = strRoleValue;
+
+			DataTable dt = new DbHelperSQLP(bp.LoginSQLConnStr).RunProcedure("Proc_Tb_Sys_RoleData_BuildRoleView", pars, "ds").Tables[0];
+
+			return new EasyUiTree().GetTreeJsonByTable(dt, "OrganCode", "OrganName", "ParentCode", string.Empty, RoleCodes);
+		}
+
+		#region Save 保存
+		/// <summary>
+		/// 保存数据
+		/// </summary>
+		/// <param name="dr"></param>
+		/// <returns></returns>
+		public string Save(DataRow dr)
+		{
+			ExecResult exer = new ExecResult();
+			string Sql = string.Empty;
+
+			try
+			{
+				Sql = "SELECT RoleCode,OrganCode,CommID FROM Tb_Sys_RoleData WHERE 1<>1";
+				DataTable dtData = new DbHelperSQLP(bp.LoginSQLConnStr).Query(Sql).Tables[0];
+				DataRow drData;
+				string ListRoleData = dr["ListRoleData"].ToString();
+
+				string[] Rows = ListRoleData.Split('|');
+				string[] Cols;
+
+				string DelSql = string.Empty;
+				foreach (string row in Rows)
+				{
+					Cols = row.Split(',');
+
+					// checked
+					if (Cols[3] == "1")
+					{
+						drData = dtData.NewRow();
+						// 角色值
+						drData["RoleCode"] = Cols[0];
+						drData["OrganCode"] = Cols[1];
+						drData["CommID"] = Cols[2];
+						dtData.Rows.Add(drData);
+					}
+
+					// 先删后增
+					DelSql += "OR (RoleCode = '" + Cols[0].Replace("'", "''") + "' AND OrganCode = '" + Cols[1].Replace("'", "''") + "' AND CommID = '" + Cols[2].Replace("'", "''") + "') ";
+				}
+
+				// 先删后增
+				if (!string.IsNullOrEmpty(DelSql))
+				{
+					DelSql = DelSql.Remove(0, 2);
+					Sql = "DELETE FROM Tb_Sys_RoleData WHERE " + DelSql;
+					new DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(Sql);
+				}
+
+				// 批量增加
+				if (dtData.Rows.Count > 0)
+				{
+					Common.BatchOperate.InsertSingleTable(bp.LoginSQLConnStr, dtData, "Tb_Sys_RoleData");
+				}
+
+				exer.result = true;
+			}
+			catch (Exception ex)
+			{
+				exer.msg = "程序异常!";
+				exer.data = ex.ToString();
+			}
+
+			return JsonConvert.SerializeObject(exer);
+		}
+		#endregion 
+	}
+}

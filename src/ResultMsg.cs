@@ -1,0 +1,8 @@
+namespace Libraries
+{
+    public class ResultMsg
+    {
+        public int code { get; set; }
+        public string msg { get; set; }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Data;
+using BusinessRule;
+using System.Web;
+using Model;
+
+namespace Libraries
+{
+    public class UFBankAccount : PubInfo
+    {
+        BasePage Bp = new BasePage();
+
+        public override string Operate(string OpType, DataTable Data)
+        {
+            string strJsonData = "";
+            EasyUiTree TempTree = new EasyUiTree();
+            DataSet ds = new DataSet();
+            DataRow Row = Data.Rows[0];
+            StringBuilder strSql = new StringBuilder();
+            string ID = "";
+            if (Data.Columns.Contains("IID")) { ID = Row["IID"].ToString(); }
+            long NID = AppGlobal.StrToLong(ID);
+            switch (OpType)
+            {
+                case "List":
+                    strJsonData = List(Data);
+                    break;
+                case "delete":
+                    if (NID > 0)
+                    {
+                        new TWBusinRule(Bp.ContionString_Burst_Charge_Main).UFVoucher_BankAccount_Delete(NID);
+                        strJsonData = "true|删除成功";
+                        break;
+                    }
+                    else { strJsonData = "false|没有要删除的数据!"; break; }
+                case "add":
+                    try
+                    {
+                        string TempOrganCode = Bp.LoginOrganCode;
+                        string CommID = "";
+                        if (Data.Columns.Contains("CommID")) { CommID = Row["CommID"].ToString(); }
+                        int TempCommID = AppGlobal.StrToInt(CommID);
+                        if (TempCommID == 0) { TempCommID = AppGlobal.StrToInt(Bp.LoginCommID); }
+                        string BankAccountID = "";
+                        if (Data.Columns.Contains("BankAccountID")) { BankAccountID = Row["BankAccountID"].ToString(); }
+                        string BankAccountCode = "";
+                        if (Data.Columns.Contains("BankAccountCode")) { BankAccountCode = Row["BankAccountCode"].ToString(); }
+                        string BankAccountName = "";
+                        if (Data.Columns.Contains("BankAccountName")) { BankAccountName = Row["BankAccountName"].ToString(); }
+                        string BankAccountPID = "";
+                        if (Data.Columns.Contains("BankAccountPID")) { BankAccountPID = Row["BankAccountPID"].ToString(); }
+                        new TWBusinRule(Bp.ContionString_Burst_Charge_Main).UFVoucher_BankAccount_Insert(NID, TempOrganCode, TempCommID, BankAccountID, BankAccountCode, BankAccountName, BankAccountPID);
+                        strJsonData = "true";
+                    }
+                    catch { strJsonData = "false"; }
+                    break;
+            }
+            return strJsonData;
+        }
+
+        private string List(DataTable Data)
+        {
+            int TotalCount = 0;
+            int TempIndex = 0;
+            DataRow Row = Data.Rows[0];
+            string BankAccountCode = "";
+            if (Data.Columns.Contains("BankAccountCode")) { BankAccountCode = Row["BankAccountCode"].ToString(); }
+            string BankAccountName = "";
+            if (Data.Columns.Contains("BankAccountName")) { BankAccountName = Row["BankAccountName"].ToString(); }
+            string StrWhere = " ";
+            string TempOrganCode = Bp.LoginOrganCorp;
+            int TempCommID = AppGlobal.StrToInt(Bp.LoginCommID);
+            if (TempCommID > 0)
+            {
+                StrWhere += " and isnull(CommID,0) = " + TempCommID.ToString() + " and isnull(OrganCode,'') = '" + TempOrganCode + "' ";
+            }
+            else
+            {
+                StrWhere += " and CommID = 0 and isnull(OrganCode,'') = '" + TempOrganCode + "' ";
+            }
+            if (BankAccountCode.ToString().Trim() != "")
+            {
+                StrWhere += " And BankAccountCode like '%" + AppGlobal.ToWildcard(BankAccountCode.ToString().Trim()) + "%'";
+            }
+            if (BankAccountName.ToString().Trim() != "")
+            {
+                StrWhere += " And BankAccountName like '%" + AppGlobal.ToWildcard(BankAccountName.ToString().Trim()) + "%'";
+            }
+            DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "IID", 0, "view_UFVoucher_BankAccount_Filter", "IID");
+            string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
+            return strJsonData;
+        }
+    }
+}

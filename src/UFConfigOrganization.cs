@@ -1,0 +1,154 @@
+using System;
+using System.Text;
+using System.Data;
+using Model;
+using BLL;
+using DBCenter;
+using BusinessRule;
+using DBUtility;
+using TWTools;
+
+
+
+
+namespace Libraries
+{
+    /// <summary>
+    /// 物业收费单位对应
+    /// </summary>
+    public class UFConfigOrganization : PubInfo
+    {
+        private DBCenter.BasePage Bp = new DBCenter.BasePage();
+
+        public override string Operate(string OpType, DataTable Data)
+        {
+            string Rtn = "";
+            BLL.EasyUiTree M = new BLL.EasyUiTree();
+            DataSet ds = new DataSet();
+            DataRow dr = Data.Rows[0];
+            System.Text.StringBuilder vStr = new System.Text.StringBuilder();
+            switch (OpType)
+            {
+                case "List":
+                    Rtn = List(Data);
+                    break;
+                case "delete":
+                    {
+                        string vIID = "";
+                        if (Data.Columns.Contains("ConfigID"))
+                        {
+                            vIID = dr["ConfigID"].ToString();
+                        }
+                        long ConfigID = DBCenter.AppGlobal.StrToLong(vIID);
+                        if (ConfigID > 0)
+                        {
+                            new BusinessRule.TWBusinRule(Bp.ContionString_Burst_Charge_Main).UFVoucher_ConfigOrganization_Delete(ConfigID);
+                            Rtn = "true|删除成功";
+                        }
+                        else
+                        {
+                            Rtn = "false|没有要删除的数据!";
+                        }
+                    }
+                    break;
+                case "add":
+                    try
+                    {
+                        string OrganCode = Bp.LoginOrganCode;
+                        string vCommID = "";
+                        if (Data.Columns.Contains("CommID"))
+                        {
+                            vCommID = dr["CommID"].ToString();
+                        }
+                        int CommID = DBCenter.AppGlobal.StrToInt(vCommID);
+
+                        if (CommID == 0)
+                        {
+                            CommID = DBCenter.AppGlobal.StrToInt(Bp.LoginCommID);
+                        }
+                        string vOrganization = "";
+                        if (Data.Columns.Contains("Organization"))
+                        {
+                            vOrganization = dr["Organization"].ToString();
+                        }
+                        string Organization = vOrganization;
+                        string vOrganizationID = "";
+                        if (Data.Columns.Contains("OrganizationID"))
+                        {
+                            vOrganizationID = dr["OrganizationID"].ToString();
+                        }
+                        string OrganizationID = vOrganizationID;
+                        string vCustFilesID = "";
+                        if (Data.Columns.Contains("CustFilesID"))
+                        {
+                            vCustFilesID = dr["CustFilesID"].ToString();
+                        }
+                        string CustFilesID = vCustFilesID;
+                        new BusinessRule.TWBusinRule(Bp.ContionString_Burst_Charge_Main).UFVoucher_ConfigOrganization_Insert(OrganCode, CommID, Organization, OrganizationID, CustFilesID);
+                        Rtn = "true";
+                    }
+                    catch
+                    {
+                        Rtn = "false";
+                    }
+                    break;
+                default:
+                    break;
+            }
+            return Rtn;
+
+        }
+
+        private string List(DataTable Data)
+        {
+            int Num; int TotalCount;
+            string Rtn;
+            DataRow dr = Data.Rows[0];
+
+            string vOrganization = "";
+            if (Data.Columns.Contains("Organization"))
+            {
+                vOrganization = dr["Organization"].ToString();
+            }
+            string Organization = vOrganization;
+            string vOrganizationName = "";
+            if (Data.Columns.Contains("OrganizationName"))
+            {
+                vOrganizationName = dr["OrganizationName"].ToString();
+            }
+            string OrganizationName = vOrganizationName;
+            string vCustFilesName = "";
+            if (Data.Columns.Contains("CustFilesName"))
+            {
+                vCustFilesName = dr["CustFilesName"].ToString();
+            }
+            string CustFilesName = vCustFilesName;
+            string wherestr = " ";
+            string OrganCode = (Bp.LoginOrganCorp ?? "").Replace("'", "''");
+            int CommID = DBCenter.AppGlobal.StrToInt(Bp.LoginCommID);
+            if (CommID > 0)
+            {
+                wherestr += " and isnull(CommID,0) = " + CommID.ToString() + " and isnull(OrganCode,'') = '" + OrganCode + "' ";
+            }
+            else
+            {
+                wherestr += " and CommID = 0 and isnull(OrganCode,'') = '" + OrganCode + "' ";
+            }
+            if (Organization.ToString().Trim() != "")
+            {
+                wherestr += " And Organization like '%" + DBCenter.AppGlobal.ToWildcard(Organization.ToString().Trim().Replace("'", "''")) + "%'";
+            }
+            if (OrganizationName.ToString().Trim() != "")
+            {
+                wherestr += " And OrganizationName like '%" + DBCenter.AppGlobal.ToWildcard(OrganizationName.ToString().Trim().Replace("'", "''")) + "%'";
+            }
+            if (CustFilesName.ToString().Trim() != "")
+            {
+                wherestr += " And CustFilesName like '%" + DBCenter.AppGlobal.ToWildcard(CustFilesName.ToString().Trim().Replace("'", "''")) + "%'";
+            }
+            DataSet ds = DBCenter.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out Num, out TotalCount, wherestr.ToString(), System.Convert.ToInt32(dr["page"]), System.Convert.ToInt32(dr["rows"].ToString()), "OrganCode,CommID", 0, "view_UFVoucher_ConfigOrganization_Filter", "ConfigID");
+            Rtn = DBCenter.JSONHelper.ToEasyUiGrid(ds);
+            return Rtn;
+        }
+    }
+}
