@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Configuration;
+using System.Reflection;
+using System.Web;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Libraries.Tests
+{
+    /// <summary>
+    /// Sends a request through the program's start (the handler of web/Service.ashx), with SQL Server's stand-in
+    /// listening where tests/app.config points, and answers what the site answered and what reached SQL Server.
+    /// </summary>
+    public static class Site
+    {
+        public const string SignIn = "LoginUserCode=admin;LoginUserName=Admin;LoginCommID=3;LoginCorpID=1;LoginOrganCode=01";
+        static readonly string LogPath = Path.Combine(Path.GetTempPath(), "libraries-tests-" + Guid.NewGuid().ToString("N") + ".log");
+        static IDisposable server;
+
+        // Mono puts ASP.NET's configuration system in place as soon as System.Web starts, and that one needs a hosted
+        // application; the tests host none, so they keep the application's own configuration (tests/app.config).
+        static readonly FieldInfo ConfigSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+        static readonly object AppConfig = ConfigSystem.GetValue(null);
+
+        public static string Call(string query, out string[] sql, string cookies = SignIn)
+        {
+            return Call(new Service(), "Service.ashx", query, out sql, cookies);
+        }
+
+        /// <summary>The same through another handler of web/ (e.g. page "OAEngine.ashx" and its handler).</summary>
+        public static string Call(IHttpHandler handler, string page, string query, out string[] sql, string cookies = SignIn)
+        {
+            if (server == null)
+                server = SqlServer.SqlServerStandIn.Start(14339, LogPath);
+            long before = File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
+
+            StringWriter answer = new StringWriter();
+            HttpRequest request = new HttpRequest(page, "http://127.0.0.1/" + page, query);
+            foreach (string c in cookies.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                request.Cookies.Add(new HttpCookie(c.Split('=')[0], c.Split('=')[1]));
+            HttpContext context = new HttpContext(request, new HttpResponse(answer));
+            ConfigSystem.SetValue(null, AppConfig);
+            HttpContext.Current = context;
+            try { handler.ProcessRequest(context); }
+            finally { HttpContext.Current = null; }
+
+            using (FileStream f = new FileStream(LogPath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+            {
+                f.Seek(before, SeekOrigin.Begin);
+                sql = new StreamReader(f).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+            return answer.ToString();
+        }
+
+        public static string Call(string query, string cookies = SignIn)
+        {
+            string[] sql;
+            return Call(query, out sql, cookies);
+        }
+    }
+}
