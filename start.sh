@@ -13,7 +13,8 @@ done
 [ -f "$run/nginx.pid" ] && nginx -c "$run/nginx.conf" -p "$run/" -s stop 2>/dev/null || true
 [ "$1" = stop ] && exit 0
 
-dotnet build Libraries.csproj -v q -nologo
+dotnet build stubs/OAEngine/OAEngine.csproj -v q -nologo   # builds Libraries.csproj too
+dotnet build stubs/Services/Services.csproj -v q -nologo  # the outside services' stand-ins, served at web/stubs/
 dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo -o "$run/sqlserver"
 mono "$run/sqlserver/SqlServer.exe" --port 1433 --log "$run/sqlserver.log" > "$run/sqlserver.out" 2>&1 &
 echo $! > "$run/sqlserver.pid"

@@ -9,14 +9,9 @@ using System.Web;
 using BusinessRule;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using IBLL.ReportCenter;
-using HM.SSOP.Factory;
-using HM.Model.Manager;
-using HM.Model.ReportCenter;
-using HM.Model.Service;
-using HM.IBLL;
 using System.Web.UI.HtmlControls;
 using Newtonsoft.Json;
+using DbHelperSQL = HM.DBUtility.DbHelperSQL;
 
 namespace Libraries
 {
@@ -41,7 +36,7 @@ namespace Libraries
                             { "Heading", "string" }
                              };
                     string strWhere = BaseFun.ConvertSearchSql(dr, _ParaFlds);
-                    _ds = base.BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "BeginDate", 1, "Tb_Service_Affiche", "InfoID");
+                    _ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "BeginDate", 1, "Tb_Service_Affiche", "InfoID");
                     _ret = JSONHelper.ToEasyUiGrid(_ds);
                     DbHelperSQL.ConnectionString = Bp.LoginSQLConnStr.ToString();
                     #endregion
@@ -49,7 +44,7 @@ namespace Libraries
                 case "GetCommIntro":
                     #region 小区公约获取
                     DbHelperSQL.ConnectionString = Bp.LoginSQLConnStr.ToString();
-                    _ds = base.BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, " and OrganCode='" + dr["OrganCode"].ToString().Replace("'", "''") + "' ", 1, 10, "Id", 1, "Tb_hspr_commIntro", "Id");
+                    _ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, " and OrganCode='" + dr["OrganCode"].ToString().Replace("'", "''") + "' ", 1, 10, "Id", 1, "Tb_hspr_commIntro", "Id");
                     _ret = "";
                     if (_ds.Tables[0].Rows.Count > 0)
                         _ret = _ds.Tables[0].Rows[0]["Intro"].ToString();

@@ -6,30 +6,18 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using HM.Helpers;
-using NetReusables;
 using System.Web.UI.MobileControls;
 using DBComTables;
 using DBComTables.Sys;
 using DBComTables.Corp;
-using HM.BLL.Garden.System.Client;
-using HM.BLL.Garden.Corp;
-using MyNet.DBUtil;
 using DBUtility;
-using HM.Model.Garden.Corp;
-using HM.Model.Garden.System.Client;
-using HM.BLL.Garden.System.CommSet;
-using Config;
 using DapperExtensions;
 using System.Text;
 using HM.BLL.System;
 using Newtonsoft.Json;
 using HM.Model.System;
-using MyNet.Json;
 using Common;
-using HM.Model.Garden.Corp_Pad;
 using BusinessRule;
-using HM.Model.Garden.System.Com;
 
 namespace Libraries
 {

@@ -5,7 +5,6 @@ using System.Data;
 using BusinessRule;
 using DBComTables.House;
 using DBComTables;
-using HelperDapper;
 using Model;
 namespace Libraries
 {

@@ -5,9 +5,6 @@ using System.Text;
 using System.Data;
 using Common;
 using System.Web;
-using System.Web.X5;
-using System.Web.X5.Extensions;
-using System.Web.X5.EasyUI;
 using DBComTables.Charges;
 using BusinessRule;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Text;
 using HM.Model;
 using Common;
-using Maticsoft.DBUtility;
 using HM.DBUtility;
 using Newtonsoft.Json;
 using System.Net.Mail;

@@ -4,9 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 
-using BaseCode;
 using DBComTables.HSPR;
-using BaseDAO;   
 using HM.BLL.HSPR;
 
 namespace Libraries

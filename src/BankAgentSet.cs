@@ -18,6 +18,9 @@ namespace Libraries
 {
     public class BankAgentSet : PubInfo
     {
+        /// <summary>支付接口的基地址 (appSettings PayInterfaceBaseUrl)</summary>
+        private static string PayInterfaceBaseUrl { get { return System.Configuration.ConfigurationManager.AppSettings["PayInterfaceBaseUrl"]; } }
+
         /// <summary>
         /// 操作权限
         /// </summary>
@@ -1183,7 +1186,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=UnionPay&Command=CancelOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1216,7 +1219,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=UnionPay&Command=RefreshOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1249,7 +1252,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=UnionPay&Command=ReceProperyOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1363,7 +1366,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=Alipay&Command=CancelOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1404,7 +1407,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=Alipay&Command=UpdateProperyOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1453,7 +1456,7 @@ namespace Libraries
                     {
                         atturl = "Class=AlipayPrec&Command=ReceProperyOrder&Attribute=" + atts + "&Mac=" + mac;
                     }
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + atturl + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + atturl + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1537,7 +1540,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=WeiXinPay&Command=CancelOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1578,7 +1581,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=WeiXinPay&Command=UpdateProperyOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else
@@ -1611,7 +1614,7 @@ namespace Libraries
                     string mac = AppGlobal.GetMd5Hash(atts + timestamp + key);
                     string url = "Class=WeiXinPay&Command=ReceProperyOrder&Attribute=" + atts + "&Mac=" + mac;
 
-                    string url1 = "http://203.0.113.10:9999/TWInterface/Service/Service.ashx?" + url + "";
+                    string url1 = PayInterfaceBaseUrl + "/TWInterface/Service/Service.ashx?" + url + "";
                     Result = AppGlobal.SendHttp(url1, "");
                 }
                 else

@@ -19,6 +19,11 @@ namespace Libraries
             return "true";
         }
 
+        public override string CheckPass(string Id)
+        {
+            return "";
+        }
+
         public override string Complete(string Id)
         {
             M_Change = B_Change.GetModel(Id.ToString());

@@ -17,6 +17,11 @@ namespace Libraries
             return "true";
         }
 
+        public override string CheckPass(string Id)
+        {
+            return "";
+        }
+
         public override string Complete(string Id)
         {
             M_Budget = B_Budget.GetModel(Id.ToString());

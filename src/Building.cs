@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DotNet.Utilities;
 using BusinessRule;
 using ELBELIA.BOCOM.Entity;
 using System.Data;

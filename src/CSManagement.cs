@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 using DBComTables.Management;
 using BusinessRule;
 using DBComTables.SystemManage;
+using DbHelperSQL = ELBELIA.DBUtility.DbHelperSQL;
 
 namespace Libraries
 {

@@ -15,15 +15,11 @@ using ELBELIA.Model.Educate;
 using ELBELIA.Model.Pm;
 using ELBELIA.Model.Sys;
 using ELBELIA.Model.SysModel;
-using KernelDev.Metadata;
-using Libraries.PublicSign.Models;
-using Libraries.SalaryServices;
 using Model;
 using NPOI.HPSF;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.Util;
-using Parameters;
 using System;
 using System.Data;
 using System.Data.OleDb;
@@ -42,6 +38,26 @@ namespace Libraries
 {
     public partial class CSPerson: PubInfo
     {
+        private ELBELIA.Model.Pm.Tb_Pm_SalaryValueUpdate M_SalaryValueUpdate;
+
+        public override string Operate(string OpType, DataTable Data)
+        {
+            string strMsg = "";
+            switch (OpType)
+            {
+                case "StartImportSalaryData"://工资导入
+                    strMsg = StartImportSalaryData(Data.Rows[0]);
+                    break;
+                case "StartImportSalaryData1"://工资导入(修改)
+                    strMsg = StartImportSalaryData1(Data.Rows[0]);
+                    break;
+                case "StartImportSalaryData_baoxian"://保险导入
+                    strMsg = StartImportSalaryData_baoxian(Data.Rows[0]);
+                    break;
+            }
+            return strMsg;
+        }
+
         // 开始导入
         private string StartImportSalaryData(DataRow Row)
         {

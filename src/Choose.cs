@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Globalization;
-using HM.BLL.Burst;
 using System.Data;
-using HM.Model.Burst;
 using System.Web.Security;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
@@ -22,8 +20,6 @@ using DBComTables.HSPR;
 using DBComTables.House;
 using BusinessRule;
 using HM.BLL.HSPR;
-using Aliyun.OSS;
-using HM.DBUtility.Model;
 using DBComTables.Sys;
 using DBUtility;
 

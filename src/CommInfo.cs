@@ -1,4 +1,3 @@
-using Aliyun.OSS;
 using BLL.Common;
 using Common;
 using DBComTables.HSPR;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Security;
-using TWBaseFactory;
 using TWTools.Push;
 using static Common.Global_Fun;
 using static Common.Push;

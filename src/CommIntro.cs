@@ -2,7 +2,6 @@ using DBComTables.HSPR;
 using DBUtility;
 using System;
 using System.Data;
-using TWBaseFactory;
 
 namespace Libraries
 {

@@ -135,7 +135,7 @@ namespace Libraries
                         strSql.Append(" And Title like '%" + AppGlobal.ChkStr(dr["Title"].ToString()) + "%'");
                     }
                     string strView = @"view_Common_CommonInfo_Filter";
-                    _ds = base.BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strSql.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, strView, "IID");
+                    _ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strSql.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, strView, "IID");
                     _ret = JSONHelper.ToEasyUiGrid(_ds);
                     break;
                 default:

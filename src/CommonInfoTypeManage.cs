@@ -4,6 +4,7 @@ using System.Text;
 using System.Web;
 using TypeRule;
 using DBComTables.Common;
+using BusinessRule;
 
 namespace Libraries
 {
@@ -112,7 +113,7 @@ namespace Libraries
                     strSql.Append(" and OrganCode = '" + _loginOrganCode + "' ");
                     strSql.Append(" and Type = '" + AppGlobal.ChkStr(dr["Type"].ToString()) + "' ");
                     string strView = @"view_Common_CommonInfoType_Filter";
-                    _ds = base.BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strSql.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "TypeCode", 0, strView, "TypeCode");
+                    _ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out PageCount, out Counts, strSql.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "TypeCode", 0, strView, "TypeCode");
                     _ret = JSONHelper.ToEasyUiGrid(_ds);
                     break;
                 default:

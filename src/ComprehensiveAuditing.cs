@@ -1,5 +1,3 @@
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using BusinessRule;
 using Dapper;
 using HM.DBUtility;

@@ -1,4 +1,3 @@
-using DBCom.Com.CopBUS;
 using DBComTables.Cost;
 using HM.BLL;
 
@@ -9,10 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
-using BaseCode.EasyUi;
-using BaseDAO;
 using DBUtility;
-using BLL.Util;
 using Libraries;
 namespace Libraries
 {

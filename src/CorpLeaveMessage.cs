@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 using System.Runtime.Serialization.Json;
-using KernelDev.Net;
 using Newtonsoft.Json;
 using DBComTables.Corp;
 using BusinessRule;

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
-using KernelDev.Net;
 using DBComTables.Corp;
 using BusinessRule;
 using System.Text;

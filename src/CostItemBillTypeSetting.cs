@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Data;
 using BusinessRule;
 using DBComTables.HSPR;
-using LibDataHelper.核心;
 using Libraries.核心;
 using DBComTables.Charges;
 using System.Text;

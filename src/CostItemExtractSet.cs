@@ -3,8 +3,6 @@ using ELBELIA.DB;
 using ELBELIA.DBUtility;
 using System.Data;
 using System.Data.SqlClient;
-using Oss;
-using ALiOss;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Data.Common;
@@ -18,7 +16,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using BusinessRule;
 using System.Data.SqlClient;
-using UnionPayService.CloudPay;
 using System.Data.Common;
 using Dapper;
 using DapperExtensions;
@@ -26,7 +23,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Linq.Expressions;
 using DBComTables.CommittedCharges;
 using ELBELIA.WebServiceForWindows;
-using HMB;
 
 namespace Libraries
 {

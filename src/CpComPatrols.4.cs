@@ -14,9 +14,7 @@ namespace Libraries
 {
 	public partial class CpComPatrols : PubInfo
 	{
-		private int PageCount;
 
-		private int Counts;
 
 
 		public string SelPoint(DataRow Row)

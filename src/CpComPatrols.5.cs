@@ -9,14 +9,7 @@ using ELBELIA.DBUtility;
 using ELBELIA.Model.Task;
 using ELBELIA.Tools;
 using Model;
-using Model.Tools;
-using BaseFun = Model.BaseFun;
-using BLL.Cp;
-using Model.Cp;
 using System.Data.Common;
-using Model.Util;
-using Model.Menu;
-using Maticsoft.TableStore;
 using Newtonsoft.Json.Linq;
 using ELBELIA.Model.RedPack;
 using BLL.Common;
@@ -30,7 +23,6 @@ namespace Libraries
     /// <summary>巡更</summary>
     public partial class CpComPatrols : PubInfo
     {
-        int PageCount = 0, Counts = 0;
         #region 安全管理任务
 
         #region 未执行任务路线(移动)

@@ -11,8 +11,6 @@ namespace Libraries
 {
     public partial class CpComPatrols : PubInfo
     {
-        int PageCount;
-        int Counts;
         #region 巡查任务管理
         /// <summary>
         /// 获取巡查任务列表

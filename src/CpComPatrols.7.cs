@@ -12,8 +12,6 @@ namespace Libraries
     /// </summary>
     public partial class CpComPatrols : PubInfo
     {
-        private int PageCount; 
-        private int Counts;
 
         /// <summary> 
         /// 根据计划获得巡检列表 环境管理

@@ -41,8 +41,6 @@ namespace Libraries
         private BasePage bp = new BasePage();
         string SQLConnStr = "";
 
-        private int PageCount;
-        private int Counts;
         #endregion
 
         /// <summary>

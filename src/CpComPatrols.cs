@@ -1,7 +1,5 @@
 using System.Data;
-using System.Tools;
 using System.Web;
-using KernelDev.Busines;
 using DapperExtensions;
 using Model;
 using BusinessRule;
@@ -10,7 +8,7 @@ using System.Transactions;
 
 namespace Libraries
 {
-    public class CpComPatrols : PubInfo
+    public partial class CpComPatrols : PubInfo
     {
         /// <summary>
         /// 统一入口

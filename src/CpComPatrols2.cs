@@ -11,18 +11,16 @@ using Model;
 using BLL;
 using System.Data.SqlClient;
 using DBComTables.CP;
-using BOCOMSDK.Module;
 using BOCOMSDK;
 using System.Web.Script.Serialization;
 using BusinessRule;
 using ELBELIA.DBUtility;
+using DbHelperSQL = ELBELIA.DBUtility.DbHelperSQL;
 
 namespace Libraries
 {
     public partial class CpComPatrols : PubInfo
     {
-        private int PageCount;
-        private int Counts;
 
         private static string EscapeSqlValue(string value)
         {

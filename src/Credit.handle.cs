@@ -9,8 +9,6 @@ using DBComTables.iHSPRNtw;
 using System.Data.SqlClient;
 using System.Web;
 using DBComTables.HSPR;
-using BOCOM.COMM;
-using KernelDev.Helper;
 
 namespace Libraries
 {

@@ -1,4 +1,3 @@
-using HM.BLL.PA;
 using System;
 using System.Data;
 using System.Linq;

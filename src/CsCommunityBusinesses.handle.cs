@@ -10,7 +10,6 @@ using DBComTables.iHSPRNtw;
 using DBComTables.HSPR;
 using System.Data.SqlClient;
 using System.Web;
-using BOCOM.COMM;
 
 namespace Libraries
 {

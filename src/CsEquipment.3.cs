@@ -382,7 +382,7 @@ namespace Libraries
             }
             else
             {
-                HM.Model.Eq.Tb_Eq_Plan_Maintenance where = new HM.Model.Eq.Tb_Eq_Plan_Maintenance();
+                ELBELIA.Model.Eq.Tb_Eq_Plan_Maintenance where = new ELBELIA.Model.Eq.Tb_Eq_Plan_Maintenance();
                 where = B_Plan_Maintenance.GetModel(M_Plan_Maintenance.Id);
                 M_Plan_Maintenance.AddUserId = where.AddUserId;
                 M_Plan_Maintenance.AddTime = where.AddTime;

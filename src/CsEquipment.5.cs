@@ -10,7 +10,7 @@ namespace Libraries
     /// <summary>
     /// 装备管理调用类
     /// </summary>
-    public class CsEquipment : PubInfo
+    public partial class CsEquipment : PubInfo
     {
         /// <summary>
         /// 当前页中的行数
@@ -20,14 +20,6 @@ namespace Libraries
         /// 数据集中的总数据数
         /// </summary>		
         private int Counts;
-        /// <summary>
-        /// 页面对象
-        /// </summary>
-        private BasePage bp;
-        /// <summary>
-        /// 连接数据的对象
-        /// </summary>
-        private string SQLConnStr;
         /// <summary>
         /// 装备子项对象
         /// </summary>

@@ -57,17 +57,9 @@ namespace Libraries
 
         
         //设备档案实体类
-        private Tb_Eq_EInformation ModelEInformation = new Tb_Eq_EInformation();
-        private Bll_Tb_Eq_EInformation BllEInformation = new Bll_Tb_Eq_EInformation();
         //附件卡片实体类
-        private Tb_Eq_AccessoriesCard ModelAccessoriesCard = new Tb_Eq_AccessoriesCard();
-        private Bll_Tb_Eq_AccessoriesCard BllAccessoriesCard = new Bll_Tb_Eq_AccessoriesCard();
         //事件记录实体类
-        private Tb_Eq_EventChronicle ModelEventChronicle = new Tb_Eq_EventChronicle();
-        private Bll_Tb_Eq_EventChronicle BllEventChronicle = new Bll_Tb_Eq_EventChronicle();
         //设备变更记录实体类
-        private Tb_Eq_EquipmentStatus ModelEquipmentStatus = new Tb_Eq_EquipmentStatus();
-        private Bll_Tb_Eq_EquipmentStatus BllEquipmentStatus = new Bll_Tb_Eq_EquipmentStatus();
         //设备文件实体类
         private Tb_Eq_EquipmentFile ModelEquipmentFile = new Tb_Eq_EquipmentFile();
         private Bll_Tb_Eq_EquipmentFile BllEquipmentFile = new Bll_Tb_Eq_EquipmentFile();
@@ -77,8 +69,6 @@ namespace Libraries
 
 
         //进出场年审
-        private Tb_Eq_YearAssessmentRecord ModelYearAssessmentRecord = new Tb_Eq_YearAssessmentRecord();
-        private Bll_Tb_Eq_YearAssessmentRecord BllYearAssessmentRecord = new Bll_Tb_Eq_YearAssessmentRecord();
        
         //任务下达检查任务上位表实体类
         private Tb_Eq_Plan_Inspection M_Plan_Inspection = new Tb_Eq_Plan_Inspection();

@@ -16,8 +16,6 @@ namespace Libraries
 {
     public partial class CsEquipment :PubInfo
     {
-        private int PageCount;
-        private int Counts;
         public override string Operate(string OpType, DataTable Data)
         {
             string ReStr = "";

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using System.Web;
-using HM.Controller;
 using HM.DBUtility;
 using HM.Model.Eq;
 using HM.BLL.Eq;
 using System.Data;
 using HM.Model;
-using HM.Biz;
 using System.Data.SqlClient;
 using Dapper;
 using System.Data.OleDb;

@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using ELBELIA.Model;
 using ELBELIA.BLL;
 using ELBELIA.DBUtility;
-using TWCommon;
-using KNet.OtherTools;
 using ELBELIA.Model.Eq;
 using ELBELIA.BLL.Eq;
 namespace Libraries

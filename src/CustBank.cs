@@ -10,16 +10,10 @@ using DBComTables.BackSys;
 using DBComTables.Sys;
 using DBComTables.House;
 using DBComTables.Charges;
-using CustFind;
-using HM.Message;
 using BusinessRule;
 using DBComTables.Finance;
 using DBComTables.ScanName;
-using ImportExport;
 using System.Data.SqlClient;
-using Libraries.ColForExcel;
-using FileExportStorage;
-using DoFiles;
 
 namespace Libraries
 {

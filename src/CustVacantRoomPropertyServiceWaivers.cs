@@ -14,7 +14,6 @@ using DBComTables.CustFile;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using ELBELIA.DBUtility;
-using System.Data.RepaymentSC;
 using DapperExtensions;
 using System.Web.UI.WebControls;
 using System.Web.UI;

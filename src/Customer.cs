@@ -14,8 +14,6 @@ using DBComTables.SYS;
 using HM.DBUtility;
 using System.IO;
 using System.Globalization;
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using System.Linq;
 using Dapper;
 
@@ -1214,7 +1212,7 @@ namespace Libraries
             string sqlQuery = "SELECT * FROM Tb_HSPR_CustomerInterests WHERE CustID=@CustID";
 
             List<TbHSPRCustomerInterests> list = conn.Query<TbHSPRCustomerInterests>(sqlQuery, new { CustID = CustID }).ToList();
-            return Libraries.Common.JSONHelper.EntityToJson(list);
+            return Common.JSONHelper.EntityToJson(list);
         }
 
         #region 加载客户房源信息

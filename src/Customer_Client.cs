@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data;
-using Bp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using KernelDev;

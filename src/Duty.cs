@@ -10,10 +10,10 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Web;
-using Model = ELBELIA.Model;
 
 namespace Libraries
 {
+    using Model = ELBELIA.Model;
     public class Duty : PubInfo
     {
         BasePage bp = new BasePage();

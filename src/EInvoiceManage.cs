@@ -5,7 +5,6 @@ using System.Data;
 using Common;
 using Newtonsoft.Json;
 using Dapper;
-using Model.EInvoice;
 using System.Configuration;
 using Newtonsoft.Json.Linq;
 using System.IO;

@@ -6,8 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using BusinessRule;
-using HM.IBLL;
-using HM.SSOP.Factory;
 using Common;
 using HM.Model.PublicModel;
 using HM.Model.Emergency;

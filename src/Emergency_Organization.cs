@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Collections.Generic;
 using BusinessRule;
-using HM.IBLL;
-using HM.SSOP.Factory;
 using Common;
 using HM.Model.PublicModel;
 using HM.Model.Emergency;

@@ -4,13 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using BusinessRule;
-using Model.Charges;
 using DapperExtensions;
 using DBComTables;
 using DBComTables.Charges;
 using Dapper;
 using Newtonsoft.Json;
-using DBComTransOtherModle;
 using System.Data.SqlClient;
 using TypeRule;
 

@@ -1157,11 +1157,11 @@ namespace Libraries
                 dsModeSec.Dispose();
                 iSCommID = 0;
                 iRowCount = 0;
-                DataTable dsModeSecPre = BLLHSPR_FeesDailyCommiss.HSPR_FeesDailyCommiss_ModeSecPreFilter(iCommID, strUserCode, strChargeMode, iCustTypeID, iChargeTypeID, strStartDate, strEndDate, AppGlobal.KeyAll, iBuildSNum, iRegionSNum, iRoomState);
+                DataTable dsModeSecPre2 = BLLHSPR_FeesDailyCommiss.HSPR_FeesDailyCommiss_ModeSecPreFilter(iCommID, strUserCode, strChargeMode, iCustTypeID, iChargeTypeID, strStartDate, strEndDate, AppGlobal.KeyAll, iBuildSNum, iRegionSNum, iRoomState);
                 // Same handling as the mode-sec block above, but for prepayment rows: booked as
                 // PreCosts and tagged iRowConnect 8.
                 iAccountWay = TypeRule.TWAccountWay.PreCosts;
-                foreach (DataRow dr in dsModeSecPre.Rows)
+                foreach (DataRow dr in dsModeSecPre2.Rows)
                 {
                     iCostID = 0;
                     strItemChargeMode = dr["ChargeMode"].ToString();
@@ -1207,7 +1207,7 @@ namespace Libraries
                     }
                 }
 
-                dsModeSecPre.Dispose();
+                dsModeSecPre2.Dispose();
             }
 
             if (strRangeType == "" || strRangeType == "1")

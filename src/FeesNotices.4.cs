@@ -169,9 +169,9 @@ namespace Libraries
             //预收转款
             for (int i = 0; i <= 1; i++)
             {
-                DataTable dtPre = htw.HSPR_FeesDailyCommiss_PrecPaidFilter(iCommID, strChargeKindCode, AppGlobal.KeyAll,
+                DataTable dtPrePaid = htw.HSPR_FeesDailyCommiss_PrecPaidFilter(iCommID, strChargeKindCode, AppGlobal.KeyAll,
                     0, lngCostTypeID, strStartDate, strEndDate, AppGlobal.KeyAll, intNewItem, intIsMultiEntry, intIsTrade, i);                
-                foreach (DataRow dr in dtPre.Rows)
+                foreach (DataRow dr in dtPrePaid.Rows)
                 {
                     intIsProperty = AppGlobal.StrToInt(dr["IsProperty"].ToString());
                     if (intIsProperty == 0)
@@ -211,7 +211,7 @@ namespace Libraries
                         }
                     }
                 }
-                dtPre.Dispose();
+                dtPrePaid.Dispose();
 
                 DataTable dtRef = htw.HSPR_FeesDailyCommiss_PrecRefundFilter(iCommID, strChargeKindCode, AppGlobal.KeyAll,
                     0, lngCostTypeID, strStartDate, strEndDate, AppGlobal.KeyAll, intNewItem, intIsMultiEntry, intIsTrade, i);

@@ -6,10 +6,8 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using BusinessRule;
 using System.Transactions;
-using UnionPayService;
 using DBComTables.Charges;
 using DBComTables.CardReader;
-using Aliyun.OSS;
 using DBComTables.KernelDev;
 
 namespace Libraries

@@ -7,7 +7,7 @@ using DBComTables.Charges;
 
 namespace Libraries
 {
-    public class FeesNotices : PubInfo
+    public partial class FeesNotices : PubInfo
     {
         /// <summary>
         /// Reads every filter field from the first row of Data, then dispatches on OpType. Cases in

@@ -9,7 +9,7 @@ using ELBELIA.Model.HSPR;
 using ELBELIA.BLL.HSPR;
 using System.Data.SqlClient;
 using System.Transactions;
-using UnionPayService;
+using BusinessRule;
 
 
 

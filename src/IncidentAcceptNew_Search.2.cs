@@ -10,7 +10,6 @@ using Newtonsoft.Json.Converters;
 using System.Security.Cryptography;
 using System.Globalization;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 using Model;
 using BLL;
 using Common;

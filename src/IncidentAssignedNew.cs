@@ -2,8 +2,6 @@ using BusinessRule;
 using Common;
 using DapperExtensions.Mapper;
 using DBComTables.HSPR;
-using Libraries.Bll;
-using Libraries.BLL;
             using Model;
 using Newtonsoft.Json;
             using System;
@@ -16,7 +14,6 @@ using TWTools;
 
 namespace Libraries
 {
-    using AirportClear;
 
     using Dapper;
 

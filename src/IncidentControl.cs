@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Web.SessionState;
 using System.DirectoryServices;
 using BaseInfo;
-using BaseUserInfo;
 using DBUtility;
 using DBComTables;
 using Model;

@@ -7,6 +7,7 @@ using DBComTables;
 using DBComTables.HSPR;
 using BusinessRule;
 using Common;
+using DbHelperSQL = HM.DBUtility.DbHelperSQL;
 
 namespace Libraries
 {

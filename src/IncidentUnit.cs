@@ -5,7 +5,6 @@ using DBComTables.HSPR;
 using DBComTables.Rpt;
 using BusinessRule;
 using DBComTables.Sys;
-using Aliyun.OSS;
 using System.Web;
 using System.Runtime.Serialization.Json;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Web;
-using BaseModule;
 using System.Data;
 using System.Text;
 

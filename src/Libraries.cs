@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using BLL.sql;
-using Model.sql;
 using DBComTables.Management;
 using DBComTables.CalCulator;
 using BusinessRule;
@@ -11,9 +9,9 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Net.Mail;
 using HM.DBUtility;
-using COLJyb.Common;
 using Common;
 using DBComTables.CostBudget;
+using DbHelperSQL = HM.DBUtility.DbHelperSQL;
 namespace Libraries
 {
     public class Cal

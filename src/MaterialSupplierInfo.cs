@@ -21,13 +21,10 @@ using Newtonsoft.Json;
 using Dapper;
 using HM.Model.Mt;
 using HM.BLL.Mt;
-using TWDataAccess;
-using TWDataAccess.Interface;
 using System.Linq;
 using System.Collections.Generic;
 using System.Web.SessionState;
 using Bd = HM.DBUtility.Bp;
-using HM.Model.St;
 
 
 namespace Libraries

@@ -4,8 +4,6 @@
 using System;
 using System.Data;
 using System.Web;
-using Melromex.Common;
-using DataModel;
 using BusinessRule;
 using Dapper;
 using DapperExtensions;

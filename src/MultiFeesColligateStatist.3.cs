@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using DBUtility;
 using KernelDev;
-using AppProject;
 using TWTools;
 using DBComTables;
 using DBComTables.Sys;
 using DBComTables.Exa;
-using BocomSDK;
 using System.Collections.Concurrent; 
 using Newtonsoft.Json;
 
@@ -71,7 +69,7 @@ namespace Libraries
             InsCostID(strCommIDs, strCorpCostIDs, strTempUserCode, strTempCode, SQLConnStr);
             // The room filter rows are inserted under the same user code and GUID as the cost
             // rows.
-            InsRoomID(strRoomIDs, strTempUserCode, strTempCode, SQLConnStr);
+            AppGlobal.InsRoomID(strRoomIDs, strTempUserCode, strTempCode, SQLConnStr);
             
             // Deleted communities are always excluded. A CommID filter is added only when
             // strCommIDs is not empty.

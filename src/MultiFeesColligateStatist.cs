@@ -175,7 +175,7 @@ namespace Libraries
                         strWhere = " and 1<0 ";
                         Bp.LoginExcelSQL = "";
                         Model.M_view_HSPR_FeesCommissColligateStatist_Filter Model = new Model.M_view_HSPR_FeesCommissColligateStatist_Filter();
-                        GetEasyUiDs(Model, ref Tempdt);
+                        BaseFun.GetEasyUiDs(Model, ref Tempdt);
                     }
                     else
                     {
@@ -286,7 +286,7 @@ namespace Libraries
                     {
                         strWhere = " and 1<0 ";
                         Model.M_view_HSPR_FeesCorpCommissColligateSecStatist_Filter Model = new Model.M_view_HSPR_FeesCorpCommissColligateSecStatist_Filter();
-                        GetEasyUiDs(Model, ref Tempdt);
+                        BaseFun.GetEasyUiDs(Model, ref Tempdt);
                     }
                     else
                     {

@@ -6,7 +6,6 @@ using System.Data.OleDb;
 
 using BusinessRule;
 using HM.DBUtility;
-using BaseInformation;
 using Model;
 using DBComTables.Parking;
 using DBComTables.House;

@@ -332,13 +332,13 @@ namespace Libraries
                     {
                         // The parsed date is turned back into text with DateTime.ToString, so its
                         // format follows the server culture.
-                        DateTime StartDate = AppGlobal.StrToDate(firstRow["ChangeStartDate"].ToString());
-                        sb.Append(" And ChangeDate >= '" + StartDate.ToString() + "' ");
+                        DateTime ChangeStartDate = AppGlobal.StrToDate(firstRow["ChangeStartDate"].ToString());
+                        sb.Append(" And ChangeDate >= '" + ChangeStartDate.ToString() + "' ");
                     }
                     if (Data.Columns.Contains("ChangeEndDate")&&!string.IsNullOrEmpty(firstRow["ChangeEndDate"].ToString()))
                     {
-                        DateTime EndDate = AppGlobal.StrToDate(firstRow["ChangeEndDate"].ToString());
-                        sb.Append(" And ChangeDate <= '" + EndDate.ToString() + "' ");
+                        DateTime ChangeEndDate = AppGlobal.StrToDate(firstRow["ChangeEndDate"].ToString());
+                        sb.Append(" And ChangeDate <= '" + ChangeEndDate.ToString() + "' ");
                     }
                     if (Data.Columns.Contains("DrMemo")&&!string.IsNullOrEmpty(firstRow["DrMemo"].ToString()))
                     {

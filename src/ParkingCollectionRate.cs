@@ -1,21 +1,13 @@
 using Dapper;
 using DapperExtensions;
 using DBComTables.Charges;
-using HM.Framework;
 using HM.Model.Task;
 using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
-using TW.App.Model;
-using TW.App.Model.OA;
-using TW.App.Model.Office;
-using TW.App.Model.Report;
 using BusinessRule;
-using TW.Enterprised;
-using TW.PageBike.OA.Target;
-using TW.PageBike.PropertyServices.Charge.CorpChargeInfo;
 namespace Libraries
 {
     public class ParkingCollectionRate : PubInfo

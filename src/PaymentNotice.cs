@@ -13,7 +13,6 @@ using DBUtility.Table;
 
 using BusinessRule;
 
-using Aliyun.OSS;
 
 using BOCOMSDK;
 

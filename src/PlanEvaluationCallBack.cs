@@ -30,6 +30,11 @@ namespace Libraries
             B_Evaluation.EvaluationUpdate(M_Evaluation.EvaId, "不通过");
             return "true";
         }
+
+        public override string CheckPass(string Id)
+        {
+            return "";
+        }
         /// <summary>
         /// 审核完成
         /// </summary>

@@ -29,6 +29,11 @@ namespace Libraries
             B_Plan.Update(M_Plan);
             return "true";
         }
+
+        public override string CheckPass(string Id)
+        {
+            return "";
+        }
         /// <summary>
         /// 审核完成
         /// </summary>

@@ -47,6 +47,11 @@ namespace Libraries
             }
             return "true";
         }
+
+        public override string CheckPass(string Id)
+        {
+            return "";
+        }
         /// <summary>
         /// 审核完成
         /// </summary>

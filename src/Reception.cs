@@ -71,7 +71,7 @@ namespace Libraries
 
                     if (drParam["SelTaskCode"].ToString() != "")
                     {
-                        CompensateDelete(strCompensateCode.ToString());
+                        CompensateDelete(cmOM.CompensateCode);
 
                         string[] arrTask = drParam["SelTaskCode"].ToString().Split(',');
                         for (int i = 0; i < arrTask.Length; i++)
@@ -81,7 +81,7 @@ namespace Libraries
 
                                 DBComTables.Incident.TbIncidentCompensateTask fcItem = new DBComTables.Incident.TbIncidentCompensateTask();
                                 fcItem.RdCode = Guid.NewGuid().ToString();
-                                fcItem.CompensateCode = strCompensateCode.ToString();
+                                fcItem.CompensateCode = cmOM.CompensateCode;
                                 fcItem.TaskCode = arrTask[i].ToString();
                                 new BusinessRule.TWIncident(Bp.LoginSQLConnStr).CompensateTaskInsert(ref fcItem);
                             }

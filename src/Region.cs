@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using DotNet.Utilities;
 using BusinessRule;
 using ELBELIA.BOCOM.Entity;
 using System.Data;

@@ -11,6 +11,7 @@ using ELBELIA.Model.Reno;
 using ELBELIA.Model;
 using DBComTables.House;
 using System.Drawing;
+using ELBELIA.Model.PublicModel;
 
 namespace Libraries
 {

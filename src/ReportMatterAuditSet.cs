@@ -2,14 +2,9 @@ using System;
 using System.Data;
 using System.Text;
 using System.Web.UI;
-using HM.Model.IncidentManagement;
-using HM.BLL.IncidentManagement;
-using HM.Tool;
 using BusinessRule;
 using HM.DBUtility;
 using KernelDev.DataAccess;
-using KernelDev.Tools;
-using KernelDev.Tools.DataTransact;
 using TWTools;
 using Common;
 

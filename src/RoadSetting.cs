@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using System.Text;
-using Model.ManyPowerTableModel;
 using Dapper;
-using Model.Sys;
-using BLL.Sys;
 using HM.DBUtility;
 using System.Web.Security;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using BusinessRule;
 using DBComTables.Sys;
 using ELBELIA.DBUtility;
-using HMTools;
 using System;
 using System.Data;
 using System.Data.SqlClient;

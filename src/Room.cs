@@ -2,13 +2,11 @@ using BusinessRule;
 using BusinessRule.House;
 using Dapper;
 using DapperExtensions;
-using DotNet.Utilities;
 using ELBELIA.BOCOM.Entity;
 using ELBELIA.DBUtility;
 using ELBELIA.Model.Task;
 using ELBELIA.Tenement.BLL;
 using ELBELIA.Tenement.BLL.House;
-using Libraries.Tools.Reflect;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -24,6 +22,58 @@ namespace Libraries
     /// </summary>
     public class Room : PubInfo
     {
+        public override string Operate(string OpType, DataTable Data)
+        {
+            string strMsg = "";
+            DataRow Row = Data.Rows[0];
+            int iCommID = AppGlobal.StrToInt(Bp.LoginCommID);
+            StringBuilder tmpHint = new StringBuilder();
+            switch (OpType)
+            {
+                case "LoadBuildTree"://楼栋树, 先查序号重复
+                    if (CheckTree(iCommID, Row["BuildSNum"].ToString(), ref tmpHint))
+                        LoadBuildTree(iCommID, Row["BuildSNum"].ToString(), ref strMsg);
+                    else
+                        strMsg = "false|" + tmpHint.ToString();
+                    break;
+                case "LoadNewBuildTree"://多个楼栋的树
+                    if (NewCheckTree(iCommID, Row["BuildSNums"].ToString(), ref tmpHint))
+                        LoadNewBuildTree(iCommID, Row["BuildSNums"].ToString(), ref strMsg);
+                    else
+                        strMsg = "false|" + tmpHint.ToString();
+                    break;
+                case "GetUnitOrFloorList"://单元或层列表
+                    strMsg = GetUnitOrFloorList(Row);
+                    break;
+                case "GetRoomByID"://房屋信息
+                    strMsg = JSONHelper.FromDataTable(getRoomByID(Row["RoomID"].ToString()));
+                    break;
+                case "SaveAdjunct"://房屋附件
+                    SaveAdjunct(AppGlobal.StrToLong(Row["RoomID"].ToString()), JSONHelper.JsonToObject<List<UpLoadFileInfo>>(Row["Files"].ToString()));
+                    strMsg = "true";
+                    break;
+                case "SaveRoomState"://房屋状态审核, 带进度
+                    string[] RoomIDs = Row["RoomIDs"].ToString().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    int IsAudits = 0;
+                    CreateRoomStateProgress();
+                    for (int i = 0; i < RoomIDs.Length; i++)
+                    {
+                        SaveRoomState(iCommID, AppGlobal.StrToLong(RoomIDs[i]), Row["RoomState"].ToString(), Row["ChageMemo"].ToString(), Row["ChangeDate"].ToString(), ref IsAudits);
+                        UpdateRoomStateProgress(i + 1, RoomIDs.Length);
+                    }
+                    strMsg = IsAudits.ToString();
+                    break;
+                case "RoomStateTakeProgress"://进度
+                    strMsg = RoomStateTakeProgress(Data);
+                    break;
+                case "SaveCustomerLog"://客户日志
+                    SaveCustomerLog(Row["LogType"].ToString(), Row["LogMemo"].ToString(), Row["CustID"].ToString());
+                    strMsg = "true";
+                    break;
+            }
+            return strMsg;
+        }
+
         /// <summary>
         /// 保存房屋附件
         /// </summary>

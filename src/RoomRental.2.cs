@@ -14,7 +14,6 @@ using BusinessRule;
 using Newtonsoft.Json;
 using System.Transactions;
 using ICSharpCode.SharpZipLib.Zip;
-using Aliyun.OSS;
 using System.Security.AccessControl;
 using System.Security.Cryptography.X509Certificates;
 namespace Libraries

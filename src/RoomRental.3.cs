@@ -3,8 +3,6 @@ using System;
 using DBUtility;
 using System.Data;
 using System.Data.SqlClient;
-using Maticsoft.DBUtility;
-using Aliyun.OSS;
 
 
 using DapperExtensions;

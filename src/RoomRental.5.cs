@@ -11,11 +11,9 @@ using System.Transactions;
 
 using TWTools;
 using DBCommLib;
-using DBCommBase;
 using DBCommLib.CommTables;
 using DBCommLib.DALSQL;
 using DBCommLib.DALPg;
-using Aliyun.OSS;
 using HM.Model.HSPR;
 using DBComTables.House;
 using BusinessRule.HSPR;

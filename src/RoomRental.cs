@@ -6,7 +6,6 @@ using DBComTables.HSPR;
 using Libraries;
 using System.Data;
 using BusinessRule;
-using HM.HSPR;
 using TypeRule;
 
 namespace Libraries

@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Json;
 using System.Data;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
-using KernelDev.Net;
 using DBComTables.HSPR;
 using BusinessRule;
 using DBComTables.BasicInfo;

@@ -6,6 +6,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text;
+using DbHelperSQL = ELBELIA.DBUtility.DbHelperSQL;
 
 
 namespace Libraries
@@ -387,7 +388,7 @@ namespace Libraries
         {
             string Flags = "true";
             string Filter = "";
-            if (Bp.LoginOrganCode == Libraries.TypeRule.TWSysNodeCode.BlocCode)//所有集团
+            if (Bp.LoginOrganCode == TypeRule.TWSysNodeCode.BlocCode)//所有集团
             {
                 Filter = Filter + " and OrganCode <> '" + TypeRule.TWSysNodeCode.BlocCode + "' ";
             }
@@ -429,7 +430,7 @@ namespace Libraries
                 FilterString += " AND IssueDate<='" + DR["EndDate"].ToString().Replace("'", "''") + "'";
             }
 
-            if (Bp.LoginOrganCode == Libraries.TypeRule.TWSysNodeCode.BlocCode)//所有集团
+            if (Bp.LoginOrganCode == TypeRule.TWSysNodeCode.BlocCode)//所有集团
             {
                 FilterString = FilterString + " and OrganCode <> '" + TypeRule.TWSysNodeCode.BlocCode + "' ";
             }
@@ -459,7 +460,7 @@ namespace Libraries
         {
             string Flags = "true";
             string Filter = "";
-            if (Bp.LoginOrganCode == Libraries.TypeRule.TWSysNodeCode.BlocCode)//所有集团
+            if (Bp.LoginOrganCode == TypeRule.TWSysNodeCode.BlocCode)//所有集团
             {
                 Filter = Filter + " and OrganCode <> '" + TypeRule.TWSysNodeCode.BlocCode + "' ";
             }
@@ -513,7 +514,7 @@ namespace Libraries
                 FilterString += " AND IssueDate<='" + DR["EndDate"].ToString().Replace("'", "''") + "'";
             }
 
-            if (Bp.LoginOrganCode == Libraries.TypeRule.TWSysNodeCode.BlocCode)//所有集团
+            if (Bp.LoginOrganCode == TypeRule.TWSysNodeCode.BlocCode)//所有集团
             {
                 FilterString = FilterString + " and OrganCode <> '" + TypeRule.TWSysNodeCode.BlocCode + "' ";
             }

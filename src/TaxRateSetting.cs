@@ -7,9 +7,6 @@ using Common;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.Services;
-using System.Web.X5;
-using System.Web.X5.Extensions;
-using System.Web.X5.EasyUI;
 using System.Web.SessionState;
 using HM.DBUtility;
 using DBComTables.Charges;
@@ -19,6 +16,7 @@ using BusinessRule;
 using HM.BLL.HSPR;
 using HM.Model.HSPR;
 using Libraries.核心;
+using DbHelperSQL = HM.DBUtility.DbHelperSQL;
 
 namespace Libraries
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using BusinessRule;
-using DotNet.Utilities;
 using BusinessRule.Proh;
 
 namespace Libraries

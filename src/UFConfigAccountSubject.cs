@@ -3,7 +3,7 @@ using System.Text;
 using System.Data;
 using Model;
 using BLL;
-using DBCenter;
+using DBCenter = Libraries;
 using BusinessRule;
 using DBUtility;
 using TWTools;

@@ -2,8 +2,6 @@ using System.Data;
 using System.Text;
 using System;
 using System.Linq;
-using HM.DBUtility.Data;
-using DBCom.Com.CopBUS;
 using System.Web.Services.Description;
 using System.Web.Services;
 
@@ -25,17 +23,9 @@ using System.Linq.Expressions;
 using System.DirectoryServices;
 using Newtonsoft.Json.Linq;
 
-using BaseDAO;
-using BaseCode.EasyUi;using Aliyun.OSS;
-using Aliyun.OSS.Common;
 using DBUtility;
 using Dapper;
 using DapperExtensions;
-using BLL.Util;
-using BaseCode;
-using BaseCode.App;
-using TWOrmLite;
-using BaseCode.Log;
 
 
 namespace Libraries

@@ -1,8 +1,5 @@
 using BusinessRule;
 using DBUtility;
-using HM.BLL.Garden.Statist;
-using HM.Model.Garden.Statist;
-using MyNet.WorkProcess;
 using System;
 using System.Collections.Generic;
 using System.Web.Configuration;

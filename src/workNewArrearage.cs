@@ -14,7 +14,6 @@ using DBUtility.Table;
 using ICSharpCode.SharpZipLib.Zip;
 using BusinessRule;
 
-using Aliyun.OSS;
 
 namespace Libraries
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
-using Part;
-using LibDataHelper.核心;
-using LibDataHelper.房屋管理;
 using BusinessRule;
 using DBComTables.Charges;
 

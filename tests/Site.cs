@@ -33,7 +33,7 @@ namespace Libraries.Tests
         public static string Call(IHttpHandler handler, string page, string query, out string[] sql, string cookies = SignIn)
         {
             if (server == null)
-                server = SqlServer.SqlServerStandIn.Start(14339, LogPath);
+                server = SqlServer.SqlServerStandIn.Start(int.Parse(ConfigurationManager.ConnectionStrings["LoginSQLConnStr"].ConnectionString.Split(',', ';')[1]), LogPath);
             long before = File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
 
             StringWriter answer = new StringWriter();
@@ -44,12 +44,15 @@ namespace Libraries.Tests
             ConfigSystem.SetValue(null, AppConfig);
             HttpContext.Current = context;
             try { handler.ProcessRequest(context); }
-            finally { HttpContext.Current = null; }
-
-            using (FileStream f = new FileStream(LogPath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+            finally
             {
-                f.Seek(before, SeekOrigin.Begin);
-                sql = new StreamReader(f).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                HttpContext.Current = null;
+                // read also when the handler throws, so a test can see what reached SQL Server before it did
+                using (FileStream f = new FileStream(LogPath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    f.Seek(before, SeekOrigin.Begin);
+                    sql = new StreamReader(f).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                }
             }
             return answer.ToString();
         }

@@ -594,10 +594,10 @@ namespace Libraries
         /// <summary>
         /// 小区的该类业务是否要审核: Tb_HSPR_AuditingSet 中有未删除的设置
         /// </summary>
-        public static bool GetIsAuditing(object commID, string auditType, string connStr)
+        public static bool GetIsAuditing(object commID, int auditType, string connStr)
         {
             object n = Scalar(connStr, "SELECT COUNT(1) FROM Tb_HSPR_AuditingSet WHERE CommID = @CommID AND AuditType = @AuditType AND ISNULL(IsDelete,0) = 0",
-                new SqlParameter("@CommID", StrToInt(Convert.ToString(commID))), new SqlParameter("@AuditType", auditType ?? ""));
+                new SqlParameter("@CommID", StrToInt(Convert.ToString(commID))), new SqlParameter("@AuditType", auditType));
             return Convert.ToInt32(n) > 0;
         }
 

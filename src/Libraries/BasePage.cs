@@ -66,6 +66,14 @@ namespace Libraries
         }
 
         /// <summary>
+        /// 导出 Excel 的查询语句 (只给名称时清空)
+        /// </summary>
+        public void SetLoginExcelSQL(string Name, string Sql = "")
+        {
+            LoginExcelSQL = Sql;
+        }
+
+        /// <summary>
         /// 分库连接串: connectionStrings 中的 "系统_类型" (如 SAFE_Read), 没有时用收费库的主库或只读库
         /// </summary>
         public string GetBurstConnection(string CommID, string SysType, string ConnType)

@@ -14,6 +14,7 @@ namespace Libraries
     {
         public static string GetInsertSql<T>(T model, string table)
         {
+            table = TableName<T>(table);
             List<KeyValuePair<string, string>> v = Values(model).ToList();
             return "INSERT INTO " + table + "(" + string.Join(",", v.Select(x => "[" + x.Key + "]")) + ") VALUES(" + string.Join(",", v.Select(x => x.Value)) + ");";
         }
@@ -23,6 +24,7 @@ namespace Libraries
         /// </summary>
         public static string GetUpdateSql<T>(T model, string table, string keyField, string excludeFields, string includeFields)
         {
+            table = TableName<T>(table);
             string[] exclude = Split(excludeFields), include = Split(includeFields);
             List<KeyValuePair<string, string>> all = Values(model).ToList();
             string key = all.Where(x => x.Key.Equals(keyField, StringComparison.OrdinalIgnoreCase)).Select(x => x.Value).FirstOrDefault() ?? "NULL";
@@ -31,6 +33,12 @@ namespace Libraries
                     && (include.Length == 0 || include.Contains(x.Key, StringComparer.OrdinalIgnoreCase)))
                 .Select(x => "[" + x.Key + "]=" + x.Value);
             return "UPDATE " + table + " SET " + string.Join(",", sets) + " WHERE [" + keyField + "]=" + key + ";";
+        }
+
+        /// <summary>表名为空时用实体类名 (实体类与表同名)</summary>
+        private static string TableName<T>(string table)
+        {
+            return string.IsNullOrEmpty(table) ? typeof(T).Name : table;
         }
 
         private static string[] Split(string s)

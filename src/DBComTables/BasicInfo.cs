@@ -1,0 +1,13 @@
+// DBComTables.BasicInfo 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+namespace DBComTables.BasicInfo
+{
+    [Table("Tb_HSPR_CommunityServiceMatching")]
+    public class TbHSPRCommunityServiceMatching
+    {
+    }
+
+    [Table("Tb_HSPR_ServPerson")]
+    public class TbHSPRServPerson
+    {
+    }
+}

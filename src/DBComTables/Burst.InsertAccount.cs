@@ -1,0 +1,9 @@
+// DBComTables.Burst.InsertAccount 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+namespace DBComTables.Burst.InsertAccount
+{
+    [Table("Tb_HSPR_IncidentAcceptType")]
+    public class TbHSPRIncidentAcceptType
+    {
+        public string SQLEx { get; set; }
+    }
+}

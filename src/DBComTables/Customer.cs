@@ -1,0 +1,30 @@
+// DBComTables.Customer 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+namespace DBComTables.Customer
+{
+    [Table("Tb_HSPR_FeesArrearsType")]
+    public class TbHSPRFeesArrearsType
+    {
+    }
+
+    [Table("Tb_HSPR_FeesOffSet")]
+    public class TbHSPRFeesOffSet
+    {
+    }
+
+    [Table("Tb_HSPR_LeaseDeductSettingCondition")]
+    public class TbHSPRLeaseDeductSettingCondition
+    {
+        public string SQLEx { get; set; }
+    }
+
+    [Table("Tb_HSPR_LeaseEngageCalculate")]
+    public class TbHSPRLeaseEngageCalculate
+    {
+        public string SQLEx { get; set; }
+    }
+
+    [Table("Tb_HSPR_PropertyRightTaxSet")]
+    public class TbHSPRPropertyRightTaxSet
+    {
+    }
+}

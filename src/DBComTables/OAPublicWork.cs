@@ -1,0 +1,10 @@
+// DBComTables.OAPublicWork 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+namespace DBComTables.OAPublicWork
+{
+    [Table("Tb_OAPublicWork_WorkRecordNoticeUser")]
+    public class TbOAPublicWorkWorkRecordNoticeUser
+    {
+        public string MyUserCode { get; set; }
+        public string ToUserCode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+// DBComTables.Parking 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+namespace DBComTables.Parking
+{
+    public class M_view_HSPR_FeesDueSecCutSearch_Filter
+    {
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+
+namespace ELBELIA.Model.Emergency
+{
+    /// <summary>表 Tb_Emergency_AuditSetting 的行</summary>
+    public class Tb_Emergency_AuditSetting
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string EmergencyLevelID { get; set; }
+        public string EmergencyTypeID { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public string WorkFlowId { get; set; }
+        public string WorkFlowName { get; set; }
+        public string Remark { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Dictionary 的行</summary>
+    public class Tb_Emergency_Dictionary
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Level 的行</summary>
+    public class Tb_Emergency_Level
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Material 的行</summary>
+    public class Tb_Emergency_Material
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public string ID { get; set; }
+        public string MaterialCategoryID { get; set; }
+        public string MaterialNameID { get; set; }
+        public string MaterialUnit { get; set; }
+        public string SpecificationType { get; set; }
+        public int? ShouldMatchNum { get; set; }
+        public string QualityLimit { get; set; }
+        public string DepositPlace { get; set; }
+        public string EmergencyTypeID { get; set; }
+        public string Remark { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_MaterialCheck 的行</summary>
+    public class Tb_Emergency_MaterialCheck
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string CommID { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public string InspectUserCode { get; set; }
+        public DateTime? InspectTime { get; set; }
+        public string Remark { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_MaterialCheckDetail 的行</summary>
+    public class Tb_Emergency_MaterialCheckDetail
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string CheckID { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_OrganizationSet 的行</summary>
+    public class Tb_Emergency_OrganizationSet
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_ReservePlan 的行</summary>
+    public class Tb_Emergency_ReservePlan
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public string ID { get; set; }
+        public string EmergencyTypeID { get; set; }
+        public string EmergencyLevelID { get; set; }
+        public DateTime? TakeEffectTime { get; set; }
+        public string Remark { get; set; }
+        public string OrganizationUserCode { get; set; }
+        public DateTime? OrganizationTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Type 的行</summary>
+    public class Tb_Emergency_Type
+    {
+        public DateTime AddTime { get; set; }
+        public string AddUserId { get; set; }
+        public string ID { get; set; }
+        public DateTime UpdateTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
+    }
+}

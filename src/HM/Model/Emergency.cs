@@ -1,0 +1,35 @@
+using System;
+
+namespace HM.Model.Emergency
+{
+    /// <summary>表 Tb_Emergency_File 的行（应急文件）</summary>
+    public class Tb_Emergency_File
+    {
+        public string ID { get; set; }
+        public string AddUserId { get; set; }
+        public DateTime? AddTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Organization 的行（应急组织机构）</summary>
+    public class Tb_Emergency_Organization
+    {
+        public long? LongTimeStamp { get; set; }
+        public string ID { get; set; }
+        public int? CommID { get; set; }
+        public string AddUserId { get; set; }
+        public DateTime? AddTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public DateTime? UpdateTime { get; set; }
+    }
+
+    /// <summary>表 Tb_Emergency_Practice 的行（应急演练）</summary>
+    public class Tb_Emergency_Practice
+    {
+        public long? LongTimeStamp { get; set; }
+        public string ID { get; set; }
+        public string AddUserId { get; set; }
+        public DateTime? AddTime { get; set; }
+        public string UpdateUserId { get; set; }
+        public DateTime? UpdateTime { get; set; }
+    }
+}

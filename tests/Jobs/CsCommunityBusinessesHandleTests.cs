@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class CsCommunityBusinessesHandleTests
+    {
+        [Fact]
+        public void GetCommunityBusinessesBrowsePagesTheCommunitysBusinessesByName()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=CsCommunityBusinessesHandle&Command=GetCommunityBusinessesBrowse&BussName=Cafe&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("RPC Proc_HSPR_CommunityBuss_CutPage"));
+            Assert.Contains("and CommID = 3", line);
+            Assert.Contains("AND BussName like ''%Cafe%''", line);
+        }
+    }
+}

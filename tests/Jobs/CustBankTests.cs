@@ -1,0 +1,19 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class CustBankTests
+    {
+        [Fact]
+        public void BankNoPayListPagesTheCommunitysNoPayEntriesByCostAndCustomer()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=CustBank&Command=BankNoPayList&CostID=9&CustID=11&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("FROM view_HSPR_BankNoPay_Filter WHERE"));
+            Assert.Contains("and CommID = 3", line);
+            Assert.Contains("And CostID = 9", line);
+            Assert.Contains("And CustID = 11", line);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class CustomerTests
+    {
+        [Fact]
+        public void SearchCustomerPagesTheOwnersWithTheRequestFilters()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=Customer&Command=searchcustomer&CustName=Wang&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("view_HSPR_Customer_LiveFilter"));
+            Assert.Contains("CommID = 3 and IsDelete = 0", line);
+            Assert.Contains("LiveType1 = 1", line);
+            Assert.Contains("CustName  like ''%Wang%''", line);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class DepartmentTests
+    {
+        [Fact]
+        public void SelDepartmentReadsTheDepartmentBySortCode()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=Department&Command=SelDepartment&SortDepCode=0001", out sql);
+            Assert.Equal("[]", answer);
+            Assert.Contains("BATCH SELECT * FROM Tb_Sys_Department WHERE SortDepCode = '0001'", sql);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class DutyTests
+    {
+        [Fact]
+        public void DutyRegistrationListPagesTheRecordsWithTheRequestFilters()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&DutyPoint=gate&StartDutyDate=2020-01-01&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("View_Duty_Record"));
+            Assert.Contains("[DutyPoint] LIKE ''%gate%''", line);
+            Assert.Contains("[DutyDate] >= ''2020-01-01 00:00:00''", line);
+            Assert.Contains("ISNULL(IsDelete,0)=0", line);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class FeesCommissCorpPropertyChargeRate_BRATARENTests
+    {
+        [Fact]
+        public void StartCorpTaskKeepsTheParametersAndRegistersTheJob()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=FeesCommissCorpPropertyChargeRate_BRATAREN&Command=StartCorpTask&CommIDs=3,4&CorpCostIDs=5&CorpStanIDs=8&StartDate=2024-01&EndMonth=6&ResultType=1&BuildType=2&SelResult=0&hCommID=&Wyyt=Home&PropertyType=&KfMain=&CommStatu=&SfType=&ServiesType=&Pjdj=&Jgsc=", out sql);
+            Assert.Equal("true", answer);
+            Assert.Contains(sql, l => l.Contains("Tb_HSPR_BasicInfo") && l.Contains("a.CommID in(3,4) and b.PropertyForm  = 'Home'"));
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_LineUpParameter") && l.Contains("@KeyName=N'CorpStanIDs', @ValueStr=N'8'"));
+            string task = Assert.Single(sql, l => l.StartsWith("EXEC INSERT INTO [Tb_Task]"));
+            Assert.Contains("Proc_HSPR_FeesCommissCorpPropertyChargeRate_Brataren_ForJob", task);
+            Assert.Contains("@CorpCostIDs=*9*5*9*,@CorpStanIDs=*9*8*9*,@StaticDate=*9*2024-01*9*", task);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class FeesOffSetTests
+    {
+        [Fact]
+        public void ListPagesTheOrgansOffsetsByCommunity()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=FeesOffSet&Command=List&CommID=5&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("FROM view_HSPR_FeesOffSet_Filter WHERE"));
+            Assert.Contains("isnull(OrganCode,'''') like ''01%''", line);
+            Assert.Contains("[CommID] = ''5''", line);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class Mt_CommonTests
+    {
+        [Fact]
+        public void CheckOutModelReadsTheStockParametersAndIsEmptyWithoutThem()
+        {
+            string[] sql;
+            Assert.Equal("", Site.Call(new Direct(() => Mt_Common.CheckOutModel()), "Service.ashx", "", out sql));
+            Assert.Equal("BATCH SELECT * FROM Tb_Mt_ParameterBase", Assert.Single(sql));
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class PlanInfoTests
+    {
+        [Fact]
+        public void GetListPagesTheTableWithTheRequestFilters()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=PlanInfo&Command=GetList&CommIds=12&PlanArea=East&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string line = Assert.Single(sql, l => l.Contains("Tb_HSPR_PlanInfo"));
+            Assert.Contains("P.CommID = 12", line);
+            Assert.Contains("P.PlanArea like ''%East%''", line);
+        }
+    }
+}

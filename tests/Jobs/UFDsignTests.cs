@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class UFDsignTests
+    {
+        [Fact]
+        public void ListPagesTheViewWithTheRequestFilters()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=UFDsign&Command=List&DsignName=Pay&page=1&rows=10", out sql, Site.SignIn + ";LoginOrganCorp=0102");
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string page = Assert.Single(sql, l => l.Contains("FROM view_UFVoucher_Dsign_Filter WHERE"));
+            Assert.Contains("isnull(CommID,0) = 3 and isnull(OrganCode,'''') = ''0102''", page);
+            Assert.Contains("DsignName like ''%Pay%''", page);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class UFNCPushFeesTests
+    {
+        [Fact]
+        public void LoadPushHeadPagesTheSubmittedVouchersWithTheRequestFilters()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=UFNCPushFees&Command=LoadPushHead&PushSetType=2&ResultCode=E01&page=1&rows=10", out sql, Site.SignIn + ";LoginOrganCorp=0102");
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            string page = Assert.Single(sql, l => l.Contains("FROM view_UFVoucher_PushHead_Filter WHERE"));
+            Assert.Contains("isnull(CommID,0) = 3 and isnull(OrganCode,'''') = ''0102''", page);
+            Assert.Contains("and PushSetType = 2  and ResultCode = ''E01''", page);
+        }
+    }
+}

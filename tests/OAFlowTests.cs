@@ -1,0 +1,167 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    /// <summary>
+    /// The approval flows, called stage by stage through the workflow engine's stand-in (web/OAEngine.ashx). SQL Server's
+    /// stand-in keeps no rows: a stage that reads its record finds none, which is what these tests see it make of that.
+    /// </summary>
+    public class OAFlowTests
+    {
+        static string Stage(string query, out string[] sql)
+        {
+            return Site.Call(new OAEngine.Handler(), "OAEngine.ashx", query, out sql);
+        }
+
+        /// <summary>Start reads the record by its key; with no such row it changes nothing and answers "true".</summary>
+        static void StartReads(string cls, string select)
+        {
+            string[] sql;
+            Assert.Equal("true", Stage("Class=" + cls + "&Stage=Start&Id=R-1", out sql));
+            Assert.Contains("'R-1'", Assert.Single(sql, l => l.Contains(select)));
+            Assert.DoesNotContain(sql, l => l.Contains("UPDATE"));
+        }
+
+        /// <summary>A CheckPass (an approver's "agree" before the last one) leaves the record as it is.</summary>
+        static void CheckPassKeepsState(string cls)
+        {
+            string[] sql;
+            Assert.Equal("", Stage("Class=" + cls + "&Stage=CheckPass&Id=R-1", out sql));
+            Assert.Empty(sql);
+        }
+
+        /// <summary>Start of a flow that doesn't expect a missing record: it reads, then fails on the missing row.</summary>
+        static void StartFailsWithoutRecord(string cls, string select)
+        {
+            string[] sql;
+            Assert.StartsWith("NullReferenceException", Stage("Class=" + cls + "&Stage=Start&Id=R-1", out sql));
+            Assert.Contains("'R-1'", Assert.Single(sql, l => l.Contains(select)));
+        }
+
+        [Fact]
+        public void BudgetChangeCallBack()
+        {
+            StartReads("BudgetChangeCallBack", "SELECT TOP 1 * FROM Tb_Budget_Change WHERE ChangeID=@Key");
+            CheckPassKeepsState("BudgetChangeCallBack");
+        }
+
+        [Fact]
+        public void BudgetImplementCallBack()
+        {
+            StartReads("BudgetImplementCallBack", "SELECT TOP 1 * FROM Tb_Budget_Implement WHERE ImplementID=@Key");
+            CheckPassKeepsState("BudgetImplementCallBack");
+        }
+
+        [Fact]
+        public void BudgetPlanCallBack()
+        {
+            StartReads("BudgetPlanCallBack", "SELECT TOP 1 * FROM Tb_Budget_Plan WHERE PlanID=@Key");
+            CheckPassKeepsState("BudgetPlanCallBack");
+        }
+
+        [Fact]
+        public void ContractChangeCallBack()
+        {
+            StartFailsWithoutRecord("ContractChangeCallBack", "SELECT TOP 1 * FROM Tb_CM_ContractChange WHERE ChangeId=@Key");
+        }
+
+        [Fact]
+        public void ContractReviewCallback()
+        {
+            StartFailsWithoutRecord("ContractReviewCallback", "SELECT TOP 1 * FROM Tb_CM_Contract WHERE CId=@Key");
+        }
+
+        [Fact]
+        public void ContractStopCallBack()
+        {
+            StartFailsWithoutRecord("ContractStopCallBack", "SELECT TOP 1 * FROM Tb_CM_ContractStop WHERE CStopId=@Key");
+        }
+
+        [Fact]
+        public void CostPayCallback()
+        {
+            StartReads("CostPayCallback", "SELECT TOP 1 * FROM Tb_CM_PayApproval WHERE PayId=@Key");
+        }
+
+        [Fact]
+        public void CostPlanCallback()
+        {
+            StartReads("CostPlanCallback", "SELECT TOP 1 * FROM Tb_CM_Plan WHERE PlanId=@Key");
+        }
+
+        [Fact]
+        public void CsCostBorrowCellBack()
+        {
+            StartReads("CsCostBorrowCellBack", "SELECT TOP 1 * FROM Tb_CM_BorrowManager WHERE ID=@Key");
+        }
+
+        [Fact]
+        public void PlanAdjustmentCallBack()
+        {
+            string[] sql;
+            Assert.Equal("true", Stage("Class=PlanAdjustmentCallBack&Stage=Complete&Id=ADJ-1", out sql));
+            Assert.Contains(sql, l => l == "RPC Proc_Plan_AuditPlanAdjustment @AdjustmentID=N'ADJ-1'");
+            string budget = Assert.Single(sql, l => l.Contains("Proc_Budget_ChangeByPlanChangeDetail"));
+            Assert.Contains("@AdjustmentID=N'ADJ-1', @UserCode=N'admin'", budget);
+        }
+
+        [Fact]
+        public void PlanCallBack()
+        {
+            StartReads("PlanCallBack", "SELECT TOP 1 * FROM Tb_Plan_Change WHERE ChangeId=@Key");
+        }
+
+        [Fact]
+        public void PlanEvaluationCallBack()
+        {
+            StartReads("PlanEvaluationCallBack", "SELECT TOP 1 * FROM Tb_Plan_Evaluation WHERE EvaId=@Key");
+            CheckPassKeepsState("PlanEvaluationCallBack");
+        }
+
+        [Fact]
+        public void PlanPlaningCallBack()
+        {
+            StartReads("PlanPlaningCallBack", "SELECT TOP 1 * FROM Tb_Plan_PlanList WHERE PlanId=@Key");
+            CheckPassKeepsState("PlanPlaningCallBack");
+        }
+
+        [Fact]
+        public void PlanPlaningListAudit()
+        {
+            StartReads("PlanPlaningListAudit", "select * from Tb_Plan_PlanJhbzspApplication where ApplicationCode='R-1'");
+            CheckPassKeepsState("PlanPlaningListAudit");
+        }
+
+        [Fact]
+        public void PmChange()
+        {
+            string[] sql;
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Stage("Class=PmChange&Stage=Select&Pid=P-7&page=1&rows=10", out sql));
+            string page = Assert.Single(sql, l => l.Contains("Proc_System_TurnPage"));
+            Assert.Contains("@StrCondition=N'SELECT * FROM View_Tb_Pm_Change_Filter WHERE 1=1  AND Pid=''P-7'''", page);
+
+            // Saving needs operation 1001 among the user's roles; with no such right it writes nothing.
+            Assert.Equal("false", Stage("Class=PmChange&Stage=Save&BussId=C-1&Pid=P-7", out sql));
+            Assert.Contains("@FunCode=N'1001'", Assert.Single(sql, l => l.Contains("Tb_Sys_FunctionPope")));
+        }
+
+        [Fact]
+        public void ydsp()
+        {
+            string[] sql;
+            Assert.Equal("../EquipmentNew/FormView/ydsp.htm", Stage("Class=ydsp&Stage=View", out sql));
+            Assert.Equal("true", Stage("Class=ydsp&Stage=Save&Id=E-1", out sql));
+            Assert.Empty(sql);
+        }
+
+        [Fact]
+        public void TheEngineCallsOnlyFlowStages()
+        {
+            string[] sql;
+            Assert.StartsWith("unknown", Stage("Class=CustType&Stage=Operate&Id=1", out sql));
+            Assert.StartsWith("unknown", Stage("Class=ydsp&Stage=DelEqChange&Id=1", out sql));
+            Assert.StartsWith("unknown", Stage("Class=PlanCallBack&Stage=ToString", out sql));
+            Assert.Empty(sql);
+        }
+    }
+}
