@@ -287,5 +287,41 @@ namespace Libraries.Tests
             Assert.Contains("\"audience\":{\"tag\":[\"3\"]}", r.Body);
             Assert.Contains("\"InfoID\":\"5\"", r.Body);
         }
+
+        /// <summary>
+        /// CustomerSYLABEX's SendCardInfo posts the card's fields, 3DES-encrypted with FHHKEY/FHHIV, to the ID-card info
+        /// service; its stand-in decrypts them, refuses, and the job answers the refusal's decrypted Package (or, when a
+        /// test sets the reply, that one's).
+        /// </summary>
+        [Fact]
+        public void CardInfoReachesIdCardService()
+        {
+            string[] sql;
+            string query = "Class=CustomerSYLABEX&Command=SendCardInfo&CardNo=110101199001010011&Name=张三&Sex=男&Nation=汉"
+                + "&Address=Room 1&Police=PSB&BirthDay=19900101&EffectedDate=20200101&ExpiredDate=20400101&Photo=ab%2Fc%2Bd%3D";
+            long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            Assert.Equal("{\"Result\":\"-1\",\"RetMsg\":\"refused (ID-card info service stand-in)\"}", Site.Call(query, out sql));
+
+            Assert.Empty(sql);
+            Received r = IdCard.Last;
+            Assert.Equal("POST", r.Method);
+            Assert.Equal("/stubs/IdCard.ashx", r.Path);
+            Assert.Equal("TPI_SaveIdCardInfo", r.Query["op"]);
+            Assert.StartsWith("application/json", r.Headers["Content-Type"]);
+            Assert.Equal(new[] { "TEST-COMPANY", "TEST-CHANNEL" }, new[] { IdCard.Field(r, "CompanyID"), IdCard.Field(r, "ChannelID") });
+            Assert.Equal("{\"CardNo\":\"110101199001010011\",\"Name\":\"张三\",\"Sex\":\"男\",\"Nation\":\"汉\",\"Address\":\"Room 1\",\"Police\":\"PSB\","
+                + "\"Born\":\"19900101\",\"Effect\":\"20200101-20400101\",\"Photo\":\"ab_slash_c_plus_d_equal_\"}", IdCard.Package(r));
+            Assert.InRange(long.Parse(IdCard.Decrypt(IdCard.Field(r, "TimeStamp"))), now - 60, now + 60);
+
+            IdCard.Reply = "{\"Result\":\"0\",\"Package\":\"" + IdCard.Encrypt("{\"Result\":\"0\"}") + "\"}";
+            try
+            {
+                Assert.Equal("{\"Result\":\"0\"}", Site.Call(query));
+            }
+            finally
+            {
+                IdCard.Reply = null;
+            }
+        }
     }
 }

@@ -14,7 +14,8 @@ namespace BusinessRule
     /// 每个公开方法执行与其同名的存储过程，一两行调用这里的帮助方法。
     /// - 存储过程名："Proc_" + Area + 方法名（方法名已以 Area 开头时不再重复；已以 "Proc_" 开头时原样）。
     /// - 参数：方法的每个标量参数成为同名的 @参数（ref/out 参数为输入输出参数，执行后交回调用方）；
-    ///   行对象参数（DBComTables 的表类）的每个公开标量属性或字段成为同名的 @参数（同名只传一次）。
+    ///   行对象参数（DBComTables 的表类）的每个公开标量属性或字段成为同名的 @参数（同名只传一次）；
+///   查询（…Filter）只传有值的列（通常只有 SQLEx），其他过程不传 SQLEx。
     /// - 结果：第一张结果表。修改类方法（无返回或返回主键）把结果首行的各列写回行对象的同名属性
     ///   （例如新增时存储过程 SELECT 出的新主键）；没有结果行时行对象不变。
     /// </summary>
@@ -66,8 +67,14 @@ namespace BusinessRule
                 }
                 else if (args[i] != null)
                 {
+                    // 查询(…Filter)只传调用方给了值的列 (通常只有 SQLEx); 其他过程传各列, SQLEx 除外
+                    bool filter = method.Contains("Filter");
                     foreach (Column c in Columns(args[i].GetType()))
-                        Add(list, c.Name, c.Get(args[i]));
+                    {
+                        object v = c.Get(args[i]);
+                        if (filter ? v != null && !(v is ValueType && v.Equals(Activator.CreateInstance(v.GetType()))) : c.Name != "SQLEx")
+                            Add(list, c.Name, v);
+                    }
                 }
             }
             DataSet ds = new DbHelperSQLP(ConnStr).RunProcedure(ProcName(method), list.ToArray(), "ds");

@@ -1,19 +1,34 @@
 // DBComTables.Charges 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
 namespace DBComTables.Charges
 {
+    // 审核科目的三张表与 Tb_Eq_AuditingSet 等同构 (AuditID, OrderId, AuditType, RoleCode); 视图里的 RoleName 是岗位表联出的
     [Table("Tb_HSPR_AuditCorpCostItem")]
     public class TbHSPRAuditCorpCostItem
     {
+        public long AuditID { get; set; }
+        public int AuditType { get; set; }
+        public long CorpCostID { get; set; }
+        public int OrderId { get; set; }
+        public string RoleCode { get; set; }
     }
 
     [Table("Tb_HSPR_AuditCorpCostItemFees")]
     public class TbHSPRAuditCorpCostItemFees
     {
+        public long AuditID { get; set; }
+        public int AuditType { get; set; }
+        public int OrderId { get; set; }
+        public string RoleCode { get; set; }
     }
 
     [Table("Tb_HSPR_AuditCorpCostItemWaiv")]
     public class TbHSPRAuditCorpCostItemWaiv
     {
+        public long AuditID { get; set; }
+        public long CorpCostID { get; set; }
+        public int OrderId { get; set; }
+        public string RoleCode { get; set; }
+        public string WaiverCategory { get; set; }
     }
 
     [Table("Tb_HSPR_AuditingFees")]
@@ -63,69 +78,112 @@ namespace DBComTables.Charges
     [Table("Tb_HSPR_AuditingSet")]
     public class TbHSPRAuditingSet
     {
+        public long SetID { get; set; }
     }
 
     [Table("Tb_HSPR_AutoFeeSet")]
     public class TbHSPRAutoFeeSet
     {
         public int CommID { get; set; }
+        public long SetID { get; set; }
     }
 
     [Table("Tb_HSPR_BankAgentSet")]
     public class TbHSPRBankAgentSet
     {
         public int CommID { get; set; }
+        public long IID { get; set; }
         public string OrganCode { get; set; }
+        public string UnitCode { get; set; }
     }
 
     [Table("Tb_HSPR_BankECOAgentSet")]
     public class TbHSPRBankECOAgentSet
     {
+        public int CommID { get; set; }
+        public string ECOUserName { get; set; }
         public string ECOUserPass { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
     }
 
     [Table("Tb_HSPR_BankGSBAgentSet")]
     public class TbHSPRBankGSBAgentSet
     {
+        public int CommID { get; set; }
+        public string GSBAccount { get; set; }
+        public string GSBUserName { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
     }
 
     [Table("Tb_HSPR_BankJSBAgentSet")]
     public class TbHSPRBankJSBAgentSet
     {
+        public int CommID { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string JSBAccount { get; set; }
+        public string JSBUserName { get; set; }
+        public string MerchantID { get; set; }
     }
 
     [Table("Tb_HSPR_BankNCCAgentSet")]
     public class TbHSPRBankNCCAgentSet
     {
+        public int CommID { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
         public string MerchantKey { get; set; }
+        public string NCCAccount { get; set; }
+        public string NCCUserName { get; set; }
     }
 
     [Table("Tb_HSPR_BankTLAgentSet")]
     public class TbHSPRBankTLAgentSet
     {
+        public string CertiFileName { get; set; }
+        public string CertiFilePwd { get; set; }
+        public int CommID { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
+        public string PublicCertiFileName { get; set; }
+        public string TLUserName { get; set; }
+        public string TLUserPass { get; set; }
     }
 
     [Table("Tb_HSPR_BankYZFAgentSet")]
     public class TbHSPRBankYZFAgentSet
     {
+        public int CommID { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
+        public string YZFUserName { get; set; }
         public string YZFUserPass { get; set; }
     }
 
     [Table("Tb_HSPR_BankZGBAgentSet")]
     public class TbHSPRBankZGBAgentSet
     {
+        public int CommID { get; set; }
         public string HashEncrypt { get; set; }
+        public long IID { get; set; }
+        public string MerchantID { get; set; }
+        public string ZGBAccount { get; set; }
+        public string ZGBUserName { get; set; }
     }
 
     [Table("Tb_HSPR_ChargeType")]
     public class TbHSPRChargeType
     {
+        public long ChargeTypeID { get; set; }
+        public string ChargeTypeName { get; set; }
+        public string ChargeTypeSign { get; set; }
         public int CommID { get; set; }
     }
 
@@ -141,9 +199,20 @@ namespace DBComTables.Charges
     [Table("Tb_HSPR_CorpCostItem")]
     public class TbHSPRCorpCostItem
     {
+        public string BillCode { get; set; }
         public long CorpCostID { get; set; }
         public string CostCode { get; set; }
+        public string CostName { get; set; }
         public int DelinDay { get; set; }
+        public string dw { get; set; }
+        public string ggxh { get; set; }
+        public int IsTreeRoot { get; set; }
+        public string PrentCostCode { get; set; }
+        public int RoundingNum { get; set; }
+        public string sl { get; set; }
+        public string spmc { get; set; }
+        public string spsm { get; set; }
+        public string SysCostSign { get; set; }
     }
 
     [Table("Tb_HSPR_CorpCostStandard")]

@@ -4,5 +4,7 @@ namespace DBComTables.CommittedCharges
     [Table("Tb_HSPR_PropertyResideType")]
     public class TbHSPRPropertyResideType
     {
+        public string ResideName { get; set; }
+        public int ResideType { get; set; }
     }
 }

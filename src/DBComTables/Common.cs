@@ -4,8 +4,12 @@ namespace DBComTables.Common
     [Table("Tb_Common_Advertisement")]
     public class TbCommonAdvertisement
     {
+        public long AdvsID { get; set; }
+        public string AdvsName { get; set; }
         public string AdvsType { get; set; }
         public int CorpID { get; set; }
+        public int IsDelete { get; set; }
+        public int Sort { get; set; }
     }
 
     [Table("Tb_Common_CommonInfo")]
@@ -76,6 +80,7 @@ namespace DBComTables.Common
     public class TbCommonFileSharingType
     {
         public string TypeCode { get; set; }
+        public string TypeName { get; set; }
     }
 
     [Table("Tb_Common_Flow")]
@@ -98,6 +103,7 @@ namespace DBComTables.Common
     public class TbCommonFlowType
     {
         public string TypeCode { get; set; }
+        public string TypeName { get; set; }
     }
 
     [Table("Tb_Common_ManageSystem")]
@@ -120,6 +126,7 @@ namespace DBComTables.Common
     public class TbCommonManageSystemType
     {
         public string TypeCode { get; set; }
+        public string TypeName { get; set; }
     }
 
     [Table("Tb_Common_Organization")]
@@ -145,11 +152,22 @@ namespace DBComTables.Common
     public class TbCommonPaperType
     {
         public string TypeCode { get; set; }
+        public string TypeName { get; set; }
     }
 
     [Table("Tb_Common_TelList")]
     public class TbCommonTelList
     {
+        public string CommName { get; set; }
+        public int CommNameSort { get; set; }
+        public string CompanyName { get; set; }
+        public string Duty { get; set; }
+        public long IID { get; set; }
+        public string Mark { get; set; }
+        public string OprName { get; set; }
+        public string Phone { get; set; }
+        public int Sort { get; set; }
+        public string TelNum { get; set; }
     }
 
     [Table("Tb_Common_TrustTask")]

@@ -4,11 +4,15 @@ namespace DBComTables.Customer
     [Table("Tb_HSPR_FeesArrearsType")]
     public class TbHSPRFeesArrearsType
     {
+        public string ArrearsTypeCode { get; set; }
+        public string ArrearsTypeName { get; set; }
     }
 
     [Table("Tb_HSPR_FeesOffSet")]
     public class TbHSPRFeesOffSet
     {
+        public int CommID { get; set; }
+        public long IID { get; set; }
     }
 
     [Table("Tb_HSPR_LeaseDeductSettingCondition")]
@@ -26,5 +30,8 @@ namespace DBComTables.Customer
     [Table("Tb_HSPR_PropertyRightTaxSet")]
     public class TbHSPRPropertyRightTaxSet
     {
+        public int CommID { get; set; }
+        public int ResideType { get; set; }
+        public int SetID { get; set; }
     }
 }

@@ -1,4 +1,6 @@
 // DBComTables.HSPR 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+using System;
+
 namespace DBComTables.HSPR
 {
     public class Tb_HSPR_RenoCust_File
@@ -14,6 +16,8 @@ namespace DBComTables.HSPR
     {
         public int CorpID { get; set; }
         public string SQLEx { get; set; }
+        public string SurveyHeading { get; set; }
+        public long SurveyID { get; set; }
     }
 
     [Table("Tb_HSPR_AdvertisingRegional")]
@@ -25,13 +29,23 @@ namespace DBComTables.HSPR
     [Table("Tb_HSPR_CommActivities")]
     public class TbHSPRCommActivities
     {
+        public DateTime? ActivitiesEndDate { get; set; }
         public string ActivitiesID { get; set; }
+        public DateTime? ActivitiesStartDate { get; set; }
+        public string ActivitiesTheme { get; set; }
+        public string ActivitiesType { get; set; }
+        public long CommID { get; set; }
+        public int IsDelete { get; set; }
+        public int IsRun { get; set; }
     }
 
     [Table("Tb_HSPR_CommunityCircle")]
     public class TbHSPRCommunityCircle
     {
         public string CircleID { get; set; }
+        public int CircleIndex { get; set; }
+        public string CircleName { get; set; }
+        public long CommID { get; set; }
     }
 
     [Table("Tb_HSPR_CommunityInfo")]
@@ -66,6 +80,8 @@ namespace DBComTables.HSPR
     public class TbHSPRContractType
     {
         public int CommID { get; set; }
+        public string ContTypeCode { get; set; }
+        public string ContTypeName { get; set; }
         public int IsDelete { get; set; }
         public int IsProcess { get; set; }
     }
@@ -265,7 +281,9 @@ namespace DBComTables.HSPR
     public class TbHSPRIncidentPhrases
     {
         public int CommID { get; set; }
+        public long IncidentContentID { get; set; }
         public string PhrasesCom { get; set; }
+        public int PhType { get; set; }
     }
 
     [Table("Tb_HSPR_IncidentRegional")]
@@ -370,12 +388,27 @@ namespace DBComTables.HSPR
         public string SQLEx { get; set; }
     }
 
+    // ContSubDate、ActualSubDate 由 HSPR_Parking_Base_Update_ContSub_Actual_Date 单独写入, 不在此类
     [Table("Tb_HSPR_Parking")]
     public class TbHSPRParking
     {
         public long CarparkID { get; set; }
         public int CommID { get; set; }
+        public long CustID { get; set; }
+        public int IsDelete { get; set; }
+        public int IsLock { get; set; }
+        public int IsPropertyService { get; set; }
+        public int ParkCategory { get; set; }
         public long ParkID { get; set; }
+        public string ParkMemo { get; set; }
+        public string ParkName { get; set; }
+        public string ParkType { get; set; }
+        public string PropertyRight { get; set; }
+        public string PropertyUses { get; set; }
+        public int ReserveSale { get; set; }
+        public int ResideType { get; set; }
+        public long RoomID { get; set; }
+        public DateTime? TakeOverDate { get; set; }
     }
 
     [Table("Tb_HSPR_ParkingCancel")]
@@ -441,6 +474,11 @@ namespace DBComTables.HSPR
     [Table("Tb_HSPR_Survey")]
     public class TbHSPRSurvey
     {
+        public int CommID { get; set; }
+        public int IsShow { get; set; }
+        public DateTime? IssueDate { get; set; }
+        public string SurveyHeading { get; set; }
+        public long SurveyID { get; set; }
     }
 
     [Table("Tb_HSPR_WatchArrangements")]

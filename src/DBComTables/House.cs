@@ -119,6 +119,7 @@ namespace DBComTables.House
     public class TbHSPRHousingProj
     {
         public int CommID { get; set; }
+        public string HS_Projects { get; set; }
         public long ProjID { get; set; }
     }
 
@@ -157,7 +158,10 @@ namespace DBComTables.House
     [Table("Tb_HSPR_RoomState")]
     public class TbHSPRRoomState
     {
+        public int IsDelete { get; set; }
         public int RoomState { get; set; }
+        public int SortNum { get; set; }
+        public string StateName { get; set; }
     }
 
     [Table("Tb_HSPR_RoomStateComm")]

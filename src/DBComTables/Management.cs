@@ -24,13 +24,27 @@ namespace DBComTables.Management
     [Table("Tb_Management_Service")]
     public class TbManagementService
     {
+        public int CommID { get; set; }
+        public string CommIDs { get; set; }
+        public string CommNames { get; set; }
+        public int IsDelete { get; set; }
+        public string IsPublish { get; set; }
+        public string OrganCode { get; set; }
         public string ServiceCode { get; set; }
+        public string ServiceName { get; set; }
+        public string ServiceState { get; set; }
+        public string ServiceTel { get; set; }
+        public int Sort { get; set; }
         public string SQLEx { get; set; }
     }
 
     [Table("Tb_Management_Supplier")]
     public class TbManagementSupplier
     {
+        public string BussName { get; set; }
+        public int CommID { get; set; }
+        public string ContactPhone { get; set; }
+        public string OrganCode { get; set; }
         public string SQLEx { get; set; }
         public string SupplierCode { get; set; }
     }

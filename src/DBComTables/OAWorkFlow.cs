@@ -17,7 +17,11 @@ namespace DBComTables.OAWorkFlow
         public string DocumentUrl { get; set; }
         public string FlowSortName { get; set; }
         public long InfoId { get; set; }
+        public int IsDelete { get; set; }
+        public int Pid { get; set; }
+        public int Sort { get; set; }
         public string SQLEx { get; set; }
+        public int SystemSign { get; set; }
     }
 
     [Table("Tb_WorkFlow_Instance")]

@@ -4,6 +4,9 @@ namespace DBComTables.Sms
     [Table("Tb_Sms_Info")]
     public class TbSmsInfo
     {
+        public int CommID { get; set; }
+        public long IID { get; set; }
+        public string InfoTitle { get; set; }
         public string OrganCode { get; set; }
     }
 

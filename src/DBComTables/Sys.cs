@@ -52,7 +52,13 @@ namespace DBComTables.Sys
     [Table("Tb_Sys_KnowledgeType")]
     public class TbSysKnowledgeType
     {
+        public int CommID { get; set; }
+        public string KnowTypeCode { get; set; }
+        public string KnowTypeName { get; set; }
+        public string OrganCode { get; set; }
+        public string PrentKnowTypeCode { get; set; }
         public string SQLEx { get; set; }
+        public int TypeCode { get; set; }
     }
 
     [Table("Tb_Sys_Message")]
@@ -82,6 +88,8 @@ namespace DBComTables.Sys
     public class TbSysRole
     {
         public string DepCode { get; set; }
+        public string RoleCode { get; set; }
+        public string RoleName { get; set; }
         public string SQLEx { get; set; }
         public string SysRoleCode { get; set; }
     }

@@ -8,10 +8,11 @@ namespace Libraries.Tests
         public void AddInsertsTheCorp()
         {
             string[] sql;
-            string answer = Site.Call("Class=CorpBrowse&Command=add&CorpName=Acme", out sql);
+            string answer = Site.Call("Class=CorpBrowse&Command=add&LoginCode=acme&MobileSnum=2", out sql);
             Assert.Equal("true", answer);
-            // TbSystemCorp has no column properties yet, so no request field reaches the procedure.
-            Assert.Single(sql, l => l.StartsWith("RPC Proc_System_Corp_Base_Insert"));
+            string line = Assert.Single(sql, l => l.StartsWith("RPC Proc_System_Corp_Base_Insert"));
+            Assert.Contains("@LoginCode=N'acme'", line);
+            Assert.Contains("@MobileSnum=2", line);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Libraries.Tests
             Assert.Equal("2", Site.Call(new Direct(() => { w.dowork(); return w.State; }), "Service.ashx", "", out sql));
             string insert = Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_CostStanSetting_Base_Insert "));
             Assert.Contains("@CommID=3, @CustID=7, @HandID=0, @IID=0, @IsInherit=1", insert);
-            Assert.Contains("@RoomID=88, @SQLEx=NULL, @StanID=21", insert);
+            Assert.Contains("@RoomID=88, @StanID=21", insert);
             Assert.Equal("RPC Proc_HSPR_CustomerMeter_StanUpdate @CommID=3, @RoomID=0", sql.Last());
         }
     }
