@@ -35,7 +35,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Key_Area&Command=GetList&CommID=3&RoleName=A&page=2&rows=5", out sql));
-            Assert.Equal(TurnPage + "@PageSize=5, @PageIndex=2, @FldSort=N'ID', @Sort=0, @StrCondition=N'SELECT * FROM View_Key_Area WHERE 1=1  AND [CommID] = N''3'' AND [RoleName] LIKE N''%A%''  AND ISNULL(IsDelete,0)=0 ', @Id=N'ID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
+            Assert.Equal(TurnPage + "@PageSize=5, @PageIndex=2, @FldSort=N'ID', @Sort=0, @StrCondition=N'SELECT * FROM View_Key_Area WHERE 1=1  AND [CommID] = ''3'' AND [RoleName] LIKE ''%A%''  AND ISNULL(IsDelete,0)=0 ', @Id=N'ID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
 
             Site.Call("Class=Key_Area&Command=GetList", out sql);
             Assert.StartsWith(TurnPage + "@PageSize=10, @PageIndex=1, ", Assert.Single(sql));
@@ -96,7 +96,7 @@ namespace Libraries.Tests
             string[] sql;
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Key_Dictionary&Command=GetList&DType=T&Name=n&page=1&rows=10", out sql));
             string page = Assert.Single(sql);
-            Assert.Contains("@FldSort=N'Sort', @Sort=0, @StrCondition=N'SELECT * FROM Tb_Key_Dictionary WHERE 1=1  AND [DType] = N''T'' AND [Name] LIKE N''%n%''", page);
+            Assert.Contains("@FldSort=N'Sort', @Sort=0, @StrCondition=N'SELECT * FROM Tb_Key_Dictionary WHERE 1=1  AND [DType] = ''T'' AND [Name] LIKE ''%n%''", page);
         }
 
         [Fact]
@@ -104,7 +104,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Key_KeyInfo&Command=GetList&CommID=3&KeyCode=K&StartRegisterDate=2024-01-01&page=1&rows=10", out sql));
-            Assert.Contains("FROM View_Tb_Key_KeyInfo WHERE 1=1  AND [CommID] = N''3'' AND [KeyCode] LIKE N''%K%'' AND [RegisterDate] >= N''2024-01-01''", Assert.Single(sql));
+            Assert.Contains("FROM View_Tb_Key_KeyInfo WHERE 1=1  AND [CommID] = ''3'' AND [KeyCode] LIKE ''%K%'' AND [RegisterDate] >= ''2024-01-01 00:00:00''", Assert.Single(sql));
         }
 
         [Fact]
@@ -122,7 +122,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("[]", Site.Call("Class=Emergency_File&Command=GetListDataTable&KeyID=k1", out sql));
-            Assert.Equal("BATCH SELECT * FROM Tb_Emergency_File WHERE 1=1  AND [KeyID] = N'k1'  AND ISNULL(IsDelete,0)=0", Assert.Single(sql));
+            Assert.Equal("BATCH SELECT * FROM Tb_Emergency_File WHERE 1=1  AND [KeyID] = 'k1'  AND ISNULL(IsDelete,0)=0", Assert.Single(sql));
         }
 
         [Fact]
@@ -130,7 +130,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("{\"LevelCount\":\"0\",\"RowsCount\":\"0\",\"Data\":[]}", Site.Call("Class=Emergency_Organization&Command=GetTreeList&CommID=3", out sql));
-            Assert.Equal("BATCH SELECT  * FROM View_Tb_Emergency_Organization WHERE 1=1  AND [CommID] = N'3'  AND ISNULL(IsDelete,0)=0", Assert.Single(sql));
+            Assert.Equal("BATCH SELECT  * FROM View_Tb_Emergency_Organization WHERE 1=1  AND [CommID] = '3'  AND ISNULL(IsDelete,0)=0", Assert.Single(sql));
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Emergency_Practice&Command=GetList&CommID=3&DutyUserName=w&page=1&rows=10", out sql));
-            Assert.Contains("FROM View_Tb_Emergency_Practice WHERE 1=1  AND [CommID] = N''3'' AND [DutyUserName] LIKE N''%w%''", Assert.Single(sql));
+            Assert.Contains("FROM View_Tb_Emergency_Practice WHERE 1=1  AND [CommID] = ''3'' AND [DutyUserName] LIKE ''%w%''", Assert.Single(sql));
         }
 
         [Fact]
@@ -178,7 +178,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Empower_Utils&Command=GetListRoleData&DepCode=&RoleName=adm&page=1&rows=10", out sql));
-            Assert.Equal(TurnPage + "@PageSize=10, @PageIndex=1, @FldSort=N'RoleCode', @Sort=1, @StrCondition=N'SELECT * FROM View_Tb_Sys_Role WHERE 1=1  AND [RoleName] LIKE N''%adm%''', @Id=N'RoleCode', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
+            Assert.Equal(TurnPage + "@PageSize=10, @PageIndex=1, @FldSort=N'RoleCode', @Sort=1, @StrCondition=N'SELECT * FROM View_Tb_Sys_Role WHERE 1=1  AND [RoleName] LIKE ''%adm%''', @Id=N'RoleCode', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
         }
     }
 }

@@ -15,51 +15,11 @@ namespace Common
     public static class SqlHelper
     {
         /// <summary>
-        /// 查询条件 " AND ...": fields 每行 {页面字段, 比较方式}, 行中没有或为空的字段不加条件。
-        /// 比较方式: = / string= (等于), like / string (包含), stringin (逗号分隔的任一),
-        /// date&gt;= / date&lt;= (字段名去掉前后的 Start / End 为列名; 只有日期时到当天结束),
-        /// repeatstring= (字段名去掉最后的 _xxx 为列名, 等于)。
+        /// 查询条件 " AND ...": 即 BaseFun.ConvertSearchSql 的条件 (Libraries.SearchSql)
         /// </summary>
         public static string GetSearchSql(DataRow dr, string[,] fields)
         {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < fields.GetLength(0); i++)
-            {
-                string field = fields[i, 0], op = (fields[i, 1] ?? "").Trim().ToLower();
-                if (!dr.Table.Columns.Contains(field))
-                    continue;
-                string value = dr[field].ToString().Trim();
-                if (value == "")
-                    continue;
-                switch (op)
-                {
-                    case "like":
-                    case "string":
-                        sb.Append(" AND [").Append(field).Append("] LIKE N'%").Append(Libraries.AppGlobal.ToWildcard(value).Replace("'", "''")).Append("%'");
-                        break;
-                    case "stringin":
-                        sb.Append(" AND [").Append(field).Append("] IN (")
-                          .Append(string.Join(",", value.Split(',').Select(v => Literal(v.Trim())))).Append(")");
-                        break;
-                    case "date>=":
-                        sb.Append(" AND [").Append(Strip(field, "Start")).Append("] >= ").Append(Literal(value));
-                        break;
-                    case "date<=":
-                        DateTime day = DateTime.MinValue;
-                        bool dateOnly = value.IndexOf(':') < 0 && DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out day);
-                        sb.Append(" AND [").Append(Strip(field, "End")).Append(dateOnly ? "] < " : "] <= ")
-                          .Append(dateOnly ? Literal(day.AddDays(1).ToString("yyyy-MM-dd")) : Literal(value));
-                        break;
-                    case "repeatstring=":
-                        int cut = field.LastIndexOf('_');
-                        sb.Append(" AND [").Append(cut > 0 ? field.Substring(0, cut) : field).Append("] = ").Append(Literal(value));
-                        break;
-                    default:
-                        sb.Append(" AND [").Append(field).Append("] = ").Append(Literal(value));
-                        break;
-                }
-            }
-            return sb.ToString();
+            return Libraries.SearchSql.Build(dr, fields);
         }
 
         /// <summary>
@@ -88,15 +48,6 @@ namespace Common
         private static bool IsKey(string name)
         {
             return string.Equals(name, "ID", StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static string Strip(string field, string word)
-        {
-            if (field.Length > word.Length && field.StartsWith(word, StringComparison.Ordinal))
-                return field.Substring(word.Length);
-            if (field.Length > word.Length && field.EndsWith(word, StringComparison.Ordinal))
-                return field.Substring(0, field.Length - word.Length);
-            return field;
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using System.Data;
+using System.Reflection;
 using Xunit;
 
 namespace Libraries.Tests
@@ -15,6 +17,28 @@ namespace Libraries.Tests
             Assert.Contains("@StartDate=N'2020-01-01', @EndDate=N'2020-01-31'", build);
             string page = Assert.Single(sql, l => l.Contains("view_HSPR_FeesDailyCommiss_Filter"));
             Assert.Contains("SearchUserCode = ''admin''", page);
+        }
+
+        [Fact]
+        public void GetListPagesTheDailyReportOnTheChargeDatabase()
+        {
+            // the signed-in database is put out of reach (in the class's own BasePage field, which hides PubInfo.Bp):
+            // the page must come from the charge database all the same
+            string[] sql;
+            string answer = Site.Call(new Direct(() =>
+            {
+                FeesNotices f = new FeesNotices();
+                BasePage bp = (BasePage)typeof(FeesNotices).GetField("Bp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                bp.LoginSQLConnStr = "Data Source=127.0.0.1,1;Initial Catalog=HM_Main;User ID=sa;Password=stand-in;Connect Timeout=2";
+                DataTable t = new DataTable();
+                foreach (string c in new[] { "hiIsSQLData", "page", "rows" })
+                    t.Columns.Add(c);
+                t.Rows.Add("-1", "3", "15");
+                return f.Operate("DailyCommiss3", t);
+            }), "Service.ashx", "", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=15, @PageIndex=3, @FldSort=N'IID', @Sort=0, @StrCondition=N'SELECT * FROM view_HSPR_FeesDailyCommiss_Bill_Filter"
+                + " WHERE 1=1  and CommID = 3 and SearchUserCode = ''admin'' ', @Id=N'IID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
         }
     }
 }

@@ -11,9 +11,9 @@ namespace Libraries.Tests
             string answer = Site.Call("Class=Visit&Command=GetVisitPlanList&CommID=3&PlanName=Spring&PlanState=1,2&page=1&rows=10", out sql);
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
             string page = Assert.Single(sql, l => l.Contains("FROM View_Tb_Visit_PlanFilter WHERE"));
-            Assert.Contains("[CommID] = N''3''", page);
-            Assert.Contains("[PlanName] LIKE N''%Spring%''", page);
-            Assert.Contains("[PlanState] IN (N''1'',N''2'')", page);
+            Assert.Contains("[CommID] = ''3''", page);
+            Assert.Contains("[PlanName] LIKE ''%Spring%''", page);
+            Assert.Contains("[PlanState] IN (''1'',''2'')", page);
         }
     }
 }
