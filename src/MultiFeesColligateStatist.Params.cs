@@ -52,7 +52,7 @@ namespace Libraries
             string[] comms = commIDs == "" ? new[] { "0" } : commIDs.Split(',');
             foreach (string comm in comms)
             {
-                int iComm = AppGlobal.StrToInt(comm);
+                int iComm = AppGlobal.StrToInt(comm.Trim().Trim('\''));
                 if (iComm == 0 && commIDs != "")
                     continue;
                 foreach (string cost in (corpCostIDs ?? "").Split(','))
