@@ -32,18 +32,35 @@ namespace Libraries.Tests
         /// <summary>The same through another handler of web/ (e.g. page "OAEngine.ashx" and its handler).</summary>
         public static string Call(IHttpHandler handler, string page, string query, out string[] sql, string cookies = SignIn)
         {
+            StringWriter answer = new StringWriter();
+            Run(page, query, answer, handler.ProcessRequest, out sql, cookies);
+            return answer.ToString();
+        }
+
+        /// <summary>
+        /// Runs code that reaches SQL Server itself (shared code called directly, not through a handler) inside a
+        /// signed-in request, and answers the SQL lines that reached the stand-in meanwhile.
+        /// </summary>
+        public static string[] Sql(Action action, string cookies = SignIn)
+        {
+            string[] sql;
+            Run("Service.ashx", "", new StringWriter(), c => action(), out sql, cookies);
+            return sql;
+        }
+
+        static void Run(string page, string query, TextWriter answer, Action<HttpContext> run, out string[] sql, string cookies)
+        {
             if (server == null)
                 server = SqlServer.SqlServerStandIn.Start(int.Parse(ConfigurationManager.ConnectionStrings["LoginSQLConnStr"].ConnectionString.Split(',', ';')[1]), LogPath);
             long before = File.Exists(LogPath) ? new FileInfo(LogPath).Length : 0;
 
-            StringWriter answer = new StringWriter();
             HttpRequest request = new HttpRequest(page, "http://127.0.0.1/" + page, query);
             foreach (string c in cookies.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                 request.Cookies.Add(new HttpCookie(c.Split('=')[0], c.Split('=')[1]));
             HttpContext context = new HttpContext(request, new HttpResponse(answer));
             ConfigSystem.SetValue(null, AppConfig);
             HttpContext.Current = context;
-            try { handler.ProcessRequest(context); }
+            try { run(context); }
             finally
             {
                 HttpContext.Current = null;
@@ -54,7 +71,6 @@ namespace Libraries.Tests
                     sql = new StreamReader(f).ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                 }
             }
-            return answer.ToString();
         }
 
         public static string Call(string query, string cookies = SignIn)

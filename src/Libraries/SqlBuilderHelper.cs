@@ -7,7 +7,7 @@ using System.Reflection;
 namespace Libraries
 {
     /// <summary>
-    /// 由实体拼 INSERT / UPDATE 语句 (调用者以文字执行): 属性即列, 值为 null 的属性不写;
+    /// 由实体拼 INSERT / UPDATE 语句 (调用者以文字执行): 属性即列, 值为 null 的属性与未赋值的日期 (DateTime.MinValue) 不写;
     /// 值都写成 SQL 常量 (文字 N'..' 单引号成对, 日期 'yyyy-MM-dd HH:mm:ss.fff', 数按不变区域)
     /// </summary>
     public static class SqlBuilderHelper
@@ -60,7 +60,7 @@ namespace Libraries
 
         private static string Literal(object v)
         {
-            if (v == null || v == DBNull.Value)
+            if (v == null || v == DBNull.Value || v is DateTime && (DateTime)v == DateTime.MinValue) // 未赋值的日期不写
                 return null;
             if (v is Enum)
                 return Convert.ToInt64(v, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);

@@ -42,29 +42,5 @@ namespace DapperExtensions
         {
             return connection.Execute(SqlGenerator.Update(ClassMapper.Of(entity.GetType())), entity, transaction, commandTimeout) > 0;
         }
-
-        /// <summary>Deletes the entity's row by its key; true when a row went.</summary>
-        public static bool Delete<T>(this IDbConnection connection, T entity, IDbTransaction transaction = null, int? commandTimeout = null) where T : class
-        {
-            return connection.Execute(SqlGenerator.Delete(ClassMapper.Of(entity.GetType())), entity, transaction, commandTimeout) > 0;
-        }
-
-        /// <summary>The row whose key is id, or null.</summary>
-        public static T Get<T>(this IDbConnection connection, object id, IDbTransaction transaction = null, int? commandTimeout = null) where T : class
-        {
-            ClassMapper m = ClassMapper.Of(typeof(T));
-            if (m.Key == null)
-                throw new ArgumentException("No key property for table " + m.TableName);
-            var p = new DynamicParameters();
-            p.Add(m.Key.Name, id);
-            return connection.Query<T>(SqlGenerator.Select(m, new[] { m.Key }), p, transaction, true, commandTimeout).FirstOrDefault();
-        }
-
-        /// <summary>The rows whose columns equal the properties of predicate (an anonymous object; null: all rows).</summary>
-        public static IEnumerable<T> GetList<T>(this IDbConnection connection, object predicate = null, IDbTransaction transaction = null, int? commandTimeout = null) where T : class
-        {
-            var where = predicate == null ? new System.Reflection.PropertyInfo[0] : predicate.GetType().GetProperties();
-            return connection.Query<T>(SqlGenerator.Select(ClassMapper.Of(typeof(T)), where), predicate, transaction, true, commandTimeout);
-        }
     }
 }

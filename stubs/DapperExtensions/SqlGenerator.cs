@@ -26,19 +26,6 @@ namespace DapperExtensions.Sql
                 + string.Join(", ", m.Columns.Where(c => c != m.Key).Select(Equal)) + " WHERE " + Equal(KeyOf(m));
         }
 
-        public static string Delete(ClassMapper m)
-        {
-            return "DELETE FROM " + Quote(m.TableName) + " WHERE " + Equal(KeyOf(m));
-        }
-
-        /// <summary>SELECT of the columns, where each of the given properties equals its parameter</summary>
-        public static string Select(ClassMapper m, IEnumerable<PropertyInfo> where)
-        {
-            string w = string.Join(" AND ", where.Select(Equal));
-            return "SELECT " + string.Join(", ", m.Columns.Select(c => Quote(c.Name))) + " FROM " + Quote(m.TableName)
-                + (w == "" ? "" : " WHERE " + w);
-        }
-
         private static PropertyInfo KeyOf(ClassMapper m)
         {
             if (m.Key == null)
