@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using ELBELIA.DBUtility;
 
@@ -12,57 +11,24 @@ namespace Libraries
         private const string CpJob = "巡检任务生成";
 
         #region 巡更计划模板
-        /// <summary>审核方案: 没有检查点的方案不能审核</summary>
         public string ExaminePlanTemplateById(DataRow Row)
         {
-            M_Plan = B_Plan.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan == null)
-                return "方案不存在！";
-            if (M_Plan.PointNum == 0 || M_Plan.PointNum == null)
-                return "未添加点位，无法审核！";
-            M_Plan.IsAuditing = 1;
-            M_Plan.AuditingRemark = CpVal(Row, "AuditingRemark");
-            B_Plan.Update(M_Plan);
-            return "";
+            return PlanAudit(Row, B_Plan, ref M_Plan, 1);
         }
 
-        /// <summary>退回方案</summary>
         public string ExaminePlanTemplateByIdBack(DataRow Row)
         {
-            M_Plan = B_Plan.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan == null)
-                return "方案不存在！";
-            M_Plan.IsAuditing = 2;
-            M_Plan.AuditingRemark = CpVal(Row, "AuditingRemark");
-            B_Plan.Update(M_Plan);
-            return "";
+            return PlanAudit(Row, B_Plan, ref M_Plan, 2);
         }
 
-        /// <summary>删除方案 (Id 逗号列表): 标记删除</summary>
         public string DelPlanTemplateList(DataRow Row)
         {
-            foreach (string id in CpVal(Row, "Id").Split(','))
-            {
-                M_Plan = B_Plan.GetModel(id.Trim());
-                if (M_Plan == null)
-                    continue;
-                M_Plan.IsDelete = 1;
-                M_Plan.DelTime = DateTime.Now;
-                M_Plan.DelUserCode = bp.LoginUserCode;
-                B_Plan.Update(M_Plan);
-            }
-            return "";
+            return PlanDelete(Row, B_Plan, ref M_Plan);
         }
 
-        /// <summary>启用、禁用方案</summary>
         public string EnablePlanTemplateById(DataRow Row)
         {
-            M_Plan = B_Plan.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan == null)
-                return "方案不存在！";
-            M_Plan.IsEnable = 1 - M_Plan.IsEnable;
-            B_Plan.Update(M_Plan);
-            return "";
+            return PlanEnable(Row, B_Plan, ref M_Plan);
         }
 
         public string GetPlanTemplateList(DataRow Row)
@@ -70,35 +36,9 @@ namespace Libraries
             return PlanTemplateGrid(Row, "");
         }
 
-        /// <summary>保存方案 (CpOpType 为 add 时新增); 新增或要求重排 (NeedClear=1) 时重排方案检查点</summary>
         public string SavePlanTemplate(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_Plan);
-            if (CpVal(Row, "CpOpType") == "add")
-            {
-                M_Plan.PlanId = Guid.NewGuid().ToString();
-                M_Plan.IsAuditing = 0;
-                M_Plan.IsEnable = 1;
-                M_Plan.AddUserCode = bp.LoginUserCode;
-                M_Plan.AddTime = DateTime.Now;
-                B_Plan.Add(M_Plan);
-            }
-            else
-            {
-                ELBELIA.Model.Cp.Tb_CP_Plan old = B_Plan.GetModel(M_Plan.PlanId);
-                if (old == null)
-                    return "";
-                M_Plan.IsAuditing = 0;
-                M_Plan.MustCheckPointNum = old.MustCheckPointNum;
-                M_Plan.OtherPointPercentage = old.OtherPointPercentage;
-                M_Plan.PointNum = old.PointNum;
-                M_Plan.AddUserCode = old.AddUserCode;
-                M_Plan.AddTime = old.AddTime;
-                B_Plan.Update(M_Plan);
-            }
-            if (CpVal(Row, "CpOpType") == "add" || CpVal(Row, "NeedClear") == "1")
-                return PlanRefreshPoint(M_Plan.PlanId, "");
-            return "";
+            return PlanSave(Row, B_Plan, M_Plan, "");
         }
 
         public string RefreshPoint(DataRow Row)

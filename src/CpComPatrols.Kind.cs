@@ -83,6 +83,78 @@ namespace Libraries
             return CpGrid(Bp.LoginSQLConnStr, Row, where, "IsEnable desc,AddTime", 1, "View_Tb_CP_Plan" + kind + "_Filter", "PlanId");
         }
 
+        /// <summary>审核 (state 1, 须有检查点) 或退回 (state 2) 方案; plan 为该类的方案字段</summary>
+        private string PlanAudit<T>(DataRow Row, ELBELIA.BLL.BllTable<T> bll, ref T plan, int state) where T : ELBELIA.Model.Cp.CpPlanColumns, new()
+        {
+            plan = bll.GetModel(CpVal(Row, "PlanId"));
+            if (plan == null)
+                return "方案不存在！";
+            if (state == 1 && (plan.PointNum == 0 || plan.PointNum == null))
+                return "未添加点位，无法审核！";
+            plan.IsAuditing = state;
+            plan.AuditingRemark = CpVal(Row, "AuditingRemark");
+            bll.Update(plan);
+            return "";
+        }
+
+        /// <summary>删除方案 (Id 逗号列表): 标记删除</summary>
+        private string PlanDelete<T>(DataRow Row, ELBELIA.BLL.BllTable<T> bll, ref T plan) where T : ELBELIA.Model.Cp.CpPlanColumns, new()
+        {
+            foreach (string id in CpVal(Row, "Id").Split(','))
+            {
+                plan = bll.GetModel(id.Trim());
+                if (plan == null)
+                    continue;
+                plan.IsDelete = 1;
+                plan.DelTime = DateTime.Now;
+                plan.DelUserCode = bp.LoginUserCode;
+                bll.Update(plan);
+            }
+            return "";
+        }
+
+        /// <summary>启用、禁用方案</summary>
+        private string PlanEnable<T>(DataRow Row, ELBELIA.BLL.BllTable<T> bll, ref T plan) where T : ELBELIA.Model.Cp.CpPlanColumns, new()
+        {
+            plan = bll.GetModel(CpVal(Row, "PlanId"));
+            if (plan == null)
+                return "方案不存在！";
+            plan.IsEnable = 1 - plan.IsEnable;
+            bll.Update(plan);
+            return "";
+        }
+
+        /// <summary>保存方案 (CpOpType 为 add 时新增); 新增或要求重排 (NeedClear=1) 时重排方案检查点</summary>
+        private string PlanSave<T>(DataRow Row, ELBELIA.BLL.BllTable<T> bll, T plan, string kind) where T : ELBELIA.Model.Cp.CpPlanColumns, new()
+        {
+            AppGlobal.FillModel(Row, plan);
+            if (CpVal(Row, "CpOpType") == "add")
+            {
+                plan.PlanId = Guid.NewGuid().ToString();
+                plan.IsAuditing = 0;
+                plan.IsEnable = 1;
+                plan.AddUserCode = bp.LoginUserCode;
+                plan.AddTime = DateTime.Now;
+                bll.Add(plan);
+            }
+            else
+            {
+                T old = bll.GetModel(plan.PlanId);
+                if (old == null)
+                    return "";
+                plan.IsAuditing = 0;
+                plan.MustCheckPointNum = old.MustCheckPointNum;
+                plan.OtherPointPercentage = old.OtherPointPercentage;
+                plan.PointNum = old.PointNum;
+                plan.AddUserCode = old.AddUserCode;
+                plan.AddTime = old.AddTime;
+                bll.Update(plan);
+            }
+            if (CpVal(Row, "CpOpType") == "add" || CpVal(Row, "NeedClear") == "1")
+                return PlanRefreshPoint(plan.PlanId, kind);
+            return "";
+        }
+
         /// <summary>按方案的点位设置重排方案检查点 (Proc_Cp_SavePlanPoint{kind}), 答案为过程的表</summary>
         private string PlanRefreshPoint(string planId, string kind)
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 
 namespace Libraries
@@ -11,57 +10,24 @@ namespace Libraries
         private const string PatrolJob = "巡更任务生成";
 
         #region 巡更计划模板
-        /// <summary>审核方案: 没有检查点的方案不能审核</summary>
         public string ExaminePlanTemplateById_Patrol(DataRow Row)
         {
-            M_Plan_Patrol = B_Plan_Patrol.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan_Patrol == null)
-                return "方案不存在！";
-            if (M_Plan_Patrol.PointNum == 0 || M_Plan_Patrol.PointNum == null)
-                return "未添加点位，无法审核！";
-            M_Plan_Patrol.IsAuditing = 1;
-            M_Plan_Patrol.AuditingRemark = CpVal(Row, "AuditingRemark");
-            B_Plan_Patrol.Update(M_Plan_Patrol);
-            return "";
+            return PlanAudit(Row, B_Plan_Patrol, ref M_Plan_Patrol, 1);
         }
 
-        /// <summary>退回方案</summary>
         public string ExaminePlanTemplateByIdBack_Patrol(DataRow Row)
         {
-            M_Plan_Patrol = B_Plan_Patrol.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan_Patrol == null)
-                return "方案不存在！";
-            M_Plan_Patrol.IsAuditing = 2;
-            M_Plan_Patrol.AuditingRemark = CpVal(Row, "AuditingRemark");
-            B_Plan_Patrol.Update(M_Plan_Patrol);
-            return "";
+            return PlanAudit(Row, B_Plan_Patrol, ref M_Plan_Patrol, 2);
         }
 
-        /// <summary>删除方案 (Id 逗号列表): 标记删除</summary>
         public string DelPlanTemplateList_Patrol(DataRow Row)
         {
-            foreach (string id in CpVal(Row, "Id").Split(','))
-            {
-                M_Plan_Patrol = B_Plan_Patrol.GetModel(id.Trim());
-                if (M_Plan_Patrol == null)
-                    continue;
-                M_Plan_Patrol.IsDelete = 1;
-                M_Plan_Patrol.DelTime = DateTime.Now;
-                M_Plan_Patrol.DelUserCode = bp.LoginUserCode;
-                B_Plan_Patrol.Update(M_Plan_Patrol);
-            }
-            return "";
+            return PlanDelete(Row, B_Plan_Patrol, ref M_Plan_Patrol);
         }
 
-        /// <summary>启用、禁用方案</summary>
         public string EnablePlanTemplateById_Patrol(DataRow Row)
         {
-            M_Plan_Patrol = B_Plan_Patrol.GetModel(CpVal(Row, "PlanId"));
-            if (M_Plan_Patrol == null)
-                return "方案不存在！";
-            M_Plan_Patrol.IsEnable = 1 - M_Plan_Patrol.IsEnable;
-            B_Plan_Patrol.Update(M_Plan_Patrol);
-            return "";
+            return PlanEnable(Row, B_Plan_Patrol, ref M_Plan_Patrol);
         }
         #endregion
 

@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 
 namespace Libraries
@@ -14,35 +13,9 @@ namespace Libraries
             return PlanTemplateGrid(Row, "_Safe");
         }
 
-        /// <summary>保存方案 (CpOpType 为 add 时新增); 新增或要求重排 (NeedClear=1) 时重排方案检查点</summary>
         public string SavePlanTemplate_Safe(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_Plan_Safe);
-            if (CpVal(Row, "CpOpType") == "add")
-            {
-                M_Plan_Safe.PlanId = Guid.NewGuid().ToString();
-                M_Plan_Safe.IsAuditing = 0;
-                M_Plan_Safe.IsEnable = 1;
-                M_Plan_Safe.AddUserCode = bp.LoginUserCode;
-                M_Plan_Safe.AddTime = DateTime.Now;
-                B_Plan_Safe.Add(M_Plan_Safe);
-            }
-            else
-            {
-                ELBELIA.Model.Cp.Tb_CP_Plan_Safe old = B_Plan_Safe.GetModel(M_Plan_Safe.PlanId);
-                if (old == null)
-                    return "";
-                M_Plan_Safe.IsAuditing = 0;
-                M_Plan_Safe.MustCheckPointNum = old.MustCheckPointNum;
-                M_Plan_Safe.OtherPointPercentage = old.OtherPointPercentage;
-                M_Plan_Safe.PointNum = old.PointNum;
-                M_Plan_Safe.AddUserCode = old.AddUserCode;
-                M_Plan_Safe.AddTime = old.AddTime;
-                B_Plan_Safe.Update(M_Plan_Safe);
-            }
-            if (CpVal(Row, "CpOpType") == "add" || CpVal(Row, "NeedClear") == "1")
-                return PlanRefreshPoint(M_Plan_Safe.PlanId, "_Safe");
-            return "";
+            return PlanSave(Row, B_Plan_Safe, M_Plan_Safe, "_Safe");
         }
         #endregion
 

@@ -40,8 +40,7 @@ namespace Libraries
         /// </summary>
         public string DelAmortizationAudit(DataRow Row)
         {
-            int n = Exec("UPDATE Tb_CM_AmortizationAudit SET IsDelete=1 WHERE Id=@Id AND ISNULL(Statue,'') NOT IN ('审核中','已审核')", P("@Id", Str(Row, "Id")));
-            return n > 0 ? "true" : "false";
+            return DelUnaudited(Row, "Tb_CM_AmortizationAudit", "Id");
         }
 
         /// <summary>

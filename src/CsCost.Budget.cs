@@ -55,10 +55,7 @@ namespace Libraries
         /// </summary>
         public string CheckActualPayment(DataRow Row)
         {
-            decimal contract = Num("SELECT ISNULL(ContractMoney,0) FROM Tb_CM_Contract WHERE CId=@CId", P("@CId", Str(Row, "CId")));
-            decimal paid = Num("SELECT ISNULL(SUM(PayMoney),0) FROM Tb_CM_ContractCharge WHERE ISNULL(IsDelete,0)=0 AND CId=@CId AND ChId<>@ChId",
-                P("@CId", Str(Row, "CId")), P("@ChId", Str(Row, "ChId")));
-            return paid + AppGlobal.StrToDec(Str(Row, "PayMoney")) <= contract ? "true" : "false";
+            return WithinLimit(Row, "Tb_CM_Contract", "CId", "ContractMoney", "Tb_CM_ContractCharge", "ChId", "PayMoney");
         }
         #endregion
     }

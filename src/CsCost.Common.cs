@@ -188,6 +188,77 @@ namespace Libraries
         }
 
         /// <summary>
+        /// 视图 (表) view 中主键 key 为请求值 (列 key, 为空时取 Id) 的行
+        /// </summary>
+        private string Detail(DataRow Row, string view, string key)
+        {
+            return QueryJson("SELECT * FROM " + view + " WHERE " + key + "=@" + key, P("@" + key, Key(Row, key)));
+        }
+
+        /// <summary>
+        /// 合同 CId 的记录 (where 为另加的条件)
+        /// </summary>
+        private string ContractRows(DataRow Row, string where, string sortField, string view, string key)
+        {
+            return Grid(Row, where + " AND CId='" + AppGlobal.ChkStr(Str(Row, "CId")) + "'", sortField, 1, view, key);
+        }
+
+        /// <summary>
+        /// 保存已填好的实体: 新增 (OpType=insert) 时先由 onInsert 给主键等再插入, 否则按主键更新
+        /// </summary>
+        private void Store<T>(DataRow Row, T model, ELBELIA.BLL.BllTable<T> bll, Action<T> onInsert) where T : class, new()
+        {
+            if (IsInsert(Row))
+            {
+                onInsert(model);
+                bll.Add(model);
+            }
+            else
+            {
+                bll.Update(model);
+            }
+        }
+
+        /// <summary>
+        /// 请求行填入实体后保存 (同 Store), 答该实体
+        /// </summary>
+        private T Save<T>(DataRow Row, T model, ELBELIA.BLL.BllTable<T> bll, Action<T> onInsert) where T : class, new()
+        {
+            AppGlobal.FillModel(Row, model);
+            Store(Row, model, bll, onInsert);
+            return model;
+        }
+
+        /// <summary>
+        /// 删除 (IsDelete=1) 表 table 中主键 key 为请求值的一条: 审核中、已审核的不能删除
+        /// </summary>
+        private string DelUnaudited(DataRow Row, string table, string key)
+        {
+            int n = Exec("UPDATE " + table + " SET IsDelete=1 WHERE " + key + "=@" + key + " AND ISNULL(Statue,'') NOT IN ('审核中','已审核')", P("@" + key, Key(Row, key)));
+            return n > 0 ? "true" : "false";
+        }
+
+        /// <summary>
+        /// 金额检查: 上级 (表 parent, 主键 parentKey) 下其他明细 (表 detail, 不含主键 detailKey 为本条的) 的 money 之和
+        /// 加本次 money 不超过上级的 limit 时 true
+        /// </summary>
+        private string WithinLimit(DataRow Row, string parent, string parentKey, string limit, string detail, string detailKey, string money)
+        {
+            decimal max = Num("SELECT ISNULL(" + limit + ",0) FROM " + parent + " WHERE " + parentKey + "=@" + parentKey, P("@" + parentKey, Str(Row, parentKey)));
+            decimal used = Num("SELECT ISNULL(SUM(" + money + "),0) FROM " + detail + " WHERE ISNULL(IsDelete,0)=0 AND " + parentKey + "=@" + parentKey + " AND " + detailKey + "<>@" + detailKey,
+                P("@" + parentKey, Str(Row, parentKey)), P("@" + detailKey, Str(Row, detailKey)));
+            return used + AppGlobal.StrToDec(Str(Row, money)) <= max ? "true" : "false";
+        }
+
+        /// <summary>
+        /// 按 Sort 排的树 (上级列 ParentId, 根为 "0"); from 为表及条件
+        /// </summary>
+        private string CostTree(string from, string id, string name, string fields)
+        {
+            return new EasyUiTree().GetTreeJsonByTable_Cost(Query("SELECT * FROM " + from + " ORDER BY Sort"), id, name, "ParentId", "0", fields);
+        }
+
+        /// <summary>
         /// 统计报表: 存储过程, 参数取请求行的查询条件, EasyUI 表格
         /// </summary>
         private string Report(string proc, DataRow Row)

@@ -83,22 +83,12 @@ namespace Libraries
 
         public string SaveContractTenderInformation(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractTender);
-            if (IsInsert(Row))
-            {
-                M_ContractTender.CtId = Guid.NewGuid().ToString();
-                B_ContractTender.Add(M_ContractTender);
-            }
-            else
-            {
-                B_ContractTender.Update(M_ContractTender);
-            }
-            return M_ContractTender.CtId;
+            return Save(Row, M_ContractTender, B_ContractTender, m => m.CtId = Guid.NewGuid().ToString()).CtId;
         }
 
         public string GetContractTenderDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractTender_Filter WHERE CtId=@CtId", P("@CtId", Key(Row, "CtId")));
+            return Detail(Row, "view_CM_ContractTender_Filter", "CtId");
         }
         #endregion
 
@@ -111,22 +101,12 @@ namespace Libraries
 
         public string SaveContractChargeDetail(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractCharge);
-            if (IsInsert(Row))
-            {
-                M_ContractCharge.ChId = Guid.NewGuid().ToString();
-                B_ContractCharge.Add(M_ContractCharge);
-            }
-            else
-            {
-                B_ContractCharge.Update(M_ContractCharge);
-            }
-            return M_ContractCharge.ChId;
+            return Save(Row, M_ContractCharge, B_ContractCharge, m => m.ChId = Guid.NewGuid().ToString()).ChId;
         }
 
         public string GetContractChargeDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractCharge_Filter WHERE ChId=@ChId", P("@ChId", Key(Row, "ChId")));
+            return Detail(Row, "view_CM_ContractCharge_Filter", "ChId");
         }
         #endregion
 
@@ -139,22 +119,12 @@ namespace Libraries
 
         public string SaveContractEquipmentDetail(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractEquipment);
-            if (IsInsert(Row))
-            {
-                M_ContractEquipment.CeId = Guid.NewGuid().ToString();
-                B_ContractEquipment.Add(M_ContractEquipment);
-            }
-            else
-            {
-                B_ContractEquipment.Update(M_ContractEquipment);
-            }
-            return M_ContractEquipment.CeId;
+            return Save(Row, M_ContractEquipment, B_ContractEquipment, m => m.CeId = Guid.NewGuid().ToString()).CeId;
         }
 
         public string GetContractEquipmentDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractEquipment_Filter WHERE CeId=@CeId", P("@CeId", Key(Row, "CeId")));
+            return Detail(Row, "view_CM_ContractEquipment_Filter", "CeId");
         }
         #endregion
 
@@ -167,22 +137,12 @@ namespace Libraries
 
         public string SaveContractJoinContractDetail(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractJoinContract);
-            if (IsInsert(Row))
-            {
-                M_ContractJoinContract.JcId = Guid.NewGuid().ToString();
-                B_ContractJoinContract.Add(M_ContractJoinContract);
-            }
-            else
-            {
-                B_ContractJoinContract.Update(M_ContractJoinContract);
-            }
-            return M_ContractJoinContract.JcId;
+            return Save(Row, M_ContractJoinContract, B_ContractJoinContract, m => m.JcId = Guid.NewGuid().ToString()).JcId;
         }
 
         public string GetContractJoinContractDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractJoinContract_Filter WHERE JcId=@JcId", P("@JcId", Key(Row, "JcId")));
+            return Detail(Row, "view_CM_ContractJoinContract_Filter", "JcId");
         }
         #endregion
 
@@ -195,22 +155,12 @@ namespace Libraries
 
         public string SaveContractFilesDetail(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractFiles);
-            if (IsInsert(Row))
-            {
-                M_ContractFiles.CFilesId = Guid.NewGuid().ToString();
-                B_ContractFiles.Add(M_ContractFiles);
-            }
-            else
-            {
-                B_ContractFiles.Update(M_ContractFiles);
-            }
-            return M_ContractFiles.CFilesId;
+            return Save(Row, M_ContractFiles, B_ContractFiles, m => m.CFilesId = Guid.NewGuid().ToString()).CFilesId;
         }
 
         public string GetContractFilesDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractFiles_Filter WHERE CFilesId=@CFilesId", P("@CFilesId", Key(Row, "CFilesId")));
+            return Detail(Row, "view_CM_ContractFiles_Filter", "CFilesId");
         }
         #endregion
 

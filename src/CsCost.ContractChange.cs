@@ -17,28 +17,17 @@ namespace Libraries
 
         public string GetContractChangeList1(DataRow Row)
         {
-            return Grid(Row, " AND ISNULL(IsDelete,0)=0 AND CId='" + AppGlobal.ChkStr(Str(Row, "CId")) + "'", "ChangeTime", 1, "view_CM_ContractChange_Filter", "ChangeId");
+            return ContractRows(Row, " AND ISNULL(IsDelete,0)=0", "ChangeTime", "view_CM_ContractChange_Filter", "ChangeId");
         }
 
         public string SaveContractChangeDetail(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractChange);
-            if (IsInsert(Row))
-            {
-                M_ContractChange.ChangeId = Guid.NewGuid().ToString();
-                M_ContractChange.Statue = "未审核";
-                B_ContractChange.Add(M_ContractChange);
-            }
-            else
-            {
-                B_ContractChange.Update(M_ContractChange);
-            }
-            return M_ContractChange.ChangeId;
+            return Save(Row, M_ContractChange, B_ContractChange, m => { m.ChangeId = Guid.NewGuid().ToString(); m.Statue = "未审核"; }).ChangeId;
         }
 
         public string GetContractChangeDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractChange_Filter WHERE ChangeId=@ChangeId", P("@ChangeId", Key(Row, "ChangeId")));
+            return Detail(Row, "view_CM_ContractChange_Filter", "ChangeId");
         }
         #endregion
 
@@ -51,7 +40,7 @@ namespace Libraries
 
         public string GetContractStopList1(DataRow Row)
         {
-            return Grid(Row, " AND ISNULL(IsDelete,0)=0 AND CId='" + AppGlobal.ChkStr(Str(Row, "CId")) + "'", "StopTime", 1, "view_CM_ContractStop_Filter", "CStopId");
+            return ContractRows(Row, " AND ISNULL(IsDelete,0)=0", "StopTime", "view_CM_ContractStop_Filter", "CStopId");
         }
         #endregion
 
@@ -64,27 +53,17 @@ namespace Libraries
 
         public string GetContractPerformList1(DataRow Row)
         {
-            return Grid(Row, " AND ISNULL(IsDelete,0)=0 AND CId='" + AppGlobal.ChkStr(Str(Row, "CId")) + "'", "PerformTime", 1, "view_CM_ContractPerform_Filter", "CpId");
+            return ContractRows(Row, " AND ISNULL(IsDelete,0)=0", "PerformTime", "view_CM_ContractPerform_Filter", "CpId");
         }
 
         public string GetContractPerformDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractPerform_Filter WHERE CpId=@CpId", P("@CpId", Key(Row, "CpId")));
+            return Detail(Row, "view_CM_ContractPerform_Filter", "CpId");
         }
 
         public string SaveContractPerform(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractPerform);
-            if (IsInsert(Row))
-            {
-                M_ContractPerform.CpId = Guid.NewGuid().ToString();
-                B_ContractPerform.Add(M_ContractPerform);
-            }
-            else
-            {
-                B_ContractPerform.Update(M_ContractPerform);
-            }
-            return M_ContractPerform.CpId;
+            return Save(Row, M_ContractPerform, B_ContractPerform, m => m.CpId = Guid.NewGuid().ToString()).CpId;
         }
         #endregion
 
@@ -97,27 +76,17 @@ namespace Libraries
 
         public string GetContractExecutionList1(DataRow Row)
         {
-            return Grid(Row, " AND CId='" + AppGlobal.ChkStr(Str(Row, "CId")) + "'", "ExecuteTime", 1, "view_CM_ContractExecute_Filter", "CeId");
+            return ContractRows(Row, "", "ExecuteTime", "view_CM_ContractExecute_Filter", "CeId");
         }
 
         public string GetContractExecutionDetail(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_ContractExecute_Filter WHERE CeId=@CeId", P("@CeId", Key(Row, "CeId")));
+            return Detail(Row, "view_CM_ContractExecute_Filter", "CeId");
         }
 
         public string SaveContractExecution(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractExecute);
-            if (IsInsert(Row))
-            {
-                M_ContractExecute.CeId = Guid.NewGuid().ToString();
-                B_ContractExecute.Add(M_ContractExecute);
-            }
-            else
-            {
-                B_ContractExecute.Update(M_ContractExecute);
-            }
-            return M_ContractExecute.CeId;
+            return Save(Row, M_ContractExecute, B_ContractExecute, m => m.CeId = Guid.NewGuid().ToString()).CeId;
         }
         #endregion
     }

@@ -28,15 +28,7 @@ namespace Libraries
                 same += " AND Id<>'" + AppGlobal.ChkStr(M_Dictionary.Id) + "'";
             if (B_Dictionary.GetList(same).Tables[0].Rows.Count > 0)
                 return "同类型的字典名称不能重复！";
-            if (IsInsert(Row))
-            {
-                M_Dictionary.Id = Guid.NewGuid().ToString();
-                B_Dictionary.Add(M_Dictionary);
-            }
-            else
-            {
-                B_Dictionary.Update(M_Dictionary);
-            }
+            Store(Row, M_Dictionary, B_Dictionary, m => m.Id = Guid.NewGuid().ToString());
             return "";
         }
         #endregion
@@ -44,13 +36,12 @@ namespace Libraries
         #region 成本科目
         public string GetSubjectEasyUiTree(DataRow Row)
         {
-            DataTable dt = Query("SELECT * FROM Tb_CM_CostSubject WHERE ISNULL(IsDelete,0)=0 ORDER BY Sort");
-            return new EasyUiTree().GetTreeJsonByTable_Cost(dt, "CsId", "CsName", "ParentId", "0", "CsId,CsCode,CsName,ParentId,LevelCode");
+            return CostTree("Tb_CM_CostSubject WHERE ISNULL(IsDelete,0)=0", "CsId", "CsName", "CsId,CsCode,CsName,ParentId,LevelCode");
         }
 
         public string GetCostSubjectId(DataRow Row)
         {
-            return QueryJson("SELECT * FROM Tb_CM_CostSubject WHERE CsId=@CsId", P("@CsId", Key(Row, "CsId")));
+            return Detail(Row, "Tb_CM_CostSubject", "CsId");
         }
 
         /// <summary>
@@ -67,16 +58,7 @@ namespace Libraries
 
         public string SaveCostSubject(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_CostSubject);
-            if (IsInsert(Row))
-            {
-                M_CostSubject.CsId = Guid.NewGuid().ToString();
-                B_CostSubject.Add(M_CostSubject);
-            }
-            else
-            {
-                B_CostSubject.Update(M_CostSubject);
-            }
+            Save(Row, M_CostSubject, B_CostSubject, m => m.CsId = Guid.NewGuid().ToString());
             return "true";
         }
 
@@ -106,8 +88,7 @@ namespace Libraries
         #region 合同类别
         public string GetContractTypeEasyUiTree()
         {
-            DataTable dt = Query("SELECT * FROM Tb_CM_ContractType WHERE ISNULL(IsDelete,0)=0 ORDER BY Sort");
-            return new EasyUiTree().GetTreeJsonByTable_Cost(dt, "ContractTypeId", "ContractTypeName", "ParentId", "0", "ContractTypeId,ContractTypeName,ParentId");
+            return CostTree("Tb_CM_ContractType WHERE ISNULL(IsDelete,0)=0", "ContractTypeId", "ContractTypeName", "ContractTypeId,ContractTypeName,ParentId");
         }
 
         public string GetCostContractTypeId(DataRow Row)
@@ -117,16 +98,7 @@ namespace Libraries
 
         public string SaveCostContractType(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractType);
-            if (IsInsert(Row))
-            {
-                M_ContractType.ContractTypeId = Guid.NewGuid().ToString();
-                B_ContractType.Add(M_ContractType);
-            }
-            else
-            {
-                B_ContractType.Update(M_ContractType);
-            }
+            Save(Row, M_ContractType, B_ContractType, m => m.ContractTypeId = Guid.NewGuid().ToString());
             return "true";
         }
 
@@ -156,17 +128,7 @@ namespace Libraries
 
         public string SaveContractContent(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_ContractContent);
-            if (IsInsert(Row))
-            {
-                M_ContractContent.CcId = Guid.NewGuid().ToString();
-                B_ContractContent.Add(M_ContractContent);
-            }
-            else
-            {
-                B_ContractContent.Update(M_ContractContent);
-            }
-            return M_ContractContent.CcId;
+            return Save(Row, M_ContractContent, B_ContractContent, m => m.CcId = Guid.NewGuid().ToString()).CcId;
         }
         #endregion
     }

@@ -32,7 +32,7 @@ namespace Libraries
         /// </summary>
         public string GetPaymentDetailsID(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_Handle_Filter WHERE HandleBusinessId=@Id AND Statue=3 ORDER BY HandlingTime", P("@Id", Str(Row, "Id")));
+            return HandleRecords(Row, 3);
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Libraries
         /// </summary>
         public string CostLoanBacklogID(DataRow Row)
         {
-            return QueryJson("SELECT * FROM view_CM_Handle_Filter WHERE HandleBusinessId=@Id AND Statue=1 ORDER BY HandlingTime", P("@Id", Str(Row, "Id")));
+            return HandleRecords(Row, 1);
         }
 
         /// <summary>
@@ -59,6 +59,14 @@ namespace Libraries
         {
             string where = Like(Row, "LoanNo", "LoanManName", "DepName", "CostName") + Eq(Row, "RepaymentState") + Range(Row, "RepaymentTime") + DepPower();
             return Grid(Row, where, "RepaymentTime", 1, "view_CM_RepaymentBacklog_Filter", "Id");
+        }
+
+        /// <summary>
+        /// 一笔业务 (Id) 某类 (Statue) 的办理记录
+        /// </summary>
+        private string HandleRecords(DataRow Row, int statue)
+        {
+            return QueryJson("SELECT * FROM view_CM_Handle_Filter WHERE HandleBusinessId=@Id AND Statue=" + statue + " ORDER BY HandlingTime", P("@Id", Str(Row, "Id")));
         }
         #endregion
     }

@@ -30,8 +30,7 @@ namespace Libraries
         /// </summary>
         public string DelPaymenApproval(DataRow Row)
         {
-            int n = Exec("UPDATE Tb_CM_PayApproval SET IsDelete=1 WHERE PayId=@PayId AND ISNULL(Statue,'') NOT IN ('审核中','已审核')", P("@PayId", Key(Row, "PayId")));
-            return n > 0 ? "true" : "false";
+            return DelUnaudited(Row, "Tb_CM_PayApproval", "PayId");
         }
 
         /// <summary>

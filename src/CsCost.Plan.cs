@@ -65,10 +65,7 @@ namespace Libraries
         /// </summary>
         public string InspectDeclareMoney(DataRow Row)
         {
-            decimal plan = Num("SELECT ISNULL(PlanMoney,0) FROM Tb_CM_Plan WHERE PlanId=@PlanId", P("@PlanId", Str(Row, "PlanId")));
-            decimal declared = Num("SELECT ISNULL(SUM(DeclareMoney),0) FROM Tb_CM_PlanCharge WHERE ISNULL(IsDelete,0)=0 AND PlanId=@PlanId AND PcId<>@PcId",
-                P("@PlanId", Str(Row, "PlanId")), P("@PcId", Str(Row, "PcId")));
-            return declared + AppGlobal.StrToDec(Str(Row, "DeclareMoney")) <= plan ? "true" : "false";
+            return WithinLimit(Row, "Tb_CM_Plan", "PlanId", "PlanMoney", "Tb_CM_PlanCharge", "PcId", "DeclareMoney");
         }
 
         /// <summary>

@@ -29,16 +29,7 @@ namespace Libraries
         #region 成本流程设置
         public string SaveCostWorkFlow(DataRow Row)
         {
-            AppGlobal.FillModel(Row, M_CostWorkFlow);
-            if (IsInsert(Row))
-            {
-                M_CostWorkFlow.Id = Guid.NewGuid().ToString();
-                B_CostWorkFlow.Add(M_CostWorkFlow);
-            }
-            else
-            {
-                B_CostWorkFlow.Update(M_CostWorkFlow);
-            }
+            Save(Row, M_CostWorkFlow, B_CostWorkFlow, m => m.Id = Guid.NewGuid().ToString());
             return "true";
         }
 
@@ -66,13 +57,12 @@ namespace Libraries
         #region 公司分类
         public string GetCompanyTree()
         {
-            DataTable dt = Query("SELECT * FROM Tb_CM_CostUnit ORDER BY Sort");
-            return new EasyUiTree().GetTreeJsonByTable_Cost(dt, "CostId", "CostName", "ParentId", "0", "CostId,CostCode,CostName,ParentId");
+            return CostTree("Tb_CM_CostUnit", "CostId", "CostName", "CostId,CostCode,CostName,ParentId");
         }
 
         public string GetCompany(DataRow Row)
         {
-            return QueryJson("SELECT * FROM Tb_CM_CostUnit WHERE CostId=@CostId", P("@CostId", Key(Row, "CostId")));
+            return Detail(Row, "Tb_CM_CostUnit", "CostId");
         }
 
         /// <summary>
@@ -104,13 +94,7 @@ namespace Libraries
         /// </summary>
         public string SaveCompanyToDep(DataRow Row)
         {
-            foreach (string dep in Str(Row, "DepCode").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                Exec("IF NOT EXISTS (SELECT 1 FROM Tb_CM_CostUnitToDep WHERE ISNULL(IsDelete,0)=0 AND CostId=@CostId AND DepCode=@DepCode)"
-                    + " INSERT INTO Tb_CM_CostUnitToDep (UdId,CostId,DepCode,IsDelete) VALUES (@UdId,@CostId,@DepCode,0)",
-                    P("@UdId", Guid.NewGuid().ToString()), P("@CostId", Str(Row, "CostId")), P("@DepCode", dep));
-            }
-            return "true";
+            return LinkCostUnit(Row, "Tb_CM_CostUnitToDep", "UdId", "DepCode", dep => dep);
         }
 
         public string GetCompanyToComm(DataRow Row)
@@ -124,11 +108,19 @@ namespace Libraries
         /// </summary>
         public string SaveCompanyToComm(DataRow Row)
         {
-            foreach (string comm in Str(Row, "CommID").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            return LinkCostUnit(Row, "Tb_CM_CostUnitToComm", "UcId", "CommID", comm => AppGlobal.StrToInt(comm));
+        }
+
+        /// <summary>
+        /// 公司 CostId 加上请求列 col 中 (逗号分隔) 的各值 (value 转为列值), 已有的不重复加; table 的主键为 key
+        /// </summary>
+        private string LinkCostUnit(DataRow Row, string table, string key, string col, Func<string, object> value)
+        {
+            foreach (string v in Str(Row, col).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                Exec("IF NOT EXISTS (SELECT 1 FROM Tb_CM_CostUnitToComm WHERE ISNULL(IsDelete,0)=0 AND CostId=@CostId AND CommID=@CommID)"
-                    + " INSERT INTO Tb_CM_CostUnitToComm (UcId,CostId,CommID,IsDelete) VALUES (@UcId,@CostId,@CommID,0)",
-                    P("@UcId", Guid.NewGuid().ToString()), P("@CostId", Str(Row, "CostId")), P("@CommID", AppGlobal.StrToInt(comm)));
+                Exec("IF NOT EXISTS (SELECT 1 FROM " + table + " WHERE ISNULL(IsDelete,0)=0 AND CostId=@CostId AND " + col + "=@" + col + ")"
+                    + " INSERT INTO " + table + " (" + key + ",CostId," + col + ",IsDelete) VALUES (@" + key + ",@CostId,@" + col + ",0)",
+                    P("@" + key, Guid.NewGuid().ToString()), P("@CostId", Str(Row, "CostId")), P("@" + col, value(v)));
             }
             return "true";
         }

@@ -16,11 +16,7 @@ namespace Libraries
             string IncidentID = Cell(dr, "IncidentID");
             if (OneIncident || IncidentID != "")
                 Where += " and IncidentID = " + SqlNumber(IncidentID);
-            if (Cell(dr, DateField + "1") != "")
-                Where += " and " + DateField + " >= '" + SqlText(Cell(dr, DateField + "1")) + "'";
-            if (Cell(dr, DateField + "2") != "")
-                Where += " and " + DateField + " < '" + SqlText(Cell(dr, DateField + "2")) + "'";
-            return Grid(dr, Where, DateField, Table, Key);
+            return Grid(dr, Where + DateRange(dr, DateField), DateField, Table, Key);
         }
 
         /// <summary>报事的关闭退单记录</summary>

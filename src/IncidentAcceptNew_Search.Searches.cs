@@ -21,7 +21,7 @@ namespace Libraries
         // 包含条件: 请求列名[:视图列名]
         private static readonly string[] LikeFields = { "RoomSign", "CustName", "CustNames:CustName", "UserName", "RoleNames:UserName" };
 
-        // 日期范围: 请求列 X1 (含) 至 X2 (不含)
+        // 日期范围 (DateRange) 的列
         private static readonly string[] DateFields = { "IncidentDate", "ReserveDate", "ReceivingDate", "DispDate", "ArriveData", "MainEndDate", "CloseTime", "ReplyDate" };
 
         // 下拉框的提示文字, 等于不选
@@ -72,13 +72,19 @@ namespace Libraries
             else if (DrFees == "0")
                 w.Append(" and isnull(DueAmount,0) = 0");
             foreach (string d in DateFields)
-            {
-                if (Cell(dr, d + "1") != "")
-                    w.Append(" and " + d + " >= '" + SqlText(Cell(dr, d + "1")) + "'");
-                if (Cell(dr, d + "2") != "")
-                    w.Append(" and " + d + " < '" + SqlText(Cell(dr, d + "2")) + "'");
-            }
+                w.Append(DateRange(dr, d));
             return w.ToString();
+        }
+
+        // 日期范围条件: 请求列 Name1 (含) 至 Name2 (不含)
+        private static string DateRange(DataRow dr, string Name)
+        {
+            string w = "";
+            if (Cell(dr, Name + "1") != "")
+                w += " and " + Name + " >= '" + SqlText(Cell(dr, Name + "1")) + "'";
+            if (Cell(dr, Name + "2") != "")
+                w += " and " + Name + " < '" + SqlText(Cell(dr, Name + "2")) + "'";
+            return w;
         }
 
         // 一页 (新的在前), EasyUI 表格 JSON; page、rows 缺省为 1、20

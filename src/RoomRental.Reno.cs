@@ -16,11 +16,8 @@ namespace Libraries
         private string HousingInspList(DataTable Data)
         {
             DataRow row = Data.Rows[0];
-            string strWhere = " and CommID = " + AppGlobal.StrToInt(Bp.LoginCommID) + " ";
-            strWhere += IdFilter("RoomID", RowText(row, "RoomID")) + IdFilter("CustID", RowText(row, "CustID"));
-            strWhere += EqualFilter("RectificationState", RowText(row, "RectificationState")) + LikeFilter("RoomSign", RowText(row, "RoomSign"));
-            strWhere += DateFilter("InspDate", ">=", RowText(row, "InspDateStart"), " 0:00:00") + DateFilter("InspDate", "<=", RowText(row, "InspDateEnd"), " 23:59:59");
-            return ViewGrid(row, "view_HSPR_HousingInsp_Filter", strWhere, "InspID", 1, "InspID");
+            return RoomCustDayGrid(row, EqualFilter("RectificationState", RowText(row, "RectificationState")) + LikeFilter("RoomSign", RowText(row, "RoomSign")),
+                "InspDate", "view_HSPR_HousingInsp_Filter", "InspID");
         }
 
         /// <summary>
@@ -54,11 +51,8 @@ namespace Libraries
         private string DismantlingList(DataTable Data)
         {
             DataRow row = Data.Rows[0];
-            string strWhere = " and CommID = " + AppGlobal.StrToInt(Bp.LoginCommID) + " ";
-            strWhere += IdFilter("RoomID", RowText(row, "RoomID")) + IdFilter("CustID", RowText(row, "CustID"));
-            strWhere += LikeFilter("RoomSign", RowText(row, "RoomSign")) + LikeFilter("CustName", RowText(row, "CustName"));
-            strWhere += DateFilter("DismantlingDate", ">=", RowText(row, "DismantlingDateStart"), " 0:00:00") + DateFilter("DismantlingDate", "<=", RowText(row, "DismantlingDateEnd"), " 23:59:59");
-            return ViewGrid(row, "view_HSPR_Dismantling_Filter", strWhere, "DismantlingID", 1, "DismantlingID");
+            return RoomCustDayGrid(row, LikeFilter("RoomSign", RowText(row, "RoomSign")) + LikeFilter("CustName", RowText(row, "CustName")),
+                "DismantlingDate", "view_HSPR_Dismantling_Filter", "DismantlingID");
         }
 
         /// <summary>
@@ -80,6 +74,18 @@ namespace Libraries
             DataRow row = Data.Rows[0];
             string strWhere = " and DismantlingID = " + AppGlobal.StrToLong(RowText(row, "DismantlingID")) + " ";
             return ViewGrid(row, "view_HSPR_DismantlingDetail_Filter", strWhere, "IID", 0, "IID");
+        }
+
+        /// <summary>
+        /// 本小区的一页，新的在前：按房屋、客户（RoomID、CustID）、另加的条件 filters、
+        /// 日期列 dateColumn 的起止日（请求列 dateColumn + Start、End，含当天）筛选
+        /// </summary>
+        private string RoomCustDayGrid(DataRow row, string filters, string dateColumn, string view, string key)
+        {
+            string strWhere = " and CommID = " + AppGlobal.StrToInt(Bp.LoginCommID) + " ";
+            strWhere += IdFilter("RoomID", RowText(row, "RoomID")) + IdFilter("CustID", RowText(row, "CustID")) + filters;
+            strWhere += DateFilter(dateColumn, ">=", RowText(row, dateColumn + "Start"), " 0:00:00") + DateFilter(dateColumn, "<=", RowText(row, dateColumn + "End"), " 23:59:59");
+            return ViewGrid(row, view, strWhere, key, 1, key);
         }
 
         private static string IdFilter(string column, string value)
