@@ -44,8 +44,19 @@ namespace Libraries.Tests
         public static string[] Sql(Action action, string cookies = SignIn)
         {
             string[] sql;
-            Run("Service.ashx", "", new StringWriter(), c => action(), out sql, cookies);
+            Run(() => { action(); return ""; }, out sql, cookies);
             return sql;
+        }
+
+        /// <summary>
+        /// Runs a class that has no Operate (a background worker, a helper) inside a signed-in request, the way the
+        /// handler that calls it would, and answers what the code returned, with the SQL it sent.
+        /// </summary>
+        public static string Run(Func<object> code, out string[] sql, string cookies = SignIn)
+        {
+            StringWriter answer = new StringWriter();
+            Run("Service.ashx", "", answer, c => c.Response.Write(code()), out sql, cookies);
+            return answer.ToString();
         }
 
         static void Run(string page, string query, TextWriter answer, Action<HttpContext> run, out string[] sql, string cookies)

@@ -25,7 +25,7 @@ namespace Libraries.Tests
             // the signed-in database is put out of reach (in the class's own BasePage field, which hides PubInfo.Bp):
             // the page must come from the charge database all the same
             string[] sql;
-            string answer = Site.Call(new Direct(() =>
+            string answer = Site.Run(() =>
             {
                 FeesNotices f = new FeesNotices();
                 BasePage bp = (BasePage)typeof(FeesNotices).GetField("Bp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
@@ -35,7 +35,7 @@ namespace Libraries.Tests
                     t.Columns.Add(c);
                 t.Rows.Add("-1", "3", "15");
                 return f.Operate("DailyCommiss3", t);
-            }), "Service.ashx", "", out sql);
+            }, out sql);
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
             Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=15, @PageIndex=3, @FldSort=N'IID', @Sort=0, @StrCondition=N'SELECT * FROM view_HSPR_FeesDailyCommiss_Bill_Filter"
                 + " WHERE 1=1  and CommID = 3 and SearchUserCode = ''admin'' ', @Id=N'IID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));

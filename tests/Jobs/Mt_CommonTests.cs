@@ -8,7 +8,7 @@ namespace Libraries.Tests
         public void CheckOutModelReadsTheStockParametersAndIsEmptyWithoutThem()
         {
             string[] sql;
-            Assert.Equal("", Site.Call(new Direct(() => Mt_Common.CheckOutModel()), "Service.ashx", "", out sql));
+            Assert.Equal("", Site.Run(() => Mt_Common.CheckOutModel(), out sql));
             Assert.Equal("BATCH SELECT * FROM Tb_Mt_ParameterBase", Assert.Single(sql));
         }
     }

@@ -33,11 +33,11 @@ namespace Libraries.Tests
         // settings on file, which the stand-in never answers; so they are called here directly, inside a request.
         static string Run(Func<Func<string, object[], object>, object> body, out string[] sql)
         {
-            return Site.Call(new Direct(() =>
+            return Site.Run(() =>
             {
                 RoomRental r = new RoomRental();
                 return body((name, args) => typeof(RoomRental).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(r, args));
-            }), "Service.ashx", "", out sql);
+            }, out sql);
         }
 
         [Fact]

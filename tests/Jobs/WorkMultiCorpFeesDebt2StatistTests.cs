@@ -12,7 +12,7 @@ namespace Libraries.Tests
             string[] sql;
             // BaseRunProcProcess.UpdateProcess reads back the progress row it just wrote; the stand-in keeps no rows, so
             // the run stops there, and the error escapes Dowork (its catch calls UpdateProcess again).
-            string answer = Site.Call(new Direct(() => { try { w.Dowork(); return "done"; } catch (ArgumentOutOfRangeException) { return "no progress row"; } }), "Service.ashx", "", out sql);
+            string answer = Site.Run(() => { try { w.Dowork(); return "done"; } catch (ArgumentOutOfRangeException) { return "no progress row"; } }, out sql);
             Assert.Equal("no progress row", answer);
             Assert.Contains("@CorpID=1, @CommID=0, @UserCode=N'admin', @StatName=N'账龄统计'", Assert.Single(sql, l => l.StartsWith("EXEC INSERT INTO Tb_HSPR_Statist")));
             Assert.Contains("@SQLEx=N' and IsDelete = 0  and CommID in (3,5) '", Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_Community_Base_Filter ")));

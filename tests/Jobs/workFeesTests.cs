@@ -17,7 +17,7 @@ namespace Libraries.Tests
             // As Fees does: the rooms and standards to calculate, the month, the user.
             workFees w = new workFees { myDataSet = ds, SQLConnStr = new BasePage().LoginSQLConnStr, iCommID = 3, iCreYear1 = 2024, iCreMonth1 = 5, UserCode = "admin", UserRoles = "", BuildNames = "", CustTypeName = "", CostIDs = "11", CostNames = "Water", bIsAuditing = true };
             string[] sql;
-            Assert.Equal("2", Site.Call(new Direct(() => { w.dowork(); return w.State; }), "Service.ashx", "", out sql));
+            Assert.Equal("2", Site.Run(() => { w.dowork(); return w.State; }, out sql));
             Assert.Contains("@CommID=3, @CostID=11, @CreateType=0, @CreMonth=5", Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_AuditingFees_Base_Insert ")));
             Assert.Contains("@CommID=3, @CustID=7, @RoomID=88, @CostID=11, @StanID=21", Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_AuditingFeesDetail_InsUpdate ")));
         }

@@ -18,7 +18,7 @@ namespace Libraries.Tests
             // As CostStanSetting does: the rooms, the community and the standard to set.
             workSetting w = new workSetting { myDataSet = ds, SQLConnStr = new BasePage().ContionString_Burst_Charge_Main, iCommID = 3, iStanID = 21, iIsInherit = 1, iChargeCycle = 1, strMeterSign = "", iPayType = 0 };
             string[] sql;
-            Assert.Equal("2", Site.Call(new Direct(() => { w.dowork(); return w.State; }), "Service.ashx", "", out sql));
+            Assert.Equal("2", Site.Run(() => { w.dowork(); return w.State; }, out sql));
             string insert = Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_CostStanSetting_Base_Insert "));
             Assert.Contains("@CommID=3, @CustID=7, @HandID=0, @IID=0, @IsInherit=1", insert);
             Assert.Contains("@RoomID=88, @StanID=21", insert);
