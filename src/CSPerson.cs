@@ -22,7 +22,7 @@ using NPOI.SS.UserModel;
 using NPOI.Util;
 using System;
 using System.Data;
-using System.Data.OleDb;
+using ExcelOleDb;
 using System.Data.SqlClient;
 using System.Drawing.Imaging;
 using System.Linq;

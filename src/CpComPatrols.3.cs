@@ -1,7 +1,7 @@
 using ELBELIA.DBUtility;
 using System;
 using System.Data;
-using System.Data.OleDb;
+using ExcelOleDb;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using ExcelOleDb;
 using System.Data.SqlClient;
 using System.Linq;
 using Dapper;

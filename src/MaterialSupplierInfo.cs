@@ -13,7 +13,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
-using System.Data.OleDb;
+using ExcelOleDb;
 using HM.Model;
 using HM.BLL;
 using HM.DBUtility;

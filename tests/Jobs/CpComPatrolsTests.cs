@@ -179,5 +179,20 @@ namespace Libraries.Tests
             Assert.Equal(2, sql.Count(l => l.Contains("FROM dbo.View_Tb_CP_TaskPointList_Patrol WHERE TaskId=@TaskId AND ISNULL(IsMustCheck,0)=1") && l.EndsWith("| @TaskId=N'T1'")));
             Assert.Contains("ORDER BY ISNULL(DidTime,'2099-12-31'),Sort", sql[1]);
         }
+
+        // the point import reads the uploaded sheet: other than the template's 7 columns is refused before any SQL;
+        // the template's go on to the import's queries (the stand-in's empty answers end it there)
+        [Fact]
+        public void PointImportChecksTheSheetAgainstTheTemplate()
+        {
+            string[] sql;
+            string wrong = Workbook.Write("points.xls", new[] { "点位编号", "点位名称" }, new object[] { "P1", "Gate" });
+            Assert.Equal("模版错误,请重新下载模版!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + wrong, out sql));
+            Assert.Empty(sql);
+            string right = Workbook.Write("points.xls", new[] { "点位编号", "点位名称", "点位地址", "通用点位", "报事公区", "设备空间", "备注" },
+                new object[] { "P1", "Gate", "North", "门岗", "大堂", "", "" });
+            Assert.NotEqual("模版错误,请重新下载模版!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + right, out sql));
+            Assert.Equal("BATCH SELECT * FROM Tb_CP_Point WHERE 1<>1", sql[0]);
+        }
     }
 }
