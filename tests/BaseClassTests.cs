@@ -62,7 +62,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             string answer = Site.Call("Class=Key_Area&Command=Del&idList=a,b'", out sql);
-            Assert.Equal("{\"result\":false,\"errType\":0,\"msg\":null,\"data\":null}", answer);   // the stand-in changes no row
+            Assert.Equal("{\"result\":false,\"errType\":0,\"msg\":null,\"data\":null}", answer);   // no area has these keys
             Assert.Equal("EXEC UPDATE Tb_Key_Area SET IsDelete=1,DelUserId=@p0,DelTime=GETDATE() WHERE [ID] IN (@p1,@p2) | @p0=N'admin', @p1=N'a', @p2=N'b'''", Assert.Single(sql));
 
             Assert.Contains("请选择要删除的数据!", Site.Call("Class=Key_Area&Command=Del&idList=", out sql));
@@ -74,7 +74,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             string answer = Site.Call("Class=Key_Area&Command=Save&OpType=Edit&ID=x1&RoleName=R&LongTimeStamp=123", out sql);
-            Assert.Contains("当前数据已被其他用户修改!", answer);   // the stand-in has no row with that time stamp
+            Assert.Contains("当前数据已被其他用户修改!", answer);   // no area has that time stamp
             Assert.Equal("BATCH SELECT LongTimeStamp FROM View_Key_Area WHERE LongTimeStamp=123", Assert.Single(sql));
         }
 
@@ -84,10 +84,11 @@ namespace Libraries.Tests
         public void Key_Area_SaveInsertsTheArea()
         {
             string[] sql;
-            Assert.Contains("\"result\":false", Site.Call("Class=Key_Area&Command=Save&OpType=Add&CommID=3&RoleName=R&Tel=1", out sql));
+            Assert.Contains("\"result\":true", Site.Call("Class=Key_Area&Command=Save&OpType=Add&CommID=3&RoleName=R&Tel=1", out sql));
             string insert = Assert.Single(sql);
             Assert.StartsWith("BATCH INSERT INTO Tb_Key_Area ([ID],[CommID],[RoleName],[Tel],[AddUserId],[AddTime]) VALUES (N'", insert);
             Assert.Contains(",3,N'R',N'1',N'admin',", insert);
+            Assert.Contains("\"CommID\":3,\"RoleName\":\"R\"", Site.Call("Class=Key_Area&Command=GetModel&ID=" + insert.Split('\'')[1]));
         }
 
         [Fact]

@@ -4,7 +4,7 @@ namespace Libraries.Tests
 {
     /// <summary>
     /// The approval flows, called stage by stage through the workflow engine's stand-in (web/OAEngine.ashx). SQL Server's
-    /// stand-in keeps no rows: a stage that reads its record finds none, which is what these tests see it make of that.
+    /// stand-in starts without these records: a stage that reads its record finds none, which is what these tests see it make of that.
     /// </summary>
     public class OAFlowTests
     {

@@ -19,8 +19,8 @@ namespace Libraries.Tests
     /// <summary>
     /// What reaches the outside services' stand-ins (stubs/Services/) when a job calls them. The site isn't running
     /// here: a listener on 127.0.0.1:18080 (where tests/app.config points them) serves web/stubs/ as the site does,
-    /// each path by the class its .ashx names. Where a job calls out only after reading a configured row (which SQL
-    /// Server's stand-in never answers), the test runs the job to where it stops, then makes the call the job makes.
+    /// each path by the class its .ashx names. Where a job calls out only after reading a configured row (none on file:
+    /// SQL Server's stand-in starts with only the sign-in rows), the test runs the job to where it stops, then makes the call the job makes.
     /// </summary>
     public class OutsideServicesTests
     {

@@ -16,6 +16,7 @@ namespace DBComTables.House
     public class TbHSPRBuilding
     {
         public string BasicsID { get; set; }
+        public long BuildID { get; set; }
         public string BuildName { get; set; }
         public int BuildSNum { get; set; }
         public int CommID { get; set; }

@@ -1,9 +1,12 @@
-// A plain stand-in for SQL Server for this project's tests and start. It is not a database: it keeps no data.
-// It listens on 127.0.0.1 and speaks enough TDS for System.Data.SqlClient (prelogin without encryption, login,
-// SQL batches, RPC calls, transaction requests), logs each statement with its parameter values, one line each,
-// and answers an empty result set (one NVARCHAR column) to queries and procedures, no rows to the rest.
+// A plain stand-in for SQL Server for this project's tests and start. It listens on 127.0.0.1 and speaks enough
+// TDS for System.Data.SqlClient (prelogin without encryption, login, SQL batches, RPC calls, transaction requests),
+// logs each statement with its parameter values, one line each, and runs it on its tables (Database: in-memory
+// SQLite from schema.sql and seed.sql, kept while it runs), answering the rows and the rows affected. Procedures
+// run by Procedures; a statement or procedure it can't run is logged as NOT RUN and answered as an empty result
+// set (one NVARCHAR column) to queries and procedures, no rows to the rest.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -28,6 +31,9 @@ namespace SqlServer
         /// <summary>The port listened on (the one asked for, or a free one when 0 was asked).</summary>
         public int Port { get; }
 
+        /// <summary>The tables the statements run on.</summary>
+        internal Database Database { get; }
+
         /// <summary>Starts listening on 127.0.0.1:port, appending to logPath; Dispose stops it.</summary>
         public static SqlServerStandIn Start(int port, string logPath)
         {
@@ -37,6 +43,8 @@ namespace SqlServer
         SqlServerStandIn(int port, string logPath)
         {
             this.logPath = Path.GetFullPath(logPath);
+            // CodeBase: the assembly's own folder, also when a test runner loads a shadow copy
+            Database = new Database(Path.GetDirectoryName(new Uri(typeof(SqlServerStandIn).Assembly.CodeBase).LocalPath));
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -138,6 +146,7 @@ namespace SqlServer
             public string Name;
             public bool Output;
             public int TypeStart, TypeEnd;
+            public TypeInfo Type;
             public object Value;
         }
 
@@ -191,7 +200,7 @@ namespace SqlServer
             SkipHeaders();
             string sql = Encoding.Unicode.GetString(msg, pos, msg.Length - pos).Trim();
             server.Log("BATCH " + sql);
-            Answer(Query.IsMatch(sql), 0xFD, false);
+            Answer(sql, null, 0xFD, false);
         }
 
         void Rpc()
@@ -208,22 +217,36 @@ namespace SqlServer
                 bool more = pos++ < msg.Length;                           // another RPC follows its separator
                 var named = args.FindAll(p => p.Name.Length > 0);
                 string values = string.Join(", ", named.ConvertAll(p => p.Name + "=" + Format(p.Value) + (p.Output ? " OUTPUT" : "")));
+                var parameters = named.ConvertAll(p => new KeyValuePair<string, object>(p.Name, p.Value));
+                ProcAnswer answer = null;
                 if (proc == "sp_executesql" && args.Count > 0 && args[0].Value is string)
                 {
                     string sql = ((string)args[0].Value).Trim();
                     server.Log("EXEC " + sql + (named.Count > 0 ? " | " + values : ""));
-                    Answer(Query.IsMatch(sql), 0xFF, true);
+                    Answer(sql, parameters, 0xFF, true);
                 }
                 else
                 {
                     server.Log("RPC " + proc + (values.Length > 0 ? " " + values : ""));
-                    Answer(true, 0xFF, true);
+                    try { answer = Procedures.Run(server.Database, proc, parameters); }
+                    catch (Exception e) { server.Log("NOT RUN " + e.Message + " | " + (e.Data["Sql"] ?? proc)); }
+                    if (answer == null) Empty(true, 0xFF, true);
+                    foreach (var table in answer != null ? answer.Tables : new List<DataTable>())
+                    {
+                        Table(table);
+                        Done(0xFF, 0x11, 0xC1, table.Rows.Count);
+                    }
                 }
                 Write(0x79);
                 Write32(0);                                                // RETURNSTATUS 0
                 for (int i = 0; i < args.Count; i++)
-                    if (args[i].Output) ReturnValue(i, args[i]);
-                Done(0xFE, more ? 1 : 0, 0xE0);
+                    if (args[i].Output)
+                    {
+                        object value = null;
+                        if (answer != null) answer.Outputs.TryGetValue(args[i].Name, out value);
+                        ReturnValue(i, args[i], value);
+                    }
+                Done(0xFE, (more ? 1 : 0) | (answer != null ? 0x10 : 0), 0xE0, answer != null ? answer.RowsAffected : 0);
                 if (!more) return;
             }
         }
@@ -241,6 +264,8 @@ namespace SqlServer
             string name = pos < msg.Length ? ReadString(msg[pos++]) : "";
             string what = request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : request == 9 ? "SAVE" : "REQUEST " + request;
             server.Log("TRAN " + what + (name.Length > 0 ? " " + name : ""));
+            try { if (request == 5 || request == 7 || request == 8) server.Database.Run(what + " TRAN", null); }
+            catch (Exception e) { server.Log("NOT RUN " + e.Message + " | " + what); }
             if (request == 5)
                 EnvChange(8, transaction = server.NewTransaction(), new byte[0]);
             else if ((request == 7 || request == 8) && name.Length == 0 && transaction != null)
@@ -253,8 +278,29 @@ namespace SqlServer
 
         // ---- answers ----
 
+        /// <summary>Runs the statements and answers each one's rows and count, DONE or DONEINPROC each; when they
+        /// can't run, logs why and answers as empty.</summary>
+        void Answer(string sql, IList<KeyValuePair<string, object>> parameters, byte doneToken, bool more)
+        {
+            List<Result> results;
+            try { results = server.Database.Run(sql, parameters); }
+            catch (Exception e)
+            {
+                server.Log("NOT RUN " + e.Message + " | " + (e.Data["Sql"] ?? sql));
+                Empty(Query.IsMatch(sql), doneToken, more);
+                return;
+            }
+            for (int i = 0; i < results.Count; i++)
+            {
+                if (results[i].Table != null) Table(results[i].Table);
+                int status = 0x10 | (more || i < results.Count - 1 ? 1 : 0);
+                Done(doneToken, status, results[i].Table != null ? 0xC1 : 0xC3, results[i].RowsAffected);
+            }
+            if (results.Count == 0) Done(doneToken, more ? 1 : 0, 0, 0);
+        }
+
         /// <summary>An empty result set with one NVARCHAR column for a query, else no rows; DONE or DONEINPROC.</summary>
-        void Answer(bool query, byte doneToken, bool more)
+        void Empty(bool query, byte doneToken, bool more)
         {
             if (query)
             {
@@ -266,13 +312,132 @@ namespace SqlServer
             Done(doneToken, 0x10 | (more ? 1 : 0), query ? 0xC1 : 0);
         }
 
-        void Done(byte token, int status, int command)
+        /// <summary>COLMETADATA and a ROW per row: each column in the TDS type of its DataType.</summary>
+        void Table(DataTable table)
+        {
+            var types = new TypeInfo[table.Columns.Count];
+            Write(0x81);
+            Write16(types.Length);
+            for (int i = 0; i < types.Length; i++)
+            {
+                types[i] = TypeOf(table.Columns[i]);
+                Write(0, 0, 0, 0, 0x09, 0x00, types[i].Type);                 // user type, flags nullable
+                if (types[i].Type == 0xE7 || types[i].Type == 0xA5) Write16(types[i].Length);
+                else Write((byte)types[i].Length);
+                if (types[i].Type == 0x6C) Write(38, (byte)types[i].Scale);
+                if (types[i].Type == 0xE7) Write(Collation);
+                WriteBVarChar(table.Columns[i].Caption);
+            }
+            foreach (DataRow row in table.Rows)
+            {
+                Write(0xD1);
+                for (int i = 0; i < types.Length; i++) WriteValue(types[i], row[i]);
+            }
+        }
+
+        static TypeInfo TypeOf(DataColumn column)
+        {
+            var type = column.DataType;
+            if (type == typeof(int) || type == typeof(short) || type == typeof(byte)) return new TypeInfo { Type = 0x26, Length = 4 };
+            if (type == typeof(long)) return new TypeInfo { Type = 0x26, Length = 8 };
+            if (type == typeof(double) || type == typeof(float)) return new TypeInfo { Type = 0x6D, Length = 8 };
+            if (type == typeof(bool)) return new TypeInfo { Type = 0x68, Length = 1 };
+            if (type == typeof(DateTime)) return new TypeInfo { Type = 0x6F, Length = 8 };
+            if (type == typeof(Guid)) return new TypeInfo { Type = 0x24, Length = 16 };
+            if (type == typeof(decimal))
+            {
+                int scale = column.ExtendedProperties["Scale"] as int? ?? 0;
+                if (!column.ExtendedProperties.ContainsKey("Scale"))
+                    foreach (DataRow row in column.Table.Rows)
+                        if (row[column] is decimal) scale = Math.Max(scale, decimal.GetBits((decimal)row[column])[3] >> 16 & 0xFF);
+                return new TypeInfo { Type = 0x6C, Length = 17, Scale = scale };
+            }
+            bool binary = type == typeof(byte[]);
+            int longest = 0;
+            foreach (DataRow row in column.Table.Rows)
+                if (row[column] != DBNull.Value) longest = Math.Max(longest, binary ? ((byte[])row[column]).Length : Convert.ToString(row[column], CultureInfo.InvariantCulture).Length * 2);
+            return new TypeInfo { Type = (byte)(binary ? 0xA5 : 0xE7), Length = longest > 8000 ? 0xFFFF : 8000 };
+        }
+
+        /// <summary>A value in a TYPE_INFO: INTN, BITN, FLTN, DATETIMN, GUID, NUMERICN/DECIMALN, (N)VARCHAR, VARBINARY
+        /// (PLP when the type is MAX); false for any other type.</summary>
+        bool WriteValue(TypeInfo t, object value)
+        {
+            bool isNull = value == null || value == DBNull.Value;
+            bool plp = t.Length == 0xFFFF && IsUShortLength(t.Type);
+            if (isNull && plp) Write(0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF);
+            else if (isNull && IsUShortLength(t.Type)) Write(0xFF, 0xFF);
+            else if (isNull) Write(0);
+            else if (t.Type == 0x26)
+            {
+                long n = Convert.ToInt64(value, CultureInfo.InvariantCulture);
+                Write((byte)t.Length);
+                for (int i = 0; i < t.Length; i++) Write((byte)(n >> 8 * i));
+            }
+            else if (t.Type == 0x68) Write(1, (byte)(Convert.ToBoolean(value, CultureInfo.InvariantCulture) ? 1 : 0));
+            else if (t.Type == 0x6D)
+            {
+                double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                Write((byte)t.Length);
+                Write(t.Length == 4 ? BitConverter.GetBytes((float)d) : BitConverter.GetBytes(d));
+            }
+            else if (t.Type == 0x6F)
+            {
+                var d = value is DateTime ? (DateTime)value : DateTime.Parse(value.ToString(), CultureInfo.InvariantCulture);
+                var since = d - new DateTime(1900, 1, 1);
+                Write((byte)t.Length);
+                if (t.Length == 4)
+                {
+                    Write16(since.Days);
+                    Write16((int)(since.TotalMinutes - since.Days * 1440));
+                }
+                else
+                {
+                    Write32((int)Math.Floor(since.TotalDays));
+                    Write32((int)Math.Round((d - d.Date).Ticks / (TimeSpan.TicksPerSecond / 300.0)));
+                }
+            }
+            else if (t.Type == 0x24)
+            {
+                Write(16);
+                Write((value is Guid ? (Guid)value : new Guid(value.ToString())).ToByteArray());
+            }
+            else if (t.Type == 0x6A || t.Type == 0x6C)
+            {
+                decimal d = Math.Round(Convert.ToDecimal(value, CultureInfo.InvariantCulture), t.Scale, MidpointRounding.AwayFromZero);
+                for (int i = 0; i < t.Scale; i++) d *= 10;
+                var bits = decimal.GetBits(decimal.Truncate(Math.Abs(d)));
+                Write((byte)t.Length, (byte)(d < 0 ? 0 : 1));
+                for (int i = 0; i < t.Length - 1; i++) Write((byte)(i < 12 ? bits[i / 4] >> 8 * (i % 4) : 0));
+            }
+            else if (t.Type == 0xE7 || t.Type == 0xA7 || t.Type == 0xA5)
+            {
+                var bytes = value as byte[] ?? (t.Type == 0xA7 ? Ansi : Encoding.Unicode).GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
+                if (plp)
+                {
+                    Write32(bytes.Length);
+                    Write32(0);                                            // total length, u64
+                    if (bytes.Length > 0) Write32(bytes.Length);
+                    Write(bytes);
+                    Write32(0);                                            // last chunk
+                }
+                else
+                {
+                    Write16(bytes.Length);
+                    Write(bytes);
+                }
+            }
+            else return false;
+            return true;
+        }
+
+        void Done(byte token, int status, int command, long count = 0)
         {
             Write(token);
             Write16(status);
             Write16(command);
-            Write32(0);
-            Write32(0);                                                    // row count 0
+            Write32((int)count);
+            Write32((int)(count >> 32));                                   // row count
         }
 
         void EnvChange(int type, byte[] newValue, byte[] oldValue, int newLength = -1)
@@ -285,14 +450,16 @@ namespace SqlServer
             Write(oldValue);
         }
 
-        /// <summary>RETURNVALUE for an output parameter: its own TYPE_INFO, 0 for numbers, NULL for the rest.</summary>
-        void ReturnValue(int ordinal, Param p)
+        /// <summary>RETURNVALUE for an output parameter: its own TYPE_INFO, the value a procedure answered, else 0
+        /// for numbers, NULL for the rest.</summary>
+        void ReturnValue(int ordinal, Param p, object value)
         {
             Write(0xAC);
             Write16(ordinal);
             WriteBVarChar(p.Name);
             Write(0x01, 0, 0, 0, 0, 0x01, 0x00);                           // status output, user type, flags
             reply.Write(msg, p.TypeStart, p.TypeEnd - p.TypeStart);
+            if (value != null && WriteValue(p.Type, value)) return;
             byte type = msg[p.TypeStart];
             int size = FixedSize(type);
             if (size >= 0) Write(new byte[size]);
@@ -316,9 +483,9 @@ namespace SqlServer
             var p = new Param { Name = ReadString(msg[pos++]) };
             p.Output = (msg[pos++] & 1) != 0;
             p.TypeStart = pos;
-            var type = ReadTypeInfo();
+            p.Type = ReadTypeInfo();
             p.TypeEnd = pos;
-            p.Value = ReadValue(type);
+            p.Value = ReadValue(p.Type);
             return p;
         }
 

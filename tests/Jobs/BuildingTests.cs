@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -14,6 +15,19 @@ namespace Libraries.Tests
             Assert.Contains("and CommID = 3 and IsDelete = 0", line);
             Assert.Contains("And BuildName like ''%Tower%''", line);
             Assert.Contains("And RegionSNum  =  ''R1''", line);
+        }
+
+        [Fact]
+        public void AddedBuildingIsFoundUntilDeleted()
+        {
+            Assert.Equal("true", Site.Call("Class=Building&Command=add&BuildName=ProcsA1&BuildSNum=1"));
+            string search = "Class=Building&Command=search&BuildName=ProcsA1&page=1&rows=10";
+            string found = Site.Call(search);
+            Assert.StartsWith("{\"total\":1,", found);
+            Assert.Contains("\"BuildName\":\"ProcsA1\"", found);
+            string id = Regex.Match(found, "\"BuildID\":(\\d+)").Groups[1].Value;
+            Assert.Equal("true", Site.Call("Class=Building&Command=delete&BuildID=" + id));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call(search));
         }
     }
 }

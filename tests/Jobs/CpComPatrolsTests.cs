@@ -181,7 +181,7 @@ namespace Libraries.Tests
         }
 
         // the point import reads the uploaded sheet: other than the template's 7 columns is refused before any SQL;
-        // the template's go on to the import's queries (the stand-in's empty answers end it there)
+        // the template's go on to the import's lookups, where a row naming a point or area not on file is refused
         [Fact]
         public void PointImportChecksTheSheetAgainstTheTemplate()
         {
@@ -191,7 +191,7 @@ namespace Libraries.Tests
             Assert.Empty(sql);
             string right = Workbook.Write("points.xls", new[] { "点位编号", "点位名称", "点位地址", "通用点位", "报事公区", "设备空间", "备注" },
                 new object[] { "P1", "Gate", "North", "门岗", "大堂", "", "" });
-            Assert.NotEqual("模版错误,请重新下载模版!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + right, out sql));
+            Assert.Equal("第2行[报事公区]列数据为[大堂]在系统中不存在,导入失败!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + right, out sql));
             Assert.Equal("BATCH SELECT * FROM Tb_CP_Point WHERE 1<>1", sql[0]);
         }
     }

@@ -129,14 +129,16 @@ namespace Libraries.Tests
             Assert.Equal(words, Site.Call("Class=CsCost&Command=CmycurD&num=" + num));
         }
 
-        // budget control: checks only with a control model row; quarterly/yearly budgets sum January to the month
+        // budget control: checks once the (single) control model row is on file, here with no lines to check;
+        // quarterly/yearly budgets sum January to the month
         [Fact]
         public void BudgetIsCheckedAgainstTheMonthsToDate()
         {
             string[] sql;
-            Assert.Equal("", Site.Call("Class=CsCost&Command=CheckBudgetSubjectMoney&selected=[{\"CsId\":\"S1\",\"CostId\":\"U1\",\"PayMonth\":\"2024-03\",\"PayMoney\":\"10\"}]", out sql));
+            Assert.Equal("true", Site.Call("Class=CsCost&Command=SaveCostControlSettings&BudgetState=0&PeriodState=2&ProjectState=1"));
+            Assert.Equal("D", Site.Call("Class=CsCost&Command=CheckBudgetSubjectMoney&selected=[]", out sql));
             Assert.Equal(new[] { "BATCH SELECT * FROM Tb_Budget_ControlModel" }, sql);
-            Type cost = typeof(Service).Assembly.GetType("Libraries.CsCost", true); // GetMonth is private and needs a control row to be reached
+            Type cost = typeof(Service).Assembly.GetType("Libraries.CsCost", true); // GetMonth is private; a line reaches it only after the subject procedure, the database's own logic
             MethodInfo getMonth = cost.GetMethod("GetMonth", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.Equal("(ISNULL(C.January,0)+ISNULL(C.February,0)+ISNULL(C.March,0))", getMonth.Invoke(Activator.CreateInstance(cost), new object[] { "03" }));
             Assert.EndsWith("+ISNULL(C.November,0)+ISNULL(C.December,0))", (string)getMonth.Invoke(Activator.CreateInstance(cost), new object[] { "12" }));
@@ -147,12 +149,12 @@ namespace Libraries.Tests
         public void PaymentsAndDeclarationsStayWithinTheirLimit()
         {
             string[] sql;
-            Assert.Equal("true", Site.Call("Class=CsCost&Command=CheckActualPayment&CId=C1&ChId=H1&PayMoney=0", out sql));
-            Assert.Equal("EXEC SELECT ISNULL(SUM(PayMoney),0) FROM Tb_CM_ContractCharge WHERE ISNULL(IsDelete,0)=0 AND CId=@CId AND ChId<>@ChId | @CId=N'C1', @ChId=N'H1'", sql[1]);
-            Assert.Equal("false", Site.Call("Class=CsCost&Command=CheckActualPayment&CId=C1&ChId=H1&PayMoney=5"));
-            Assert.Equal("false", Site.Call("Class=CsCost&Command=InspectDeclareMoney&PlanId=P1&PcId=C1&DeclareMoney=0.01", out sql));
-            Assert.Equal("EXEC SELECT ISNULL(PlanMoney,0) FROM Tb_CM_Plan WHERE PlanId=@PlanId | @PlanId=N'P1'", sql[0]);
-            Assert.EndsWith("AND PlanId=@PlanId AND PcId<>@PcId | @PlanId=N'P1', @PcId=N'C1'", sql[1]);
+            Assert.Equal("true", Site.Call("Class=CsCost&Command=CheckActualPayment&CId=LimitC&ChId=LimitH&PayMoney=0", out sql));
+            Assert.Equal("EXEC SELECT ISNULL(SUM(PayMoney),0) FROM Tb_CM_ContractCharge WHERE ISNULL(IsDelete,0)=0 AND CId=@CId AND ChId<>@ChId | @CId=N'LimitC', @ChId=N'LimitH'", sql[1]);
+            Assert.Equal("false", Site.Call("Class=CsCost&Command=CheckActualPayment&CId=LimitC&ChId=LimitH&PayMoney=5"));
+            Assert.Equal("false", Site.Call("Class=CsCost&Command=InspectDeclareMoney&PlanId=LimitP&PcId=LimitC&DeclareMoney=0.01", out sql));
+            Assert.Equal("EXEC SELECT ISNULL(PlanMoney,0) FROM Tb_CM_Plan WHERE PlanId=@PlanId | @PlanId=N'LimitP'", sql[0]);
+            Assert.EndsWith("AND PlanId=@PlanId AND PcId<>@PcId | @PlanId=N'LimitP', @PcId=N'LimitC'", sql[1]);
         }
 
         [Fact]

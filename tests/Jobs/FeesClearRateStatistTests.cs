@@ -7,8 +7,7 @@ namespace Libraries.Tests
         [Fact]
         public void RateStatistPagesTheUsersStoredRatesOfTheRequestedCosts()
         {
-            // hiIsSQLData=0 pages what the last run stored (a run, hiIsSQLData=1, stops at its first progress
-            // update: the stand-in keeps no progress row to read back).
+            // hiIsSQLData=0 pages what the last run stored.
             string[] sql;
             string answer = Site.Call("Class=FeesClearRateStatist&Command=RateStatist&hiIsSQLData=0&CostIDs=5,6&page=1&rows=10", out sql);
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Xunit;
 
@@ -9,8 +8,7 @@ namespace Libraries.Tests
         [Fact]
         public void MultiFeesColligateDetailPagesTheRequestedDetailOfTheStatistic()
         {
-            // The detail list of a statistic; a run of MultiFeesColligate itself stops at its first progress
-            // update (the stand-in keeps no progress row to read back).
+            // The detail list of a statistic.
             string[] sql;
             string answer = Site.Call("Class=MultiFeesColligateStatist&Command=MultiFeesColligateDetail&hiIsSQLData=0&hiStatID=42&hiDetailType=Fa_PaidAmount&EditBeginDate=2020-01-01&EditEndDate=2020-01-31&page=1&rows=10", out sql);
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
@@ -20,13 +18,14 @@ namespace Libraries.Tests
             Assert.Contains("DetailType = ''Fa_PaidAmount''", line);
         }
 
-        // A company run stops at its first progress update (the first-commit UpdateProcess reads the first row of a
-        // progress table the stand-in leaves empty); what it sent before that shows the request's parameters.
+        // A company run updates the progress rows it wrote and answers its page of the statistic (which the statistic's
+        // procedure, the database's own logic, leaves empty); what it sent shows the request's parameters.
         static string[] CorpRun(string fields)
         {
-            string[] sql = null;
-            Assert.ThrowsAny<ArgumentOutOfRangeException>(() => Site.Call("Class=MultiFeesColligateStatist&Command=MultiFeesCorpColligateSec&hiIsSQLData=1"
+            string[] sql;
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=MultiFeesColligateStatist&Command=MultiFeesCorpColligateSec&hiIsSQLData=1"
                 + "&EditBeginDate=2020-01-01&EditEndDate=2020-01-31&page=1&rows=10" + fields, out sql));
+            Assert.Contains(sql, l => l.StartsWith("EXEC UPDATE Tb_Sys_StaticProgress SET"));
             return sql;
         }
 

@@ -9,7 +9,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             string answer = Site.Call("Class=OA&Command=ReimbursementSearch&StartDate=2021-01-01&EndDate=&OrganName=Fin&List_1_CurrPage=1&List_1_PageSize=10", out sql);
-            Assert.Equal("{\"RetDataSet\":[]}", answer);
+            Assert.Equal("{\"RetDataSet\":[],\"RetDataSet1\":[{\"TotalSize\":0}]}", answer);
             string line = Assert.Single(sql, l => l.Contains("view_OAPublicWork_ReimbursementDetail_Filter"));
             Assert.Contains("WorkStartDate>= ''2021-01-01''", line);
             Assert.Contains("DepName LIKE  ''%Fin%''", line);

@@ -19,7 +19,7 @@ namespace Libraries.Tests
             Assert.Contains("ReceDate>=''2020-01-01''", line);
         }
 
-        // The state changes below are one guarded UPDATE each; the stand-in changes no row, so each answers its refusal.
+        // The state changes below are one guarded UPDATE each; no such task or reception is on file, so each answers its refusal.
         [Fact]
         public void TaskSubmitMovesOnlyARegisteredTaskToSubmittedAndRefusesOtherwise()
         {
@@ -46,7 +46,9 @@ namespace Libraries.Tests
             string[] sql;
             string answer = Site.Call("Class=Reception&Command=CancelReception&ReceCode=R-9", out sql);
             Assert.Equal("error:无法撤销", answer);
-            string line = Assert.Single(sql);
+            Assert.Equal(2, sql.Length);
+            Assert.StartsWith("NOT RUN ", sql[1]);   // a script with a variable (DECLARE @n), which the stand-in can't run
+            string line = sql[0];
             Assert.Contains("UPDATE Tb_Incident_Reception SET ReceState=@ReceState WHERE ReceCode=@ReceCode AND NOT EXISTS"
                 + " (SELECT 1 FROM Tb_Incident_Task WHERE ReceCode=@ReceCode AND TaskState NOT IN (@Registered,@Cancelled))", line);
             Assert.Contains("IF @n>0 UPDATE Tb_Incident_Task SET TaskState=@Cancelled WHERE ReceCode=@ReceCode", line);

@@ -30,7 +30,7 @@ namespace Libraries.Tests
         }
 
         // The lease-fee helpers are private and the fee calculation reaches them only with a contract and its
-        // settings on file, which the stand-in never answers; so they are called here directly, inside a request.
+        // settings on file, which the stand-in starts without; so they are called here directly, inside a request.
         static string Run(Func<Func<string, object[], object>, object> body, out string[] sql)
         {
             return Site.Run(() =>

@@ -14,7 +14,7 @@ namespace Libraries.Tests
         public void AddInsertsTheModelsSetPropertiesThroughAJob()
         {
             string[] sql;
-            Assert.Equal("false|保存失败", Site.Call("Class=QualificationInfo&Command=Insert", out sql));   // the stand-in inserts no row
+            Assert.Equal("true|保存成功", Site.Call("Class=QualificationInfo&Command=Insert", out sql));
             string insert = Assert.Single(sql);
             Assert.StartsWith("EXEC INSERT INTO Tb_HSPR_QualificationInfo (CommID,QualificationID) VALUES (@CommID,@QualificationID) | @CommID=3, @QualificationID=N'", insert);
         }

@@ -75,21 +75,23 @@ namespace Libraries.Tests
         }
 
         [Fact]
-        public void EmptyAnswersGiveEmptyResultsOfEachShape()
+        public void AnswersGiveResultsOfEachShape()
         {
-            var row = new DBComTables.Charges.TbHSPRAuditingFees { AuditID = 42 };
+            var row = new DBComTables.Charges.TbHSPRAuditingFees { CommID = 3 };
+            long key = 0;
             int pageCount = 9, counts = 9;
             DataTable page = null;
             string[] sql = Site.Sql(() =>
             {
                 var rule = new TWBusinRule(Conn);
                 Assert.Equal("", rule.GetConnStr("3"));
-                Assert.Equal(0, rule.HSPR_AuditingFees_Base_Insert(ref row));
+                key = rule.HSPR_AuditingFees_Base_Insert(ref row);
                 Assert.False(rule.HSPR_Building_CheckSNum(3, 1, "B1"));
                 Assert.True(rule.HSPR_Building_CheckDel(1));
                 page = rule.HSPR_ArrearsReason_CutPage(out pageCount, out counts, " AND CommID=3", 1, 10);
             });
-            Assert.Equal(42, row.AuditID);     // no row answered: the row object stays as it was
+            Assert.True(key > 0);
+            Assert.Equal(key, row.AuditID);     // the new row's key, answered first, is written back to the row object
             Assert.Equal(new[] { 0, 0, 0 }, new[] { page.Rows.Count, pageCount, counts });
             Assert.Equal("RPC Proc_HSPR_ArrearsReason_CutPage @PageCount=0 OUTPUT, @Counts=0 OUTPUT, @StrCondition=N' AND CommID=3', @PageIndex=1, @PageSize=10", sql.Last());
         }

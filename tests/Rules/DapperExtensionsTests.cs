@@ -31,7 +31,7 @@ namespace Libraries.Tests
             bool changed = true;
             var task = new Task { Id = "t1", MessageInfo = "初始化报表", StartDate = new System.DateTime(2024, 1, 2) };
             string[] sql = Site.Sql(() => { using (IDbConnection c = new SqlConnection(new BasePage().LoginSQLRpConnStr)) changed = DapperExtensions.DapperExtensions.Update(c, task); });
-            Assert.False(changed);   // the stand-in changes no row
+            Assert.False(changed);   // no task t1 on file
             Assert.StartsWith("EXEC UPDATE [Tb_Task] SET [Amount] = @Amount, [Curr] = @Curr, [IsComplete] = @IsComplete, [IsDelete] = @IsDelete, [MessageInfo] = @MessageInfo, [PipeCode] = @PipeCode, [SqlEx] = @SqlEx, [StartDate] = @StartDate, [TaskName] = @TaskName, [UserCode] = @UserCode WHERE [Id] = @Id | ", Assert.Single(sql));
             Assert.Contains("@Id=N't1', @IsComplete=0, @IsDelete=0, @MessageInfo=N'初始化报表'", sql[0]);
         }

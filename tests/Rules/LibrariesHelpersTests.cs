@@ -110,13 +110,13 @@ namespace Libraries.Tests
         {
             int pageCount = 9, counts = 9;
             DataSet ds = null;
-            string[] sql = Site.Sql(() => ds = BaseGetData.GetList(new BasePage().LoginSQLConnStr, out pageCount, out counts, " AND CommID = 3", 2, 20, "CustID", 1, "view_HSPR_Customer_Filter", "CustID"));
-            Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=20, @PageIndex=2, @FldSort=N'CustID', @Sort=1, @StrCondition=N'SELECT * FROM view_HSPR_Customer_Filter WHERE 1=1  AND CommID = 3', @Id=N'CustID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
+            string[] sql = Site.Sql(() => ds = BaseGetData.GetList(new BasePage().LoginSQLConnStr, out pageCount, out counts, " AND CommID = 9103", 2, 20, "CustID", 1, "view_HSPR_Customer_Filter", "CustID"));
+            Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=20, @PageIndex=2, @FldSort=N'CustID', @Sort=1, @StrCondition=N'SELECT * FROM view_HSPR_Customer_Filter WHERE 1=1  AND CommID = 9103', @Id=N'CustID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
             Assert.Equal(new[] { 0, 0 }, new[] { pageCount, counts });
             Assert.Equal("{\"total\":0,\"rows\":[]}", JSONHelper.ToEasyUiGrid(ds));
 
-            sql = Site.Sql(() => BaseGetData.GetDefinitionList(new BasePage().LoginSQLConnStr, out pageCount, out counts, 1, 10, "A", 0, "SELECT A FROM T", "A"));
-            Assert.Contains("@StrCondition=N'SELECT A FROM T', ", Assert.Single(sql));
+            sql = Site.Sql(() => BaseGetData.GetDefinitionList(new BasePage().LoginSQLConnStr, out pageCount, out counts, 1, 10, "CommID", 0, "SELECT CommID FROM Tb_HSPR_Community", "CommID"));
+            Assert.Contains("@StrCondition=N'SELECT CommID FROM Tb_HSPR_Community', ", Assert.Single(sql));
         }
 
         [Fact]

@@ -1,0 +1,171 @@
+// The plain work of the stored procedures whose name shows what they do, on the stand-in's tables: Proc_System_TurnPage
+// (a page of a query) and the families Proc_<X>_Insert, _Update, _Delete, _Filter, _CutPage (each also with _Base
+// before it) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema has it. Any other procedure is
+// the database's own logic, which nothing in this project shows: Run answers null for it.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace SqlServer
+{
+    /// <summary>Runs the procedures whose work shows in their name.</summary>
+    internal static class Procedures
+    {
+        static readonly Regex Family = new Regex(@"^Proc_(?<x>\w+?)(_Base)?_(?<op>Insert|Update|Delete|Filter|CutPage)$");
+        static readonly KeyValuePair<string, object>[] NoValues = new KeyValuePair<string, object>[0];
+
+        /// <summary>The plain work of a procedure the stand-in runs (Proc_System_TurnPage, the table families);
+        /// null for any other procedure (the TDS part then logs it and answers as before).
+        /// proc is the name as sent, possibly "dbo.Proc_X" or "[dbo].[Proc_X]"; args the named parameters in order
+        /// (names with the '@'). Throws when it can't run (the TDS part logs the error and answers as before).</summary>
+        public static ProcAnswer Run(Database db, string proc, IList<KeyValuePair<string, object>> args)
+        {
+            string name = proc.Substring(proc.LastIndexOf('.') + 1).Trim('[', ']');
+            if (name == "Proc_System_TurnPage")
+                return Page(db, Text(args, "@StrCondition"), args, Text(args, "@FldSort"), Number(args, "@Sort"));
+            Match m = Family.Match(name);
+            if (!m.Success)
+                return null;
+            string table = "Tb_" + m.Groups["x"].Value;
+            string op = m.Groups["op"].Value;
+            if ((op == "Filter" || op == "CutPage") && db.Columns("view_" + m.Groups["x"].Value + "_Filter").Count > 0)
+                table = "view_" + m.Groups["x"].Value + "_Filter";
+            if (db.Columns(table).Count == 0)
+                return null;
+            switch (op)
+            {
+                case "Insert": return Insert(db, table, args);
+                case "Update": return Update(db, table, args);
+                case "Delete": return Delete(db, table, args);
+                case "Filter": return Filter(db, table, args);
+                default: return Page(db, "SELECT * FROM " + table + " WHERE 1=1 " + Text(args, "@StrCondition"), args, "", 0);
+            }
+        }
+
+        /// <summary>Page @PageIndex (from 1) of @PageSize rows of a T-SQL query, ordered by fields (each ascending, or
+        /// descending when sort is 1, unless it says its own); @Counts and @PageCount, and a table of one TotalSize.</summary>
+        static ProcAnswer Page(Database db, string query, IList<KeyValuePair<string, object>> args, string fields, int sort)
+        {
+            int index = Number(args, "@PageIndex"), size = Number(args, "@PageSize");
+            List<Result> results = db.Run(query, NoValues);
+            DataTable all = results[results.Count - 1].Table;
+            var order = new List<string>();
+            foreach (string field in fields.Split(','))
+            {
+                string[] words = field.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length > 0)
+                    order.Add("[" + words[0] + "] " + (words.Length > 1 ? words[1] : sort == 1 ? "DESC" : "ASC"));
+            }
+            DataTable page = all.Clone();
+            foreach (DataRowView row in new DataView(all) { Sort = string.Join(", ", order) }.Cast<DataRowView>().Skip((index - 1) * size).Take(size))
+                page.ImportRow(row.Row);
+            var total = new DataTable();
+            total.Columns.Add("TotalSize", typeof(int));
+            total.Rows.Add(all.Rows.Count);
+            var answer = new ProcAnswer();
+            answer.Tables.Add(page);
+            answer.Tables.Add(total);
+            answer.Outputs["@Counts"] = all.Rows.Count;
+            answer.Outputs["@PageCount"] = (all.Rows.Count + size - 1) / size;
+            return answer;
+        }
+
+        /// <summary>Inserts the parameters that are columns (the key only when given) and answers the new row, key
+        /// first; the key goes out in a parameter of its name too.</summary>
+        static ProcAnswer Insert(Database db, string table, IList<KeyValuePair<string, object>> args)
+        {
+            IList<string> columns = db.Columns(table);
+            string key = db.Key(table);
+            var values = Values(columns, args).Where(v => v.Key != "@" + key || Given(v.Value) && !"0".Equals(Convert.ToString(v.Value, CultureInfo.InvariantCulture))).ToList();
+            string select = key == null ? "*" : string.Join(", ", new[] { key }.Concat(columns.Where(c => c != key)).Select(c => "[" + c + "]"));
+            List<Result> results = db.RunSqlite("INSERT INTO [" + table + "] (" + string.Join(", ", values.Select(v => "[" + v.Key.Substring(1) + "]"))
+                + ") VALUES (" + string.Join(", ", values.Select(v => v.Key)) + "); SELECT " + select + " FROM [" + table + "] WHERE rowid = last_insert_rowid();", values);
+            DataTable row = results[results.Count - 1].Table;
+            var answer = new ProcAnswer { RowsAffected = results[0].RowsAffected };
+            answer.Tables.Add(row);
+            if (key != null && row.Rows.Count > 0)
+                answer.Outputs["@" + key] = row.Rows[0][key];
+            return answer;
+        }
+
+        /// <summary>Sets the columns that are parameters in the row whose key is a parameter.</summary>
+        static ProcAnswer Update(Database db, string table, IList<KeyValuePair<string, object>> args)
+        {
+            string key = Key(db, table);
+            List<KeyValuePair<string, object>> values = Values(db.Columns(table), args);
+            if (!values.Any(v => v.Key == "@" + key))
+                throw new InvalidOperationException(table + ": the parameters carry no " + key);
+            string sets = string.Join(", ", values.Where(v => v.Key != "@" + key).Select(v => "[" + v.Key.Substring(1) + "] = " + v.Key));
+            return new ProcAnswer { RowsAffected = db.RunSqlite("UPDATE [" + table + "] SET " + sets + " WHERE [" + key + "] = @" + key, values)[0].RowsAffected };
+        }
+
+        /// <summary>Deletes the row whose key is the first parameter.</summary>
+        static ProcAnswer Delete(Database db, string table, IList<KeyValuePair<string, object>> args)
+        {
+            string key = Key(db, table);
+            var values = new[] { new KeyValuePair<string, object>("@" + key, args[0].Value) };
+            return new ProcAnswer { RowsAffected = db.RunSqlite("DELETE FROM [" + table + "] WHERE [" + key + "] = @" + key, values)[0].RowsAffected };
+        }
+
+        /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL) when given, else plus the given values that are
+        /// its columns (the callers that give @SQLEx repeat there what they ask, "like" conditions too).</summary>
+        static ProcAnswer Filter(Database db, string view, IList<KeyValuePair<string, object>> args)
+        {
+            string where = Text(args, "@SQLEx");
+            List<KeyValuePair<string, object>> values = Values(db.Columns(view), args).Where(v => where == "" && Given(v.Value)).ToList();
+            string sql = "SELECT * FROM " + view + " WHERE 1=1 " + where + string.Concat(values.Select(v => " AND [" + v.Key.Substring(1) + "] = " + v.Key));
+            Result result = db.Run(sql, values)[0];
+            var answer = new ProcAnswer { RowsAffected = result.RowsAffected };
+            answer.Tables.Add(result.Table);
+            return answer;
+        }
+
+        /// <summary>The parameters that are columns, each named "@" + the column as the schema writes it.</summary>
+        static List<KeyValuePair<string, object>> Values(IList<string> columns, IList<KeyValuePair<string, object>> args)
+        {
+            var values = new List<KeyValuePair<string, object>>();
+            foreach (KeyValuePair<string, object> a in args)
+            {
+                string column = columns.FirstOrDefault(c => string.Equals("@" + c, a.Key, StringComparison.OrdinalIgnoreCase));
+                if (column != null)
+                    values.Add(new KeyValuePair<string, object>("@" + column, a.Value));
+            }
+            return values;
+        }
+
+        /// <summary>Not null nor an empty string.</summary>
+        static bool Given(object value)
+        {
+            return value != null && !"".Equals(value);
+        }
+
+        static string Key(Database db, string table)
+        {
+            string key = db.Key(table);
+            if (key == null)
+                throw new InvalidOperationException(table + " has no key");
+            return key;
+        }
+
+        static string Text(IList<KeyValuePair<string, object>> args, string name)
+        {
+            return Convert.ToString(args.FirstOrDefault(a => string.Equals(a.Key, name, StringComparison.OrdinalIgnoreCase)).Value, CultureInfo.InvariantCulture);
+        }
+
+        static int Number(IList<KeyValuePair<string, object>> args, string name)
+        {
+            return Convert.ToInt32(args.FirstOrDefault(a => string.Equals(a.Key, name, StringComparison.OrdinalIgnoreCase)).Value, CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>What a procedure answered: its result sets, output parameter values and rows affected.</summary>
+    internal sealed class ProcAnswer
+    {
+        public readonly List<DataTable> Tables = new List<DataTable>();
+        public readonly Dictionary<string, object> Outputs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        public int RowsAffected;
+    }
+}
