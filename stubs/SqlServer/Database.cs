@@ -169,7 +169,7 @@ namespace SqlServer
             var table = new DataTable();
             for (int i = 0; i < types.Length; i++)
             {
-                string name = reader.GetName(i);
+                string name = Regex.IsMatch(reader.GetName(i), @"^[\w#$@]+$") ? reader.GetName(i) : "";   // SQL Server names no expression
                 var column = table.Columns.Add(table.Columns.Contains(name) ? name + i : name, types[i] ?? TypeOf(rows, i));
                 column.Caption = name;                                  // the name answered, also when two columns share it
                 if (types[i] == typeof(decimal)) column.ExtendedProperties["Scale"] = scales[i];

@@ -1,7 +1,7 @@
 // The plain work of the stored procedures whose name shows what they do, on the stand-in's tables: Proc_System_TurnPage
 // (a page of a query) and the families Proc_<X>_Insert, _Update, _Delete, _Filter, _CutPage (each also with _Base
-// before it) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema has it. Any other procedure is
-// the database's own logic, which nothing in this project shows: Run answers null for it.
+// before it; <X> may begin with Tb_) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema has
+// it. Any other procedure is the database's own logic, which nothing in this project shows: Run answers null for it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +14,7 @@ namespace SqlServer
     /// <summary>Runs the procedures whose work shows in their name.</summary>
     internal static class Procedures
     {
-        static readonly Regex Family = new Regex(@"^Proc_(?<x>\w+?)(_Base)?_(?<op>Insert|Update|Delete|Filter|CutPage)$");
+        static readonly Regex Family = new Regex(@"^Proc_(Tb_)?(?<x>\w+?)(_Base)?_(?<op>Insert|Update|Delete|Filter|CutPage)$");
         static readonly KeyValuePair<string, object>[] NoValues = new KeyValuePair<string, object>[0];
 
         /// <summary>The plain work of a procedure the stand-in runs (Proc_System_TurnPage, the table families);
@@ -81,8 +81,9 @@ namespace SqlServer
             string key = db.Key(table);
             var values = Values(columns, args).Where(v => v.Key != "@" + key || Given(v.Value) && !"0".Equals(Convert.ToString(v.Value, CultureInfo.InvariantCulture))).ToList();
             string select = key == null ? "*" : string.Join(", ", new[] { key }.Concat(columns.Where(c => c != key)).Select(c => "[" + c + "]"));
-            List<Result> results = db.RunSqlite("INSERT INTO [" + table + "] (" + string.Join(", ", values.Select(v => "[" + v.Key.Substring(1) + "]"))
-                + ") VALUES (" + string.Join(", ", values.Select(v => v.Key)) + "); SELECT " + select + " FROM [" + table + "] WHERE rowid = last_insert_rowid();", values);
+            string insert = values.Count == 0 ? " DEFAULT VALUES" : " (" + string.Join(", ", values.Select(v => "[" + v.Key.Substring(1) + "]"))
+                + ") VALUES (" + string.Join(", ", values.Select(v => v.Key)) + ")";
+            List<Result> results = db.RunSqlite("INSERT INTO [" + table + "]" + insert + "; SELECT " + select + " FROM [" + table + "] WHERE rowid = last_insert_rowid();", values);
             DataTable row = results[results.Count - 1].Table;
             var answer = new ProcAnswer { RowsAffected = results[0].RowsAffected };
             answer.Tables.Add(row);

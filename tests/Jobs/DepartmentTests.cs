@@ -9,7 +9,7 @@ namespace Libraries.Tests
         {
             string[] sql;
             string answer = Site.Call("Class=Department&Command=SelDepartment&SortDepCode=0001", out sql);
-            Assert.Equal("[]", answer);
+            Assert.StartsWith("[{\"DepCode\":\"01\",\"DepName\":\"Department 01\"", answer);     // the seeded department
             Assert.Contains("BATCH SELECT * FROM Tb_Sys_Department WHERE SortDepCode = '0001'", sql);
         }
     }

@@ -214,11 +214,17 @@ namespace ELBELIA.Model.Eq
     {
         public DateTime AddTime { get; set; }
         public string AddUserId { get; set; }
+        public int CommId { get; set; }
+        public string Content { get; set; }
         public string Id { get; set; }
+        public string InspectionType { get; set; }
         public int IsAuditing { get; set; }
         public int IsEnable { get; set; }
         public DateTime OperationTime { get; set; }
         public string OperationUserId { get; set; }
+        public string PlanName { get; set; }
+        public int Sort { get; set; }
+        public string SpaceId { get; set; }
     }
 
     /// <summary>表 Tb_Eq_Plan_Maintenance 的行</summary>
@@ -226,11 +232,17 @@ namespace ELBELIA.Model.Eq
     {
         public DateTime AddTime { get; set; }
         public string AddUserId { get; set; }
+        public int CommId { get; set; }
+        public string Content { get; set; }
         public string Id { get; set; }
+        public string MaintenanceType { get; set; }
         public int IsAuditing { get; set; }
         public int IsEnable { get; set; }
         public DateTime OperationTime { get; set; }
         public string OperationUserId { get; set; }
+        public string PlanName { get; set; }
+        public int Sort { get; set; }
+        public string SpaceId { get; set; }
     }
 
     /// <summary>表 Tb_Eq_Rank 的行</summary>
