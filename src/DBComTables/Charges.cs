@@ -192,6 +192,7 @@ namespace DBComTables.Charges
     {
         public string AddTime { get; set; }
         public string AddUser { get; set; }
+        public long CSID { get; set; }
         public string UpdateTime { get; set; }
         public string UpdateUser { get; set; }
     }

@@ -7,9 +7,12 @@ namespace DBComTables.GeoCharge
     public class TbHSPRCommunityBuss
     {
         public long BussId { get; set; }
+        public string BussName { get; set; }
+        public string BussTypeName { get; set; }
         public string CommBussID { get; set; }
         public long CommID { get; set; }
         public DateTime? EndDate { get; set; }
+        public string Id { get; set; }
         public int IsDelete { get; set; }
         public string SQLEx { get; set; }
         public DateTime? StartDate { get; set; }

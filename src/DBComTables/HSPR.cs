@@ -431,6 +431,7 @@ namespace DBComTables.HSPR
     {
         public int CommID { get; set; }
         public long CustID { get; set; }
+        public long HandID { get; set; }
         public long ParkID { get; set; }
         public long RoomID { get; set; }
         public string SQLEx { get; set; }

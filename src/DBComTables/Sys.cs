@@ -44,6 +44,7 @@ namespace DBComTables.Sys
         public int CommID { get; set; }
         public string KnowContent { get; set; }
         public string KnowDate { get; set; }
+        public long KnowID { get; set; }
         public string KnowName { get; set; }
         public string OrganCode { get; set; }
         public string UserCode { get; set; }

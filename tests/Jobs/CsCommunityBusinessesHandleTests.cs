@@ -14,5 +14,15 @@ namespace Libraries.Tests
             Assert.Contains("and CommID = 3", line);
             Assert.Contains("AND BussName like ''%Cafe%''", line);
         }
+
+        [Fact]
+        public void EditRenamesTheSavedBusiness()
+        {
+            Assert.Equal("true", Site.Call("Class=CsCommunityBusinessesHandle&Command=SaveCommunityBusinessesBrowse&OpType=add&Id=RkBuss1&BussName=RkShopA"));
+            Assert.Equal("true", Site.Call("Class=CsCommunityBusinessesHandle&Command=SaveCommunityBusinessesBrowse&OpType=edit&Id=RkBuss1&BussName=RkShopB"));
+            string list = Site.Call("Class=CsCommunityBusinessesHandle&Command=GetCommunityBusinessesBrowse&BussName=RkShop&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"BussName\":\"RkShopB\"", list);
+        }
     }
 }

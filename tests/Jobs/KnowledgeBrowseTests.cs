@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -14,6 +15,17 @@ namespace Libraries.Tests
             Assert.Contains("KnowName like ''%kn%''", line);
             Assert.Contains("KnowTypeCode like ''0101%''", line);
             Assert.Contains("Isnull(TypeCode,0)= 4", line);
+        }
+
+        [Fact]
+        public void UpdateRenamesTheAddedKnowledge()
+        {
+            Assert.Equal("true", Site.Call("Class=KnowledgeBrowse&Command=add&KnowName=RkKnowOld&OrganCode=01&KnowDate=2024-01-02&CommID=3&xxgg=text"));
+            string found = Site.Call("Class=KnowledgeBrowse&Command=search&KnowName=RkKnowOld&page=1&rows=10");
+            string id = Regex.Match(found, "\"KnowID\":(\\d+)").Groups[1].Value;
+            Assert.Equal("true", Site.Call("Class=KnowledgeBrowse&Command=update&KnowID=" + id + "&KnowName=RkKnowNew&OrganCode=01&KnowDate=2024-01-02&CommID=3&xxgg=text"));
+            Assert.Contains("\"KnowID\":" + id + ",", Site.Call("Class=KnowledgeBrowse&Command=search&KnowName=RkKnowNew&page=1&rows=10"));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=KnowledgeBrowse&Command=search&KnowName=RkKnowOld&page=1&rows=10"));
         }
     }
 }

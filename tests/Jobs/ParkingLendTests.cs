@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -15,6 +16,16 @@ namespace Libraries.Tests
             Assert.Contains("HandID=44", line);
             Assert.Contains("CustID=55", line);
             Assert.Contains("RoomID=66", line);
+        }
+
+        [Fact]
+        public void EditParkingLendChangesTheLeaseOfItsHandID()
+        {
+            Assert.Equal("true", Site.Call("Class=ParkingLend&Command=insertparkinglend&ParkID=7401&CustID=7402&RoomID=7403"));
+            string id = Regex.Match(Site.Call("Class=Choose&Command=ChooseParkingHand&CustID=7402"), "\"HandID\":(\\d+)").Groups[1].Value;
+            Assert.Equal("true", Site.Call("Class=ParkingLend&Command=editparkinglend&HandID=" + id + "&ParkID=7401&CustID=7404&RoomID=7403"));
+            Assert.Contains("\"HandID\":" + id + ",", Site.Call("Class=Choose&Command=ChooseParkingHand&CustID=7404"));
+            Assert.Equal("[]", Site.Call("Class=Choose&Command=ChooseParkingHand&CustID=7402"));
         }
     }
 }

@@ -15,5 +15,26 @@ namespace Libraries.Tests
             Assert.Contains("[PlanName] LIKE ''%Spring%''", page);
             Assert.Contains("[PlanState] IN (''1'',''2'')", page);
         }
+
+        [Fact]
+        public void SavedRowsAreFoundByTheirListColumnsAndDeletedByID()
+        {
+            Assert.Contains("\"result\":true", Site.Call("Class=Visit&Command=SaveDictionary&OpType=Add&DType=RkType&Name=RkDictName&Sort=2"));
+            string list = Site.Call("Class=Visit&Command=GetListDictionary&DType=RkType&Name=RkDict&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"Name\":\"RkDictName\"", list);
+
+            Assert.Equal("true", Site.Call("Class=Visit&Command=SaveVisitPlanQuestionnaire&OpType=insert&ID=RkPQ1&PlanID=RkPlan"));
+            Assert.Contains("\"ID\":\"RkPQ1\"", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
+            Site.Call("Class=Visit&Command=DelVisitPlanQuestionnaireByID&ID=RkPQ1&PlanID=RkPlan");
+            Assert.Equal("[]", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
+        }
+
+        [Fact]
+        public void EditsCheckTheTimeStamp()
+        {
+            Assert.Contains("当前数据已被其他用户修改!", Site.Call("Class=Visit&Command=SaveVisitIssueSet&OpType=Edit&ID=RkIssue&LongTimeStamp=740001"));
+            Assert.Contains("当前数据已被其他用户修改!", Site.Call("Class=Visit&Command=SaveVisitingCustomersDetail&ID=RkDetail&LongTimeStamp=740002&listVCQ="));
+        }
     }
 }

@@ -13,6 +13,9 @@ namespace ELBELIA.Model.Visit
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public int? Sort { get; set; }
+        public string DType { get; set; }
+        public string Name { get; set; }
     }
 
     /// <summary>表 Tb_Visit_Plan 的行</summary>
@@ -57,6 +60,7 @@ namespace ELBELIA.Model.Visit
         public DateTime AddTime { get; set; }
         public string AddUserId { get; set; }
         public string PlanID { get; set; }
+        public string ID { get; set; }
     }
 
     /// <summary>表 Tb_Visit_QuestionnaireCategory 的行</summary>
@@ -70,6 +74,10 @@ namespace ELBELIA.Model.Visit
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string VisitCategoryID { get; set; }
+        public string QuestionnaireCategory { get; set; }
+        public int? IsScore { get; set; }
+        public string Remark { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitCategory 的行</summary>
@@ -83,6 +91,9 @@ namespace ELBELIA.Model.Visit
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public int? Sort { get; set; }
+        public string VisitCategory { get; set; }
+        public string Remark { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitIssueSet 的行</summary>
@@ -96,6 +107,14 @@ namespace ELBELIA.Model.Visit
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string VisitCategoryID { get; set; }
+        public string QuestionnaireCategoryID { get; set; }
+        public int? IsScore { get; set; }
+        public string IssueType { get; set; }
+        public string IssueName { get; set; }
+        public string IssueProperty { get; set; }
+        public int? IsProjectRequired { get; set; }
+        public long? LongTimeStamp { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitWay 的行</summary>
@@ -109,6 +128,10 @@ namespace ELBELIA.Model.Visit
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public int? Sort { get; set; }
+        public string VisitWay { get; set; }
+        public int? IsUploadEnclosure { get; set; }
+        public string Remark { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitingCustomersDetail 的行</summary>
@@ -126,5 +149,6 @@ namespace ELBELIA.Model.Visit
         public string VisitWayID { get; set; }
         public int? QuestionnaireRealScore { get; set; }
         public string VisitSummary { get; set; }
+        public long? LongTimeStamp { get; set; }
     }
 }

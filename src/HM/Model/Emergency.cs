@@ -20,6 +20,10 @@ namespace HM.Model.Emergency
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public string SetID { get; set; }
+        public string RoleName { get; set; }
+        public string UserName { get; set; }
+        public string Tel { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Practice 的行（应急演练）</summary>
