@@ -25,6 +25,8 @@ namespace SqlServer
             Rule(@"@@IDENTITY|\bSCOPE_IDENTITY\s*\(\s*\)|\bIDENT_CURRENT\s*\([^)]*\)", "last_insert_rowid()"),
             Rule(@"@@ROWCOUNT", "changes()"),
             Rule(@"(\b\d+)(AND|OR)\b", "$1 $2"),                                                // 3And: T-SQL reads 3 And
+            Rule(@"(?s)^\s*SELECT\s+(.+?)\s+FROM\s+(.+?)\s+FOR\s+XML\s+PATH\s*\(\s*(\x01\d+\x02)\s*\)\s*$",
+                "SELECT group_concat(v, $3) FROM (SELECT $1 AS v FROM $2)"),                          // .. FOR XML PATH('')
             Rule(@"^\s*SET\s+(\w+\s+(ON|OFF)|TRANSACTION\s+ISOLATION\s+LEVEL\s.*)\s*$", ""),  // session options
             Rule(@"(\x01\d+\x02)\s*\+", "$1 ||"),                                             // 'a' + x
             Rule(@"\+\s*(\x01\d+\x02)", "|| $1"),                                             // x + 'a'
@@ -55,6 +57,8 @@ namespace SqlServer
             { "CONVERT", a => To(a[0], a[1], a.Length > 2 ? a[2] : null) },
             { "CAST", a => Cast(a[0]) },
             { "STUFF", a => Joined(a[0]) },
+            { "funSplit", a => Split(a, "value") },
+            { "Fun_Eq_StrSplitToTab", a => Split(a, "col") },
         };
 
         /// <summary>The date styles of CONVERT that the code uses.</summary>
@@ -274,6 +278,12 @@ namespace SqlServer
             var m = Regex.Match(query, @"^\(\s*SELECT\s+(\x01\d+\x02)\s*\+\s*(.+?)\s+FROM\s+(.+?)\s+FOR\s+XML\s+PATH\s*\(\s*\x01\d+\x02\s*\)\s*\)$", Options | RegexOptions.Singleline);
             if (!m.Success) throw new NotSupportedException("STUFF(" + query);
             return "(SELECT group_concat(v, " + m.Groups[1].Value + ") FROM (SELECT " + m.Groups[2].Value + " AS v FROM " + m.Groups[3].Value + "))";
+        }
+
+        /// <summary>A table-valued split function (a text and its separator): the parts as rows of one column.</summary>
+        static string Split(string[] a, string column)
+        {
+            return "(SELECT value AS " + column + " FROM json_each(char(91, 34) || replace(" + a[0] + ", " + a[1] + ", char(34, 44, 34)) || char(34, 93)))";
         }
 
         static string Cast(string arg)

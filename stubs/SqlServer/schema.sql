@@ -739,7 +739,6 @@ CREATE TABLE View_Tb_Cp_PointList (IsDelete int DEFAULT 0, Sort int, PointId nva
 CREATE TABLE View_Tb_CP_SpecificStandardsP_Filter (CommID int, IsDelete int DEFAULT 0, CommName nvarchar, PointName nvarchar, ObjName nvarchar, Code nvarchar, SysStandId nvarchar, CommIDs nvarchar, page nvarchar);
 CREATE TABLE View_Tb_CP_SpecificStandardsSearchRole_Filter (TaskLevelId nvarchar, IsDelete int DEFAULT 0, CommName nvarchar, PointName nvarchar, ObjName nvarchar, Code nvarchar, SysStandId nvarchar, RoleCode nvarchar, page nvarchar);
 CREATE TABLE View_Tb_CP_Standard (SysStandId nvarchar, IsDelete int DEFAULT 0, Sort int, Code nvarchar, SysPointId nvarchar, PointName nvarchar, SysObjId nvarchar, ObjName nvarchar, CommType nvarchar, DType nvarchar, TaskType nvarchar, Professional nvarchar, TaskTypeName nvarchar);
-CREATE TABLE View_Tb_CP_SysPointList (IsDelete int DEFAULT 0, TaskType nvarchar, TaskTypeName nvarchar, Sort int, SysPointId nvarchar, PointName nvarchar, PointCode nvarchar);
 CREATE TABLE View_Tb_CP_SysPointObjectList (SysPointId nvarchar, TaskType nvarchar, IsDelete int DEFAULT 0, Sort int, SysObjId nvarchar, ObjName nvarchar);
 CREATE TABLE View_Tb_CP_SysUserFilter (UserName nvarchar, LoginCode nvarchar, UserRoleNames nvarchar, UserSysRoleNames nvarchar, isMobile int, UserCode nvarchar);
 CREATE TABLE View_Tb_CP_TaskExecutionIsAudit (Num int, PlanState nvarchar, AuditState nvarchar, CommID int, IsClose int, BeginTime datetime, TaskId nvarchar);
@@ -1096,3 +1095,4 @@ CREATE VIEW View_Tb_Visit_PlanFilter AS SELECT t.*, NULL AS string, NULL AS IsOv
 CREATE VIEW View_Tb_Visit_PlanQuestionnaireFilter AS SELECT t.*, NULL AS Sort FROM Tb_Visit_PlanQuestionnaire t;
 CREATE VIEW View_Tb_Visit_QuestionnaireCategory AS SELECT t.*, NULL AS Sort FROM Tb_Visit_QuestionnaireCategory t;
 CREATE VIEW View_Tb_Visit_VisitIssueSet AS SELECT t.*, NULL AS repeatstring, NULL AS Sort FROM Tb_Visit_VisitIssueSet t;
+CREATE VIEW View_Tb_CP_SysPointList AS SELECT t.*, NULL AS TaskTypeName, NULL AS PointCode FROM Tb_CP_SysPoint t;
