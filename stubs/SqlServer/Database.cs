@@ -1,5 +1,6 @@
 // The stand-in's tables: one in-memory SQLite database (Mono.Data.Sqlite over libsqlite3), made at start from
-// schema.sql and seed.sql beside SqlServer.exe; it lives as long as the stand-in runs.
+// schema.sql and seed.sql beside SqlServer.exe; it lives as long as the stand-in runs. An EXEC statement runs as
+// the RPC call of its procedure does.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -69,6 +70,13 @@ namespace SqlServer
                         var test = Execute(TSql.Rewrite(branches[0]), parameters);
                         statement = Convert.ToInt64(test.Table.Rows[0][0]) == 1 ? branches[1] : branches[2] ?? "";
                     }
+                    List<KeyValuePair<string, object>> args;
+                    string proc = TSql.Procedure(statement, parameters, out args);
+                    if (proc != null)
+                    {
+                        results.AddRange(Procedure(proc, args));
+                        continue;
+                    }
                     string sql = TSql.Rewrite(statement);
                     results.Add(sql.Length == 0 ? new Result() : Execute(sql, parameters));
                 }
@@ -99,6 +107,22 @@ namespace SqlServer
                 var key = Table(table).Find(c => c[2] != "0");
                 return key == null ? null : key[0];
             }
+        }
+
+        /// <summary>A procedure's result sets as Procedures runs it; for the database's own logic one empty NVARCHAR
+        /// column, as its RPC call is answered.</summary>
+        List<Result> Procedure(string proc, List<KeyValuePair<string, object>> args)
+        {
+            ProcAnswer answer = Procedures.Run(this, proc, args);
+            if (answer == null)
+            {
+                var empty = new DataTable();
+                empty.Columns.Add("Value", typeof(string));
+                return new List<Result> { new Result { Table = empty } };
+            }
+            var results = answer.Tables.ConvertAll(t => new Result { Table = t, RowsAffected = t.Rows.Count });
+            if (results.Count == 0) results.Add(new Result { RowsAffected = answer.RowsAffected });
+            return results;
         }
 
         /// <summary>BEGIN/COMMIT/ROLLBACK TRAN on SQLite's one transaction: a nesting count, as SQL Server's.</summary>

@@ -1,9 +1,10 @@
 // A plain stand-in for SQL Server for this project's tests and start. It listens on 127.0.0.1 and speaks enough
-// TDS for System.Data.SqlClient (prelogin without encryption, login, SQL batches, RPC calls, transaction requests),
-// logs each statement with its parameter values, one line each, and runs it on its tables (Database: in-memory
-// SQLite from schema.sql and seed.sql, kept while it runs), answering the rows and the rows affected. Procedures
-// run by Procedures; a statement or procedure it can't run is logged as NOT RUN and answered as an empty result
-// set (one NVARCHAR column) to queries and procedures, no rows to the rest.
+// TDS for System.Data.SqlClient (prelogin without encryption, login, SQL batches, RPC calls, transaction requests,
+// SqlBulkCopy's bulk loads), logs each statement with its parameter values, one line each, and runs it on its tables
+// (Database: in-memory SQLite from schema.sql and seed.sql, kept while it runs), answering the rows and the rows
+// affected. Procedures, called or named by EXEC in a statement, run by Procedures; a statement or procedure it can't
+// run is logged as NOT RUN and answered as an empty result set (one NVARCHAR column) to queries and procedures, no
+// rows to the rest.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -129,6 +130,8 @@ namespace SqlServer
         static readonly byte[] Collation = { 0x04, 0x08, 0xD0, 0x00, 0x00 };
         static readonly Encoding Ansi = Encoding.GetEncoding(936);
         static readonly Regex Query = new Regex(@"\b(SELECT|EXEC|EXECUTE)\b", RegexOptions.IgnoreCase);
+        static readonly Regex BulkQuery = new Regex(@"^select @@trancount; SET FMTONLY ON select \* from (.+?) SET FMTONLY OFF exec ", RegexOptions.IgnoreCase);
+        static readonly Regex InsertBulk = new Regex(@"^insert bulk (.+?) \(", RegexOptions.IgnoreCase);
         static readonly string[] ProcIds = { "", "sp_cursor", "sp_cursoropen", "sp_cursorprepare", "sp_cursorexecute",
             "sp_cursorprepexec", "sp_cursorunprepare", "sp_cursorfetch", "sp_cursoroption", "sp_cursorclose",
             "sp_executesql", "sp_prepare", "sp_execute", "sp_prepexec", "sp_prepexecrpc", "sp_unprepare" };
@@ -140,6 +143,7 @@ namespace SqlServer
         byte[] msg;                 // the message being read
         int pos;
         byte[] transaction;         // descriptor of the open transaction
+        string bulkTable;           // the table of the last "insert bulk"
 
         sealed class Param
         {
@@ -166,6 +170,7 @@ namespace SqlServer
                 else if (type == 0x01) Batch();
                 else if (type == 0x03) Rpc();
                 else if (type == 0x0E) Transaction();
+                else if (type == 0x07) BulkLoad();
                 else if (type == 0x06) Done(0xFD, 0x20, 0);          // attention: acknowledged
                 else throw new InvalidDataException("TDS message type " + type);
                 Send();
@@ -200,7 +205,86 @@ namespace SqlServer
             SkipHeaders();
             string sql = Encoding.Unicode.GetString(msg, pos, msg.Length - pos).Trim();
             server.Log("BATCH " + sql);
-            Answer(sql, null, 0xFD, false);
+            Match bulk = BulkQuery.Match(sql), insert = InsertBulk.Match(sql);
+            if (bulk.Success) BulkColumns(bulk.Groups[1].Value);
+            else if (insert.Success)
+            {
+                bulkTable = insert.Groups[1].Value;
+                Done(0xFD, 0, 0);
+            }
+            else Answer(sql, null, 0xFD, false);
+        }
+
+        /// <summary>SqlBulkCopy's first batch: the transaction count, the table's columns with no rows, and each
+        /// column's collation as sp_tablecollations_100 answers it (colid, name, tds_collation, collation_name).</summary>
+        void BulkColumns(string table)
+        {
+            DataTable columns;
+            try { columns = server.Database.Run("SELECT * FROM " + table + " WHERE 1=0", null)[0].Table; }
+            catch (Exception e)
+            {
+                server.Log("NOT RUN " + e.Message + " | " + (e.Data["Sql"] ?? table));
+                Empty(true, 0xFD, false);
+                return;
+            }
+            var count = new DataTable();
+            count.Columns.Add("", typeof(int));
+            count.Rows.Add(transaction != null ? 1 : 0);
+            var collations = new DataTable();
+            collations.Columns.Add("colid", typeof(int));
+            collations.Columns.Add("name", typeof(string));
+            collations.Columns.Add("tds_collation", typeof(byte[]));
+            collations.Columns.Add("collation_name", typeof(string));
+            foreach (DataColumn c in columns.Columns)
+            {
+                bool text = c.DataType == typeof(string);
+                collations.Rows.Add(c.Ordinal + 1, c.ColumnName, text ? Collation : null, text ? "Chinese_PRC_CI_AS" : null);
+            }
+            foreach (var answer in new[] { count, columns, collations })
+            {
+                Table(answer);
+                Done(0xFD, answer == collations ? 0x10 : 0x11, 0xC1, answer.Rows.Count);
+            }
+        }
+
+        /// <summary>A bulk load into the table of the "insert bulk" before it: COLMETADATA in the client's types, a ROW
+        /// per row, DONE. Logs the rows, inserts them in one statement and answers DONE with their count.</summary>
+        void BulkLoad()
+        {
+            var names = new List<string>();
+            var types = new List<TypeInfo>();
+            pos++;                                                         // COLMETADATA
+            for (int i = 0, count = Read16(); i < count; i++)
+            {
+                pos += 6;                                                  // user type, flags
+                types.Add(ReadTypeInfo());
+                names.Add(ReadString(msg[pos++]));
+            }
+            var rows = new List<object[]>();
+            while (msg[pos] == 0xD1)
+            {
+                pos++;
+                rows.Add(types.ConvertAll(ReadValue).ToArray());
+            }
+            server.Log("BULK " + bulkTable + " (" + string.Join(", ", names) + ") " + rows.Count + " rows"
+                + (rows.Count > 0 ? " | " + string.Join(", ", rows.ConvertAll(r => "(" + string.Join(", ", Array.ConvertAll(r, Format)) + ")")) : ""));
+            var values = new List<KeyValuePair<string, object>>();
+            var tuples = new List<string>();
+            for (int r = 0; r < rows.Count; r++)
+            {
+                var row = new List<string>();
+                for (int i = 0; i < names.Count; i++)
+                {
+                    row.Add("@r" + r + "c" + i);
+                    values.Add(new KeyValuePair<string, object>("@r" + r + "c" + i, rows[r][i]));
+                }
+                tuples.Add("(" + string.Join(", ", row) + ")");
+            }
+            string sql = "INSERT INTO " + bulkTable + " ([" + string.Join("], [", names) + "]) VALUES " + string.Join(", ", tuples);
+            int inserted = 0;
+            try { if (rows.Count > 0) inserted = server.Database.Run(sql, values)[0].RowsAffected; }
+            catch (Exception e) { server.Log("NOT RUN " + e.Message + " | " + (e.Data["Sql"] ?? sql)); }
+            Done(0xFD, 0x10, 0, inserted);
         }
 
         void Rpc()

@@ -1,5 +1,6 @@
 // The T-SQL forms this project sends, rewritten for SQLite: a batch split into statements, a short table of
-// rewrites, and the few functions SQLite lacks registered as user functions.
+// rewrites, and the few functions SQLite lacks registered as user functions; an EXEC statement read as a procedure
+// call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,9 +71,11 @@ namespace SqlServer
 
         static readonly Regex Call = new Regex(@"\b(" + string.Join("|", Calls.Keys) + @")\s*\(", Options);
         static readonly Regex Top = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(\(\s*([^()]+?)\s*\)|(\d+|@\w+))(\s+PERCENT)?", Options);
-        static readonly Regex StatementStart = new Regex(@"\G(INSERT|UPDATE|DELETE|SELECT|COMMIT|ROLLBACK|BEGIN\s+TRAN)\b", Options);
+        static readonly Regex StatementStart = new Regex(@"\G(INSERT|UPDATE|DELETE|SELECT|EXEC|EXECUTE|COMMIT|ROLLBACK|BEGIN\s+TRAN)\b", Options);
         static readonly Regex Word = new Regex(@"\G\w+");
         static readonly Regex IfExists = new Regex(@"^IF\s+(NOT\s+)?EXISTS\s*\(", Options);
+        static readonly Regex Exec = new Regex(@"^EXEC(UTE)?\s+(?<proc>[\w.\[\]]+)\s*(?<args>.*?)\s*;?\s*$", Options | RegexOptions.Singleline);
+        static readonly Regex Arg = new Regex(@"\G\s*((?<name>@\w+)\s*=\s*)?(N?'(?<text>([^']|'')*)'|(?<number>[-+]?\d+(\.\d+)?)|(?<null>NULL)|(?<param>@\w+))(\s+OUT(PUT)?)?\s*(,|$)", Options);
 
         static KeyValuePair<Regex, string> Rule(string pattern, string replacement)
         {
@@ -157,6 +160,39 @@ namespace SqlServer
             parts.Add(statement.Substring(start).Trim());
             if (parts.Count == 2) parts.Add(null);
             return parts.ToArray();
+        }
+
+        /// <summary>EXEC proc args: the procedure's name, and its arguments in order (args), each a literal ('x', N'x', a
+        /// number, NULL) or a parameter of the statement, named @a=value or positional (name ""); null when the statement
+        /// is no such call.</summary>
+        public static string Procedure(string statement, IList<KeyValuePair<string, object>> parameters, out List<KeyValuePair<string, object>> args)
+        {
+            args = new List<KeyValuePair<string, object>>();
+            var m = Exec.Match(statement);
+            if (!m.Success) return null;
+            string text = m.Groups["args"].Value;
+            for (int at = 0; at < text.Length; )
+            {
+                var a = Arg.Match(text, at);
+                if (!a.Success) return null;
+                object value = null;
+                if (a.Groups["text"].Success) value = a.Groups["text"].Value.Replace("''", "'");
+                else if (a.Groups["number"].Success) value = Number(a.Groups["number"].Value);
+                else if (a.Groups["param"].Success)
+                    foreach (var p in parameters ?? new KeyValuePair<string, object>[0])
+                        if (string.Equals(p.Key, a.Groups["param"].Value, StringComparison.OrdinalIgnoreCase)) value = p.Value;
+                args.Add(new KeyValuePair<string, object>(a.Groups["name"].Value, value));
+                at = a.Index + a.Length;
+            }
+            return m.Groups["proc"].Value;
+        }
+
+        /// <summary>A number literal as T-SQL types it: int, bigint beyond int, decimal with a point.</summary>
+        static object Number(string text)
+        {
+            if (text.Contains(".")) return decimal.Parse(text, CultureInfo.InvariantCulture);
+            long n = long.Parse(text, CultureInfo.InvariantCulture);
+            return n >= int.MinValue && n <= int.MaxValue ? (object)(int)n : n;
         }
 
         /// <summary>Whether word starts a new statement after one that began with first.</summary>

@@ -81,7 +81,7 @@ CREATE TABLE Tb_CP_PlanPoint (PlanId nvarchar, IsMustCheck int, PointId nvarchar
 CREATE TABLE Tb_CP_PlanPoint_Ambient (ID nvarchar, IsDelete int DEFAULT 0, PointId nvarchar, PlanId nvarchar);
 CREATE TABLE Tb_CP_PlanPoint_PublicArea (PlanId nvarchar, IsMustCheck int, IsDelete int DEFAULT 0, PointId nvarchar);
 CREATE TABLE Tb_CP_PlanPoint_Safe (PlanId nvarchar, PointId nvarchar);
-CREATE TABLE Tb_CP_Point (AddTime datetime, AddUserId nvarchar, CommId nvarchar, EqSpaceId nvarchar, IsDelete int DEFAULT 0, PointId nvarchar PRIMARY KEY, SysPointId nvarchar, QRCodesPath nvarchar, DelTime datetime, DelUserId nvarchar, PlanName nvarchar, PointName nvarchar, RegionalPlace nvarchar, SpaceName nvarchar, PointCode nvarchar, Addr nvarchar, PublicArea nvarchar, Remark nvarchar, Sort int);
+CREATE TABLE Tb_CP_Point (AddTime datetime, AddUserId nvarchar, CommId nvarchar, EqSpaceId nvarchar, IsDelete int DEFAULT 0, PointId nvarchar PRIMARY KEY, SysPointId nvarchar, QRCodesPath nvarchar, DelTime datetime, DelUserId nvarchar, PlanName nvarchar, PointName nvarchar, RegionalPlace nvarchar, SpaceName nvarchar, PointCode nvarchar, Addr nvarchar, PublicArea nvarchar, Remark nvarchar, Sort int, TaskType nvarchar);
 CREATE TABLE Tb_CP_Point_RenovationRoom (AddTime datetime, AddUserId nvarchar, BuildSnum nvarchar, CommID nvarchar, ID nvarchar);
 CREATE TABLE Tb_CP_Point_VacantRoom (AddTime datetime, AddUserId nvarchar, BuildSnum nvarchar, ID nvarchar, CommID int);
 CREATE TABLE Tb_CP_PointObject (ObjId nvarchar PRIMARY KEY, SysObjId nvarchar, AddUserId nvarchar, AddTime datetime, Sort int, IsDelete int DEFAULT 0, DelTime datetime, DelUserId nvarchar, PointId nvarchar, CommId int, SysPointId nvarchar);

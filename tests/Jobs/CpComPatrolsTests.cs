@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -181,7 +182,7 @@ namespace Libraries.Tests
         }
 
         // the point import reads the uploaded sheet: other than the template's 7 columns is refused before any SQL;
-        // the template's go on to the import's lookups, where a row naming a point or area not on file is refused
+        // a right one naming a system point and a report region on file is bulk copied into Tb_CP_Point
         [Fact]
         public void PointImportChecksTheSheetAgainstTheTemplate()
         {
@@ -189,10 +190,20 @@ namespace Libraries.Tests
             string wrong = Workbook.Write("points.xls", new[] { "点位编号", "点位名称" }, new object[] { "P1", "Gate" });
             Assert.Equal("模版错误,请重新下载模版!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + wrong, out sql));
             Assert.Empty(sql);
+            Assert.Equal("1", Site.Call("Class=CpComPatrols&Command=SaveSysPoint&SysPointId=&PointName=ImportGate&Sort=7301&TaskType=Patrol", out sql));
+            Assert.Equal("true", Site.Call("Class=IncidentSet&Command=add&RegionalPlace=ImportHall&RegionalName=Hall&RegionalNum=1", out sql));
             string right = Workbook.Write("points.xls", new[] { "点位编号", "点位名称", "点位地址", "通用点位", "报事公区", "设备空间", "备注" },
-                new object[] { "P1", "Gate", "North", "门岗", "大堂", "", "" });
-            Assert.Equal("第2行[报事公区]列数据为[大堂]在系统中不存在,导入失败!", Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + right, out sql));
-            Assert.Equal("BATCH SELECT * FROM Tb_CP_Point WHERE 1<>1", sql[0]);
+                new object[] { "P1", "Gate", "North", "ImportGate", "ImportHall", "", "" });
+            // the handler's "true" is lost on Mono: after the scope's Complete, disposing its SqlConnection reads the
+            // completed scope's TransactionInformation, which throws, and its catch answers "程序错误!"; the rows are committed
+            Site.Call("Class=CpComPatrols&Command=SavePointObjectImport&CommID=3&TableName=Sheet1$&FilePath=" + right, out sql);
+            Assert.Equal("TRAN COMMIT", sql[sql.Length - 1]);
+            string bulk = Assert.Single(sql, l => l.StartsWith("BULK Tb_CP_Point ("));
+            Assert.Contains(") 1 rows | (", bulk);
+            Assert.Contains("N'P1', N'North'", bulk);
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            string sort = Regex.Match(bulk, @"(\d+), N'Patrol'\)$").Groups[1].Value;   // the point's sort, before its task type
+            Assert.Contains("序号重复!", Site.Call("Class=CpComPatrols&Command=GetIsSortRepeatProjectPoint&CommId=3&ID=&Sort=" + sort, out sql));
         }
     }
 }
