@@ -200,9 +200,8 @@ namespace SqlServer
             }
             foreach (var row in rows)
             {
-                if (types.Length > 0)
-                    for (int i = 0; i < row.Length; i++)
-                        if (types[i] == null && row[i] != DBNull.Value) row[i] = Convert.ChangeType(row[i], table.Columns[i].DataType, CultureInfo.InvariantCulture);
+                for (int i = 0; i < row.Length; i++)
+                    if (types[i] == null && row[i] != DBNull.Value) row[i] = Convert.ChangeType(row[i], table.Columns[i].DataType, CultureInfo.InvariantCulture);
                 table.Rows.Add(row);
             }
             return table;
@@ -238,8 +237,7 @@ namespace SqlServer
         /// <summary>name, declared type, pk of each column of a table or view (PRAGMA table_info), kept until DDL runs.</summary>
         List<string[]> Table(string name)
         {
-            name = Regex.Replace(name, @"[\[\]]", "");
-            name = name.Substring(name.LastIndexOf('.') + 1);
+            name = Bare(name);
             List<string[]> columns;
             if (tables.TryGetValue(name, out columns)) return columns;
             columns = new List<string[]>();
@@ -250,6 +248,13 @@ namespace SqlServer
                     while (reader.Read()) columns.Add(new[] { reader.GetString(0), reader.GetString(1), reader.GetValue(2).ToString() });
             }
             return tables[name] = columns;
+        }
+
+        /// <summary>A table's or procedure's own name, without its database or schema and brackets: "dbo.[X]" is X.</summary>
+        internal static string Bare(string name)
+        {
+            name = Regex.Replace(name, @"[\[\]]", "");
+            return name.Substring(name.LastIndexOf('.') + 1);
         }
 
         /// <summary>A parameter value as SQLite keeps it: dates and Guids as text, decimals as real, bools as 0/1.</summary>

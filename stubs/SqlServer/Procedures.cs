@@ -23,7 +23,7 @@ namespace SqlServer
         /// (names with the '@'). Throws when it can't run (the TDS part logs the error and answers as before).</summary>
         public static ProcAnswer Run(Database db, string proc, IList<KeyValuePair<string, object>> args)
         {
-            string name = proc.Substring(proc.LastIndexOf('.') + 1).Trim('[', ']');
+            string name = Database.Bare(proc);
             if (name == "Proc_System_TurnPage")
                 return Page(db, Text(args, "@StrCondition"), args, Text(args, "@FldSort"), Number(args, "@Sort"));
             Match m = Family.Match(name);
