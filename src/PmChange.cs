@@ -734,11 +734,13 @@ namespace Libraries
 
                 //更新职级
                 String LocalMemo = m_Person.Memo;
+                String LocalId = m_Person.Id;
                 // ToModel copies the approved change row over the person record, which would also
-                // overwrite Memo. Memo is read before this call and put back after it, so the
-                // person's own note survives the copy.
+                // overwrite Memo and Id. Both are read before this call and put back after it, so the
+                // person's own note survives the copy and the update finds the person.
                 BaseModel<ELBELIA.Model.Pm.Tb_Pm_PersonList_1824>.ToModel(ref m_Person, Row);
                 m_Person.Memo = LocalMemo;
+                m_Person.Id = LocalId;
                 // The change row stores the level as PersonLevelCode, while the person model uses
                 // LevelCode. ToModel does not map between the two names, so the level is set
                 // explicitly here.
@@ -901,11 +903,13 @@ namespace Libraries
 
                 //更新职级
                 String LocalMemo = m_Person.Memo;
-                // ToModel copies the approved change row over the person record. Memo is captured
-                // before this call and restored after it, so the person's own note is not replaced
-                // by the change's field of the same name.
+                String LocalId = m_Person.Id;
+                // ToModel copies the approved change row over the person record. Memo and Id are captured
+                // before this call and restored after it, so the person's own note and key are not replaced
+                // by the change's fields of the same name.
                 BaseModel<ELBELIA.Model.Pm.Tb_Pm_PersonList>.ToModel(ref m_Person, Row);
                 m_Person.Memo = LocalMemo;
+                m_Person.Id = LocalId;
                 // The level arrives as PersonLevelCode in the change row and has to be set into
                 // LevelCode by hand, because ToModel does not map between the two names.
                 m_Person.LevelCode = Row["PersonLevelCode"].ToString();

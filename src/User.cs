@@ -385,10 +385,11 @@ namespace Libraries
             Tb_Sys_UserRole Mdl = new Tb_Sys_UserRole();
             Bll_Tb_Sys_UserRole Bll = new Bll_Tb_Sys_UserRole();
 
-            Mdl = Bll.GetModel((Guid)DataRow0["UserRoleCode"]);
+            Mdl = Bll.GetModel(DataRow0["UserRoleCode"].ToString());
             Mdl = BaseModel<Tb_Sys_UserRole>.ToModel(DataRow0);
             if (DataRow0["UserRoleCode"].ToString() == "")
             {
+                Mdl.UserRoleCode = Guid.NewGuid().ToString();
                 Bll.Add(Mdl);
 
             }
@@ -408,7 +409,7 @@ namespace Libraries
         {
             DataRow DataRow0 = Data.Rows[0];
             Bll_Tb_Sys_UserRole Bll = new Bll_Tb_Sys_UserRole();
-            Bll.Delete((Guid)DataRow0["UserRoleCode"]);
+            Bll.Delete(DataRow0["UserRoleCode"].ToString());
             return "true";
         }
 

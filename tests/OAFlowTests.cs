@@ -146,6 +146,22 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void PmChangeCompleteUpdatesThePerson()
+        {
+            string[] sql;
+            string roles = Site.SignIn + ";LoginRoles=R26";
+            Site.Call("Class=Empower_Operate&Command=Save&ListRoleData=R26,1001,1", out sql);
+            Site.Sql(() => new ELBELIA.BLL.Pm.Bll_Tb_Pm_PersonList().Add(new ELBELIA.Model.Pm.Tb_Pm_PersonList { Id = "P-77", Name = "H26", SysAccount = "", PersonState = "已入职未转正" }));
+            Assert.Equal("true", Site.Call(new OAEngine.Handler(), "OAEngine.ashx", "Class=PmChange&Stage=Save&BussId=PC-77&Pid=P-77&BussType=转正审批&FormalDate=2024-06-01&StartDate=2024-06-01", out sql, roles));
+            Assert.Equal("true", Stage("Class=PmChange&Stage=Complete&Id=PC-77", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            ELBELIA.Model.Pm.Tb_Pm_PersonList person = null;
+            Site.Sql(() => person = new ELBELIA.BLL.Pm.Bll_Tb_Pm_PersonList().GetModel("P-77"));
+            Assert.Equal("已转正未离职", person.PersonState);
+            Assert.Equal(new System.DateTime(2024, 6, 1), person.FormalDate);
+        }
+
+        [Fact]
         public void ydsp()
         {
             string[] sql;

@@ -527,7 +527,7 @@ CREATE TABLE Tb_Sys_UserCalendar (UserCode nvarchar, UserCalendarCode nvarchar, 
 CREATE TABLE Tb_Sys_UserCommunity (UserCode nvarchar);
 CREATE TABLE Tb_Sys_UserEditHistory (ID nvarchar);
 CREATE TABLE Tb_Sys_UserLogPswError (LoginUserCode nvarchar);
-CREATE TABLE Tb_Sys_UserRole (UserRoleID nvarchar PRIMARY KEY, UserRoleCode nvarchar, UserCode nvarchar, RoleCode nvarchar, SysRoleCode nvarchar, TaskUserCode nvarchar, TaskRoleCode nvarchar, ToUserName nvarchar, DepCode nvarchar, OprLevelCode nvarchar);
+CREATE TABLE Tb_Sys_UserRole (UserRoleID nvarchar, UserRoleCode nvarchar PRIMARY KEY, UserCode nvarchar, RoleCode nvarchar, SysRoleCode nvarchar, TaskUserCode nvarchar, TaskRoleCode nvarchar, ToUserName nvarchar, DepCode nvarchar, OprLevelCode nvarchar);
 CREATE TABLE Tb_Sys_UserSubsidiary (TermTime datetime, IsDisable int, UserCode nvarchar, PassWord nvarchar, InvalidTime datetime, RoleCode nvarchar);
 CREATE TABLE Tb_Sys_WorkEntrust (EntrustCode nvarchar PRIMARY KEY, UserCode nvarchar, ToUserCode nvarchar, HisRoleCode nvarchar, HisLeaderInfoId nvarchar, IsDelete int DEFAULT 0);
 CREATE TABLE Tb_System_BankData (BankType nvarchar, BankName nvarchar);

@@ -14,5 +14,20 @@ namespace Libraries.Tests
             Assert.Contains("ISNULL(SortDepCode,'''') like ''0102%''", page);
             Assert.Contains("UserName like ''%Lee%''", page);
         }
+
+        [Fact]
+        public void SaveUserRoleAddsAndEditsTheRoleAndDelUserRoleRemovesIt()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=User&Command=SaveUserRole&UserRoleCode=&UserCode=h26user&RoleCode=01", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            string list = Site.Call("Class=User&Command=RoleList&UserCode=h26user");
+            Assert.Contains("\"RoleCode\":\"01\"", list);
+            string code = System.Text.RegularExpressions.Regex.Match(list, "\"UserRoleCode\":\"([0-9a-f-]{36})\"").Groups[1].Value;
+            Assert.Equal("true", Site.Call("Class=User&Command=SaveUserRole&UserRoleCode=" + code + "&UserCode=h26user&RoleCode=02"));
+            Assert.Contains("\"RoleCode\":\"02\"", Site.Call("Class=User&Command=RoleList&UserCode=h26user"));
+            Assert.Equal("true", Site.Call("Class=User&Command=DelUserRole&UserRoleCode=" + code));
+            Assert.StartsWith("{\"total\":0,", Site.Call("Class=User&Command=RoleList&UserCode=h26user"));
+        }
     }
 }
