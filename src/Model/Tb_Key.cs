@@ -39,6 +39,7 @@ namespace Model
     public class Tb_Key_KeyInfo
     {
         public string ID { get; set; }
+        public long? LongTimeStamp { get; set; }
         public int? CommID { get; set; }
         public string DataType { get; set; }
         public string KeyTypeID { get; set; }

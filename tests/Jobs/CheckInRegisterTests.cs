@@ -14,5 +14,19 @@ namespace Libraries.Tests
             Assert.Contains("AND [HouseName] LIKE ''%A-101%''", line);
             Assert.Contains("AND CommID=3", line);
         }
+
+        [Fact]
+        public void EditedTemplateAndRegisterShowInTheirLists()
+        {
+            Assert.Contains("true", Site.Call("Class=CheckInRegister&Command=EditTemplate&ID=&Type=CiType1&TemplateName=CiTpl1&Template=CiBody"));
+            string list = Site.Call("Class=CheckInRegister&Command=GetListTemplate&Type=CiType1&page=1&rows=10");
+            Assert.Contains("\"TemplateName\":\"CiTpl1\"", list);
+            Assert.Contains("\"Template\":\"CiBody\"", list);
+
+            Assert.Contains("true", Site.Call("Class=CheckInRegister&Command=EditCheckInRegister&ID=&CommID=3&HouseName=CiHouse1&OwnerName=CiOwner&KeyCount=2"));
+            list = Site.Call("Class=CheckInRegister&Command=GetListCheckInRegister&HouseName=CiHouse1&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"OwnerName\":\"CiOwner\"", list);
+        }
     }
 }

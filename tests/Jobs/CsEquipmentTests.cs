@@ -15,5 +15,14 @@ namespace Libraries.Tests
             Assert.Contains("[CommID] = ''5''", line);
             Assert.Contains("[EquipmentName] LIKE ''%Pump%''", line);
         }
+
+        [Fact]
+        public void SavedSpaceShowsInTheSpaceGrid()
+        {
+            Assert.Contains("true", Site.Call("Class=CsEquipment&Command=SaveSpace&ID=&CommID=3&SpaceName=EqPumpRoom&SpaceNo=EqSP01&Sort=41"));
+            string list = Site.Call("Class=CsEquipment&Command=GetListToDataGridSpace&SpaceName=EqPumpRoom&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"SpaceNo\":\"EqSP01\"", list);
+        }
     }
 }

@@ -15,5 +15,14 @@ namespace Libraries.Tests
             Assert.Contains("LiveType1 = 1", line);
             Assert.Contains("CustName  like ''%Wang%''", line);
         }
+
+        [Fact]
+        public void SavedAccessCardShowsInTheHouseholdsCardList()
+        {
+            Assert.NotEqual("", Site.Call("Class=Customer&Command=SaveCustCard&OpType=Add&CustId=9231&HoldId=CcHold1&CardNum=CcNum1&AddCompany=CcCompany&RelationshipsName=Tenant"));
+            string list = Site.Call("Class=Customer&Command=SearchAccessCardList&CustID=9231&HoldID=CcHold1&AddCompany=CcCompany&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"CardNum\":\"CcNum1\"", list);
+        }
     }
 }

@@ -6,6 +6,8 @@ namespace HM.Model.Emergency
     public class Tb_Emergency_File
     {
         public string ID { get; set; }
+        public string KeyID { get; set; }
+        public string Type { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
     }
@@ -35,5 +37,10 @@ namespace HM.Model.Emergency
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public int? CommID { get; set; }
+        public string EmergencyTypeID { get; set; }
+        public string DutyUserName { get; set; }
+        public DateTime? BeginTime { get; set; }
+        public DateTime? EndTime { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace HM.Model.Eq
     {
         public string CardId { get; set; }
         public string EquipmentId { get; set; }
+        public int? Sort { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }
@@ -18,6 +19,8 @@ namespace HM.Model.Eq
     {
         public string Id { get; set; }
         public string EquipmentId { get; set; }
+        public string DataType { get; set; }
+        public int? Sort { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }
@@ -29,6 +32,7 @@ namespace HM.Model.Eq
     {
         public string Id { get; set; }
         public string EquipmentId { get; set; }
+        public DateTime? BeginTime { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }
@@ -40,6 +44,7 @@ namespace HM.Model.Eq
     {
         public string EventId { get; set; }
         public string EquipmentId { get; set; }
+        public int? Sort { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }
@@ -50,6 +55,7 @@ namespace HM.Model.Eq
     public class Tb_Eq_YearAssessmentRecord
     {
         public string ID { get; set; }
+        public int? Year { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
@@ -61,6 +67,14 @@ namespace HM.Model.Eq
     public class Tb_EQ_Space
     {
         public string SpaceId { get; set; }
+        public string SysSpaceId { get; set; }
+        public string SpaceName { get; set; }
+        public string SpaceNo { get; set; }
+        public int? Sort { get; set; }
+        public string SystemId { get; set; }
+        public int? CommID { get; set; }
+        public string IncidentArea { get; set; }
+        public string SpaceAddress { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }

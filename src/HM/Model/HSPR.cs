@@ -12,6 +12,21 @@ namespace HM.Model.HSPR
         public string Reason { get; set; }
         public string ReasonType { get; set; }
         public DateTime? CreateDate { get; set; }
+        public int? CommID { get; set; }
+        public string HouseName { get; set; }
+        public string OwnerName { get; set; }
+        public string DevelopmentCompany { get; set; }
+        public DateTime? MakeDate { get; set; }
+        public int? KeyCount { get; set; }
+        public int? GateKey { get; set; }
+        public int? DoorKey { get; set; }
+        public int? HouseQualityNum { get; set; }
+        public int? HousingUseNum { get; set; }
+        public string OtherTransferInformation { get; set; }
+        public string AgreementOwnerAutograph { get; set; }
+        public string AgreementAgentAutograph { get; set; }
+        public DateTime? AgreementOwnerAutographDate { get; set; }
+        public DateTime? AgreementAgentAutographDate { get; set; }
     }
 
     /// <summary>表 Tb_HSPR_CommunityVATSetting 的行（项目增值税设置）</summary>
@@ -38,6 +53,8 @@ namespace HM.Model.HSPR
         public string AuditingState { get; set; }
         public string Reason { get; set; }
         public string ReasonType { get; set; }
+        public string AddCompany { get; set; }
+        public DateTime? CreateDate { get; set; }
         public int? IsDelete { get; set; }
     }
 
@@ -160,6 +177,8 @@ namespace HM.Model.HSPR
     {
         public string ID { get; set; }
         public string Type { get; set; }
+        public string TemplateName { get; set; }
+        public string Template { get; set; }
         public string Operator { get; set; }
         public DateTime? CreateDate { get; set; }
     }

@@ -22,6 +22,8 @@ namespace HM.Model.Sys
         public string EmployeeCode { get; set; }
         public string DepCode { get; set; }
         public string PassWord { get; set; }
+        public string MobileTel { get; set; }
+        public string HeadImg { get; set; }
         public int? IsDelete { get; set; }
     }
 
