@@ -205,5 +205,13 @@ namespace Libraries.Tests
             string sort = Regex.Match(bulk, @"(\d+), N'Patrol'\)$").Groups[1].Value;   // the point's sort, before its task type
             Assert.Contains("序号重复!", Site.Call("Class=CpComPatrols&Command=GetIsSortRepeatProjectPoint&CommId=3&ID=&Sort=" + sort, out sql));
         }
+
+        // a risk level saved with its name and sort is found by that name
+        [Fact]
+        public void SavedRiskLevelIsFoundByItsLevel()
+        {
+            Assert.Contains("true", Site.Call("Class=CpComPatrols&Command=SaveRiskLevel&ID=&Level=H23aSevere&Sort=9023"));
+            Assert.Contains("\"total\":1", Site.Call("Class=CpComPatrols&Command=GetListRiskLevel&Level=H23aSevere&page=1&rows=10"));
+        }
     }
 }

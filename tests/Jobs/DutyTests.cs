@@ -15,5 +15,15 @@ namespace Libraries.Tests
             Assert.Contains("[DutyDate] >= ''2020-01-01 00:00:00''", line);
             Assert.Contains("ISNULL(IsDelete,0)=0", line);
         }
+
+        // a duty item saved for a headquarters template is found by that template
+        [Fact]
+        public void SavedDutyItemIsFoundByItsTemplate()
+        {
+            Assert.Contains("true", Site.Call("Class=Duty&Command=SaveHeadquartersDutyRegistration&OpType=add&HeadquartersTemplateID=H23aTpl&DutyRegister=Gate&Sort=1"));
+            string list = Site.Call("Class=Duty&Command=SearchHeadquartersDutyRegistration&HeadquartersTemplateID=H23aTpl&page=1&rows=10");
+            Assert.Contains("\"total\":1", list);
+            Assert.Contains("\"DutyRegister\":\"Gate\"", list);
+        }
     }
 }

@@ -15,5 +15,15 @@ namespace Libraries.Tests
             Assert.Contains("[CommID] = ''5''", line);
             Assert.Contains("ISNULL(IsDelete,0)=0", line);
         }
+
+        // the type's own fields reach the table; its tree shows the name
+        [Fact]
+        public void SavedTypeIsShownByTheTypeTree()
+        {
+            string[] sql;
+            Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=SaveEmergencyType&OpType=insert&EmergencyTypeName=H23aFire&Sort=1&Remark=Kitchen", out sql));
+            Assert.Contains("[EmergencyTypeName],[Remark]", Assert.Single(sql, l => l.Contains("INSERT INTO Tb_Emergency_Type")));
+            Assert.Contains("\"text\":\"H23aFire\"", Site.Call("Class=Emergency&Command=GetEmergencyTypeList"));
+        }
     }
 }

@@ -14,5 +14,12 @@ namespace Libraries.Tests
             Assert.Contains("O.CommID = 12", line);
             Assert.Contains("O.CollectProportion like ''%50%''", line);
         }
+
+        [Fact]
+        public void InsertedDiscountIsFoundByItsProportion()
+        {
+            Assert.Equal("true", Site.Call("Class=OwnerVacantDiscountInfo&Command=Insert&CollectProportion=23.0917"));
+            Assert.Contains("\"total\":1", Site.Call("Class=OwnerVacantDiscountInfo&Command=GetList&CommIds=3&CollectProportion=23.0917&page=1&rows=10"));
+        }
     }
 }

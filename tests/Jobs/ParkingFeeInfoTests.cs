@@ -14,5 +14,12 @@ namespace Libraries.Tests
             Assert.Contains("CommID = 12", line);
             Assert.Contains("CertificateName like ''%Green%''", line);
         }
+
+        [Fact]
+        public void InsertedFeeInfoIsFoundByItsCertificate()
+        {
+            Assert.Equal("true", Site.Call("Class=ParkingFeeInfo&Command=Insert&CertificateName=H23a Licence&IssueDate=2024-03-01"));
+            Assert.Contains("\"total\":1", Site.Call("Class=ParkingFeeInfo&Command=GetList&CommIds=3&CertificateName=H23a Licence&page=1&rows=10"));
+        }
     }
 }

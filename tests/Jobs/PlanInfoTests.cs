@@ -14,5 +14,12 @@ namespace Libraries.Tests
             Assert.Contains("P.CommID = 12", line);
             Assert.Contains("P.PlanArea like ''%East%''", line);
         }
+
+        [Fact]
+        public void InsertedPlanIsFoundByItsArea()
+        {
+            Assert.Equal("true|保存成功", Site.Call("Class=PlanInfo&Command=Insert&PlanArea=H23a East Lot"));
+            Assert.Contains("\"total\":1", Site.Call("Class=PlanInfo&Command=GetList&CommIds=3&PlanArea=H23a East&page=1&rows=10"));
+        }
     }
 }

@@ -15,5 +15,14 @@ namespace Libraries.Tests
             Assert.Contains("ReceiptSign  LIKE ''%RK01%''", line);
             Assert.Contains("ReceiptDate>=''2021-01-01''", line);
         }
+
+        [Fact]
+        public void SavedBillIsFoundByItsSupplier()
+        {
+            Assert.Equal("true", Site.Call("Class=ReceiptRevoke&Command=SaveBill&HidOpType=add&StorageId=H23aRK&BillNum=9023&BillDate=2024-02-01&SupplierName=H23a Supplier&BillPrice=12.5"));
+            string list = Site.Call("Class=ReceiptRevoke&Command=GetBillList&BillNum=&BillDate=&SupplierName=H23a Supplier&StorageId=&BillPrice=&IsPayment=&page=1&rows=10");
+            Assert.Contains("\"total\":1", list);
+            Assert.Contains("\"BillPrice\":12.5", list);
+        }
     }
 }

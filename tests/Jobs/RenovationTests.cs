@@ -15,5 +15,15 @@ namespace Libraries.Tests
             Assert.Contains("[RenovationState] = ''施工''", line);
             Assert.Contains("ISNULL(CommID,0)=3", line);
         }
+
+        // SaveFees writes the screen's fee fields into Tb_Reno_Fees; the fees of the renovation list it
+        [Fact]
+        public void SavedFeeIsListedByItsRenovation()
+        {
+            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveFees&RID=H23aReno&CommID=3&FeesID=9023&CostName=H23aCost&AccountsDueDate=2024-01-31"));
+            string list = Site.Call("Class=Renovation&Command=GetListFees&RID=H23aReno&page=1&rows=10");
+            Assert.Contains("\"total\":1", list);
+            Assert.Contains("\"CostName\":\"H23aCost\"", list);
+        }
     }
 }

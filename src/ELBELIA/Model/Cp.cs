@@ -66,13 +66,23 @@ namespace ELBELIA.Model.Cp
     /// <summary>表 Tb_CP_Point 的行</summary>
     public class Tb_CP_Point
     {
-        public DateTime AddTime { get; set; }
+        public DateTime? AddTime { get; set; }
         public string AddUserId { get; set; }
         public string CommId { get; set; }
         public string EqSpaceId { get; set; }
         public int? IsDelete { get; set; }
         public string PointId { get; set; }
         public string SysPointId { get; set; }
+        public string PointCode { get; set; }
+        public string PointName { get; set; }
+        public string Addr { get; set; }
+        public string TaskType { get; set; }
+        public int? Sort { get; set; }
+        public string QRCodesPath { get; set; }
+        public string PublicArea { get; set; }
+        public string Remark { get; set; }
+        public DateTime? DelTime { get; set; }
+        public string DelUserId { get; set; }
     }
 
     /// <summary>表 Tb_CP_PointObject_RenovationRoom 的行</summary>
@@ -108,6 +118,7 @@ namespace ELBELIA.Model.Cp
         public string AddUserId { get; set; }
         public string BuildSnum { get; set; }
         public string ID { get; set; }
+        public string CommID { get; set; }
     }
 
     /// <summary>表 Tb_CP_RiskLevel 的行</summary>
@@ -120,6 +131,9 @@ namespace ELBELIA.Model.Cp
         public string OperationUserId { get; set; }
         public DateTime? DelTime { get; set; }
         public string DelUserId { get; set; }
+        public string Level { get; set; }
+        public int? Sort { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_CP_SysPoint 的行</summary>
@@ -133,6 +147,10 @@ namespace ELBELIA.Model.Cp
         public int? Sort { get; set; }
         public string SysPointId { get; set; }
         public string TaskType { get; set; }
+        public string PointCode { get; set; }
+        public int? IsDelete { get; set; }
+        public DateTime? DelTime { get; set; }
+        public string DelUserId { get; set; }
     }
 
     /// <summary>表 Tb_CP_SysPointObject 的行</summary>
@@ -145,6 +163,11 @@ namespace ELBELIA.Model.Cp
         public string OperationUser { get; set; }
         public string SysObjId { get; set; }
         public string SysPointId { get; set; }
+        public string TaskType { get; set; }
+        public int? Sort { get; set; }
+        public int? IsDelete { get; set; }
+        public DateTime? DelTime { get; set; }
+        public string DelUserId { get; set; }
     }
 
     /// <summary>表 Tb_CP_SysStandard 的行</summary>
@@ -178,5 +201,13 @@ namespace ELBELIA.Model.Cp
         public int? IsDelete { get; set; }
         public DateTime? DelTime { get; set; }
         public string DelUserId { get; set; }
+        public string TaskType { get; set; }
+        public string TaskLevelName { get; set; }
+        public int? IsScore { get; set; }
+        public string TaskRoleCode { get; set; }
+        public string CheckRoleCode { get; set; }
+        public string AuditingRoleCode { get; set; }
+        public string CanSeeRoleCode { get; set; }
+        public int? Sort { get; set; }
     }
 }

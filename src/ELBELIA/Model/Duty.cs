@@ -18,6 +18,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string HeadquartersTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_HandoverMaterial 的行</summary>
@@ -34,6 +35,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string HeadquartersTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_HandoverRegister 的行</summary>
@@ -52,6 +54,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string HeadquartersTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_HeadquartersTemplate 的行</summary>
@@ -67,6 +70,7 @@ namespace ELBELIA.Model.Duty
         public DateTime? UpdateTime { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_Duty_ProjectDutyRegister 的行</summary>
@@ -85,6 +89,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string ProjectTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_ProjectHandoverMaterial 的行</summary>
@@ -102,6 +107,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string ProjectTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_ProjectHandoverRegister 的行</summary>
@@ -120,6 +126,7 @@ namespace ELBELIA.Model.Duty
         public int? IsDelete { get; set; }
         public string AddUserID { get; set; }
         public DateTime AddTime { get; set; }
+        public string ProjectTemplateID { get; set; }
     }
 
     /// <summary>表 Tb_Duty_ProjectTemplate 的行</summary>
@@ -136,6 +143,7 @@ namespace ELBELIA.Model.Duty
         public string ChangeShiftsSendRoleCode { get; set; }
         public string AbnormalAduditRoleCode { get; set; }
         public string Remark { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_Duty_Record 的行</summary>
@@ -170,6 +178,8 @@ namespace ELBELIA.Model.Duty
         public DateTime? BeginTime { get; set; }
         public string DutyShifts { get; set; }
         public string LastRecordID { get; set; }
+        public int? IsDelete { get; set; }
+        public DateTime? AddTime { get; set; }
     }
 
     /// <summary>表 Tb_Duty_RecordFiles 的行</summary>
@@ -179,5 +189,7 @@ namespace ELBELIA.Model.Duty
         public string PhotoUserCode { get; set; }
         public DateTime PhotoTime { get; set; }
         public int IsDelete { get; set; }
+        public string RecordID { get; set; }
+        public string FileName { get; set; }
     }
 }

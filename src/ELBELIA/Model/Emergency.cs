@@ -15,6 +15,9 @@ namespace ELBELIA.Model.Emergency
         public string WorkFlowId { get; set; }
         public string WorkFlowName { get; set; }
         public string Remark { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Dictionary 的行</summary>
@@ -28,6 +31,9 @@ namespace ELBELIA.Model.Emergency
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string DType { get; set; }
+        public string Name { get; set; }
+        public int? Sort { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Level 的行</summary>
@@ -41,6 +47,9 @@ namespace ELBELIA.Model.Emergency
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string TypeID { get; set; }
+        public string LevelName { get; set; }
+        public int? Sort { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Material 的行</summary>
@@ -60,6 +69,11 @@ namespace ELBELIA.Model.Emergency
         public string DepositPlace { get; set; }
         public string EmergencyTypeID { get; set; }
         public string Remark { get; set; }
+        public string CommID { get; set; }
+        public int? IsStop { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_MaterialCheck 的行</summary>
@@ -74,6 +88,9 @@ namespace ELBELIA.Model.Emergency
         public string InspectUserCode { get; set; }
         public DateTime? InspectTime { get; set; }
         public string Remark { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_MaterialCheckDetail 的行</summary>
@@ -82,6 +99,11 @@ namespace ELBELIA.Model.Emergency
         public DateTime AddTime { get; set; }
         public string AddUserId { get; set; }
         public string CheckID { get; set; }
+        public string CommID { get; set; }
+        public string MaterialID { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_OrganizationSet 的行</summary>
@@ -95,6 +117,10 @@ namespace ELBELIA.Model.Emergency
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string ParentId { get; set; }
+        public int? Sort { get; set; }
+        public string OrganizationName { get; set; }
+        public string Remark { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_ReservePlan 的行</summary>
@@ -111,6 +137,13 @@ namespace ELBELIA.Model.Emergency
         public string Remark { get; set; }
         public string OrganizationUserCode { get; set; }
         public DateTime? OrganizationTime { get; set; }
+        public string CommID { get; set; }
+        public string AuditStatus { get; set; }
+        public string AuditUserCode { get; set; }
+        public DateTime? AuditTime { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Type 的行</summary>
@@ -124,5 +157,9 @@ namespace ELBELIA.Model.Emergency
         public int? IsDelete { get; set; }
         public string DelUserId { get; set; }
         public DateTime? DelTime { get; set; }
+        public string ParentId { get; set; }
+        public int? Sort { get; set; }
+        public string EmergencyTypeName { get; set; }
+        public string Remark { get; set; }
     }
 }

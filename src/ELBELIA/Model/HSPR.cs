@@ -7,6 +7,8 @@ namespace ELBELIA.Model.HSPR
     {
         public string Id { get; set; }
         public int IsDelete { get; set; }
+        public string MerchantID { get; set; }
+        public int? CommID { get; set; }
     }
 
     /// <summary>表 Tb_HSPR_BuildHousekeeper 的行</summary>
@@ -26,6 +28,8 @@ namespace ELBELIA.Model.HSPR
         public int CommID { get; set; }
         public string OrganCode { get; set; }
         public string OwnerVacantDiscountID { get; set; }
+        public decimal? CollectProportion { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_HSPR_ParkingFeeInfo 的行</summary>
@@ -34,6 +38,9 @@ namespace ELBELIA.Model.HSPR
         public int CommID { get; set; }
         public string OrganCode { get; set; }
         public string ParkChargeID { get; set; }
+        public string CertificateName { get; set; }
+        public DateTime? IssueDate { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_HSPR_PlanInfo 的行</summary>
@@ -42,6 +49,8 @@ namespace ELBELIA.Model.HSPR
         public int CommID { get; set; }
         public string OrganCode { get; set; }
         public string PlanID { get; set; }
+        public string PlanArea { get; set; }
+        public int? IsDelete { get; set; }
     }
 
     /// <summary>表 Tb_HSPR_QualificationInfo 的行</summary>

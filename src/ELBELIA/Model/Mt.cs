@@ -1,3 +1,5 @@
+using System;
+
 namespace ELBELIA.Model.Mt
 {
     /// <summary>表 Tb_Mt_BillInfo 的行</summary>
@@ -7,6 +9,10 @@ namespace ELBELIA.Model.Mt
         public int IsDelete { get; set; }
         public int IsPayment { get; set; }
         public string StorageId { get; set; }
+        public string BillNum { get; set; }
+        public DateTime? BillDate { get; set; }
+        public string SupplierName { get; set; }
+        public decimal? BillPrice { get; set; }
     }
 
     /// <summary>表 Tb_Mt_CheckOut 的行</summary>

@@ -150,5 +150,7 @@ namespace ELBELIA.Model.Visit
         public int? QuestionnaireRealScore { get; set; }
         public string VisitSummary { get; set; }
         public long? LongTimeStamp { get; set; }
+        public string AppointmentVisitWayID { get; set; }
+        public int? IsDelete { get; set; }
     }
 }
