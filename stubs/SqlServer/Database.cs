@@ -1,6 +1,7 @@
 // The stand-in's tables: one in-memory SQLite database (Mono.Data.Sqlite over libsqlite3), made at start from
 // schema.sql and seed.sql beside SqlServer.exe; it lives as long as the stand-in runs. An EXEC statement runs as
-// the RPC call of its procedure does.
+// the RPC call of its procedure does. A table's LongTimeStamp is SQL Server's row version: each insert and update
+// sets it, from one counter of the whole database.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,6 +16,10 @@ namespace SqlServer
     internal sealed class Database
     {
         static readonly Regex Tran = new Regex(@"^(BEGIN|COMMIT|ROLLBACK)(\s+TRAN(SACTION)?)?(\s+\w+)?$", RegexOptions.IgnoreCase);
+        static readonly Regex TryCatch = new Regex(@"\bBEGIN\s+TRY\b(.*)\bEND\s+TRY\s+BEGIN\s+CATCH\b.*?\bEND\s+CATCH\b", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex Declare = new Regex(@"^DECLARE\s", RegexOptions.IgnoreCase);
+        static readonly Regex Variable = new Regex(@"(@\w+)\s+\w+(\s*\([^()]*\))?(\s*=\s*(?<value>[^,]+))?");
+        static readonly Regex Assign = new Regex(@"^(SELECT|SET)\s+(?<name>@\w+)\s*(?<add>\+)?=(?<expr>.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         /// <summary>Declared column types (as T-SQL writes them) and the CLR type of their values.</summary>
         static readonly KeyValuePair<Regex, Type>[] Types =
@@ -42,20 +47,41 @@ namespace SqlServer
         public Database(string folder)
         {
             TSql.Register();
+            SqliteFunction.RegisterFunction(typeof(RowVersion));
             connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
             foreach (string file in new[] { "schema.sql", "seed.sql" })
                 RunSqlite(File.ReadAllText(Path.Combine(folder, file)), null);
+            foreach (DataRow t in Execute("SELECT m.name FROM sqlite_master m, pragma_table_info(m.name) c WHERE m.type = 'table' AND c.name = 'LongTimeStamp'", null).Table.Rows)
+                foreach (string write in new[] { "INSERT", "UPDATE" })       // LongTimeStamp: the row version each write sets
+                    Execute("CREATE TRIGGER [" + t[0] + "_" + write + "] AFTER " + write + " ON [" + t[0] + "] BEGIN UPDATE [" + t[0]
+                        + "] SET LongTimeStamp = rowversion() WHERE rowid = NEW.rowid; END", null);
         }
 
         /// <summary>Runs T-SQL text (one statement or a batch of several) after TSql's rewrites, with @name
         /// parameters (names with the '@'); one Result per statement run. Throws Mono.Data.Sqlite.SqliteException
-        /// (or the rewrite's NotSupportedException) when it can't run.</summary>
+        /// (or the rewrite's NotSupportedException) when it can't run. The batch's variables are values beside the
+        /// parameters (see Variables); BEGIN TRY .. END TRY BEGIN CATCH .. END CATCH runs the TRY part, and when that
+        /// fails rolls back and throws, as the CATCH parts the code sends do.</summary>
         public List<Result> Run(string tsql, IList<KeyValuePair<string, object>> parameters)
         {
             lock (gate)
             {
+                var block = TryCatch.Match(tsql);
+                if (block.Success)                  // the CATCH the code sends rolls back and raises the error again
+                {
+                    var before = Run(tsql.Substring(0, block.Index), parameters);
+                    try { before.AddRange(Run(block.Groups[1].Value, parameters)); }
+                    catch
+                    {
+                        if (transactions > 0) Transaction("ROLLBACK");
+                        throw;
+                    }
+                    before.AddRange(Run(tsql.Substring(block.Index + block.Length), parameters));
+                    return before;
+                }
                 var results = new List<Result>();
+                var values = new List<KeyValuePair<string, object>>(parameters ?? new KeyValuePair<string, object>[0]);   // and the batch's variables
                 foreach (string each in TSql.Split(tsql, true))
                 {
                     string statement = each;
@@ -64,10 +90,12 @@ namespace SqlServer
                         results.Add(new Result());
                         continue;
                     }
+                    if (Variables(statement, values))
+                        continue;
                     string[] branches = TSql.If(statement);
                     if (branches != null)
                     {
-                        var test = Execute(TSql.Rewrite(branches[0]), parameters);
+                        var test = Execute(TSql.Rewrite(branches[0]), values);
                         statement = Convert.ToInt64(test.Table.Rows[0][0]) == 1 ? branches[1] : branches[2] ?? "";
                     }
                     List<KeyValuePair<string, object>> args;
@@ -78,9 +106,44 @@ namespace SqlServer
                         continue;
                     }
                     string sql = TSql.Rewrite(statement);
-                    results.Add(sql.Length == 0 ? new Result() : Execute(sql, parameters));
+                    results.Add(sql.Length == 0 ? new Result() : Execute(sql, values));
                 }
                 return results;
+            }
+        }
+
+        /// <summary>Runs a statement on the batch's variables (kept in values): DECLARE @x type [= value], ...; SELECT or
+        /// SET @x = expression (its value on the last row; kept when there is none), @x += expression; false for others.</summary>
+        bool Variables(string statement, List<KeyValuePair<string, object>> values)
+        {
+            var assign = Assign.Match(statement);
+            var names = new List<KeyValuePair<string, string>>();         // variable, the query of its new value
+            if (Declare.IsMatch(statement))
+                foreach (Match v in Variable.Matches(statement))
+                    names.Add(new KeyValuePair<string, string>(v.Groups[1].Value, "SELECT " + (v.Groups["value"].Success ? v.Groups["value"].Value : "NULL")));
+            else if (assign.Success)
+                names.Add(new KeyValuePair<string, string>(assign.Groups["name"].Value,
+                    "SELECT " + (assign.Groups["add"].Success ? assign.Groups["name"].Value + " +" : "") + assign.Groups["expr"].Value));
+            else return false;
+            foreach (var n in names)
+            {
+                var rows = Execute(TSql.Rewrite(n.Value), values).Table.Rows;
+                if (rows.Count == 0) continue;
+                values.RemoveAll(p => string.Equals(p.Key, n.Key, StringComparison.OrdinalIgnoreCase));
+                values.Add(new KeyValuePair<string, object>(n.Key, rows[rows.Count - 1][0]));
+            }
+            return true;
+        }
+
+        /// <summary>rowversion(): SQL Server's row version, a counter of the whole database that each write moves on.</summary>
+        [SqliteFunction(Name = "rowversion", Arguments = 0, FuncType = FunctionType.Scalar)]
+        sealed class RowVersion : SqliteFunction
+        {
+            static long last;
+
+            public override object Invoke(object[] args)
+            {
+                return ++last;
             }
         }
 

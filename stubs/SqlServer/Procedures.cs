@@ -1,7 +1,8 @@
 // The plain work of the stored procedures whose name shows what they do, on the stand-in's tables: Proc_System_TurnPage
 // (a page of a query) and the families Proc_<X>_Insert, _Update, _Delete, _Filter, _CutPage (each also with _Base
-// before it; <X> may begin with Tb_) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema has
-// it. Any other procedure is the database's own logic, which nothing in this project shows: Run answers null for it.
+// before it; <X> may begin with Tb_; OAWorkFlow_<Y> is WorkFlow_<Y>) on table Tb_<X>, the filters and pages on
+// view_<X>_Filter when the schema has it. Any other procedure is the database's own logic, which nothing in this
+// project shows: Run answers null for it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -29,10 +30,11 @@ namespace SqlServer
             Match m = Family.Match(name);
             if (!m.Success)
                 return null;
-            string table = "Tb_" + m.Groups["x"].Value;
+            string x = Regex.Replace(m.Groups["x"].Value, "^OAWorkFlow_", "WorkFlow_");   // TWOAWorkFlow's: Tb_WorkFlow_<Y>
+            string table = "Tb_" + x;
             string op = m.Groups["op"].Value;
-            if ((op == "Filter" || op == "CutPage") && db.Columns("view_" + m.Groups["x"].Value + "_Filter").Count > 0)
-                table = "view_" + m.Groups["x"].Value + "_Filter";
+            if ((op == "Filter" || op == "CutPage") && db.Columns("view_" + x + "_Filter").Count > 0)
+                table = "view_" + x + "_Filter";
             if (db.Columns(table).Count == 0)
                 return null;
             switch (op)
@@ -45,23 +47,27 @@ namespace SqlServer
             }
         }
 
-        /// <summary>Page @PageIndex (from 1) of @PageSize rows of a T-SQL query, ordered by fields (each ascending, or
-        /// descending when sort is 1, unless it says its own); @Counts and @PageCount, and a table of one TotalSize.</summary>
+        /// <summary>Page @PageIndex (from 1) of @PageSize rows of a T-SQL query, ordered by fields (columns or
+        /// expressions, as SQL's ORDER BY; each ascending, or descending when sort is 1, unless it says its own);
+        /// @Counts and @PageCount, and a table of one TotalSize.</summary>
         static ProcAnswer Page(Database db, string query, IList<KeyValuePair<string, object>> args, string fields, int sort)
         {
             int index = Number(args, "@PageIndex"), size = Number(args, "@PageSize");
-            List<Result> results = db.Run(query, NoValues);
-            DataTable all = results[results.Count - 1].Table;
             var order = new List<string>();
-            foreach (string field in fields.Split(','))
+            foreach (string field in Regex.Split(fields, @",(?![^()]*\))"))                  // the commas outside parentheses
             {
-                string[] words = field.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length > 0)
-                    order.Add("[" + words[0] + "] " + (words.Length > 1 ? words[1] : sort == 1 ? "DESC" : "ASC"));
+                string f = field.Trim();
+                if (f.Length > 0)
+                    order.Add((Regex.IsMatch(f, @"^\w+$") ? "[" + f + "]" : f) + (Regex.IsMatch(f, @"\s(ASC|DESC)$", RegexOptions.IgnoreCase) ? "" : sort == 1 ? " DESC" : " ASC"));
             }
+            List<string> statements = TSql.Split(query, true);
+            if (order.Count > 0)                                                                 // the query's rows in SQL's order
+                statements[statements.Count - 1] = "SELECT * FROM (" + statements[statements.Count - 1] + ") t ORDER BY " + string.Join(", ", order);
+            List<Result> results = db.Run(string.Join(";\n", statements), NoValues);
+            DataTable all = results[results.Count - 1].Table;
             DataTable page = all.Clone();
-            foreach (DataRowView row in new DataView(all) { Sort = string.Join(", ", order) }.Cast<DataRowView>().Skip((index - 1) * size).Take(size))
-                page.ImportRow(row.Row);
+            foreach (DataRow row in all.Rows.Cast<DataRow>().Skip((index - 1) * size).Take(size))
+                page.ImportRow(row);
             var total = new DataTable();
             total.Columns.Add("TotalSize", typeof(int));
             total.Rows.Add(all.Rows.Count);
@@ -111,11 +117,12 @@ namespace SqlServer
             return new ProcAnswer { RowsAffected = db.RunSqlite("DELETE FROM [" + table + "] WHERE [" + key + "] = @" + key, values)[0].RowsAffected };
         }
 
-        /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL) when given, else plus the given values that are
-        /// its columns (the callers that give @SQLEx repeat there what they ask, "like" conditions too).</summary>
+        /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL; some callers name it @SQL, @Filter, @WhereVid or
+        /// @WhereSql) when given, else plus the given values that are its columns (the callers that give @SQLEx repeat
+        /// there what they ask, "like" conditions too).</summary>
         static ProcAnswer Filter(Database db, string view, IList<KeyValuePair<string, object>> args)
         {
-            string where = Text(args, "@SQLEx");
+            string where = string.Concat(new[] { "@SQLEx", "@SQL", "@Filter", "@WhereVid", "@WhereSql" }.Select(c => Text(args, c)));   // the one given
             List<KeyValuePair<string, object>> values = Values(db.Columns(view), args).Where(v => where == "" && Given(v.Value)).ToList();
             string sql = "SELECT * FROM " + view + " WHERE 1=1 " + where + string.Concat(values.Select(v => " AND [" + v.Key.Substring(1) + "] = " + v.Key));
             Result result = db.Run(sql, values)[0];

@@ -23,9 +23,13 @@ namespace SqlServer
             Rule(@"(\bWITH\s*)?\(\s*NOLOCK\s*\)", ""),
             Rule(@"^\s*DELETE\s+(?!FROM\b)", "DELETE FROM "),
             Rule(@"^\s*INSERT\s+(?!INTO\b)", "INSERT INTO "),
+            Rule(@"^\s*TRUNCATE\s+TABLE\s+", "DELETE FROM "),
             Rule(@"@@IDENTITY|\bSCOPE_IDENTITY\s*\(\s*\)|\bIDENT_CURRENT\s*\([^)]*\)", "last_insert_rowid()"),
             Rule(@"@@ROWCOUNT", "changes()"),
             Rule(@"(\b\d+)(AND|OR)\b", "$1 $2"),                                                // 3And: T-SQL reads 3 And
+            Rule(@"([<>])\s+=", "$1="),                                                        // > = and < =
+            Rule(@"\bsys\.columns\s+WHERE\s+object_id\s*=\s*OBJECT_ID\s*\(([^()]*)\)",
+                "(SELECT '' || name AS name, cid + 0 AS column_id FROM pragma_table_info($1)) WHERE 1=1"),   // a table's columns
             Rule(@"(?s)^\s*SELECT\s+(.+?)\s+FROM\s+(.+?)\s+FOR\s+XML\s+PATH\s*\(\s*(\x01\d+\x02)\s*\)\s*$",
                 "SELECT group_concat(v, $3) FROM (SELECT $1 AS v FROM $2)"),                          // .. FOR XML PATH('')
             Rule(@"^\s*SET\s+(\w+\s+(ON|OFF)|TRANSACTION\s+ISOLATION\s+LEVEL\s.*)\s*$", ""),  // session options
@@ -59,6 +63,7 @@ namespace SqlServer
             { "CAST", a => Cast(a[0]) },
             { "STUFF", a => Joined(a[0]) },
             { "funSplit", a => Split(a, "value") },
+            { "F_Split", a => Split(a, "value") },
             { "Fun_Eq_StrSplitToTab", a => Split(a, "col") },
         };
 
@@ -74,6 +79,7 @@ namespace SqlServer
         static readonly Regex StatementStart = new Regex(@"\G(INSERT|UPDATE|DELETE|SELECT|EXEC|EXECUTE|COMMIT|ROLLBACK|BEGIN\s+TRAN)\b", Options);
         static readonly Regex Word = new Regex(@"\G\w+");
         static readonly Regex IfExists = new Regex(@"^IF\s+(NOT\s+)?EXISTS\s*\(", Options);
+        static readonly Regex IfVariable = new Regex(@"^IF\s+(@\w+\s*[<>=!]+\s*[-\w.@]+)\s+(?=\w)", Options);
         static readonly Regex Exec = new Regex(@"^EXEC(UTE)?\s+(?<proc>[\w.\[\]]+)\s*(?<args>.*?)\s*;?\s*$", Options | RegexOptions.Singleline);
         static readonly Regex Arg = new Regex(@"\G\s*((?<name>@\w+)\s*=\s*)?(N?'(?<text>([^']|'')*)'|(?<number>[-+]?\d+(\.\d+)?)|(?<null>NULL)|(?<param>@\w+))(\s+OUT(PUT)?)?\s*(,|$)", Options);
 
@@ -132,9 +138,12 @@ namespace SqlServer
         }
 
         /// <summary>IF [NOT] EXISTS (query) statement [ELSE statement]: a query answering 1 when the first statement
-        /// runs, the first and the second statement (null when none); null when the statement is not one.</summary>
+        /// runs, the first and the second statement (null when none); null when the statement is not one. Also
+        /// IF @variable op value statement (no ELSE).</summary>
         public static string[] If(string statement)
         {
+            var v = IfVariable.Match(statement);
+            if (v.Success) return new[] { "SELECT CASE WHEN " + v.Groups[1].Value + " THEN 1 ELSE 0 END", statement.Substring(v.Length), null };
             var m = IfExists.Match(statement);
             if (!m.Success) return null;
             var parts = new List<string>();
@@ -316,10 +325,11 @@ namespace SqlServer
             return "(SELECT group_concat(v, " + m.Groups[1].Value + ") FROM (SELECT " + m.Groups[2].Value + " AS v FROM " + m.Groups[3].Value + "))";
         }
 
-        /// <summary>A table-valued split function (a text and its separator): the parts as rows of one column.</summary>
+        /// <summary>A table-valued split function (a text and its separator): the parts as rows of one column (an
+        /// expression: SQLite's column metadata has no table-valued function for a column's origin).</summary>
         static string Split(string[] a, string column)
         {
-            return "(SELECT value AS " + column + " FROM json_each(char(91, 34) || replace(" + a[0] + ", " + a[1] + ", char(34, 44, 34)) || char(34, 93)))";
+            return "(SELECT '' || value AS " + column + " FROM json_each(char(91, 34) || replace(" + a[0] + ", " + a[1] + ", char(34, 44, 34)) || char(34, 93)))";
         }
 
         static string Cast(string arg)

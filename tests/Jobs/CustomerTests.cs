@@ -24,5 +24,13 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", list);
             Assert.Contains("\"CardNum\":\"CcNum1\"", list);
         }
+
+        [Fact]
+        public void SearchRoomContainFiltersTheAreaFromItsStart()
+        {
+            string[] sql;
+            Assert.StartsWith("{\"total\":", Site.Call("Class=Customer&Command=searchroomcontain&PropertyStartArea=50&page=1&rows=10", out sql));
+            Assert.Contains("and PropertyArea > = 50", Assert.Single(sql));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -24,6 +25,25 @@ namespace Libraries.Tests
             Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=SaveEmergencyType&OpType=insert&EmergencyTypeName=H23aFire&Sort=1&Remark=Kitchen", out sql));
             Assert.Contains("[EmergencyTypeName],[Remark]", Assert.Single(sql, l => l.Contains("INSERT INTO Tb_Emergency_Type")));
             Assert.Contains("\"text\":\"H23aFire\"", Site.Call("Class=Emergency&Command=GetEmergencyTypeList"));
+        }
+
+        [Fact]
+        public void DelEmergencyTypeDeletesATypeNothingUses()
+        {
+            string[] sql;
+            Site.Call("Class=Emergency&Command=SaveEmergencyType&OpType=insert&EmergencyTypeName=Rk24Fire", out sql);
+            string id = Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
+            Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=DelEmergencyType&idList=" + id, out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        [Fact]
+        public void SaveGetEmergencyAuditSetAddsTheSettingsItsListShows()
+        {
+            string[] sql;
+            Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=SaveGetEmergencyAuditSet&OpType=insert&IDList=Rk24T,Rk24L&WorkFlowId=Rk24W", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            Assert.Contains("\"EmergencyTypeID\":\"Rk24T\"", Site.Call("Class=Emergency&Command=GetEmergencyAuditSetList&page=1&rows=100"));
         }
     }
 }

@@ -46,13 +46,19 @@ namespace Libraries.Tests
             string[] sql;
             string answer = Site.Call("Class=Reception&Command=CancelReception&ReceCode=R-9", out sql);
             Assert.Equal("error:无法撤销", answer);
-            Assert.Equal(2, sql.Length);
-            Assert.StartsWith("NOT RUN ", sql[1]);   // a script with a variable (DECLARE @n), which the stand-in can't run
-            string line = sql[0];
+            string line = Assert.Single(sql);
             Assert.Contains("UPDATE Tb_Incident_Reception SET ReceState=@ReceState WHERE ReceCode=@ReceCode AND NOT EXISTS"
                 + " (SELECT 1 FROM Tb_Incident_Task WHERE ReceCode=@ReceCode AND TaskState NOT IN (@Registered,@Cancelled))", line);
             Assert.Contains("IF @n>0 UPDATE Tb_Incident_Task SET TaskState=@Cancelled WHERE ReceCode=@ReceCode", line);
             Assert.EndsWith("| @ReceState=N'已撤销', @ReceCode=N'R-9', @Registered=N'已登记未提交', @Cancelled=N'已撤销'", line);
+        }
+
+        [Fact]
+        public void GetUsualInfoList_1AnswersAPageSortedByCommunityThenInfoSort()
+        {
+            string[] sql;
+            Assert.EndsWith(",\"RetDataSet1\":[{\"TotalSize\":0}]}", Site.Call("Class=Reception&Command=GetUsualInfoList_1&UsualType=Rk24", out sql));
+            Assert.Contains("@FldSort=N'ISNULL(CommID,0) ASC,InfoSort'", Assert.Single(sql));
         }
 
         [Fact]

@@ -31,6 +31,16 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void DelVisitWayDeletesAWayNothingUses()
+        {
+            string[] sql;
+            Site.Call("Class=Visit&Command=SaveVisitWay&OpType=Add&VisitWay=Rk24Way", out sql);
+            string id = System.Text.RegularExpressions.Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
+            Assert.Contains("\"result\":true", Site.Call("Class=Visit&Command=DelVisitWay&idList=" + id, out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        [Fact]
         public void EditsCheckTheTimeStamp()
         {
             Assert.Contains("当前数据已被其他用户修改!", Site.Call("Class=Visit&Command=SaveVisitIssueSet&OpType=Edit&ID=RkIssue&LongTimeStamp=740001"));

@@ -11,5 +11,17 @@ namespace Libraries.Tests
             Assert.Equal("[]", Site.Call("Class=WorkFlowManage&Command=Search&LoadPid=12", out sql));
             Assert.Equal("RPC Proc_OAWorkFlow_FlowSort_Base_SQLFilter @LoadPid=N'12'", Assert.Single(sql));
         }
+
+        [Fact]
+        public void SaveAddsTheSortToTbWorkFlowFlowSortAndDeleteRemovesIt()
+        {
+            string saved = Site.Call("Class=WorkFlowManage&Command=Save&OpType=add&InfoId=0&Pid=0&FlowSortName=Rk24Leave&Sort=1&DocumentUrl=x");
+            Assert.Contains("\"text\":\"Rk24Leave\"", saved);
+            string id = System.Text.RegularExpressions.Regex.Match(saved, "\"id\":\"(\\d+)\"").Groups[1].Value;
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=WorkFlowManage&Command=Delete&InfoId=" + id, out sql));
+            Assert.Contains("RPC Proc_OAWorkFlow_FlowSort_Base_Delete @InfoId=" + id, sql);
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }

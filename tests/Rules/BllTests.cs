@@ -52,8 +52,8 @@ namespace Libraries.Tests
         {
             int pageCount, counts;
             DataSet ds = null;
-            string[] sql = Site.Sql(() => ds = new ELBELIA.BLL.HSPR.Bll_Tb_HSPR_PlanInfo().GetList(out pageCount, out counts, " and P.CommID = 3", 2, 15, "PlanID", 1));
-            Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=15, @PageIndex=2, @FldSort=N'PlanID', @Sort=1, @StrCondition=N'SELECT * FROM Tb_HSPR_PlanInfo P WHERE 1=1  and P.CommID = 3', @Id=N'PlanID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
+            string[] sql = Site.Sql(() => ds = new ELBELIA.BLL.HSPR.Bll_Tb_HSPR_PlanInfo().GetList(out pageCount, out counts, " and P.CommID = 13", 2, 15, "PlanID", 1));
+            Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=15, @PageIndex=2, @FldSort=N'PlanID', @Sort=1, @StrCondition=N'SELECT * FROM Tb_HSPR_PlanInfo P WHERE 1=1  and P.CommID = 13', @Id=N'PlanID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
             Assert.Equal("{\"total\":0,\"rows\":[]}", JSONHelper.ToEasyUiGrid(ds));
         }
 
