@@ -1,7 +1,9 @@
 // DBComTables.Charges 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+using System;
+
 namespace DBComTables.Charges
 {
-    // 审核科目的三张表与 Tb_Eq_AuditingSet 等同构 (AuditID, OrderId, AuditType, RoleCode); 视图里的 RoleName 是岗位表联出的
+    // 审核科目的三张表与 Tb_Eq_AuditingSet 等同构 (AuditID, OrderId, AuditType, RoleCode); 视图里的 RoleName 是岗位表联出的, 列表按它查询, 故也在表类里
     [Table("Tb_HSPR_AuditCorpCostItem")]
     public class TbHSPRAuditCorpCostItem
     {
@@ -10,6 +12,7 @@ namespace DBComTables.Charges
         public long CorpCostID { get; set; }
         public int OrderId { get; set; }
         public string RoleCode { get; set; }
+        public string RoleName { get; set; }
     }
 
     [Table("Tb_HSPR_AuditCorpCostItemFees")]
@@ -19,6 +22,7 @@ namespace DBComTables.Charges
         public int AuditType { get; set; }
         public int OrderId { get; set; }
         public string RoleCode { get; set; }
+        public string RoleName { get; set; }
     }
 
     [Table("Tb_HSPR_AuditCorpCostItemWaiv")]
@@ -28,6 +32,7 @@ namespace DBComTables.Charges
         public long CorpCostID { get; set; }
         public int OrderId { get; set; }
         public string RoleCode { get; set; }
+        public string RoleName { get; set; }
         public string WaiverCategory { get; set; }
     }
 
@@ -78,6 +83,9 @@ namespace DBComTables.Charges
     [Table("Tb_HSPR_AuditingSet")]
     public class TbHSPRAuditingSet
     {
+        public int AuditType { get; set; }
+        public int CommID { get; set; }
+        public int IsDelete { get; set; }
         public long SetID { get; set; }
     }
 
@@ -192,7 +200,17 @@ namespace DBComTables.Charges
     {
         public string AddTime { get; set; }
         public string AddUser { get; set; }
+        public int CommID { get; set; }
+        public long CorpCostID { get; set; }
+        public long CorpStanID { get; set; }
+        public string CostName { get; set; }
         public long CSID { get; set; }
+        public DateTime? ExtractBeginDate { get; set; }
+        public DateTime? ExtractEndDate { get; set; }
+        public int ExtractWay { get; set; }
+        public int IsDelete { get; set; }
+        public string OrganCode { get; set; }
+        public string StanName { get; set; }
         public string UpdateTime { get; set; }
         public string UpdateUser { get; set; }
     }
@@ -242,17 +260,27 @@ namespace DBComTables.Charges
     [Table("Tb_HSPR_CostStanSetting")]
     public class TbHSPRCostStanSetting
     {
+        public string AuditState { get; set; }
+        public string BuildSNum { get; set; }
         public int ChargeCycle { get; set; }
         public long CommID { get; set; }
+        public long CorpCostID { get; set; }
+        public long CostID { get; set; }
         public long CustID { get; set; }
+        public string CustName { get; set; }
+        public long CustTypeID { get; set; }
         public long HandID { get; set; }
         public int IID { get; set; }
+        public int IsDelete { get; set; }
         public int IsInherit { get; set; }
         public string MeterSign { get; set; }
         public int PayType { get; set; }
+        public int RegionSNum { get; set; }
         public long RoomID { get; set; }
+        public string RoomSign { get; set; }
         public string SQLEx { get; set; }
         public long StanID { get; set; }
+        public string StanSign { get; set; }
     }
 
     [Table("Tb_HSPR_Fees")]

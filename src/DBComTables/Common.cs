@@ -1,4 +1,6 @@
 // DBComTables.Common 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+using System;
+
 namespace DBComTables.Common
 {
     [Table("Tb_Common_Advertisement")]
@@ -27,6 +29,7 @@ namespace DBComTables.Common
         public string Title { get; set; }
         public string Type { get; set; }
         public string TypeCode { get; set; }
+        public string TypeName { get; set; }
         public string UserName { get; set; }
     }
 
@@ -45,7 +48,11 @@ namespace DBComTables.Common
         public string Content { get; set; }
         public string DepCode { get; set; }
         public long InfoId { get; set; }
+        public string InfoTypeName { get; set; }
+        public int IsDelete { get; set; }
+        public DateTime? IssueDate { get; set; }
         public string OrganCode { get; set; }
+        public string Title { get; set; }
         public string UserCode { get; set; }
     }
 

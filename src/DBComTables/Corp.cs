@@ -107,5 +107,6 @@ namespace DBComTables.Corp
         public int MobileSnum { get; set; }
         public int RegType { get; set; }
         public string SQLEx { get; set; }
+        public string SysVersion { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace DBComTables.Customer
     {
         public int CommID { get; set; }
         public long IID { get; set; }
+        public string OrganCode { get; set; }
     }
 
     [Table("Tb_HSPR_LeaseDeductSettingCondition")]

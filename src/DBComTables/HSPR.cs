@@ -35,6 +35,7 @@ namespace DBComTables.HSPR
         public string ActivitiesTheme { get; set; }
         public string ActivitiesType { get; set; }
         public long CommID { get; set; }
+        public string CustName { get; set; }
         public int IsDelete { get; set; }
         public int IsRun { get; set; }
     }
@@ -46,11 +47,13 @@ namespace DBComTables.HSPR
         public int CircleIndex { get; set; }
         public string CircleName { get; set; }
         public long CommID { get; set; }
+        public int IsDelete { get; set; }
     }
 
     [Table("Tb_HSPR_CommunityInfo")]
     public class TbHSPRCommunityInfo
     {
+        public long CommID { get; set; }
         public string CreateTime { get; set; }
         public string CreateUser { get; set; }
         public string Heading { get; set; }
@@ -60,8 +63,10 @@ namespace DBComTables.HSPR
         public string InformCommIDList { get; set; }
         public string InfoSource { get; set; }
         public string InfoType { get; set; }
+        public int IsAudit { get; set; }
         public string IssueDate { get; set; }
         public string OrganCode { get; set; }
+        public DateTime? ShowEndDate { get; set; }
     }
 
     [Table("Tb_HSPR_Contract")]
@@ -140,6 +145,7 @@ namespace DBComTables.HSPR
         public long CustID { get; set; }
         public int DealLimit { get; set; }
         public string DealMan { get; set; }
+        public string DealManCode { get; set; }
         public string DealSituation { get; set; }
         public int DealState { get; set; }
         public long DeviceID { get; set; }
@@ -162,6 +168,7 @@ namespace DBComTables.HSPR
         public string IncidentPlace { get; set; }
         public string IncidentSource { get; set; }
         public int IsClose { get; set; }
+        public int IsDelete { get; set; }
         public int IsTouSu { get; set; }
         public long LocationID { get; set; }
         public string MainEndDate { get; set; }
@@ -393,12 +400,15 @@ namespace DBComTables.HSPR
     public class TbHSPRParking
     {
         public long CarparkID { get; set; }
+        public string CarparkName { get; set; }
         public int CommID { get; set; }
         public long CustID { get; set; }
+        public string CustName { get; set; }
         public int IsDelete { get; set; }
         public int IsLock { get; set; }
         public int IsPropertyService { get; set; }
         public int ParkCategory { get; set; }
+        public string ParkExpired { get; set; }
         public long ParkID { get; set; }
         public string ParkMemo { get; set; }
         public string ParkName { get; set; }
@@ -408,7 +418,11 @@ namespace DBComTables.HSPR
         public int ReserveSale { get; set; }
         public int ResideType { get; set; }
         public long RoomID { get; set; }
+        public string RoomSign { get; set; }
+        public decimal StanAmount { get; set; }
         public DateTime? TakeOverDate { get; set; }
+        public string UseName { get; set; }
+        public string UseState { get; set; }
     }
 
     [Table("Tb_HSPR_ParkingCancel")]
@@ -429,11 +443,21 @@ namespace DBComTables.HSPR
     [Table("Tb_HSPR_ParkingHand")]
     public class TbHSPRParkingHand
     {
+        public string BankAccount { get; set; }
+        public string BankIDs { get; set; }
+        public string BankName { get; set; }
+        public long CarparkID { get; set; }
         public int CommID { get; set; }
         public long CustID { get; set; }
+        public string CustName { get; set; }
         public long HandID { get; set; }
+        public int IsDelete { get; set; }
+        public long LiveID { get; set; }
         public long ParkID { get; set; }
+        public string ParkName { get; set; }
         public long RoomID { get; set; }
+        public string RoomSign { get; set; }
+        public DateTime? SignDate { get; set; }
         public string SQLEx { get; set; }
     }
 

@@ -1,4 +1,6 @@
 // DBComTables.House 的表类: 每个类代表 [Table] 所写的表, 属性是调用方用到的列 (SQLEx 不是列, 是查询时附加的 where 条件)。
+using System;
+
 namespace DBComTables.House
 {
     public class HSPR_New_FeesDebtsCutSearch_Param
@@ -20,6 +22,9 @@ namespace DBComTables.House
         public string BuildName { get; set; }
         public int BuildSNum { get; set; }
         public int CommID { get; set; }
+        public int IsDelete { get; set; }
+        public int IsLock { get; set; }
+        public int RegionSNum { get; set; }
         public string SQLEx { get; set; }
     }
 
@@ -99,6 +104,7 @@ namespace DBComTables.House
     public class TbHSPRDataTransfer
     {
         public int CommID { get; set; }
+        public string DataContent { get; set; }
         public string SQLEx { get; set; }
         public long TranID { get; set; }
     }
@@ -112,8 +118,17 @@ namespace DBComTables.House
     [Table("Tb_HSPR_HousingInsp")]
     public class TbHSPRHousingInsp
     {
+        public string AccoRepr { get; set; }
+        public decimal BuildArea { get; set; }
         public int CommID { get; set; }
+        public long CustID { get; set; }
+        public string CustName { get; set; }
+        public DateTime? InspDate { get; set; }
         public long InspID { get; set; }
+        public string InspRepr { get; set; }
+        public string RectificationState { get; set; }
+        public long RoomID { get; set; }
+        public string RoomSign { get; set; }
     }
 
     [Table("Tb_HSPR_HousingProj")]

@@ -19,9 +19,12 @@ namespace DBComTables.Sys
         public int CommID { get; set; }
         public string CommName { get; set; }
         public string CommSpell { get; set; }
+        public string CommSynchCode { get; set; }
         public int CorpID { get; set; }
         public string CRMCode { get; set; }
+        public int IsDelete { get; set; }
         public int Num { get; set; }
+        public string OrganCode { get; set; }
         public string Province { get; set; }
         public string SQLEx { get; set; }
     }
@@ -42,11 +45,17 @@ namespace DBComTables.Sys
     public class TbSysKnowledge
     {
         public int CommID { get; set; }
+        public int IsNew { get; set; }
+        public string KnowCode { get; set; }
         public string KnowContent { get; set; }
         public string KnowDate { get; set; }
         public long KnowID { get; set; }
         public string KnowName { get; set; }
+        public string KnowTypeCode { get; set; }
+        public string KnowTypeName { get; set; }
+        public string KnowVersion { get; set; }
         public string OrganCode { get; set; }
+        public long TypeCode { get; set; }
         public string UserCode { get; set; }
     }
 
@@ -89,8 +98,10 @@ namespace DBComTables.Sys
     public class TbSysRole
     {
         public string DepCode { get; set; }
+        public string DepName { get; set; }
         public string RoleCode { get; set; }
         public string RoleName { get; set; }
+        public string SortDepCode { get; set; }
         public string SQLEx { get; set; }
         public string SysRoleCode { get; set; }
     }

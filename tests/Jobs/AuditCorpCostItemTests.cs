@@ -21,7 +21,7 @@ namespace Libraries.Tests
             string[] sql;
             string answer = Site.Call("Class=AuditCorpCostItem&Command=Save&OpType=edit&AuditID=7&AuditType=2&CorpCostID=15&OrderId=1&RoleCode=R01", out sql);
             Assert.Equal("true", answer);
-            Assert.Contains("RPC Proc_HSPR_AuditCorpCostItem_Base_Update @AuditID=7, @AuditType=2, @CorpCostID=15, @OrderId=1, @RoleCode=N'R01'", sql);
+            Assert.Contains("RPC Proc_HSPR_AuditCorpCostItem_Base_Update @AuditID=7, @AuditType=2, @CorpCostID=15, @OrderId=1, @RoleCode=N'R01', @RoleName=NULL", sql);
         }
     }
 }

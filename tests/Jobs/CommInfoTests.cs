@@ -16,5 +16,13 @@ namespace Libraries.Tests
             Assert.Contains("AND Heading like ''%Notice%''", line);
             Assert.Contains("And IsAudit=1", line);
         }
+
+        [Fact]
+        public void InsertedGuideIsListedForItsCommunity()
+        {
+            Assert.Equal("true", Site.Call("Class=CommInfo&Command=Save&OpType=insert&CommID=92331&InfoType=fwzn&Heading=H23cGuide"));
+            string answer = Site.Call("Class=CommInfo&Command=fwzn_list&CommID=92331&InfoType=fwzn&Heading=&IssueDate=&ShowEndDate=&IsAudit=-1&page=1&rows=10");
+            Assert.Contains("\"Heading\":\"H23cGuide\"", answer);
+        }
     }
 }

@@ -14,5 +14,14 @@ namespace Libraries.Tests
             Assert.Contains("And InfoTypeName = ''Laundry''", line);
             Assert.Contains("And Title like ''%Wash%''", line);
         }
+
+        [Fact]
+        public void AddedServiceIsListedWithItsTitleAndType()
+        {
+            Assert.Equal("true", Site.Call("Class=CommunityServiceBrowse&Command=add&Title=H23cWash&InfoTypeName=H23cLaundry&xxgg=text"));
+            string answer = Site.Call("Class=CommunityServiceBrowse&Command=search&InfoTypeName=H23cLaundry&Title=H23cWash&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", answer);
+            Assert.Contains("\"Title\":\"H23cWash\"", answer);
+        }
     }
 }

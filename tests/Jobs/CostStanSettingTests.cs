@@ -15,5 +15,14 @@ namespace Libraries.Tests
             Assert.Contains("And CostID = 12", line);
             Assert.Contains("And CustName like ''%Wang%''", line);
         }
+
+        [Fact]
+        public void AddedStandardIsFoundByItsCostItem()
+        {
+            Assert.Equal("true", Site.Call("Class=CostStanSetting&Command=addone&CustID=92312&RoomID=92311&CostID=92313&StanID=5"));
+            string answer = Site.Call("Class=CostStanSetting&Command=search&CostID=92313&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", answer);
+            Assert.Contains("\"CustID\":92312", answer);
+        }
     }
 }

@@ -14,5 +14,12 @@ namespace Libraries.Tests
             Assert.Contains("isnull(OrganCode,'''') like ''01%''", line);
             Assert.Contains("[CommID] = ''5''", line);
         }
+
+        [Fact]
+        public void SaveKeepsTheOrganSoTheListShowsTheOffset()
+        {
+            Assert.Equal("true", Site.Call("Class=FeesOffSet&Command=Save&OpType=insert&CommID=92301&OrganCode=01"));
+            Assert.Contains("\"OrganCode\":\"01\"", Site.Call("Class=FeesOffSet&Command=List&CommID=92301&page=1&rows=10"));
+        }
     }
 }

@@ -20,8 +20,8 @@ namespace Libraries.Tests
             string[] sql;
             Assert.Equal("2", Site.Run(() => { w.dowork(); return w.State; }, out sql));
             string insert = Assert.Single(sql, l => l.StartsWith("RPC Proc_HSPR_CostStanSetting_Base_Insert "));
-            Assert.Contains("@CommID=3, @CustID=7, @HandID=0, @IID=0, @IsInherit=1", insert);
-            Assert.Contains("@RoomID=88, @StanID=21", insert);
+            Assert.Contains("@CommID=3, @CorpCostID=0, @CostID=0, @CustID=7, @CustName=NULL, @CustTypeID=0, @HandID=0, @IID=0, @IsDelete=0, @IsInherit=1", insert);
+            Assert.Contains("@RoomID=88, @RoomSign=NULL, @StanID=21", insert);
             Assert.Equal("RPC Proc_HSPR_CustomerMeter_StanUpdate @CommID=3, @RoomID=0", sql.Last());
         }
     }

@@ -60,7 +60,7 @@ namespace Libraries.Tests
             int commID = 5;
             var row = new DBComTables.Sys.TbHSPRCommunity { CommID = 9, CommName = "A", SQLEx = " AND 1=1" };
             string[] sql = Site.Sql(() => new TWBusinRule(Conn).HSPR_Community_Base_Insert(ref row, out commID));
-            Assert.Equal("RPC Proc_HSPR_Community_Base_Insert @Borough=NULL, @City=NULL, @CommID=9 OUTPUT, @CommName=N'A', @CommSpell=NULL, @CorpID=0, @CRMCode=NULL, @Num=0, @Province=NULL", Assert.Single(sql));
+            Assert.Equal("RPC Proc_HSPR_Community_Base_Insert @Borough=NULL, @City=NULL, @CommID=9 OUTPUT, @CommName=N'A', @CommSpell=NULL, @CommSynchCode=NULL, @CorpID=0, @CRMCode=NULL, @IsDelete=0, @Num=0, @OrganCode=NULL, @Province=NULL", Assert.Single(sql));
         }
 
         [Fact]
