@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Libraries.Tests
@@ -27,6 +29,17 @@ namespace Libraries.Tests
             list = Site.Call("Class=CheckInRegister&Command=GetListCheckInRegister&HouseName=CiHouse1&page=1&rows=10");
             Assert.StartsWith("{\"total\":1,", list);
             Assert.Contains("\"OwnerName\":\"CiOwner\"", list);
+        }
+
+        [Fact]
+        public void EditTemplateOnAnExistingIdThenDelTemplateAnswerTrue()
+        {
+            Site.Call("Class=CheckInRegister&Command=EditTemplate&ID=&Type=h25type");
+            string id = Regex.Match(Site.Call("Class=CheckInRegister&Command=GetListTemplateWhere&Type=h25type"), "\"ID\":\"([0-9a-f-]{36})\"").Groups[1].Value;
+            string[] edited, deleted;
+            Assert.Contains("\"result\":true", Site.Call("Class=CheckInRegister&Command=EditTemplate&ID=" + id + "&Type=h25type", out edited));
+            Assert.Contains("\"result\":true", Site.Call("Class=CheckInRegister&Command=DelTemplate&ID=" + id, out deleted));
+            Assert.DoesNotContain(edited.Concat(deleted), l => l.StartsWith("NOT RUN"));
         }
     }
 }

@@ -204,6 +204,7 @@ namespace Libraries.Tests
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
             string sort = Regex.Match(bulk, @"(\d+), N'Patrol'\)$").Groups[1].Value;   // the point's sort, before its task type
             Assert.Contains("序号重复!", Site.Call("Class=CpComPatrols&Command=GetIsSortRepeatProjectPoint&CommId=3&ID=&Sort=" + sort, out sql));
+            Assert.Contains("\"PointName\":\"Gate\"", Site.Call("Class=CpComPatrols&Command=GetListProjectPoint&CommID=3&PointCode=P1&page=1&rows=10"));
         }
 
         // a risk level saved with its name and sort is found by that name

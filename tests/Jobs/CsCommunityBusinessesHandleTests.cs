@@ -24,5 +24,15 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", list);
             Assert.Contains("\"BussName\":\"RkShopB\"", list);
         }
+
+        [Fact]
+        public void ChocieCommunityBussAnswersAPageWithoutTheHiddenColumns()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=CsCommunityBusinessesHandle&Command=ChocieCommunityBuss&BussName=h25&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            Assert.Contains(sql, l => l.Contains("Proc_HSPR_NTW_Buss_CutPage") && l.Contains("BussName like ''%h25%''"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }

@@ -16,5 +16,14 @@ namespace Libraries.Tests
             Assert.Contains("And CostID = 7", line);
             Assert.Contains("And IsCharge = 0", line);
         }
+
+        [Fact]
+        public void BatchCreFeesRunsPastTheStandardsColumns()
+        {
+            Assert.Equal("true", Site.Call("Class=CostStanSetting&Command=addone&StanID=25025&CustID=25025&RoomID=25025&ChargeCycle=1"));
+            string[] sql;
+            Assert.StartsWith("true|", Site.Call("Class=Fees&Command=batchcrefees&CreYear1=2030&CreMonth1=1", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }

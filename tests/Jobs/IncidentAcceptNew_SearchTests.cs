@@ -87,5 +87,15 @@ namespace Libraries.Tests
             Assert.Equal("false", Site.Call("Class=IncidentAcceptNew_Search&Command=JudeAssignedPost&IncidentID=77", out typed));
             Assert.EndsWith("AND CorpTypeID IN (SELECT CorpTypeID FROM Tb_HSPR_IncidentAcceptType WHERE IncidentID = @IncidentID) | @CommID=3, @UserCode=N'admin', @IncidentID=77", Assert.Single(typed));
         }
+
+        [Fact]
+        public void IncidentReplySearchOfTheUnrepliedRuns()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=IncidentAcceptNew_Search&Command=IncidentReplySearch&SearchType=1&IsBeoverdue=1&OverdueReason=h25&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            Assert.Contains(sql, l => l.Contains("ReplyResult = 0 AND ReplyWay =''继续回访''"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Libraries.Tests
@@ -13,6 +14,15 @@ namespace Libraries.Tests
             string line = Assert.Single(sql, l => l.Contains("Proc_Tb_Sys_PowerNodeRole_BuildRoleView"));
             Assert.Contains("@RoleCode=N'R01,R02'", line);
             Assert.Contains("PNodeCode like ''0109%''", line);
+        }
+
+        [Fact]
+        public void SaveRightKeepsEveryCheckedNodeOfTheRole()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=ModuleRight&Command=SaveRight&SelRoleMenuList=h25R_0109_1,h25R_0110_1", out sql));
+            Assert.Equal(2, sql.Count(l => l.Contains("Proc_Sys_RolePope_Base_Insert")));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
     }
 }

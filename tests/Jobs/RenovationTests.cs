@@ -20,7 +20,8 @@ namespace Libraries.Tests
         [Fact]
         public void SavedFeeIsListedByItsRenovation()
         {
-            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveFees&RID=H23aReno&CommID=3&FeesID=9023&CostName=H23aCost&AccountsDueDate=2024-01-31"));
+            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveRenovation&OpType=add&ID=H23aReno&RoomID=H23aRoom&RenovationState=施工&ApplicationPath="));
+            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveFees&RID=H23aReno&FeesID=9023&CostName=H23aCost&AccountsDueDate=2024-01-31"));
             string list = Site.Call("Class=Renovation&Command=GetListFees&RID=H23aReno&page=1&rows=10");
             Assert.Contains("\"total\":1", list);
             Assert.Contains("\"CostName\":\"H23aCost\"", list);

@@ -29,5 +29,15 @@ namespace Libraries.Tests
             Assert.Equal("true", Site.Call("Class=User&Command=DelUserRole&UserRoleCode=" + code));
             Assert.StartsWith("{\"total\":0,", Site.Call("Class=User&Command=RoleList&UserCode=h26user"));
         }
+
+        [Fact]
+        public void SaveUserEditKeepsTheOldPasswordAndTheUsersCommunities()
+        {
+            string[] sql;
+            Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=h25user&UserName=H25&LoginCode=h25login&OldLoginCode=h25login&EmployeeCode=&OldEmployeeCode=&LoginPwd=h25pwd&CommIDs=3&UserRoleList=[]", out sql);
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory"));
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserSubsidiary"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN") && (l.Contains("Tb_Sys_UserEditHistory") || l.Contains("Tb_Sys_UserSubsidiary")));
+        }
     }
 }

@@ -39,7 +39,6 @@ namespace ELBELIA.Model.Reno
         public string DelUserId { get; set; }
         public DateTime? DelDate { get; set; }
         public long? FeesID { get; set; }
-        public string CommID { get; set; }
         public string CostName { get; set; }
         public DateTime? AccountsDueDate { get; set; }
     }
@@ -53,7 +52,6 @@ namespace ELBELIA.Model.Reno
         public string EditUserID { get; set; }
         public string ID { get; set; }
         public string RID { get; set; }
-        public string CommID { get; set; }
         public string OutEnterCertificateNum { get; set; }
         public string Name { get; set; }
         public DateTime? HandleCertificateDate { get; set; }
@@ -73,7 +71,6 @@ namespace ELBELIA.Model.Reno
         public string EditUserID { get; set; }
         public string ID { get; set; }
         public string RID { get; set; }
-        public string CommID { get; set; }
         public string RectificationSingleNum { get; set; }
         public string PatrolPeople { get; set; }
         public DateTime? PatrolDate { get; set; }
@@ -98,7 +95,6 @@ namespace ELBELIA.Model.Reno
         public string EditUserID { get; set; }
         public string ID { get; set; }
         public string RID { get; set; }
-        public string CommID { get; set; }
         public DateTime? ReleaseTime { get; set; }
         public string MaterialName { get; set; }
         public string Violate { get; set; }
