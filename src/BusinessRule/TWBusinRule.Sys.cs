@@ -264,8 +264,8 @@ namespace BusinessRule
         public DataTable Sys_User_Filter(string Oausersql)
             => Table(nameof(Sys_User_Filter), Oausersql);
 
-        public void Sys_UserRole_Base_Delete(string UserRoleID)
-            => Exec(nameof(Sys_UserRole_Base_Delete), UserRoleID);
+        public void Sys_UserRole_Base_Delete(string UserRoleCode)
+            => Exec(nameof(Sys_UserRole_Base_Delete), UserRoleCode);
 
         public void Sys_UserRole_Base_DeleteMain(string UserCode)
             => Exec(nameof(Sys_UserRole_Base_DeleteMain), UserCode);

@@ -1,8 +1,8 @@
 // The plain work of the stored procedures whose name shows what they do, on the stand-in's tables: Proc_System_TurnPage
-// (a page of a query) and the families Proc_<X>_Insert, _Update, _Delete, _Filter, _CutPage (each also with _Base
-// before it; <X> may begin with Tb_; OAWorkFlow_<Y> is WorkFlow_<Y>) on table Tb_<X>, the filters and pages on
-// view_<X>_Filter when the schema has it. Any other procedure is the database's own logic, which nothing in this
-// project shows: Run answers null for it.
+// (a page of a query) and the families Proc_<X>_Insert (also <X>Insert, without the underscore, and <X>_ADD), _Update,
+// _Delete, _Filter, _SQLFilter (also <X>By<Col>_SQLFilter), _CutPage (each also with _Base before it; <X> may begin
+// with Tb_; OAWorkFlow_<Y> is WorkFlow_<Y>) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema
+// has it. Any other procedure is the database's own logic, which nothing in this project shows: Run answers null for it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,7 +15,7 @@ namespace SqlServer
     /// <summary>Runs the procedures whose work shows in their name.</summary>
     internal static class Procedures
     {
-        static readonly Regex Family = new Regex(@"^Proc_(Tb_)?(?<x>\w+?)(_Base)?_(?<op>Insert|Update|Delete|Filter|CutPage)$");
+        static readonly Regex Family = new Regex(@"^Proc_(Tb_)?(?<x>\w+?)(_Base)?(_|(?=Insert$))(?<op>Insert|ADD|Update|Delete|Filter|SQLFilter|CutPage)$");
         static readonly KeyValuePair<string, object>[] NoValues = new KeyValuePair<string, object>[0];
 
         /// <summary>The plain work of a procedure the stand-in runs (Proc_System_TurnPage, the table families);
@@ -30,19 +30,24 @@ namespace SqlServer
             Match m = Family.Match(name);
             if (!m.Success)
                 return null;
-            string x = Regex.Replace(m.Groups["x"].Value, "^OAWorkFlow_", "WorkFlow_");   // TWOAWorkFlow's: Tb_WorkFlow_<Y>
-            string table = "Tb_" + x;
             string op = m.Groups["op"].Value;
+            string x = Regex.Replace(m.Groups["x"].Value, "^OAWorkFlow_", "WorkFlow_");   // TWOAWorkFlow's: Tb_WorkFlow_<Y>
+            if (op == "SQLFilter")
+                x = Regex.Replace(x, "By[A-Z]\\w*$", "");                                  // <X>By<Col>: <X>'s rows by that column
+            string table = "Tb_" + x;
             if ((op == "Filter" || op == "CutPage") && db.Columns("view_" + x + "_Filter").Count > 0)
                 table = "view_" + x + "_Filter";
             if (db.Columns(table).Count == 0)
                 return null;
             switch (op)
             {
-                case "Insert": return Insert(db, table, args);
+                case "Insert":
+                case "ADD": return Insert(db, table, args);
                 case "Update": return Update(db, table, args);
                 case "Delete": return Delete(db, table, args);
                 case "Filter": return Filter(db, table, args);
+                case "SQLFilter":                                                                    // @Load<Col> is <Col>
+                    return Filter(db, table, args.Select(a => new KeyValuePair<string, object>(Regex.Replace(a.Key, "^@Load", "@"), a.Value)).ToList());
                 default: return Page(db, "SELECT * FROM " + table + " WHERE 1=1 " + Text(args, "@StrCondition"), args, "", 0);
             }
         }
@@ -109,12 +114,18 @@ namespace SqlServer
             return new ProcAnswer { RowsAffected = db.RunSqlite("UPDATE [" + table + "] SET " + sets + " WHERE [" + key + "] = @" + key, values)[0].RowsAffected };
         }
 
-        /// <summary>Deletes the row whose key is the first parameter.</summary>
+        /// <summary>Deletes the rows where the parameters that are columns have their values (the key alone when one is
+        /// the key); the row whose key is the first parameter when none is a column.</summary>
         static ProcAnswer Delete(Database db, string table, IList<KeyValuePair<string, object>> args)
         {
-            string key = Key(db, table);
-            var values = new[] { new KeyValuePair<string, object>("@" + key, args[0].Value) };
-            return new ProcAnswer { RowsAffected = db.RunSqlite("DELETE FROM [" + table + "] WHERE [" + key + "] = @" + key, values)[0].RowsAffected };
+            string key = db.Key(table);
+            List<KeyValuePair<string, object>> values = Values(db.Columns(table), args);
+            if (values.Any(v => v.Key == "@" + key))
+                values.RemoveAll(v => v.Key != "@" + key);
+            if (values.Count == 0)
+                values.Add(new KeyValuePair<string, object>("@" + Key(db, table), args[0].Value));
+            string where = string.Join(" AND ", values.Select(v => "[" + v.Key.Substring(1) + "] = " + v.Key));
+            return new ProcAnswer { RowsAffected = db.RunSqlite("DELETE FROM [" + table + "] WHERE " + where, values)[0].RowsAffected };
         }
 
         /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL; some callers name it @SQL, @Filter, @WhereVid or

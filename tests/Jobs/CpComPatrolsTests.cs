@@ -207,6 +207,16 @@ namespace Libraries.Tests
             Assert.Contains("\"PointName\":\"Gate\"", Site.Call("Class=CpComPatrols&Command=GetListProjectPoint&CommID=3&PointCode=P1&page=1&rows=10"));
         }
 
+        // a project point saved (Proc_Tb_CP_Point_ADD) shows in the project's point list
+        [Fact]
+        public void SavedProjectPointShowsInTheList()
+        {
+            string[] sql;
+            Assert.Contains("true", Site.Call("Class=CpComPatrols&Command=SaveProjectPoint&ID=&CommId=3&PointCode=r1P1&PointName=r1Gate&Sort=8371&TaskType=Patrol&EqSpaceId=", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            Assert.Contains("\"PointName\":\"r1Gate\"", Site.Call("Class=CpComPatrols&Command=GetListProjectPoint&CommID=3&PointCode=r1P1&page=1&rows=10"));
+        }
+
         // a risk level saved with its name and sort is found by that name
         [Fact]
         public void SavedRiskLevelIsFoundByItsLevel()

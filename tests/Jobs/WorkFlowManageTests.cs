@@ -13,11 +13,13 @@ namespace Libraries.Tests
         }
 
         [Fact]
-        public void SaveAddsTheSortToTbWorkFlowFlowSortAndDeleteRemovesIt()
+        public void SaveAddsTheSortThatSearchShowsAndDeleteRemovesIt()
         {
             string saved = Site.Call("Class=WorkFlowManage&Command=Save&OpType=add&InfoId=0&Pid=0&FlowSortName=Rk24Leave&Sort=1&DocumentUrl=x");
             Assert.Contains("\"text\":\"Rk24Leave\"", saved);
             string id = System.Text.RegularExpressions.Regex.Match(saved, "\"id\":\"(\\d+)\"").Groups[1].Value;
+            Assert.Contains("\"text\":\"Rk24Leave\"", Site.Call("Class=WorkFlowManage&Command=Search&LoadPid=0"));
+            Assert.Contains("\"text\":\"Rk24Leave\"", Site.Call("Class=WorkFlowManage&Command=Search&FlowSortName=Rk24Leave"));
             string[] sql;
             Assert.Equal("true", Site.Call("Class=WorkFlowManage&Command=Delete&InfoId=" + id, out sql));
             Assert.Contains("RPC Proc_OAWorkFlow_FlowSort_Base_Delete @InfoId=" + id, sql);
