@@ -27,14 +27,27 @@ namespace Libraries.Tests
             Assert.Contains("\"text\":\"H23aFire\"", Site.Call("Class=Emergency&Command=GetEmergencyTypeList"));
         }
 
+        // each Del* counts the rows that use it (a variable script) before deleting
         [Fact]
-        public void DelEmergencyTypeDeletesATypeNothingUses()
+        public void DelJobsDeleteARowNothingUses()
         {
             string[] sql;
-            Site.Call("Class=Emergency&Command=SaveEmergencyType&OpType=insert&EmergencyTypeName=Rk24Fire", out sql);
-            string id = Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
-            Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=DelEmergencyType&idList=" + id, out sql));
-            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            foreach (string job in new[] { "EmergencyType&OpType=insert&EmergencyTypeName=Rk24Fire", "EmergencyOrganizationSet&ID=&OrganizationName=R2Org",
+                "EmergencyTypeLevel&OpType=insert&LevelName=R2Level", "EmergencyMaterial&OpType=insert&ID=" + System.Guid.NewGuid() })
+            {
+                Site.Call("Class=Emergency&Command=Save" + job, out sql);
+                string id = Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
+                Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=Del" + job.Split('&')[0] + "&idList=" + id, out sql));
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            }
+        }
+
+        // the details of a check are the check history of each material
+        [Fact]
+        public void SavedMaterialCheckIsListedForItsMaterial()
+        {
+            Assert.Contains("\"result\":true", Site.Call("Class=Emergency&Command=SaveEmergencyMaterialCheck&OpType=insert&ID=R2Chk&CommID=3&InspectTime=2024-01-01&ListStr=[{\"MaterialID\":\"R2Mat\"}]"));
+            Assert.Contains("\"ID\":\"R2Chk\"", Site.Call("Class=Emergency&Command=GetEmergencyMateriaChecklListForMateria&MaterialID=R2Mat&CommID=3"));
         }
 
         [Fact]

@@ -37,7 +37,20 @@ namespace Libraries.Tests
             Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=h25user&UserName=H25&LoginCode=h25login&OldLoginCode=h25login&EmployeeCode=&OldEmployeeCode=&LoginPwd=h25pwd&CommIDs=3&UserRoleList=[]", out sql);
             Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory"));
             Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserSubsidiary"));
-            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN") && (l.Contains("Tb_Sys_UserEditHistory") || l.Contains("Tb_Sys_UserSubsidiary")));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        // the old password goes to the history before the change
+        [Fact]
+        public void ChangePasswordKeepsTheOldPassword()
+        {
+            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, PassWord, IsDelete) VALUES (@c, @p, 0)",
+                new System.Data.SqlClient.SqlParameter("@c", "r2user"), new System.Data.SqlClient.SqlParameter("@p", "r2old")));
+            string[] sql;
+            Assert.Equal("", Site.Call("Class=User&Command=ChangePassword&OldPWD=r2old&NewPWD=r2new", out sql, "LoginUserCode=r2user"));
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory values('r2user','r2old'"));
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserSubsidiary values('r2user'"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
     }
 }

@@ -30,14 +30,18 @@ namespace Libraries.Tests
             Assert.Equal("[]", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
         }
 
+        // each Del* counts the rows that use it (a variable script) before deleting
         [Fact]
-        public void DelVisitWayDeletesAWayNothingUses()
+        public void DelJobsDeleteARowNothingUses()
         {
             string[] sql;
-            Site.Call("Class=Visit&Command=SaveVisitWay&OpType=Add&VisitWay=Rk24Way", out sql);
-            string id = System.Text.RegularExpressions.Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
-            Assert.Contains("\"result\":true", Site.Call("Class=Visit&Command=DelVisitWay&idList=" + id, out sql));
-            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            foreach (string job in new[] { "VisitWay&VisitWay=Rk24Way", "Dictionary&DType=R2Type&Name=R2Dict", "VisitCategory&VisitCategory=R2Cat", "QuestionnaireCategory&QuestionnaireCategory=R2QCat" })
+            {
+                Site.Call("Class=Visit&Command=Save" + job + "&OpType=Add", out sql);
+                string id = System.Text.RegularExpressions.Regex.Match(sql[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
+                Assert.Contains("\"result\":true", Site.Call("Class=Visit&Command=Del" + job.Split('&')[0] + "&idList=" + id, out sql));
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            }
         }
 
         [Fact]

@@ -26,6 +26,7 @@ namespace HM.Model.Emergency
         public string RoleName { get; set; }
         public string UserName { get; set; }
         public string Tel { get; set; }
+        public string EmergencyOrganizationRoleID { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Practice 的行（应急演练）</summary>
