@@ -19,6 +19,8 @@ namespace Model
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>钥匙的基础字典 (DType 为字典类别)</summary>
@@ -33,6 +35,8 @@ namespace Model
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>钥匙 (State: 已登记 / 已借出 / 已损坏 ...)</summary>
@@ -57,6 +61,8 @@ namespace Model
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>钥匙的借还记录 (Type: 借出 / 归还 ..., 钥匙的 State 为 "已" + Type)</summary>
@@ -76,5 +82,7 @@ namespace Model
         public DateTime? AddTime { get; set; }
         public string UpdateUserId { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 }

@@ -8,12 +8,14 @@ namespace Libraries.Tests
         public void DutyRegistrationListPagesTheRecordsWithTheRequestFilters()
         {
             string[] sql;
-            string answer = Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&DutyPoint=gate&StartDutyDate=2020-01-01&page=1&rows=10", out sql);
+            string answer = Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&DutyPoint=gate&StartDutyDate=2020-01-01&IsTakeover=1&page=1&rows=10", out sql);
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
             string line = Assert.Single(sql, l => l.Contains("View_Duty_Record"));
             Assert.Contains("[DutyPoint] LIKE ''%gate%''", line);
             Assert.Contains("[DutyDate] >= ''2020-01-01 00:00:00''", line);
+            Assert.Contains("[IsTakeover] = ''1''", line);
             Assert.Contains("ISNULL(IsDelete,0)=0", line);
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
 
         // a duty item saved for a headquarters template is found by that template

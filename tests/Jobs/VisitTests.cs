@@ -24,8 +24,8 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", list);
             Assert.Contains("\"Name\":\"RkDictName\"", list);
 
-            Assert.Equal("true", Site.Call("Class=Visit&Command=SaveVisitPlanQuestionnaire&OpType=insert&ID=RkPQ1&PlanID=RkPlan"));
-            Assert.Contains("\"ID\":\"RkPQ1\"", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
+            Assert.Equal("true", Site.Call("Class=Visit&Command=SaveVisitPlanQuestionnaire&OpType=insert&ID=RkPQ1&PlanID=RkPlan&Sort=3"));
+            Assert.Contains("\"ID\":\"RkPQ1\",\"Sort\":3", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
             Site.Call("Class=Visit&Command=DelVisitPlanQuestionnaireByID&ID=RkPQ1&PlanID=RkPlan");
             Assert.Equal("[]", Site.Call("Class=Visit&Command=GetVisitPlanQuestionnaireByID&ID=RkPQ1"));
         }

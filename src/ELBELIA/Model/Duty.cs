@@ -180,6 +180,7 @@ namespace ELBELIA.Model.Duty
         public string LastRecordID { get; set; }
         public int? IsDelete { get; set; }
         public DateTime? AddTime { get; set; }
+        public int? IsTakeover { get; set; }
     }
 
     /// <summary>表 Tb_Duty_RecordFiles 的行</summary>

@@ -61,6 +61,7 @@ namespace ELBELIA.Model.Visit
         public string AddUserId { get; set; }
         public string PlanID { get; set; }
         public string ID { get; set; }
+        public int? Sort { get; set; }
     }
 
     /// <summary>表 Tb_Visit_QuestionnaireCategory 的行</summary>
@@ -78,6 +79,7 @@ namespace ELBELIA.Model.Visit
         public string QuestionnaireCategory { get; set; }
         public int? IsScore { get; set; }
         public string Remark { get; set; }
+        public int? Sort { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitCategory 的行</summary>
@@ -115,6 +117,7 @@ namespace ELBELIA.Model.Visit
         public string IssueProperty { get; set; }
         public int? IsProjectRequired { get; set; }
         public long? LongTimeStamp { get; set; }
+        public int? Sort { get; set; }
     }
 
     /// <summary>表 Tb_Visit_VisitWay 的行</summary>
@@ -152,5 +155,7 @@ namespace ELBELIA.Model.Visit
         public long? LongTimeStamp { get; set; }
         public string AppointmentVisitWayID { get; set; }
         public int? IsDelete { get; set; }
+        public DateTime? AddTime { get; set; }
+        public DateTime? CompleteTime { get; set; }
     }
 }

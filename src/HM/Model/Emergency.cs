@@ -10,6 +10,9 @@ namespace HM.Model.Emergency
         public string Type { get; set; }
         public string AddUserId { get; set; }
         public DateTime? AddTime { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 
     /// <summary>表 Tb_Emergency_Organization 的行（应急组织机构）</summary>
@@ -26,6 +29,9 @@ namespace HM.Model.Emergency
         public string RoleName { get; set; }
         public string UserName { get; set; }
         public string Tel { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
         public string EmergencyOrganizationRoleID { get; set; }
     }
 
@@ -43,5 +49,8 @@ namespace HM.Model.Emergency
         public string DutyUserName { get; set; }
         public DateTime? BeginTime { get; set; }
         public DateTime? EndTime { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 }

@@ -79,5 +79,8 @@ namespace HM.Model.Eq
         public DateTime? AddTime { get; set; }
         public string OperationUserId { get; set; }
         public DateTime? OperationTime { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserId { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 }

@@ -16,5 +16,8 @@ namespace HM.Model.PublicModel
         public DateTime? AddTime { get; set; }
         public string UpdateUserCode { get; set; }
         public DateTime? UpdateTime { get; set; }
+        public int? IsDelete { get; set; }
+        public string DelUserCode { get; set; }
+        public DateTime? DelTime { get; set; }
     }
 }
