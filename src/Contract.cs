@@ -1699,7 +1699,7 @@ namespace Libraries
 
             string strDueAmount = "";
             if (Data.Columns.Contains("CorpCostIDs")) strDueAmount = Row["CorpCostIDs"].ToString();
-            if (strDueAmount != "") StrSql = StrSql + " And CorpCostIDs  in （'" + AppGlobal.ChkStr(strDueAmount) + "')";
+            if (strDueAmount != "") StrSql = StrSql + " And CorpCostIDs  in ('" + AppGlobal.ChkStr(strDueAmount) + "')";
 
 
             string strDueAmountStart = "";

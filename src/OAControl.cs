@@ -265,7 +265,7 @@ namespace Libraries
             }
             if (dr1["LossAssets"].ToString() != "")
             {
-                subsql += " AND ( Title LossAssets '%" + AppGlobal.ChkStr(dr1["LossAssets"].ToString()) + "%')";
+                subsql += " AND ( Title LIKE '%" + AppGlobal.ChkStr(dr1["LossAssets"].ToString()) + "%')";
             }
             if (dr1["LossDepart"].ToString() != "")
             {
@@ -499,7 +499,7 @@ namespace Libraries
             }
             if (dr1["WhatThing"].ToString() != "")
             {
-                subsql += " AND ( Title WhatThing '%" + AppGlobal.ChkStr(dr1["Title"].ToString()) + "%')";
+                subsql += " AND ( Title LIKE '%" + AppGlobal.ChkStr(dr1["Title"].ToString()) + "%')";
             }
             if (dr1["UseDepart"].ToString() != "")
             {

@@ -584,8 +584,8 @@ CREATE TABLE View_Cp_TaskPointPercentage_PublicArea (TaskId nvarchar, SysPointId
 CREATE TABLE view_Desktop_Search_Filter (Title nvarchar, TypeName nvarchar, ID nvarchar);
 CREATE TABLE View_Duty_CheckRecordFiles (ID nvarchar, IsNormalHandoverPhotograph int, IsAbnormalHandoverPhotograph int, FileCount int, ErrorCount int, Result nvarchar);
 CREATE TABLE View_Duty_GetRecordDutyRegister (ID nvarchar, RecordID nvarchar, IsDelete int DEFAULT 0, Sort int);
-CREATE TABLE View_Duty_GetRecordHandoverMateria (muststring nvarchar, IsDelete int DEFAULT 0, Sort int, ID nvarchar);
-CREATE TABLE View_Duty_GetRecordHandoverRegister (ID nvarchar);
+CREATE TABLE View_Duty_GetRecordHandoverMateria (ID nvarchar, RecordID nvarchar, IsDelete int DEFAULT 0, Sort int);
+CREATE TABLE View_Duty_GetRecordHandoverRegister (ID nvarchar, RecordID nvarchar, IsDelete int DEFAULT 0, Sort int);
 CREATE TABLE View_Duty_GetRoleList (RoleName nvarchar, CommID int, SysRoleCode nvarchar, RoleCode nvarchar);
 CREATE TABLE View_Duty_SelProjectTemplate (IsDelete int DEFAULT 0, Sort int, ID nvarchar);
 CREATE VIEW view_Duty_Sys_Role_Filter AS SELECT t.* FROM Tb_Sys_Role t;
@@ -631,7 +631,7 @@ CREATE TABLE view_HSPR_FeesCommissColligateStatistDetail_MergeFilter (DetailType
 CREATE TABLE View_HSPR_FeesCommissCorpChargeRateDetail_BRATAREN_Filter (UserCode nvarchar, OrganCode nvarchar, HousingType nvarchar, SortID bigint, IID bigint, Year int, Month int);
 CREATE TABLE view_HSPR_FeesConSign_Filter (CommID int, CustID bigint, RoomID bigint, BillsSign nvarchar, RoomSign nvarchar, ReceID bigint);
 CREATE TABLE view_HSPR_FeesConSignHis_Filter (CommID int, CustID bigint, RoomID bigint, BillsSign nvarchar, IsSucc int, ReceID bigint);
-CREATE TABLE view_HSPR_FeesCont_Filter (CommID int, FeesCommID bigint, NewContTypeCode nvarchar, ContName nvarchar, ContSign nvarchar, CustID bigint, UnitName nvarchar, Vender nvarchar, VenderTel nvarchar, ContStartDate datetime, ContEndDate datetime, ContAmount decimal(18,2), Margin nvarchar, DutyUserCode nvarchar, DutyDepCode nvarchar, SignDate datetime, IsExpired int, FeesDueDate datetime, IsCharge int, ChangeType nvarchar, FeesID bigint, InPopedom nvarchar);
+CREATE TABLE view_HSPR_FeesCont_Filter (CommID int, FeesCommID bigint, NewContTypeCode nvarchar, ContName nvarchar, ContSign nvarchar, CustID bigint, UnitName nvarchar, Vender nvarchar, VenderTel nvarchar, ContStartDate datetime, ContEndDate datetime, ContAmount decimal(18,2), Margin nvarchar, DutyUserCode nvarchar, DutyDepCode nvarchar, SignDate datetime, IsExpired int, FeesDueDate datetime, IsCharge int, ChangeType nvarchar, FeesID bigint, InPopedom nvarchar, CorpCostIDs nvarchar);
 CREATE TABLE view_HSPR_FeesCorpCommissColligateSecStatist_Filter (UserCode nvarchar, StatType nvarchar, CorpCostID bigint, StatID bigint);
 CREATE TABLE view_HSPR_FeesDailyCommiss_Bill_Filter (CommID int, SearchUserCode nvarchar, IID bigint);
 CREATE TABLE view_HSPR_FeesDailyCommiss_Filter (CommID int, SearchUserCode nvarchar, DailyOrder nvarchar, DailyID bigint, StartDate datetime, EndDate datetime, CustTypeName nvarchar, ChargeTypeName nvarchar, ChargeMode nvarchar, RegionName nvarchar, BuildName nvarchar, UserName nvarchar, StateName nvarchar, CorpCostName nvarchar, CostName nvarchar, Period nvarchar, ChargeAmount decimal(18,2), IsSelCb1 int, Bz nvarchar);

@@ -27,5 +27,17 @@ namespace Libraries.Tests
             Assert.Contains("\"total\":1", list);
             Assert.Contains("\"DutyRegister\":\"Gate\"", list);
         }
+
+        // each tab of a record's registration (duty items, handover items, handover materials) is listed by the record
+        [Fact]
+        public void RegistrationTabsListTheRecordsItems()
+        {
+            foreach (string tab in new[] { "1", "2", "3" })
+            {
+                string[] sql;
+                Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Duty&Command=SearchDutyRegistrationInfo&TabNum=" + tab + "&MustRecordID=R1&page=1&rows=10", out sql));
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            }
+        }
     }
 }

@@ -14,5 +14,16 @@ namespace Libraries.Tests
             Assert.Contains("LoginName LIKE ''%wang%''", line);
             Assert.Contains("FileTitle LIKE ''%budget%''", line);
         }
+
+        [Fact]
+        public void LeaveAndAssetLossSearchesFindTheTitleLikeTheWord()
+        {
+            string[] sql;
+            string common = "&UserName=&WorkFlowTypeId=&CheckStartDate=&CheckEndDate=&SWorkDays=&EWorkDays=&CompleteName=&page=1&rows=10";
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=OAControl&Command=AskForLeaveSearch&WhatThing=sick&Title=sick&UseDepart=&AskForLeaveUser=&SDays=&EDays=" + common, out sql));
+            Assert.Contains("( Title LIKE ''%sick%'')", Assert.Single(sql, l => l.Contains("view_OAPublicWork_AskForLeave_Filter")));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=OAControl&Command=FixedAssetsLossTableSearch&LossAssets=desk&LossDepart=&SLossDate=&ELossDate=&SLossMoney=&ELossMoney=" + common, out sql));
+            Assert.Contains("( Title LIKE ''%desk%'')", Assert.Single(sql, l => l.Contains("View_OAPublicWork_FixedAssetsLossTable_Filter")));
+        }
     }
 }
