@@ -217,6 +217,34 @@ namespace Libraries.Tests
             Assert.Contains("\"PointName\":\"r1Gate\"", Site.Call("Class=CpComPatrols&Command=GetListProjectPoint&CommID=3&PointCode=r1P1&page=1&rows=10"));
         }
 
+        // a task as its plan's generation (the database's own procedure) leaves it shows in each kind's maintenance
+        // list and task list, with its plan's name and its level's name
+        [Fact]
+        public void GeneratedTaskShowsInEachKindsTaskLists()
+        {
+            string[] sql;
+            const string user = "LoginUserCode=t29user;LoginCommID=3";
+            Site.Call("Class=CpComPatrols&Command=SavePatrolLevel&ID=&TaskLevelName=t29Level&Sort=9029", out sql);
+            string level = Regex.Match(Assert.Single(sql, l => l.Contains("INSERT INTO Tb_CP_TaskLevel")), "[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}").Value;
+            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+                "INSERT INTO Tb_Sys_Role (RoleCode, SysRoleCode) VALUES ('t29role', 't29sys'); INSERT INTO Tb_Sys_UserRole (UserRoleCode, UserCode, RoleCode) VALUES ('t29ur', 't29user', 't29role')"));
+            foreach (string kind in new[] { "", "_Patrol", "_Safe", "_Ambient" })
+            {
+                Site.Call("Class=CpComPatrols&Command=SavePlanTemplate" + kind + "&CpOpType=add&PlanName=t29Plan" + kind + "&CommId=3&TypeName=&NeedClear=", out sql);
+                string plan = Regex.Match(string.Join("\n", sql), "@PlanId=N'([^']+)'").Groups[1].Value;
+                Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+                    "INSERT INTO Tb_CP_Task" + kind + " (TaskId, TaskNO, PlanId, CommId, TaskLevelId, BeginTime, EndTime) VALUES (@t, 'N29', @p, 3, @l, '2024-01-01', '2099-01-01')",
+                    new System.Data.SqlClient.SqlParameter("@t", "t29" + kind), new System.Data.SqlClient.SqlParameter("@p", plan), new System.Data.SqlClient.SqlParameter("@l", level)));
+                string tasks = Site.Call("Class=CpComPatrols&Command=GetInspectionPlanMaintenance" + kind + "&CommId=3&PlanName=t29Plan&page=1&rows=10", out sql, user);
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+                Assert.StartsWith("{\"total\":1,", tasks);
+                Assert.Contains("\"PlanName\":\"t29Plan" + kind + "\"", tasks);
+                Assert.Contains("\"TaskLevelName\":\"t29Level\"", tasks);
+                Assert.StartsWith("{\"total\":1,", Site.Call("Class=CpComPatrols&Command=GetCpPlanTaskList" + kind + "&CommId=3&Flag=未完成&PlanName=t29Plan&page=1&rows=10", out sql, user));
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            }
+        }
+
         // a risk level saved with its name and sort is found by that name
         [Fact]
         public void SavedRiskLevelIsFoundByItsLevel()

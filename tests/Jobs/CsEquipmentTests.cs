@@ -24,5 +24,19 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", list);
             Assert.Contains("\"SpaceNo\":\"EqSP01\"", list);
         }
+
+        // the plans awaiting audit, inspection and maintenance: views over the plan tables, with every filter a screen sends
+        [Fact]
+        public void PlanAuditListsRunWithEveryFilter()
+        {
+            string[] sql;
+            foreach (string kind in new[] { "Inspection", "Maintenance" })
+            {
+                Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=CsEquipment&Command=GetPlan_Audit_" + kind
+                    + "&CommId=3&SystemId=S1&SpaceId=SP1&PlanName=Pump&Content=Oil&TaskRoleName=Eng&IsAuditing=2&IsFireControl=0&page=1&rows=10", out sql));
+                Assert.Contains(sql, l => l.StartsWith("RPC Proc_System_TurnPage") && l.Contains("FROM View_Tb_Eq_Plan_Audit_" + kind + "_Filter WHERE"));
+                Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+            }
+        }
     }
 }
