@@ -1,7 +1,7 @@
 // The stand-in's tables: one in-memory SQLite database (Mono.Data.Sqlite over libsqlite3), made at start from
 // schema.sql and seed.sql beside SqlServer.exe; it lives as long as the stand-in runs. An EXEC statement runs as
-// the RPC call of its procedure does. A table's LongTimeStamp is SQL Server's row version: each insert and update
-// sets it, from one counter of the whole database.
+// the RPC call of its procedure does; a scalar function it doesn't hold is logged and answers NULL. A table's
+// LongTimeStamp is SQL Server's row version: each insert and update sets it, from one counter of the whole database.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,6 +19,8 @@ namespace SqlServer
         static readonly Regex TryCatch = new Regex(@"\bBEGIN\s+TRY\b(.*)\bEND\s+TRY\s+BEGIN\s+CATCH\b.*?\bEND\s+CATCH\b", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex Declare = new Regex(@"^DECLARE\s", RegexOptions.IgnoreCase);
         static readonly Regex Variable = new Regex(@"(@\w+)\s+\w+(\s*\([^()]*\))?(\s*=\s*(?<value>[^,]+))?");
+        static readonly Regex Block = new Regex(@"^BEGIN\b(.*)\bEND$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex NoFunction = new Regex(@"no such function: (\w+)");
         static readonly Regex Assign = new Regex(@"^(SELECT|SET)\s+(?<name>@\w+)\s*(?<add>\+)?=(?<expr>.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         /// <summary>Declared column types (as T-SQL writes them) and the CLR type of their values.</summary>
@@ -36,6 +38,7 @@ namespace SqlServer
 
         readonly object gate = new object();
         readonly SqliteConnection connection;
+        readonly Action<string> log;                                   // the stand-in's log
         readonly Dictionary<string, List<string[]>> tables = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
         int transactions;                                              // BEGIN TRAN nesting
 
@@ -44,10 +47,12 @@ namespace SqlServer
             return new KeyValuePair<Regex, Type>(new Regex(pattern), type);
         }
 
-        public Database(string folder)
+        public Database(string folder, Action<string> log)
         {
+            this.log = log;
             TSql.Register();
             SqliteFunction.RegisterFunction(typeof(RowVersion));
+            SqliteFunction.RegisterFunction(typeof(NullFunction));
             connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
             foreach (string file in new[] { "schema.sql", "seed.sql" })
@@ -62,7 +67,7 @@ namespace SqlServer
         /// parameters (names with the '@'); one Result per statement run. Throws Mono.Data.Sqlite.SqliteException
         /// (or the rewrite's NotSupportedException) when it can't run. The batch's variables are values beside the
         /// parameters (see Variables); BEGIN TRY .. END TRY BEGIN CATCH .. END CATCH runs the TRY part, and when that
-        /// fails rolls back and throws, as the CATCH parts the code sends do.</summary>
+        /// fails rolls back and throws, as the CATCH parts the code sends do; BEGIN .. END (after an IF) its statements.</summary>
         public List<Result> Run(string tsql, IList<KeyValuePair<string, object>> parameters)
         {
             lock (gate)
@@ -97,6 +102,12 @@ namespace SqlServer
                     {
                         var test = Execute(TSql.Rewrite(branches[0]), values);
                         statement = Convert.ToInt64(test.Table.Rows[0][0]) == 1 ? branches[1] : branches[2] ?? "";
+                    }
+                    var body = Block.Match(statement);
+                    if (body.Success)                                   // BEGIN .. END: its statements
+                    {
+                        results.AddRange(Run(body.Groups[1].Value, values));
+                        continue;
                     }
                     List<KeyValuePair<string, object>> args;
                     string proc = TSql.Procedure(statement, parameters, out args);
@@ -144,6 +155,16 @@ namespace SqlServer
             public override object Invoke(object[] args)
             {
                 return ++last;
+            }
+        }
+
+        /// <summary>nullfunction(..): a scalar function the stand-in doesn't hold, the database's own logic: NULL.</summary>
+        [SqliteFunction(Name = "nullfunction", Arguments = -1, FuncType = FunctionType.Scalar)]
+        sealed class NullFunction : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return null;
             }
         }
 
@@ -225,6 +246,13 @@ namespace SqlServer
             }
             catch (Exception e)
             {
+                var missing = NoFunction.Match(e.Message);          // a function of the database's own: logged, NULL
+                string again = missing.Success ? Regex.Replace(sql, @"\[?\b" + missing.Groups[1].Value + @"\]?(?=\s*\()", "nullfunction", RegexOptions.IgnoreCase) : sql;
+                if (again != sql)
+                {
+                    log("FUNCTION " + missing.Groups[1].Value + " answers NULL");
+                    return Execute(again, parameters);
+                }
                 e.Data["Sql"] = sql;
                 throw;
             }

@@ -45,7 +45,7 @@ namespace SqlServer
         {
             this.logPath = Path.GetFullPath(logPath);
             // CodeBase: the assembly's own folder, also when a test runner loads a shadow copy
-            Database = new Database(Path.GetDirectoryName(new Uri(typeof(SqlServerStandIn).Assembly.CodeBase).LocalPath));
+            Database = new Database(Path.GetDirectoryName(new Uri(typeof(SqlServerStandIn).Assembly.CodeBase).LocalPath), Log);
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;

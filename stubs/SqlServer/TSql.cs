@@ -26,7 +26,6 @@ namespace SqlServer
             Rule(@"^\s*TRUNCATE\s+TABLE\s+", "DELETE FROM "),
             Rule(@"@@IDENTITY|\bSCOPE_IDENTITY\s*\(\s*\)|\bIDENT_CURRENT\s*\([^)]*\)", "last_insert_rowid()"),
             Rule(@"@@ROWCOUNT", "changes()"),
-            Rule(@"(\b\d+)(AND|OR)\b", "$1 $2"),                                                // 3And: T-SQL reads 3 And
             Rule(@"([<>])\s+=", "$1="),                                                        // > = and < =
             Rule(@"\bsys\.columns\s+WHERE\s+object_id\s*=\s*OBJECT_ID\s*\(([^()]*)\)",
                 "(SELECT '' || name AS name, cid + 0 AS column_id FROM pragma_table_info($1)) WHERE 1=1"),   // a table's columns
@@ -78,6 +77,7 @@ namespace SqlServer
         static readonly Regex Top = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(\(\s*([^()]+?)\s*\)|(\d+|@\w+))(\s+PERCENT)?", Options);
         static readonly Regex StatementStart = new Regex(@"\G(INSERT|UPDATE|DELETE|SELECT|EXEC|EXECUTE|COMMIT|ROLLBACK|BEGIN\s+TRAN)\b", Options);
         static readonly Regex Word = new Regex(@"\G\w+");
+        static readonly Regex Spacing = new Regex(@"'([^']|'')*'|\[[^\]]*\]|""[^""]*""|--[^\n]*|/\*.*?\*/|\u3000|(?<![\w@$#])(?!0x)\d+(?!e[-+]?\d)(?=[a-z])", Options | RegexOptions.Singleline);
         static readonly Regex IfExists = new Regex(@"^IF\s+(NOT\s+)?EXISTS\s*\(", Options);
         static readonly Regex IfVariable = new Regex(@"^IF\s+(@\w+\s*[<>=!]+\s*[-\w.@]+)\s+(?=\w)", Options);
         static readonly Regex Exec = new Regex(@"^EXEC(UTE)?\s+(?<proc>[\w.\[\]]+)\s*(?<args>.*?)\s*;?\s*$", Options | RegexOptions.Singleline);
@@ -97,9 +97,11 @@ namespace SqlServer
         }
 
         /// <summary>The statements of a batch: split at ';' outside strings, brackets, comments and parentheses, and
-        /// for T-SQL also before a statement's first word that follows a whole statement without ';'.</summary>
+        /// for T-SQL also before a statement's first word that follows a whole statement without ';'. T-SQL's
+        /// tokenizer reads outside strings the ideographic space as a space, and a number ends before a word (1=1INSERT).</summary>
         public static List<string> Split(string batch, bool tsql)
         {
+            if (tsql) batch = Spacing.Replace(batch, m => m.Value == "\u3000" ? " " : char.IsDigit(m.Value[0]) ? m.Value + " " : m.Value);
             var statements = new List<string>();
             int start = 0, depth = 0;
             string first = null;                    // the first word of the statement being read

@@ -26,8 +26,8 @@ CREATE TABLE Tb_CM_ContractEquipment (CeId nvarchar PRIMARY KEY, IsDelete int DE
 CREATE TABLE Tb_CM_ContractExecute (CeId nvarchar PRIMARY KEY, CId nvarchar, ExecuteTime datetime);
 CREATE TABLE Tb_CM_ContractFiles (CFilesId nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, CId nvarchar, FileName nvarchar, UploadTime datetime);
 CREATE TABLE Tb_CM_ContractJoinContract (JcId nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, CId nvarchar);
-CREATE TABLE Tb_CM_ContractPerform (CpId nvarchar PRIMARY KEY, CId nvarchar, PerformTime datetime);
-CREATE TABLE Tb_CM_ContractStop (CStopId nvarchar PRIMARY KEY, Statue nvarchar, IsDelete int DEFAULT 0);
+CREATE TABLE Tb_CM_ContractPerform (CpId nvarchar PRIMARY KEY, CId nvarchar, PerformTime datetime, IsDelete int DEFAULT 0);
+CREATE TABLE Tb_CM_ContractStop (CStopId nvarchar PRIMARY KEY, Statue nvarchar, IsDelete int DEFAULT 0, CId nvarchar, StopTime datetime, StopReason nvarchar);
 CREATE TABLE Tb_CM_ContractTender (CtId nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, CId nvarchar, TenderName nvarchar, TenderDate datetime);
 CREATE TABLE Tb_CM_ContractType (ContractTypeId nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, ContractTypeName nvarchar, ParentId nvarchar, Sort nvarchar);
 CREATE TABLE Tb_CM_CostSubject (CsId nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, CsCode nvarchar, CsName nvarchar, ParentId nvarchar, LevelCode nvarchar, Sort nvarchar);
@@ -263,7 +263,7 @@ CREATE TABLE Tb_HSPR_CoreIndex (RecoveryRate nvarchar, ChargeRate nvarchar, Arre
 CREATE TABLE Tb_HSPR_CorpCostItem (BillCode nvarchar, CorpCostID INTEGER PRIMARY KEY, CostCode nvarchar, CostName nvarchar, DelinDay int, dw nvarchar, ggxh nvarchar, IsTreeRoot int, PrentCostCode nvarchar, RoundingNum int, sl nvarchar, spmc nvarchar, spsm nvarchar, SysCostSign nvarchar);
 CREATE TABLE Tb_HSPR_CorpCostStandard (CorpCostID bigint, IsDelete int DEFAULT 0);
 CREATE TABLE Tb_HSPR_CorpIncidentType (ClassID int, CloseLimit decimal(18,2), ComRepairTime int, ComWarrantyTime int, CorpTypeID INTEGER PRIMARY KEY, CorpTypeIndex int, DealLimit decimal(18,2), DealLimit2 decimal(18,2), DispLimit decimal(18,2), Duty nvarchar, IncidentPlace nvarchar, IndustryRepairTime int, IndustryWarrantyTime int, IsBigClass int, IsEnabled int, IsTousu int, IsTreeRoot int, KPIRatio decimal(18,2), OrderLimit decimal(18,2), RatedWorkHour decimal(18,2), ReplyLimit decimal(18,2), ReserveHint int, TypeCode nvarchar, TypeMemo nvarchar, TypeName nvarchar);
-CREATE TABLE Tb_HSPR_CostItem (CommID int, CostID bigint, CostName nvarchar, CorpCostID bigint, IsDelete int DEFAULT 0, HaveCount int, RoundingNum int, UserCode nvarchar, FeesDueDate datetime, IID bigint, CorpStanID int, StanID bigint);
+CREATE TABLE Tb_HSPR_CostItem (CommID int, CostID bigint, CostName nvarchar, CorpCostID bigint, IsDelete int DEFAULT 0, HaveCount int, RoundingNum int, UserCode nvarchar, FeesDueDate datetime, IID bigint, StanID bigint);
 CREATE TABLE Tb_HSPR_CostItemBillSetting (CostCode INTEGER PRIMARY KEY, BillTypeID bigint, ChangeDate nvarchar, CommID int, CostID bigint, UserCode nvarchar, UseRepID bigint, IsDelete int DEFAULT 0);
 CREATE TABLE Tb_HSPR_CostItemExtractSetting (CorpCostID bigint, IsDelete int DEFAULT 0, ExtractCorpCostID bigint);
 CREATE TABLE Tb_HSPR_CostItemOpt (ID nvarchar, OptUserCode nvarchar, OptCode nvarchar, CostID bigint, StanIDs nvarchar);
@@ -572,7 +572,7 @@ CREATE TABLE View_CM_AmountOfContractPayable (PayMonth nvarchar, ChId nvarchar, 
 CREATE TABLE view_CM_FundManagement_Filter (Statue int);
 CREATE TABLE View_CM_FundPlanAmount (CostID bigint, CsId nvarchar, Statue int, DeclareMoney decimal(18,2), CId nvarchar, PayMonth nvarchar);
 CREATE TABLE view_CM_LoanBacklog_Filter (ID nvarchar, DepCode nvarchar, LoanTime datetime);
-CREATE TABLE view_CM_PayCharge_Filter (ID nvarchar, CostId nvarchar, CsId nvarchar, PayMonth nvarchar);
+CREATE TABLE view_CM_PayCharge_Filter (ID nvarchar, CostId nvarchar, CsId nvarchar, PayMonth nvarchar, PayId nvarchar, CId nvarchar);
 CREATE TABLE view_CM_Prepaid_Filter (IsDelete int DEFAULT 0, CsName nvarchar, DepCode nvarchar, PayMonth nvarchar);
 CREATE TABLE View_CM_ReimbursementPaymentAmount (CostID bigint, CsId nvarchar, Statue int, ActualPayment nvarchar, CId nvarchar, PayMonth nvarchar, PlanId nvarchar);
 CREATE TABLE view_CM_RepaymentBacklog_Filter (ID nvarchar, DepCode nvarchar, RepaymentTime datetime);
@@ -634,9 +634,9 @@ CREATE TABLE view_HSPR_FeesConSignHis_Filter (CommID int, CustID bigint, RoomID 
 CREATE TABLE view_HSPR_FeesCont_Filter (CommID int, FeesCommID bigint, NewContTypeCode nvarchar, ContName nvarchar, ContSign nvarchar, CustID bigint, UnitName nvarchar, Vender nvarchar, VenderTel nvarchar, ContStartDate datetime, ContEndDate datetime, ContAmount decimal(18,2), Margin nvarchar, DutyUserCode nvarchar, DutyDepCode nvarchar, SignDate datetime, IsExpired int, FeesDueDate datetime, IsCharge int, ChangeType nvarchar, FeesID bigint, InPopedom nvarchar, CorpCostIDs nvarchar);
 CREATE TABLE view_HSPR_FeesCorpCommissColligateSecStatist_Filter (UserCode nvarchar, StatType nvarchar, CorpCostID bigint, StatID bigint);
 CREATE TABLE view_HSPR_FeesDailyCommiss_Bill_Filter (CommID int, SearchUserCode nvarchar, IID bigint);
-CREATE TABLE view_HSPR_FeesDailyCommiss_Filter (CommID int, SearchUserCode nvarchar, DailyOrder nvarchar, DailyID bigint, StartDate datetime, EndDate datetime, CustTypeName nvarchar, ChargeTypeName nvarchar, ChargeMode nvarchar, RegionName nvarchar, BuildName nvarchar, UserName nvarchar, StateName nvarchar, CorpCostName nvarchar, CostName nvarchar, Period nvarchar, ChargeAmount decimal(18,2), IsSelCb1 int, Bz nvarchar);
+CREATE TABLE view_HSPR_FeesDailyCommiss_Filter (CommID int, SearchUserCode nvarchar, DailyOrder nvarchar, DailyID bigint, StartDate datetime, EndDate datetime, CustTypeName nvarchar, ChargeTypeName nvarchar, ChargeMode nvarchar, RegionName nvarchar, BuildName nvarchar, UserName nvarchar, StateName nvarchar, CorpCostName nvarchar, CostName nvarchar, Period nvarchar, ChargeAmount decimal(18,2), IsSelCb1 int, Bz nvarchar, DailyType int);
 CREATE TABLE view_HSPR_FeesDailyCommissDetail_Filter (IID bigint, CommID int, SearchUserCode nvarchar, DailyType int, FlagType int, CYear int, CMonth int);
-CREATE TABLE view_HSPR_FeesDailyCommissSec_Filter (CommID int, SearchUserCode nvarchar, DailyOrder nvarchar, DailyID bigint, SNum int, ChargeMode nvarchar, CorpCostName nvarchar, CostName nvarchar, TotalChargeAmount decimal(18,2), PaidAmount decimal(18,2), PrecAmount decimal(18,2), LateFeeAmount decimal(18,2), UserName nvarchar, BillsSigns nvarchar, Bz nvarchar, StartDate datetime, EndDate datetime);
+CREATE TABLE view_HSPR_FeesDailyCommissSec_Filter (CommID int, SearchUserCode nvarchar, DailyOrder nvarchar, DailyID bigint, SNum int, ChargeMode nvarchar, CorpCostName nvarchar, CostName nvarchar, TotalChargeAmount decimal(18,2), PaidAmount decimal(18,2), PrecAmount decimal(18,2), LateFeeAmount decimal(18,2), UserName nvarchar, BillsSigns nvarchar, Bz nvarchar, StartDate datetime, EndDate datetime, DailyType int);
 CREATE TABLE view_HSPR_FeesDailyRece_Filter (BillsDate datetime, DailyID bigint, CommID int, SearchUserCode nvarchar, BuildSNum bigint, RegionSNum int, UserCode nvarchar, ChargeMode nvarchar, IsDelete int DEFAULT 0);
 CREATE TABLE view_HSPR_FeesDueCutSearch_Filter (CommID int, UserCode nvarchar, StatType nvarchar, BuildSnum bigint, RoomSign nvarchar, CostSNum int, FeesID bigint, MobilePhone nvarchar);
 CREATE TABLE view_HSPR_FeesDueRefundSeach_filter (CommID int, CustID bigint, RoomID bigint, RecdID bigint);
@@ -802,10 +802,10 @@ CREATE VIEW View_Tb_Visit_SysUserFilter AS SELECT t.*, (SELECT group_concat(r.Ro
 CREATE VIEW View_Tb_Visit_VisitingCustomersDetailList AS SELECT t.*, NULL AS RealScore, NULL AS IsExamineName, (SELECT COUNT(1) FROM Tb_Visit_VisitingCustomersDetailFile f WHERE f.VisitingCustomersDetailID = t.ID AND IFNULL(f.IsDelete,0) = 0) AS FileCount, (SELECT COUNT(1) FROM Tb_Visit_VisitingCustomersDetailIncident i WHERE i.VisitingCustomersDetailID = t.ID AND IFNULL(i.IsDelete,0) = 0) AS InicdentCount, NULL AS RegionName, NULL AS BuildName, NULL AS RoomSign, NULL AS CustName, NULL AS VisitUserName FROM Tb_Visit_VisitingCustomersDetail t;
 CREATE TABLE view_UFJDVoucher_ConfigCust_Filter (CommID int, IsSynch int, UFCustName nvarchar, CustTypeName nvarchar, UFCorpName nvarchar, OrganCode nvarchar, CustID bigint, ConfigID bigint);
 CREATE TABLE view_UFJDVoucher_Entry_Filter (VID bigint, Entry_ID bigint, IID bigint);
-CREATE TABLE view_UFJDVoucher_Head_Filter (CommID int, PushSetType nvarchar, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsRefer int, PreparedDate datetime, IID bigint);
+CREATE TABLE view_UFJDVoucher_Head_Filter (CommID int, PushSetType nvarchar, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsRefer int, PreparedDate datetime, IID bigint, VID bigint);
 CREATE TABLE view_UFJDVoucher_HeadHis_Filter (ID nvarchar, CommID int, PushSetType nvarchar, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsRefer int, PreparedDate datetime, IID bigint);
 CREATE TABLE view_UFJDVoucher_Journal_Filter (VID bigint, BillID bigint, IID bigint);
-CREATE TABLE view_UFJDVoucher_SendCust_Filter (CommID int, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsRefer int, SendID bigint);
+CREATE TABLE view_UFJDVoucher_SendCust_Filter (CommID int, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsRefer int, SendID bigint, SynchCode nvarchar);
 CREATE TABLE view_UFVoucher_Account_Filter (CommID int, CompanyName nvarchar, OrganCode nvarchar, IID bigint);
 CREATE TABLE view_UFVoucher_AccountSubject_Filter (CommID int, AccountSubjectName nvarchar, OrganCode nvarchar, IID bigint);
 CREATE TABLE view_UFVoucher_AccSubj_Filter (CommID int, SubjName nvarchar, OrganCode nvarchar, IID bigint);
@@ -832,7 +832,7 @@ CREATE TABLE view_UFVoucher_Fitemss_Filter (CommID int, FitemssName nvarchar, Or
 CREATE TABLE view_UFVoucher_GoodsType_Filter (CommID int, GoodsTypeName nvarchar, OrganCode nvarchar, IID bigint);
 CREATE TABLE view_UFVoucher_Organization_Filter (CommID int, OrganizationCode nvarchar, OrganizationName nvarchar, OrganCode nvarchar, IID bigint);
 CREATE TABLE view_UFVoucher_PushEntry_Filter (PushID bigint, Entry_ID bigint, IID bigint);
-CREATE TABLE view_UFVoucher_PushHead_Filter (CommID int, PushSetType nvarchar, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsDelete int DEFAULT 0, IsRefer int, IID bigint);
+CREATE TABLE view_UFVoucher_PushHead_Filter (CommID int, PushSetType nvarchar, ResultCode nvarchar, PushDate datetime, OrganCode nvarchar, IsDelete int DEFAULT 0, IsRefer int, IID bigint, PushID bigint);
 CREATE TABLE view_UFVoucher_SubjectType_Filter (SubjectTypeName nvarchar, SubjectTypeID bigint);
 CREATE TABLE view_UFVoucher_TradeType_Filter (CommID int, TradeTypeName nvarchar, OrganCode nvarchar, IID bigint);
 CREATE TABLE View_WorkPlan_WorkPlanList_Filter (UserName nvarchar, DepName nvarchar, WorkStartDate datetime, WorkEndDate datetime, InfoID bigint, WorkPlanUser nvarchar, WorkPlanMonth nvarchar, WorkPlanName nvarchar);
@@ -847,8 +847,8 @@ CREATE VIEW view_CM_ContractEquipment_Filter AS SELECT t.* FROM Tb_CM_ContractEq
 CREATE VIEW view_CM_ContractExecute_Filter AS SELECT t.*, NULL AS DepCode FROM Tb_CM_ContractExecute t;
 CREATE VIEW view_CM_ContractFiles_Filter AS SELECT t.* FROM Tb_CM_ContractFiles t;
 CREATE VIEW view_CM_ContractJoinContract_Filter AS SELECT t.* FROM Tb_CM_ContractJoinContract t;
-CREATE VIEW view_CM_ContractPerform_Filter AS SELECT t.*, NULL AS IsDelete, NULL AS DepCode FROM Tb_CM_ContractPerform t;
-CREATE VIEW view_CM_ContractStop_Filter AS SELECT t.*, NULL AS DepCode, NULL AS CId, NULL AS StopTime FROM Tb_CM_ContractStop t;
+CREATE VIEW view_CM_ContractPerform_Filter AS SELECT t.*, c.ContractNo, c.ContractName, NULL AS Statue, c.DepCode, d.DepName FROM Tb_CM_ContractPerform t LEFT JOIN Tb_CM_Contract c ON c.CId = t.CId LEFT JOIN Tb_Sys_Department d ON d.DepCode = c.DepCode;
+CREATE VIEW view_CM_ContractStop_Filter AS SELECT t.*, c.ContractNo, c.ContractName, c.DepCode, d.DepName FROM Tb_CM_ContractStop t LEFT JOIN Tb_CM_Contract c ON c.CId = t.CId LEFT JOIN Tb_Sys_Department d ON d.DepCode = c.DepCode;
 CREATE VIEW view_CM_ContractTender_Filter AS SELECT t.* FROM Tb_CM_ContractTender t;
 CREATE VIEW view_CM_CostUnitToComm_Filter AS SELECT t.* FROM Tb_CM_CostUnitToComm t;
 CREATE VIEW view_CM_CostUnitToDep_Filter AS SELECT t.* FROM Tb_CM_CostUnitToDep t;

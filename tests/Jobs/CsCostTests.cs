@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -54,6 +55,30 @@ namespace Libraries.Tests
             Assert.EndsWith("AND ISNULL(IsDelete,0)=0 AND CId=''C''''1''', @Id=N'ChangeId', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Page(sql, "view_CM_ContractChange_Filter"));
             Site.Call("Class=CsCost&Command=GetPlanList_Contract&CId=C1&page=1&rows=10", out sql);
             Assert.Contains("Statue=''已审核'' AND PlanId IN (SELECT PlanId FROM Tb_Plan_Relation WHERE RelationId=''C1'')", Page(sql, "view_CM_Plan_Filter"));
+        }
+
+        // a contract's perform: saved, the perform check finds it (answers null) and the perform list shows it under the
+        // contract's name; the stop check looks for the contract's stops
+        [Fact]
+        public void SavedPerformIsFoundByTheContractsChecksAndList()
+        {
+            string[] sql;
+            string cid = Site.Call("Class=CsCost&Command=SaveContractInformation&OpType=insert&IsContractNo=0&ContractNo=PF-1&ContractName=Perform pump&WorkPlanId=");
+            Site.Call("Class=CsCost&Command=SaveContractPerform&OpType=insert&CpId=&CId=" + cid + "&PerformTime=2024-05-01");
+            Assert.Equal("null", Site.Call("Class=CsCost&Command=GetContractPerformDetailModel&CId=" + cid));
+            Assert.Contains("\"ContractName\":\"Perform pump\"", Site.Call("Class=CsCost&Command=GetContractPerformList&ContractName=Perform pump&StartPerformTime=2024-05-01&page=1&rows=10"));
+            Assert.Equal("true", Site.Call("Class=CsCost&Command=GetContractModel&CId=" + cid, out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        // the stop and pay-charge lists run with each condition they name
+        [Fact]
+        public void StopAndPayChargeListsRunWithTheirConditions()
+        {
+            string[] stops, charges;
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=CsCost&Command=GetContractStopList&ContractNo=S-1&ContractName=Pump&StopReason=Late&DepName=Dep&StartStopTime=2024-01-01&EndStopTime=2024-12-31&page=1&rows=10", out stops));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=CsCost&Command=GetPayChargeList&PayId=P1&CId=C1&page=1&rows=10", out charges));
+            Assert.DoesNotContain(stops.Concat(charges), l => l.StartsWith("NOT RUN"));
         }
 
         // model saves: OpType insert adds a row under a new key, else updates the request's key; the answer is the key

@@ -1,4 +1,7 @@
+using System;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -39,6 +42,19 @@ namespace Libraries.Tests
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
             Assert.Equal("RPC Proc_System_TurnPage @FldName=N'*', @PageSize=15, @PageIndex=3, @FldSort=N'IID', @Sort=0, @StrCondition=N'SELECT * FROM view_HSPR_FeesDailyCommiss_Bill_Filter"
                 + " WHERE 1=1  and CommID = 3 and SearchUserCode = ''admin'' ', @Id=N'IID', @PageCount=NULL OUTPUT, @Counts=NULL OUTPUT", Assert.Single(sql));
+        }
+
+        // the printed daily reports pick their sections by DailyType (the summary's header and cost rows, the items')
+        [Fact]
+        public void PrintedDailyReportsSelectTheirRowsByDailyType()
+        {
+            string[] summary, items;
+            string folder = "&ApplicationPath=" + Uri.EscapeDataString(Path.GetTempPath());
+            Assert.Contains("\"FileName\":\"收款报表.txt\"", Site.Call("Class=FeesNotices&Command=PrintDailyCommiss1&hiIsSQLData=-1" + folder, out summary));
+            Assert.Contains("\"FileName\":\"收款日报(费用项目).txt\"", Site.Call("Class=FeesNotices&Command=PrintDailyCommiss2&hiIsSQLData=-1&hiIsDetail=0" + folder, out items));
+            Assert.Contains(summary, l => l.StartsWith("RPC Proc_HSPR_FeesDailyCommissSec_Filter") && l.Contains("and DailyType < 10"));
+            Assert.Contains(items, l => l.StartsWith("RPC Proc_HSPR_FeesDailyCommiss_Filter") && l.Contains("and DailyType > 0"));
+            Assert.DoesNotContain(summary.Concat(items), l => l.StartsWith("NOT RUN"));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Libraries.Tests
@@ -14,6 +15,17 @@ namespace Libraries.Tests
             Assert.Contains("isnull(CommID,0) = 3 and isnull(OrganCode,'''') = ''0102''", page);
             Assert.Contains("and PushSetType = 2  and ResultCode = ''E01''", page);
             Assert.Contains("PushDate BETWEEN ''2024-01-01'' AND ''2024-01-31''", page);
+        }
+
+        // submits find their voucher head by VID, and a customer push first looks for pushes still running (SynchCode)
+        [Fact]
+        public void SubmitsFindTheirRecordsByTheirKeys()
+        {
+            string[] sub, cust;
+            Assert.Equal("false|无数据，请先生成", Site.Call("Class=UFJDPushFees&Command=PushSub&VID=7&BillDate=2024-01-02", out sub));
+            Assert.Equal("false|查无记录", Site.Call("Class=UFJDPushFees&Command=CustCre&UFCustName=Acme&CustTypeName=&UFCorpName=", out cust));
+            Assert.Contains(sub, l => l.StartsWith("RPC Proc_UFJDVoucher_Head_Filter @WhereVid=N' and VID = 7 '"));
+            Assert.DoesNotContain(sub.Concat(cust), l => l.StartsWith("NOT RUN"));
         }
     }
 }

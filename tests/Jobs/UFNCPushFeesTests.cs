@@ -14,5 +14,15 @@ namespace Libraries.Tests
             Assert.Contains("isnull(CommID,0) = 3 and isnull(OrganCode,'''') = ''0102''", page);
             Assert.Contains("and PushSetType = 2  and ResultCode = ''E01''", page);
         }
+
+        // the submit reads its voucher head back by PushID
+        [Fact]
+        public void PushSubReadsTheHeadBackByPushID()
+        {
+            string[] sql;
+            Assert.Equal("false|提交失败", Site.Call("Class=UFNCPushFees&Command=PushSub&PushID=7&BillDate=2024-01-02", out sql));
+            Assert.Contains(sql, l => l.StartsWith("RPC Proc_UFVoucher_PushHead_Filter @WhereSql=N' and PushID = 7 and IsRefer = 1 '"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }

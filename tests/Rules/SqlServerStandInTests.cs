@@ -1,3 +1,5 @@
+using System;
+using System.Data;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -54,6 +56,60 @@ namespace Libraries.Tests
             string edit = "Class=Key_Area&Command=Save&OpType=Edit&ID=" + id + "&CommID=62&RoleName=Rk24Gate&LongTimeStamp=" + stamp;
             Assert.Contains("\"result\":true", Site.Call(edit));
             Assert.Contains("当前数据已被其他用户修改!", Site.Call(edit));      // the edit moved the row version on
+        }
+
+        static ELBELIA.DBUtility.DbHelperSQLP Db()
+        {
+            return new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr);
+        }
+
+        // IF NOT EXISTS (..) BEGIN .. END: the supplier whose last cooperation period goes is back to State 1, no dates
+        [Fact]
+        public void IfExistsRunsItsBlockWhenTrue()
+        {
+            string supplier = null, period = null;
+            DataRow row = null;
+            Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=SaveSupplierInfo&HidOpType=add&Id=&SupplierName=r29Acme&State=1"));
+            Site.Sql(() => supplier = Db().GetSingle("SELECT Id FROM Tb_Mt_Supplier WHERE SupplierName=@n", new SqlParameter("@n", "r29Acme")).ToString());
+            Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=AddSupplierCooperationPeriod&HidOpType=add&Id=&SupplierId=" + supplier + "&StartDate=2024-01-01&EndDate=2024-12-31"));
+            Site.Sql(() => period = Db().GetSingle("SELECT Id FROM Tb_Mt_CooperationPeriod WHERE SupplierId=@s", new SqlParameter("@s", supplier)).ToString());
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=DeleteSupplierCooperationPeriod&Id=" + period, out sql));
+            Site.Sql(() => row = Db().Query("SELECT State, CooperateStartDate, CooperateEndDate FROM Tb_Mt_Supplier WHERE Id=@s", new SqlParameter("@s", supplier)).Tables[0].Rows[0]);
+            Assert.Equal(new object[] { "1", DBNull.Value, DBNull.Value }, row.ItemArray);
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        // WHERE 1=1INSERT INTO ..: the number, then a new statement (the vacant-room save for all objects)
+        [Fact]
+        public void NumberFollowedByAWordEndsThere()
+        {
+            long rows = 0;
+            Assert.Contains("\"result\":true", Site.Call("Class=CpComPatrols&Command=SaveProjectPoint_VacantRoom&ID=&CommID=3&BuildSnum=1,2&SysObjId=&CommType=&TaskTypeName="));
+            Site.Sql(() => rows = Convert.ToInt64(Db().GetSingle("SELECT COUNT(DISTINCT BuildSnum) FROM Tb_CP_Point_VacantRoom WHERE CommID=3 AND BuildSnum IN ('1','2')")));
+            Assert.Equal(2, rows);
+        }
+
+        // the ideographic space between two words outside strings is a space
+        [Fact]
+        public void IdeographicSpaceIsWhitespace()
+        {
+            string[] sql;
+            Site.Call("Class=CsEquipment&Command=GetEquipmentParameterSetting&Id=E1", out sql);
+            Assert.Contains(sql, l => l.Contains("AND\u3000ep.EquipmentId"));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
+
+        // a scalar function the stand-in doesn't hold is the database's own: logged, answers NULL, the rest comes back
+        [Fact]
+        public void UnknownFunctionAnswersNull()
+        {
+            Site.Sql(() => Db().ExecuteSql("INSERT INTO Tb_Sys_Role (RoleCode, RoleName, DepCode) VALUES (@c, @n, '01')", new SqlParameter("@c", "r29R"), new SqlParameter("@n", "r29Guard")));
+            string[] sql;
+            string answer = Site.Call("Class=Visit&Command=GetRoleList&RoleName=Guard&page=1&rows=10", out sql);
+            Assert.Contains("\"RoleName\":\"r29Guard\"", answer);
+            Assert.Contains("FUNCTION funGetDepNames answers NULL", sql);
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
     }
 }
