@@ -128,12 +128,12 @@ namespace SqlServer
             return new ProcAnswer { RowsAffected = db.RunSqlite("DELETE FROM [" + table + "] WHERE " + where, values)[0].RowsAffected };
         }
 
-        /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL; some callers name it @SQL, @Filter, @WhereVid or
-        /// @WhereSql) when given, else plus the given values that are its columns (the callers that give @SQLEx repeat
+        /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL; some callers name it @SQL, @Filter, @WhereVid,
+        /// @WhereSql, @Where, @CustWhere, @Query, @Oaadd or @Oausersql) when given, else plus the given values that are its columns (the callers that give @SQLEx repeat
         /// there what they ask, "like" conditions too).</summary>
         static ProcAnswer Filter(Database db, string view, IList<KeyValuePair<string, object>> args)
         {
-            string where = string.Concat(new[] { "@SQLEx", "@SQL", "@Filter", "@WhereVid", "@WhereSql" }.Select(c => Text(args, c)));   // the one given
+            string where = string.Concat(new[] { "@SQLEx", "@SQL", "@Filter", "@WhereVid", "@WhereSql", "@Where", "@CustWhere", "@Query", "@Oaadd", "@Oausersql" }.Select(c => Text(args, c)));   // the one given
             List<KeyValuePair<string, object>> values = Values(db.Columns(view), args).Where(v => where == "" && Given(v.Value)).ToList();
             string sql = "SELECT * FROM " + view + " WHERE 1=1 " + where + string.Concat(values.Select(v => " AND [" + v.Key.Substring(1) + "] = " + v.Key));
             Result result = db.Run(sql, values)[0];

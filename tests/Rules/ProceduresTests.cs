@@ -73,5 +73,17 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", answer);
             Assert.Contains("\"TypeName\":\"ProcsWide\"", answer);
         }
+
+        // a _Filter's condition under the name its caller gives it (here @CustWhere): only the rows it names
+        [Fact]
+        public void FilterTakesTheConditionUnderItsCallersName()
+        {
+            Site.Sql(() =>
+            {
+                new ELBELIA.DBUtility.DbHelperSQLP(Conn).ExecuteSql("INSERT INTO view_UFJDVoucher_ConfigCust_Filter (CommID, CustID, SynchCode) VALUES (9103, 1, 'S1'), (9103, 2, 'S2')");
+                DataRow row = (DataRow)Assert.Single(new TWBusinRule(Conn).UFJDVoucher_ConfigCust_Filter(" and SynchCode = 'S2' and isnull(IsSynch,0) = 0 ").Rows);
+                Assert.Equal(2L, row["CustID"]);
+            });
+        }
     }
 }
