@@ -56,5 +56,26 @@ namespace Libraries.Tests
             Assert.Contains(items, l => l.StartsWith("RPC Proc_HSPR_FeesDailyCommiss_Filter") && l.Contains("and DailyType > 0"));
             Assert.DoesNotContain(summary.Concat(items), l => l.StartsWith("NOT RUN"));
         }
+
+        // the printed summary titles itself from its header row and prints each cost row's bill count; the detail list
+        // takes its user, type and cost from the daily row it names
+        [Fact]
+        public void DailyReportsReadTheirTitleAndConditionsFromTheirRows()
+        {
+            const string user = "LoginUserCode=t9201;LoginUserName=T;LoginCommID=9201;LoginCorpID=1;LoginOrganCode=01";
+            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+                "INSERT INTO view_HSPR_FeesDailyCommissSec_Filter (CommID, SearchUserCode, DailyType, CustTypeName, ChargeTypeName, RegionName, BuildName) VALUES (9201, 't9201', 1, 'CT9201', 'CH9201', 'R9201', 'B9201'); "
+                + "INSERT INTO view_HSPR_FeesDailyCommissSec_Filter (CommID, SearchUserCode, DailyType, CostName, BillNum) VALUES (9201, 't9201', 10, 'Water', 9); "
+                + "INSERT INTO view_HSPR_FeesDailyCommiss_Filter (CommID, SearchUserCode, DailyID, DailyType, CostID) VALUES (9201, 't9201', 9201, 9, 77); "
+                + "INSERT INTO view_HSPR_FeesDailyCommissDetail_Filter (IID, CommID, SearchUserCode, DailyType, FlagType, CostID) VALUES (9201, 9201, 't9201', 9, 4, 77)"));
+            string[] print, detail;
+            string answer = Site.Call("Class=FeesNotices&Command=PrintDailyCommiss1&hiIsSQLData=-1&ApplicationPath=" + Uri.EscapeDataString(Path.GetTempPath()), out print, user);
+            string file = File.ReadAllText(Path.Combine(Path.GetTempPath(), System.Text.RegularExpressions.Regex.Match(answer, "\"EtFileName\":\"([^\"]+)\"").Groups[1].Value));
+            Assert.Contains(" 组团区域:R9201 楼宇:B9201 客户类别:CT9201 收费类型:CH9201", file);
+            Assert.Contains("Cell\t7\t3\tWater\n", file.Replace("\r", ""));
+            Assert.Contains("Cell\t7\t29\t9\n", file.Replace("\r", ""));
+            Assert.StartsWith("{\"total\":1,", Site.Call("Class=FeesNotices&Command=DailyCommissDetail&hiIsSQLData=-1&hiDailyID=9201&page=1&rows=10", out detail, user));
+            Assert.DoesNotContain(print.Concat(detail), l => l.StartsWith("NOT RUN"));
+        }
     }
 }

@@ -24,5 +24,16 @@ namespace Libraries.Tests
             Assert.Contains(sql, l => l.StartsWith("RPC Proc_UFVoucher_PushHead_Filter @WhereSql=N' and PushID = 7 and IsRefer = 1 '"));
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
+
+        // the submit answers from the head it reads back: sent, with the push's result and message
+        [Fact]
+        public void PushSubAnswersTheHeadsPushResult()
+        {
+            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+                "INSERT INTO view_UFVoucher_PushHead_Filter (PushID, CommID, IsRefer, IsSend, ResultCode, ResultMessage) VALUES (9201, 9201, 1, 1, '0', 'E9201')"));
+            string[] sql;
+            Assert.Equal("true|提交成功，推送失败:E9201", Site.Call("Class=UFNCPushFees&Command=PushSub&PushID=9201&BillDate=2024-01-02", out sql));
+            Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
+        }
     }
 }
