@@ -576,7 +576,7 @@ CREATE TABLE view_CM_PayCharge_Filter (ID nvarchar, CostId nvarchar, CsId nvarch
 CREATE TABLE view_CM_Prepaid_Filter (IsDelete int DEFAULT 0, CsName nvarchar, DepCode nvarchar, PayMonth nvarchar);
 CREATE TABLE View_CM_ReimbursementPaymentAmount (CostID bigint, CsId nvarchar, Statue int, ActualPayment nvarchar, CId nvarchar, PayMonth nvarchar, PlanId nvarchar);
 CREATE TABLE view_CM_RepaymentBacklog_Filter (ID nvarchar, DepCode nvarchar, RepaymentTime datetime);
-CREATE TABLE View_CooperationPeriodList (SupplierId nvarchar, StartDate datetime, EndDate datetime, ID nvarchar, page nvarchar);
+CREATE VIEW View_CooperationPeriodList AS SELECT t.* FROM Tb_Mt_CooperationPeriod t;
 CREATE TABLE View_Cp_PlanPointPercentage (PointNum int, PlanId nvarchar, OtherPointPercentage nvarchar, SysPointId nvarchar);
 CREATE TABLE View_Cp_PlanPointPercentage_PublicArea (PointNum int, PlanId nvarchar, SysPointId nvarchar, OtherPointPercentage nvarchar);
 CREATE TABLE View_Cp_TaskPointPercentage (TaskId nvarchar, SysPointId nvarchar);

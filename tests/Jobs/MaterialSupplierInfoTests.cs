@@ -33,5 +33,18 @@ namespace Libraries.Tests
             Assert.Equal("绑定上传的Excel错误.Could not find file '/tmp/none.xlsx'.", Site.Call("Class=MaterialSupplierInfo&Command=SupplierImport&TableName=Sheet1$&FilePath=/tmp/none.xlsx", out sql));
             Assert.Empty(sql);
         }
+
+        // a cooperation period added for a supplier is listed for that supplier
+        [Fact]
+        public void AddedCooperationPeriodIsListedForItsSupplier()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=SaveSupplierInfo&HidOpType=add&Id=&SupplierName=PeriodCo&State=1", out sql));
+            string supplier = System.Text.RegularExpressions.Regex.Match(Assert.Single(sql, l => l.Contains("INSERT INTO Tb_Mt_Supplier")), "@Id=N'([^']+)'").Groups[1].Value;
+            Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=AddSupplierCooperationPeriod&HidOpType=add&Id=&SupplierId=" + supplier + "&StartDate=2024-01-01&EndDate=2024-12-31"));
+            string list = Site.Call("Class=MaterialSupplierInfo&Command=SelSupplierCooperationPeriod&SupplierId=" + supplier + "&page=1&rows=10");
+            Assert.StartsWith("{\"total\":1,", list);
+            Assert.Contains("\"SupplierId\":\"" + supplier + "\"", list);
+        }
     }
 }
