@@ -48,6 +48,13 @@ namespace Libraries.Tests
             return sql;
         }
 
+        /// <summary>The application's own SQL helper on the main database, for rows no job writes; call it inside Sql(..),
+        /// where the tests' configuration is in place.</summary>
+        public static ELBELIA.DBUtility.DbHelperSQLP Db()
+        {
+            return new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr);
+        }
+
         /// <summary>
         /// Runs a class that has no Operate (a background worker, a helper) inside a signed-in request, the way the
         /// handler that calls it would, and answers what the code returned, with the SQL it sent.

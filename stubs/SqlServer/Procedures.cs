@@ -129,8 +129,8 @@ namespace SqlServer
         }
 
         /// <summary>The rows of the view where 1=1 plus @SQLEx (T-SQL; some callers name it @SQL, @Filter, @WhereVid,
-        /// @WhereSql, @Where, @CustWhere, @Query, @Oaadd or @Oausersql) when given, else plus the given values that are its columns (the callers that give @SQLEx repeat
-        /// there what they ask, "like" conditions too).</summary>
+        /// @WhereSql, @Where, @CustWhere, @Query, @Oaadd or @Oausersql) when given, else plus the given values that are
+        /// its columns (the callers that give @SQLEx repeat there what they ask, "like" conditions too).</summary>
         static ProcAnswer Filter(Database db, string view, IList<KeyValuePair<string, object>> args)
         {
             string where = string.Concat(new[] { "@SQLEx", "@SQL", "@Filter", "@WhereVid", "@WhereSql", "@Where", "@CustWhere", "@Query", "@Oaadd", "@Oausersql" }.Select(c => Text(args, c)));   // the one given

@@ -226,13 +226,13 @@ namespace Libraries.Tests
             const string user = "LoginUserCode=t29user;LoginCommID=3";
             Site.Call("Class=CpComPatrols&Command=SavePatrolLevel&ID=&TaskLevelName=t29Level&Sort=9029", out sql);
             string level = Regex.Match(Assert.Single(sql, l => l.Contains("INSERT INTO Tb_CP_TaskLevel")), "[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}").Value;
-            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+            Site.Sql(() => Site.Db().ExecuteSql(
                 "INSERT INTO Tb_Sys_Role (RoleCode, SysRoleCode) VALUES ('t29role', 't29sys'); INSERT INTO Tb_Sys_UserRole (UserRoleCode, UserCode, RoleCode) VALUES ('t29ur', 't29user', 't29role')"));
             foreach (string kind in new[] { "", "_Patrol", "_Safe", "_Ambient" })
             {
                 Site.Call("Class=CpComPatrols&Command=SavePlanTemplate" + kind + "&CpOpType=add&PlanName=t29Plan" + kind + "&CommId=3&TypeName=&NeedClear=", out sql);
                 string plan = Regex.Match(string.Join("\n", sql), "@PlanId=N'([^']+)'").Groups[1].Value;
-                Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+                Site.Sql(() => Site.Db().ExecuteSql(
                     "INSERT INTO Tb_CP_Task" + kind + " (TaskId, TaskNO, PlanId, CommId, TaskLevelId, BeginTime, EndTime) VALUES (@t, 'N29', @p, 3, @l, '2024-01-01', '2099-01-01')",
                     new System.Data.SqlClient.SqlParameter("@t", "t29" + kind), new System.Data.SqlClient.SqlParameter("@p", plan), new System.Data.SqlClient.SqlParameter("@l", level)));
                 string tasks = Site.Call("Class=CpComPatrols&Command=GetInspectionPlanMaintenance" + kind + "&CommId=3&PlanName=t29Plan&page=1&rows=10", out sql, user);

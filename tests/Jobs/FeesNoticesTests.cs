@@ -63,7 +63,7 @@ namespace Libraries.Tests
         public void DailyReportsReadTheirTitleAndConditionsFromTheirRows()
         {
             const string user = "LoginUserCode=t9201;LoginUserName=T;LoginCommID=9201;LoginCorpID=1;LoginOrganCode=01";
-            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+            Site.Sql(() => Site.Db().ExecuteSql(
                 "INSERT INTO view_HSPR_FeesDailyCommissSec_Filter (CommID, SearchUserCode, DailyType, CustTypeName, ChargeTypeName, RegionName, BuildName) VALUES (9201, 't9201', 1, 'CT9201', 'CH9201', 'R9201', 'B9201'); "
                 + "INSERT INTO view_HSPR_FeesDailyCommissSec_Filter (CommID, SearchUserCode, DailyType, CostName, BillNum) VALUES (9201, 't9201', 10, 'Water', 9); "
                 + "INSERT INTO view_HSPR_FeesDailyCommiss_Filter (CommID, SearchUserCode, DailyID, DailyType, CostID) VALUES (9201, 't9201', 9201, 9, 77); "

@@ -32,7 +32,7 @@ namespace Libraries.Tests
         [Fact]
         public void SubmitsBuildTheirBodyAndAnswerFromTheRowsTheyRead()
         {
-            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+            Site.Sql(() => Site.Db().ExecuteSql(
                 "INSERT INTO view_UFJDVoucher_Head_Filter (VID, CommID, OrganCode, PushSetType, StatType, BeginDate, EndDate, IsRefer, IsSend, ResultCode, ResultMessage) VALUES (9201, 9201, '0192', '1', 21, '2024-01-01', '2024-01-31', 1, 1, '1', 'ok'); "
                 + "INSERT INTO view_UFJDVoucher_Entry_Filter (VID, Entry_ID, IsCashflow, Company, Account_Code, Abstract, Amount, Primary_Debit_Amount, Primary_Credit_Amount) VALUES (9201, 1, 0, 'C9201', '6602', 'fees', 100, 100, 0); "
                 + "INSERT INTO view_UFJDVoucher_Journal_Filter (VID, BillID, Number, Company, IsDebit, Amount, Description) VALUES (9201, 92011, 'J9201', 'C9201', 1, 50, 'cash'); "

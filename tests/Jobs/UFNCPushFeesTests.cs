@@ -29,7 +29,7 @@ namespace Libraries.Tests
         [Fact]
         public void PushSubAnswersTheHeadsPushResult()
         {
-            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql(
+            Site.Sql(() => Site.Db().ExecuteSql(
                 "INSERT INTO view_UFVoucher_PushHead_Filter (PushID, CommID, IsRefer, IsSend, ResultCode, ResultMessage) VALUES (9201, 9201, 1, 1, '0', 'E9201')"));
             string[] sql;
             Assert.Equal("true|提交成功，推送失败:E9201", Site.Call("Class=UFNCPushFees&Command=PushSub&PushID=9201&BillDate=2024-01-02", out sql));

@@ -44,7 +44,7 @@ namespace Libraries.Tests
         [Fact]
         public void ChangePasswordKeepsTheOldPassword()
         {
-            Site.Sql(() => new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr).ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, PassWord, IsDelete) VALUES (@c, @p, 0)",
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, PassWord, IsDelete) VALUES (@c, @p, 0)",
                 new System.Data.SqlClient.SqlParameter("@c", "r2user"), new System.Data.SqlClient.SqlParameter("@p", "r2old")));
             string[] sql;
             Assert.Equal("", Site.Call("Class=User&Command=ChangePassword&OldPWD=r2old&NewPWD=r2new", out sql, "LoginUserCode=r2user"));

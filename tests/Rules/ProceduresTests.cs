@@ -80,7 +80,7 @@ namespace Libraries.Tests
         {
             Site.Sql(() =>
             {
-                new ELBELIA.DBUtility.DbHelperSQLP(Conn).ExecuteSql("INSERT INTO view_UFJDVoucher_ConfigCust_Filter (CommID, CustID, SynchCode) VALUES (9103, 1, 'S1'), (9103, 2, 'S2')");
+                Site.Db().ExecuteSql("INSERT INTO view_UFJDVoucher_ConfigCust_Filter (CommID, CustID, SynchCode) VALUES (9103, 1, 'S1'), (9103, 2, 'S2')");
                 DataRow row = (DataRow)Assert.Single(new TWBusinRule(Conn).UFJDVoucher_ConfigCust_Filter(" and SynchCode = 'S2' and isnull(IsSynch,0) = 0 ").Rows);
                 Assert.Equal(2L, row["CustID"]);
             });

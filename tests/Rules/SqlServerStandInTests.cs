@@ -33,14 +33,14 @@ namespace Libraries.Tests
             string state = null;
             Site.Sql(() =>
             {
-                var db = new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr);
+                var db = Site.Db();
                 db.ExecuteSql("INSERT INTO Tb_Incident_Reception (ReceCode, ReceState) VALUES (@c, @s)", new SqlParameter("@c", "Rk24R"), new SqlParameter("@s", "x"));
                 db.ExecuteSql("INSERT INTO Tb_Incident_Task (TaskCode, ReceCode, TaskState) VALUES (@t, @c, @s)",
                     new SqlParameter("@t", "Rk24T"), new SqlParameter("@c", "Rk24R"), new SqlParameter("@s", "已登记未提交"));
             });
             string[] sql;
             Assert.Equal("1", Site.Call("Class=Reception&Command=CancelReception&ReceCode=Rk24R", out sql));
-            Site.Sql(() => state = new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr)
+            Site.Sql(() => state = Site.Db()
                 .GetSingle("SELECT TaskState FROM Tb_Incident_Task WHERE TaskCode=@t", new SqlParameter("@t", "Rk24T")).ToString());
             Assert.Equal("已撤销", state);
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
@@ -58,11 +58,6 @@ namespace Libraries.Tests
             Assert.Contains("当前数据已被其他用户修改!", Site.Call(edit));      // the edit moved the row version on
         }
 
-        static ELBELIA.DBUtility.DbHelperSQLP Db()
-        {
-            return new ELBELIA.DBUtility.DbHelperSQLP(new BasePage().LoginSQLConnStr);
-        }
-
         // IF NOT EXISTS (..) BEGIN .. END: the supplier whose last cooperation period goes is back to State 1, no dates
         [Fact]
         public void IfExistsRunsItsBlockWhenTrue()
@@ -70,12 +65,12 @@ namespace Libraries.Tests
             string supplier = null, period = null;
             DataRow row = null;
             Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=SaveSupplierInfo&HidOpType=add&Id=&SupplierName=r29Acme&State=1"));
-            Site.Sql(() => supplier = Db().GetSingle("SELECT Id FROM Tb_Mt_Supplier WHERE SupplierName=@n", new SqlParameter("@n", "r29Acme")).ToString());
+            Site.Sql(() => supplier = Site.Db().GetSingle("SELECT Id FROM Tb_Mt_Supplier WHERE SupplierName=@n", new SqlParameter("@n", "r29Acme")).ToString());
             Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=AddSupplierCooperationPeriod&HidOpType=add&Id=&SupplierId=" + supplier + "&StartDate=2024-01-01&EndDate=2024-12-31"));
-            Site.Sql(() => period = Db().GetSingle("SELECT Id FROM Tb_Mt_CooperationPeriod WHERE SupplierId=@s", new SqlParameter("@s", supplier)).ToString());
+            Site.Sql(() => period = Site.Db().GetSingle("SELECT Id FROM Tb_Mt_CooperationPeriod WHERE SupplierId=@s", new SqlParameter("@s", supplier)).ToString());
             string[] sql;
             Assert.Equal("true", Site.Call("Class=MaterialSupplierInfo&Command=DeleteSupplierCooperationPeriod&Id=" + period, out sql));
-            Site.Sql(() => row = Db().Query("SELECT State, CooperateStartDate, CooperateEndDate FROM Tb_Mt_Supplier WHERE Id=@s", new SqlParameter("@s", supplier)).Tables[0].Rows[0]);
+            Site.Sql(() => row = Site.Db().Query("SELECT State, CooperateStartDate, CooperateEndDate FROM Tb_Mt_Supplier WHERE Id=@s", new SqlParameter("@s", supplier)).Tables[0].Rows[0]);
             Assert.Equal(new object[] { "1", DBNull.Value, DBNull.Value }, row.ItemArray);
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
@@ -86,7 +81,7 @@ namespace Libraries.Tests
         {
             long rows = 0;
             Assert.Contains("\"result\":true", Site.Call("Class=CpComPatrols&Command=SaveProjectPoint_VacantRoom&ID=&CommID=3&BuildSnum=1,2&SysObjId=&CommType=&TaskTypeName="));
-            Site.Sql(() => rows = Convert.ToInt64(Db().GetSingle("SELECT COUNT(DISTINCT BuildSnum) FROM Tb_CP_Point_VacantRoom WHERE CommID=3 AND BuildSnum IN ('1','2')")));
+            Site.Sql(() => rows = Convert.ToInt64(Site.Db().GetSingle("SELECT COUNT(DISTINCT BuildSnum) FROM Tb_CP_Point_VacantRoom WHERE CommID=3 AND BuildSnum IN ('1','2')")));
             Assert.Equal(2, rows);
         }
 
@@ -104,7 +99,7 @@ namespace Libraries.Tests
         [Fact]
         public void UnknownFunctionAnswersNull()
         {
-            Site.Sql(() => Db().ExecuteSql("INSERT INTO Tb_Sys_Role (RoleCode, RoleName, DepCode) VALUES (@c, @n, '01')", new SqlParameter("@c", "r29R"), new SqlParameter("@n", "r29Guard")));
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_Role (RoleCode, RoleName, DepCode) VALUES (@c, @n, '01')", new SqlParameter("@c", "r29R"), new SqlParameter("@n", "r29Guard")));
             string[] sql;
             string answer = Site.Call("Class=Visit&Command=GetRoleList&RoleName=Guard&page=1&rows=10", out sql);
             Assert.Contains("\"RoleName\":\"r29Guard\"", answer);
