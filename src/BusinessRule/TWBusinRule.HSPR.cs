@@ -1131,8 +1131,8 @@ namespace BusinessRule
         public DataTable HSPR_RenoCust_Base_Filter(ref DBComTables.HSPR.TbHSPRRenoCust row)
             => Table(nameof(HSPR_RenoCust_Base_Filter), row);
 
-        public void HSPR_RenoCustAccept_Base_Delete(int Id)
-            => Exec(nameof(HSPR_RenoCustAccept_Base_Delete), Id);
+        public void HSPR_RenoCustAccept_Base_Delete(int IID)
+            => Exec(nameof(HSPR_RenoCustAccept_Base_Delete), IID);
 
         public void HSPR_RenoCustAudit_Base_Delete(int Id)
             => Exec(nameof(HSPR_RenoCustAudit_Base_Delete), Id);

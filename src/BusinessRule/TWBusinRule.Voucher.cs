@@ -90,17 +90,17 @@ namespace BusinessRule
         public void UFVoucher_Auxiliary_Insert(long IID, string OrganCode, int CommID, string Auxiliary1Code, string Auxiliary1Name, string Auxiliary2Code, string Auxiliary2Name, string Auxiliary3Code, string Auxiliary3Name, string Auxiliary4Code, string Auxiliary4Name, string Auxiliary5Code, string Auxiliary5Name, string AuxCustName, string AuxRoomName, string AuxPeriodName, string AuxYearName, string AuxTaxName, string AuxCostTypeName, string AuxCostType3Name, string AuxBuildName)
             => Exec(nameof(UFVoucher_Auxiliary_Insert), IID, OrganCode, CommID, Auxiliary1Code, Auxiliary1Name, Auxiliary2Code, Auxiliary2Name, Auxiliary3Code, Auxiliary3Name, Auxiliary4Code, Auxiliary4Name, Auxiliary5Code, Auxiliary5Name, AuxCustName, AuxRoomName, AuxPeriodName, AuxYearName, AuxTaxName, AuxCostTypeName, AuxCostType3Name, AuxBuildName);
 
-        public void UFVoucher_BankAccount_Delete(long NID)
-            => Exec(nameof(UFVoucher_BankAccount_Delete), NID);
+        public void UFVoucher_BankAccount_Delete(long IID)
+            => Exec(nameof(UFVoucher_BankAccount_Delete), IID);
 
-        public void UFVoucher_BankAccount_Insert(long NID, string TempOrganCode, int TempCommID, string BankAccountID, string BankAccountCode, string BankAccountName, string BankAccountPID)
-            => Exec(nameof(UFVoucher_BankAccount_Insert), NID, TempOrganCode, TempCommID, BankAccountID, BankAccountCode, BankAccountName, BankAccountPID);
+        public void UFVoucher_BankAccount_Insert(long IID, string OrganCode, int CommID, string BankAccountID, string BankAccountCode, string BankAccountName, string BankAccountPID)
+            => Exec(nameof(UFVoucher_BankAccount_Insert), IID, OrganCode, CommID, BankAccountID, BankAccountCode, BankAccountName, BankAccountPID);
 
-        public void UFVoucher_BankType_Delete(long Id)
-            => Exec(nameof(UFVoucher_BankType_Delete), Id);
+        public void UFVoucher_BankType_Delete(long IID)
+            => Exec(nameof(UFVoucher_BankType_Delete), IID);
 
-        public void UFVoucher_BankType_Insert(long Id, string ComOrgancorp, int CommID, string XmlCode, string XmlName, string NcID)
-            => Exec(nameof(UFVoucher_BankType_Insert), Id, ComOrgancorp, CommID, XmlCode, XmlName, NcID);
+        public void UFVoucher_BankType_Insert(long IID, string OrganCode, int CommID, string BankTypeCode, string BankTypeName, string NcID)
+            => Exec(nameof(UFVoucher_BankType_Insert), IID, OrganCode, CommID, BankTypeCode, BankTypeName, NcID);
 
         public void UFVoucher_BusiClass_Delete(long IID)
             => Exec(nameof(UFVoucher_BusiClass_Delete), IID);
@@ -108,11 +108,11 @@ namespace BusinessRule
         public void UFVoucher_BusiClass_Insert(long IID, string OrganCode, int CommID, string BusiClassCode, string BusiClassName, string BusiClassID)
             => Exec(nameof(UFVoucher_BusiClass_Insert), IID, OrganCode, CommID, BusiClassCode, BusiClassName, BusiClassID);
 
-        public void UFVoucher_CashAccount_Delete(long Id)
-            => Exec(nameof(UFVoucher_CashAccount_Delete), Id);
+        public void UFVoucher_CashAccount_Delete(long IID)
+            => Exec(nameof(UFVoucher_CashAccount_Delete), IID);
 
-        public void UFVoucher_CashAccount_Insert(long Id, string ComOrgancorp, int CommID, string CashAccountCode, string CashAccountName, string CashAccountID)
-            => Exec(nameof(UFVoucher_CashAccount_Insert), Id, ComOrgancorp, CommID, CashAccountCode, CashAccountName, CashAccountID);
+        public void UFVoucher_CashAccount_Insert(long IID, string OrganCode, int CommID, string CashAccountCode, string CashAccountName, string CashAccountID)
+            => Exec(nameof(UFVoucher_CashAccount_Insert), IID, OrganCode, CommID, CashAccountCode, CashAccountName, CashAccountID);
 
         public void UFVoucher_CashFlow_Delete(long IID)
             => Exec(nameof(UFVoucher_CashFlow_Delete), IID);
@@ -156,23 +156,23 @@ namespace BusinessRule
         public void UFVoucher_ConfigOrganization_Insert(string OrganCode, int CommID, string Organization, string OrganizationID, string CustFilesID)
             => Exec(nameof(UFVoucher_ConfigOrganization_Insert), OrganCode, CommID, Organization, OrganizationID, CustFilesID);
 
-        public void UFVoucher_Corp_Delete(long NID)
-            => Exec(nameof(UFVoucher_Corp_Delete), NID);
+        public void UFVoucher_Corp_Delete(long IID)
+            => Exec(nameof(UFVoucher_Corp_Delete), IID);
 
-        public void UFVoucher_Corp_Insert(long NID, string TempOrganCode, int TempCommID, string UFCorpID, string UFCorpCode, string UFCorpName, string UFCorpPID)
-            => Exec(nameof(UFVoucher_Corp_Insert), NID, TempOrganCode, TempCommID, UFCorpID, UFCorpCode, UFCorpName, UFCorpPID);
+        public void UFVoucher_Corp_Insert(long IID, string OrganCode, int CommID, string UFCorpID, string UFCorpCode, string UFCorpName, string UFCorpPID)
+            => Exec(nameof(UFVoucher_Corp_Insert), IID, OrganCode, CommID, UFCorpID, UFCorpCode, UFCorpName, UFCorpPID);
 
-        public void UFVoucher_CurrType_Delete(long Id)
-            => Exec(nameof(UFVoucher_CurrType_Delete), Id);
+        public void UFVoucher_CurrType_Delete(long IID)
+            => Exec(nameof(UFVoucher_CurrType_Delete), IID);
 
-        public void UFVoucher_CurrType_Insert(long Id, string ComOrgancorp, int CommID, string CurrTypeCode, string CurrTypeName, string CurrTypeID)
-            => Exec(nameof(UFVoucher_CurrType_Insert), Id, ComOrgancorp, CommID, CurrTypeCode, CurrTypeName, CurrTypeID);
+        public void UFVoucher_CurrType_Insert(long IID, string OrganCode, int CommID, string CurrTypeCode, string CurrTypeName, string CurrTypeID)
+            => Exec(nameof(UFVoucher_CurrType_Insert), IID, OrganCode, CommID, CurrTypeCode, CurrTypeName, CurrTypeID);
 
-        public void UFVoucher_Cust_Delete(long NID)
-            => Exec(nameof(UFVoucher_Cust_Delete), NID);
+        public void UFVoucher_Cust_Delete(long IID)
+            => Exec(nameof(UFVoucher_Cust_Delete), IID);
 
-        public void UFVoucher_Cust_Insert(long NID, string TempOrganCode, string AreaCode, string AreaName, string CustCode, string CustName, string CustShortName, int TempCommID, string UFCorpID, string CustTypeID, string CustID)
-            => Exec(nameof(UFVoucher_Cust_Insert), NID, TempOrganCode, AreaCode, AreaName, CustCode, CustName, CustShortName, TempCommID, UFCorpID, CustTypeID, CustID);
+        public void UFVoucher_Cust_Insert(long IID, string OrganCode, string AreaCode, string AreaName, string CustCode, string CustName, string CustShortName, int CommID, string UFCorpID, string CustTypeID, string CustID)
+            => Exec(nameof(UFVoucher_Cust_Insert), IID, OrganCode, AreaCode, AreaName, CustCode, CustName, CustShortName, CommID, UFCorpID, CustTypeID, CustID);
 
         public void UFVoucher_CustFiles_Delete(long IID)
             => Exec(nameof(UFVoucher_CustFiles_Delete), IID);
@@ -180,17 +180,17 @@ namespace BusinessRule
         public void UFVoucher_CustFiles_Insert(long IID, string OrganCode, int CommID, string CustFilesCode, string CustFilesName, string CustFilesID)
             => Exec(nameof(UFVoucher_CustFiles_Insert), IID, OrganCode, CommID, CustFilesCode, CustFilesName, CustFilesID);
 
-        public void UFVoucher_CustType_Delete(long NID)
-            => Exec(nameof(UFVoucher_CustType_Delete), NID);
+        public void UFVoucher_CustType_Delete(long CustTypeID)
+            => Exec(nameof(UFVoucher_CustType_Delete), CustTypeID);
 
-        public void UFVoucher_CustType_Insert(long NID, string CustTypeCode, string CustTypeName, string CustTypePID)
-            => Exec(nameof(UFVoucher_CustType_Insert), NID, CustTypeCode, CustTypeName, CustTypePID);
+        public void UFVoucher_CustType_Insert(long CustTypeID, string CustTypeCode, string CustTypeName, string CustTypePID)
+            => Exec(nameof(UFVoucher_CustType_Insert), CustTypeID, CustTypeCode, CustTypeName, CustTypePID);
 
-        public void UFVoucher_Dept_Delete(long NID)
-            => Exec(nameof(UFVoucher_Dept_Delete), NID);
+        public void UFVoucher_Dept_Delete(long IID)
+            => Exec(nameof(UFVoucher_Dept_Delete), IID);
 
-        public void UFVoucher_Dept_Insert(long NID, string TempOrganCode, int TempCommID, string DepCode, string DepName)
-            => Exec(nameof(UFVoucher_Dept_Insert), NID, TempOrganCode, TempCommID, DepCode, DepName);
+        public void UFVoucher_Dept_Insert(long IID, string OrganCode, int CommID, string DepCode, string DepName)
+            => Exec(nameof(UFVoucher_Dept_Insert), IID, OrganCode, CommID, DepCode, DepName);
 
         public void UFVoucher_Dsign_Delete(long IID)
             => Exec(nameof(UFVoucher_Dsign_Delete), IID);
@@ -204,11 +204,11 @@ namespace BusinessRule
         public void UFVoucher_Fitemss_Insert(long IID, string OrganCode, int CommID, string FitemssCode, string FitemssName, string FitemCode)
             => Exec(nameof(UFVoucher_Fitemss_Insert), IID, OrganCode, CommID, FitemssCode, FitemssName, FitemCode);
 
-        public void UFVoucher_GoodsType_Delete(long Id)
-            => Exec(nameof(UFVoucher_GoodsType_Delete), Id);
+        public void UFVoucher_GoodsType_Delete(long IID)
+            => Exec(nameof(UFVoucher_GoodsType_Delete), IID);
 
-        public void UFVoucher_GoodsType_Insert(long Id, string ComOrgancorp, int CommID, string GoodsTypeCode, string GoodsTypeName, string GoodsTypeID)
-            => Exec(nameof(UFVoucher_GoodsType_Insert), Id, ComOrgancorp, CommID, GoodsTypeCode, GoodsTypeName, GoodsTypeID);
+        public void UFVoucher_GoodsType_Insert(long IID, string OrganCode, int CommID, string GoodsTypeCode, string GoodsTypeName, string GoodsTypeID)
+            => Exec(nameof(UFVoucher_GoodsType_Insert), IID, OrganCode, CommID, GoodsTypeCode, GoodsTypeName, GoodsTypeID);
 
         public void UFVoucher_Organization_Delete(long IID)
             => Exec(nameof(UFVoucher_Organization_Delete), IID);
@@ -216,8 +216,8 @@ namespace BusinessRule
         public void UFVoucher_Organization_Insert(long IID, string OrganCode, int CommID, string OrganizationCode, string OrganizationName, string OrganizationID)
             => Exec(nameof(UFVoucher_Organization_Insert), IID, OrganCode, CommID, OrganizationCode, OrganizationName, OrganizationID);
 
-        public void UFVoucher_PushHead_Delete(long Id)
-            => Exec(nameof(UFVoucher_PushHead_Delete), Id);
+        public void UFVoucher_PushHead_Delete(long PushID)
+            => Exec(nameof(UFVoucher_PushHead_Delete), PushID);
 
         public DataTable UFVoucher_PushHead_Filter(string WhereSql)
             => Table(nameof(UFVoucher_PushHead_Filter), WhereSql);
@@ -234,17 +234,17 @@ namespace BusinessRule
         public DataTable UFVoucher_PushHead_SearchNoPeriod(string ComOrgancorp, int Commid, int PushSetType)
             => Table(nameof(UFVoucher_PushHead_SearchNoPeriod), ComOrgancorp, Commid, PushSetType);
 
-        public void UFVoucher_SubjectType_Delete(long NID)
-            => Exec(nameof(UFVoucher_SubjectType_Delete), NID);
+        public void UFVoucher_SubjectType_Delete(long SubjectTypeID)
+            => Exec(nameof(UFVoucher_SubjectType_Delete), SubjectTypeID);
 
-        public void UFVoucher_SubjectType_Insert(long NID, string SubjectTypeCode, string SubjectTypeName, string SubjectTypePID)
-            => Exec(nameof(UFVoucher_SubjectType_Insert), NID, SubjectTypeCode, SubjectTypeName, SubjectTypePID);
+        public void UFVoucher_SubjectType_Insert(long SubjectTypeID, string SubjectTypeCode, string SubjectTypeName, string SubjectTypePID)
+            => Exec(nameof(UFVoucher_SubjectType_Insert), SubjectTypeID, SubjectTypeCode, SubjectTypeName, SubjectTypePID);
 
-        public void UFVoucher_TradeType_Delete(long Id)
-            => Exec(nameof(UFVoucher_TradeType_Delete), Id);
+        public void UFVoucher_TradeType_Delete(long IID)
+            => Exec(nameof(UFVoucher_TradeType_Delete), IID);
 
-        public void UFVoucher_TradeType_Insert(long Id, string ComOrgancorp, int CommID, string TradeTypeCode, string TradeTypeName, string TradeTypeID)
-            => Exec(nameof(UFVoucher_TradeType_Insert), Id, ComOrgancorp, CommID, TradeTypeCode, TradeTypeName, TradeTypeID);
+        public void UFVoucher_TradeType_Insert(long IID, string OrganCode, int CommID, string TradeTypeCode, string TradeTypeName, string TradeTypeID)
+            => Exec(nameof(UFVoucher_TradeType_Insert), IID, OrganCode, CommID, TradeTypeCode, TradeTypeName, TradeTypeID);
 
         public void UpdateIntoBank(long SurrID, string BankNameSel, string BankAccountSel, string ReceMemo, string ChargeMode)
             => Exec(nameof(UpdateIntoBank), SurrID, BankNameSel, BankAccountSel, ReceMemo, ChargeMode);

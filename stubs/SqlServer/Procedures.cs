@@ -1,8 +1,12 @@
 // The plain work of the stored procedures whose name shows what they do, on the stand-in's tables: Proc_System_TurnPage
-// (a page of a query) and the families Proc_<X>_Insert (also <X>Insert, without the underscore, and <X>_ADD), _Update,
-// _Delete, _Filter, _SQLFilter (also <X>By<Col>_SQLFilter), _CutPage (each also with _Base before it; <X> may begin
-// with Tb_; OAWorkFlow_<Y> is WorkFlow_<Y>) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema
-// has it. Any other procedure is the database's own logic, which nothing in this project shows: Run answers null for it.
+// (a page of a query) and the families Proc_<X>_Insert (also <X>Insert, <X>Filter, <X>Update and <X>Delete, without
+// the underscore, and <X>_ADD), _Update, _Delete, _Filter, _SQLFilter (also <X>By<Col>_SQLFilter), _CutPage (each also
+// with _Base before it; <X> may begin with Tb_; OAWorkFlow_<Y> is WorkFlow_<Y>; <A>_<A><Y> is <A>_<Y> where the schema
+// holds neither table nor view of the first) on table Tb_<X>, the filters and pages on view_<X>_Filter when the schema
+// has it, the inserts and deletes too when it holds no Tb_<X>; and Proc_<Area>_Tb_<Y>_Add (AddNew, AddSuccession; a
+// new key when none is given), _Update and _Delete on Tb_<Y>, answering the rows written as result. A delete given
+// @DelUserId marks the row IsDelete. The procedures that give or check a code are in Codes.cs. Any other procedure is
+// the database's own logic, which nothing in this project shows: Run answers null for it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,7 +19,8 @@ namespace SqlServer
     /// <summary>Runs the procedures whose work shows in their name.</summary>
     internal static class Procedures
     {
-        static readonly Regex Family = new Regex(@"^Proc_(Tb_)?(?<x>\w+?)(_Base)?(_|(?=Insert$))(?<op>Insert|ADD|Update|Delete|Filter|SQLFilter|CutPage)$");
+        static readonly Regex Family = new Regex(@"^Proc_(Tb_)?(?<x>\w+?)(_Base)?(_|(?=(Insert|Filter|Update|Delete)$))(?<op>Insert|ADD|Update|Delete|Filter|SQLFilter|CutPage)$");
+        static readonly Regex TbFamily = new Regex(@"^Proc_[A-Za-z]+_Tb_(?<x>\w+?)_(?<op>Add|AddNew|AddSuccession|Update|Delete)$");
         static readonly KeyValuePair<string, object>[] NoValues = new KeyValuePair<string, object>[0];
 
         /// <summary>The plain work of a procedure the stand-in runs (Proc_System_TurnPage, the table families);
@@ -25,17 +30,34 @@ namespace SqlServer
         public static ProcAnswer Run(Database db, string proc, IList<KeyValuePair<string, object>> args)
         {
             string name = Database.Bare(proc);
+            ProcAnswer code = Codes.Run(db, name, args);
+            if (code != null)
+                return code;
             if (name == "Proc_System_TurnPage")
                 return Page(db, Text(args, "@StrCondition"), args, Text(args, "@FldSort"), Number(args, "@Sort"));
+            Match tb = TbFamily.Match(name);
+            if (tb.Success && db.Columns("Tb_" + tb.Groups["x"].Value).Count > 0)
+            {
+                string tbOp = tb.Groups["op"].Value, tbTable = "Tb_" + tb.Groups["x"].Value, tbKey = db.Key(tbTable);
+                if (tbOp.StartsWith("Add") && tbKey != null && Text(args, "@" + tbKey) == "")          // the procedure makes the new row's key
+                    args = args.Where(a => !string.Equals(a.Key, "@" + tbKey, StringComparison.OrdinalIgnoreCase)).Concat(new[] { new KeyValuePair<string, object>("@" + tbKey, Guid.NewGuid().ToString()) }).ToList();
+                ProcAnswer done = tbOp == "Update" ? Update(db, tbTable, args) : tbOp == "Delete" ? Delete(db, tbTable, args) : Insert(db, tbTable, args);
+                var result = new DataTable();
+                result.Columns.Add("result", typeof(int));
+                result.Rows.Add(done.RowsAffected);
+                return new ProcAnswer { RowsAffected = done.RowsAffected, Tables = { result } };
+            }
             Match m = Family.Match(name);
             if (!m.Success)
                 return null;
             string op = m.Groups["op"].Value;
             string x = Regex.Replace(m.Groups["x"].Value, "^OAWorkFlow_", "WorkFlow_");   // TWOAWorkFlow's: Tb_WorkFlow_<Y>
+            if (db.Columns("Tb_" + x).Count == 0 && db.Columns("view_" + x + "_Filter").Count == 0)
+                x = Regex.Replace(x, @"^(\w+?)_\1(?=[A-Z])", "$1_");                      // Management_ManagementType: Tb_Management_Type
             if (op == "SQLFilter")
                 x = Regex.Replace(x, "By[A-Z]\\w*$", "");                                  // <X>By<Col>: <X>'s rows by that column
             string table = "Tb_" + x;
-            if ((op == "Filter" || op == "CutPage") && db.Columns("view_" + x + "_Filter").Count > 0)
+            if ((op == "Filter" || op == "CutPage" || op != "Update" && db.Columns(table).Count == 0) && db.Columns("view_" + x + "_Filter").Count > 0)
                 table = "view_" + x + "_Filter";
             if (db.Columns(table).Count == 0)
                 return null;
@@ -115,9 +137,12 @@ namespace SqlServer
         }
 
         /// <summary>Deletes the rows where the parameters that are columns have their values (the key alone when one is
-        /// the key); the row whose key is the first parameter when none is a column.</summary>
+        /// the key); the row whose key is the first parameter when none is a column. Given @DelUserId, marks the row
+        /// IsDelete instead (with the other parameters that are columns).</summary>
         static ProcAnswer Delete(Database db, string table, IList<KeyValuePair<string, object>> args)
         {
+            if (args.Any(a => string.Equals(a.Key, "@DelUserId", StringComparison.OrdinalIgnoreCase)))   // taken out of the lists
+                return Update(db, table, args.Concat(new[] { new KeyValuePair<string, object>("@IsDelete", 1) }).ToList());
             string key = db.Key(table);
             List<KeyValuePair<string, object>> values = Values(db.Columns(table), args);
             if (values.Any(v => v.Key == "@" + key))

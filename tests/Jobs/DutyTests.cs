@@ -39,5 +39,31 @@ namespace Libraries.Tests
                 Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
             }
         }
+
+        // a project template added is listed, its edit shows, and its delete takes it out of the list
+        [Fact]
+        public void ProjectTemplateAddEditAndDeleteShowInTheList()
+        {
+            string added = Site.Call("Class=Duty&Command=SaveProjectTemplateSet&OpType=add&ID=&Sort=1&CommID=9321&SysRoleCode=&RoleCode=01&DutyPoint=Gate&IsNormalHandoverPhotograph=1&IsAbnormalHandoverPhotograph=0&ChangeShiftsSendRoleCode=&AbnormalAduditRoleCode=&Remark=r");
+            Assert.StartsWith("{\"result\":true,", added);
+            string id = added.Split('"')[9];
+            Assert.Contains("\"DutyPoint\":\"Gate\"", Site.Call("Class=Duty&Command=SearchProjectTemplateSet&CommId=9321&page=1&rows=10"));
+            Assert.StartsWith("{\"result\":true,", Site.Call("Class=Duty&Command=SaveProjectTemplateSet&OpType=edit&ID=" + id + "&Sort=1&CommID=9321&RoleCode=01&DutyPoint=Door&Remark=r"));
+            Assert.Contains("\"DutyPoint\":\"Door\"", Site.Call("Class=Duty&Command=SearchProjectTemplateSet&CommId=9321&page=1&rows=10"));
+            Assert.StartsWith("{\"result\":true,", Site.Call("Class=Duty&Command=DelProjectTemplate&ID=" + id));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Duty&Command=SearchProjectTemplateSet&CommId=9321&page=1&rows=10"));
+        }
+
+        // a duty record registered (taking over from the last shift) is listed, and its delete takes it out of the list
+        [Fact]
+        public void DutyRegistrationAddIsListedAndItsDeleteTakesItOut()
+        {
+            Assert.StartsWith("{\"result\":true,", Site.Call("Class=Duty&Command=SaveDutyInformationRegistration&OpType=add&ID=&TaskSource=1&LastRecordID=&ProjectTemplateID=&CommID=9322&RoleCode=01&DutyPoint=Gate&DutyDate=2024-05-01&BeginTime=2024-05-01 08:00&DutyUserCode=admin&DutyShifts=Day&CheckRegister=0&CheckMaterial=0&TakeoverAbnormalReport="));
+            string list = Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&CommId=9322&page=1&rows=10");
+            Assert.Contains("\"DutyShifts\":\"Day\"", list);
+            string id = list.Split(new[] { "\"ID\":\"" }, System.StringSplitOptions.None)[1].Split('"')[0];
+            Assert.StartsWith("{\"result\":true,", Site.Call("Class=Duty&Command=DelDutyInformationRegistration&ID=" + id));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&CommId=9322&page=1&rows=10"));
+        }
     }
 }

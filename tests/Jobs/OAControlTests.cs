@@ -25,5 +25,15 @@ namespace Libraries.Tests
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=OAControl&Command=FixedAssetsLossTableSearch&LossAssets=desk&LossDepart=&SLossDate=&ELossDate=&SLossMoney=&ELossMoney=" + common, out sql));
             Assert.Contains("( Title LIKE ''%desk%'')", Assert.Single(sql, l => l.Contains("View_OAPublicWork_FixedAssetsLossTable_Filter")));
         }
+
+        [Fact]
+        public void AskForLeaveDeleteTakesTheRowOutOfTheSearch()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO view_OAPublicWork_AskForLeave_Filter (InfoID, LoginName, Title, IsComplete) VALUES (93205, 'oaufLeaver', 'Rest', 0)"));
+            string search = "Class=OAControl&Command=AskForLeaveSearch&UserName=oaufLeaver&WorkFlowTypeId=&CheckStartDate=&CheckEndDate=&WhatThing=&Title=&UseDepart=&AskForLeaveUser=&SDays=&EDays=&SWorkDays=&EWorkDays=&CompleteName=&page=1&rows=10";
+            Assert.StartsWith("{\"total\":1,", Site.Call(search));
+            Assert.Equal("true", Site.Call("Class=OAControl&Command=AskForLeaveDelete&InfoId=93205"));
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call(search));
+        }
     }
 }

@@ -52,5 +52,17 @@ namespace Libraries.Tests
             Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserSubsidiary values('r2user'"));
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
+
+        // each new user gets the next user code; a login code another user holds is refused
+        [Fact]
+        public void SaveUserAddGivesTheNextUserCodeAndRefusesATakenLoginCode()
+        {
+            const string add = "Class=User&Command=SaveUser&OpType=add&UserCode=&UserName=Codes&OldLoginCode=&EmployeeCode=&OldEmployeeCode=&LoginPwd=p&CommIDs=3&UserRoleList=[]&LoginCode=";
+            string first = Site.Call(add + "codes1login"), second = Site.Call(add + "codes2login");
+            Assert.Matches("^[0-9]+$", first);
+            Assert.Matches("^[0-9]+$", second);
+            Assert.NotEqual(first, second);
+            Assert.Equal("false:此登录帐号已经重复,请重新输入登录帐号!", Site.Call(add + "codes1login"));
+        }
     }
 }
