@@ -4,7 +4,6 @@
 // room state; whether another user holds a login code or employee number. Run answers null for any other procedure.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace SqlServer
 {
@@ -40,7 +39,7 @@ namespace SqlServer
                 return null;
             if (name.Equals("Proc_Incident_GetReceptionSign", StringComparison.OrdinalIgnoreCase))
             {
-                string kind = Value(args, "@SignType") + "/" + Value(args, "@CommID");
+                string kind = Procedures.Text(args, "@SignType") + "/" + Procedures.Text(args, "@CommID");
                 int num;
                 lock (Signs)
                 {
@@ -86,11 +85,6 @@ namespace SqlServer
         static string Numeric(string column)
         {
             return column + " <> '' AND " + column + " NOT GLOB '*[^0-9]*'";
-        }
-
-        static object Value(IList<KeyValuePair<string, object>> args, string name)
-        {
-            return args.FirstOrDefault(a => string.Equals(a.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
         }
     }
 }

@@ -194,7 +194,7 @@ namespace SqlServer
             return key;
         }
 
-        static string Text(IList<KeyValuePair<string, object>> args, string name)
+        internal static string Text(IList<KeyValuePair<string, object>> args, string name)
         {
             return Convert.ToString(args.FirstOrDefault(a => string.Equals(a.Key, name, StringComparison.OrdinalIgnoreCase)).Value, CultureInfo.InvariantCulture);
         }
