@@ -1028,7 +1028,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("BeginDate2") && !string.IsNullOrEmpty(MyRow["BeginDate2"].ToString().Trim()))
             {
-                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["BeginDate2"].ToString())) + "',BeginDate) >= 0 ");
+                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["BeginDate2"].ToString())) + "',BeginDate) <= 0 ");
             }
             if (Data.Columns.Contains("ChargeDate1") && !string.IsNullOrEmpty(MyRow["ChargeDate1"].ToString().Trim()))
             {
@@ -1036,7 +1036,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("ChargeDate2") && !string.IsNullOrEmpty(MyRow["ChargeDate2"].ToString().Trim()))
             {
-                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["ChargeDate2"].ToString())) + "',ChargeDate) >= 0 ");
+                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["ChargeDate2"].ToString())) + "',ChargeDate) <= 0 ");
             }
             int Total;
             int Pages;
@@ -1081,7 +1081,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("BeginDate2") && !string.IsNullOrEmpty(MyRow["BeginDate2"].ToString().Trim()))
             {
-                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["BeginDate2"].ToString())) + "',ChargeDate) >= 0 ");
+                SbSql.Append(" and datediff(day,'" + AppGlobal.ChkStr(AppGlobal.StrDateToDate(MyRow["BeginDate2"].ToString())) + "',ChargeDate) <= 0 ");
             }
             if (Data.Columns.Contains("IsChange") && !string.IsNullOrEmpty(MyRow["IsChange"].ToString().Trim()))
             {
@@ -1711,7 +1711,7 @@ namespace Libraries
                 string MerOrderNo = MyRow["MerOrderNo"].ToString();
                 DynamicParameters p = new DynamicParameters();
                 p.Add("@MerOrderNo", MerOrderNo);
-                p.Add("@out",0);
+                p.Add("@out", 0, DbType.Int32, ParameterDirection.Output);
                 SqlConnection mycon = new SqlConnection(this.Bp.LoginSQLConnStr);
                 mycon.Open();
                 var dt = SqlMapper.Query(mycon, "Proc_JiaoTongUnderAccount", p, null, true, 600, CommandType.StoredProcedure);
@@ -1862,6 +1862,11 @@ namespace Libraries
 
                     //N 微信退款接口
                     bool reback = Pcom.CancelOrder(MerNo, SubMerNo, Key, jjOrderID, DateTime.Now.ToString("yyyyMMddHHmmss"), "203.0.113.20");
+                    if (!reback)
+                    {
+                        ds.Dispose();
+                        return "-1";
+                    }
 
                     bool refund = true;
 
@@ -2282,6 +2287,7 @@ namespace Libraries
             catch (Exception ex)
             {
                 ErrMsg = ex.Message;
+                Flag = false;
             }
             finally
             {
