@@ -148,7 +148,7 @@ namespace Libraries
             using (DataTable dt = new TWBusinRule(Bp.ContionString_Burst_Charge_Main).HSPR_BankRecordBatch_CutPage(out iTotal, out iAllDueAmount, sbWhere.ToString()
                 , AppGlobal.StrToInt(dr["page"].ToString()), AppGlobal.StrToInt(dr["rows"].ToString())))
             {
-                flag = JSONHelper.DataTableToEasyUiJson(dt);
+                flag = JSONHelper.DataTableToEasyUiJson(iAllDueAmount, dt);
             }
 
             return flag;
