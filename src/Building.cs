@@ -124,9 +124,10 @@ namespace Libraries
                             if (!string.IsNullOrWhiteSpace(strID))
                             {
                                 // BuildID may hold several comma-separated ids. Each one is
-                                // checked and deleted on its own, and strRes keeps only the
-                                // outcome of the last id. For example, with "5,7" where 5 still
-                                // has rooms and 7 has none, 7 is deleted and the result is "true".
+                                // checked and deleted on its own, and once any id is refused
+                                // strRes keeps the refusal message. For example, with "5,7" where
+                                // 5 still has rooms and 7 has none, 7 is deleted and the result is
+                                // the refusal message.
                                 string[] ids = strID.Split(',');
                                 foreach (string ID in ids)
                                 {
@@ -137,7 +138,10 @@ namespace Libraries
                                         // deletes already made stay in place and the result is
                                         // "false".
                                         new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_Building_Base_Delete(AppGlobal.StrToLong(ID));
-                                        strRes = "true";
+                                        if (strRes == "")
+                                        {
+                                            strRes = "true";
+                                        }
                                     }
                                     else
                                     {
