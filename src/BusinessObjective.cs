@@ -52,10 +52,10 @@ namespace Libraries
                 {
                     return "false";
                 }
-                string sql = string.Format("UPDATE Tb_HSPR_BusinessObjectives SET IsDelete=1 WHERE IID={0}",iid);
+                string sql = string.Format("UPDATE Tb_HSPR_BusinessObjectives SET IsDelete=1 WHERE IID={0} AND IID IN (SELECT IID FROM View_HSPR_BusinessObjectives_Filter WHERE OrganCode LIKE @OrganCode)",iid);
                 using (IDbConnection conn = new SqlConnection(this.Bp.LoginSQLConnStr))
                 {
-                    if (conn.Execute(sql) > 0)
+                    if (conn.Execute(sql, new { OrganCode = (this.Bp.LoginOrganCode ?? string.Empty) + "%" }) > 0)
                     {
                         return "true";
                     }
