@@ -113,7 +113,7 @@ namespace Libraries
                     SQLEx = "";
                     if (dr["OrganName"].ToString() != "")
                     {
-                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["CommName"]) + "%')";
+                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["OrganName"]) + "%')";
                     }
                     if (dr["BussName"].ToString() != "")
                     {
@@ -270,7 +270,7 @@ namespace Libraries
                     SQLEx = " AND ISNULL(IsDelete,0)=0";
                     if (dr["OrganName"].ToString() != "")
                     {
-                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["CommName"]) + "%')";
+                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["OrganName"]) + "%')";
                     }
                     if (dr["ServiceName"].ToString() != "")
                     {
@@ -339,7 +339,7 @@ namespace Libraries
                     SQLEx = "";
                     if (dr["OrganName"].ToString() != "")
                     {
-                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["CommName"]) + "%')";
+                        SQLEx = SQLEx + " and (OrganName like '%" + SqlText(dr["OrganName"]) + "%' OR CommName LIKE '%" + SqlText(dr["OrganName"]) + "%')";
                     }
                     if (dr["ServiceName"].ToString() != "")
                     {
