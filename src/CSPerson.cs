@@ -109,9 +109,10 @@ namespace Libraries
                 foreach (DataRow item in DtExcel.Rows)
                 {
                     string personid = "";
+                    string depcode = "";
                     if (item["身份证号"].ToString().Trim() != "")
                     {
-                        string sqlstr = " select Id,PaperCode from tb_pm_personlist where  ISNULL(IsDelete,0)=0   AND (ISNULL(EntryDate,'')<>''  OR  ISNULL(FormalDate,'')<>'')    ";
+                        string sqlstr = " select Id,PaperCode,DepCode from tb_pm_personlist where  ISNULL(IsDelete,0)=0   AND (ISNULL(EntryDate,'')<>''  OR  ISNULL(FormalDate,'')<>'')    ";
                         sqlstr += " AND IsSalary ='是'  AND (ISNULL(DimissionDate,'')='' OR  DimissionDate >='"+sDate+"' ) ";
                         sqlstr += " AND (DepCode IN(SELECT DepCode FROM Tb_Sys_DepartmentRolePope WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0)  )";
                         sqlstr += " AND (RoleCode IN(SELECT CRoleCode FROM Tb_Sys_RoleRolePope WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0)  )";
@@ -125,6 +126,7 @@ namespace Libraries
                             dr["PaperCode"] = date.PaperCode;
                             sealData.Rows.Add(dr);
                             personid = date.Id;
+                            depcode = Convert.ToString(date.DepCode);
                         }
                         else
                         {
@@ -138,7 +140,7 @@ namespace Libraries
                         continue;
                     }
 
-                    var keys = new { PersonId = personid, SalaryYear = item["工资年"].ToString(), SalaryMonth = item["工资月"].ToString(), SalaryTemplateId = item["SalaryTemplateId"].ToString() };
+                    var keys = new { PersonId = personid, DepCode = depcode, SalaryYear = item["工资年"].ToString(), SalaryMonth = item["工资月"].ToString(), SalaryTemplateId = item["SalaryTemplateId"].ToString() };
                     string sqlstr1 = " select top 1 * from tb_pm_SalaryData with(NOLOCK) where PersonId=@PersonId AND SalaryYear=@SalaryYear AND SalaryMonth=@SalaryMonth AND SalaryTemplateId=@SalaryTemplateId";
                     var dateModel = Conn2.Query<ELBELIA.Model.Pm.Tb_Pm_SalaryData>(sqlstr1, keys).SingleOrDefault();
                     if (dateModel == null)
@@ -147,7 +149,7 @@ namespace Libraries
                         continue;
                     }
 
-                    string sqlstr12 = " select top 1 * from Tb_Pm_DepartSalarySubmit where DepCodeList LIKE '%' + @PersonId + '%' AND SalaryYear=@SalaryYear  AND SalaryMonth=@SalaryMonth AND (ISNULL(IsCheck,'')='是' OR ISNULL(IsFinalCheck,'')='是' OR ISNULL(CheckState,'')='审核中' OR ISNULL(CheckState,'')='已审核') AND SalaryTemplateId=@SalaryTemplateId";
+                    string sqlstr12 = " select top 1 * from Tb_Pm_DepartSalarySubmit where DepCodeList LIKE '%' + @DepCode + '%' AND SalaryYear=@SalaryYear  AND SalaryMonth=@SalaryMonth AND (ISNULL(IsCheck,'')='是' OR ISNULL(IsFinalCheck,'')='是' OR ISNULL(CheckState,'')='审核中' OR ISNULL(CheckState,'')='已审核') AND SalaryTemplateId=@SalaryTemplateId";
                     var dateModel1 = Conn2.Query<ELBELIA.Model.Pm.Tb_Pm_DepartSalarySubmit>(sqlstr12, keys).SingleOrDefault();
                     if (dateModel1 != null)
                     {
