@@ -63,7 +63,7 @@ namespace Libraries
             // Without a project id, an empty grid is returned at once in the EasyUI shape, so no
             // query runs across all projects. The CommID column must exist, or the read throws
             // before any check.
-            if (string.IsNullOrEmpty(dr["CommID"].ToString()))
+            if (string.IsNullOrEmpty(dr["CommID"].ToString().Trim()))
             {
                 strRes = "{\"total\":0, \"rows\":[]}";
                 return strRes;
