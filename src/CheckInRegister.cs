@@ -424,7 +424,7 @@ namespace Libraries
                     Agreement = Agreement.Replace("{托管期限结束时间}", string.IsNullOrEmpty(dr["EndDateTime"].ToString()) ? "" : DateTime.Parse(dr["EndDateTime"].ToString()).ToString("yyyy-MM-dd"));
                     Agreement = Agreement.Replace("{业主签名}", dr["AgreementOwnerAutograph"].ToString());
                     Agreement = Agreement.Replace("{经办人签名}", dr["AgreementAgentAutograph"].ToString());
-                    Agreement = Agreement.Replace("{经办人签名}", string.IsNullOrEmpty(dr["AgreementOwnerAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementOwnerAutographDate"].ToString()).ToString("yyyy-MM-dd"));
+                    Agreement = Agreement.Replace("{业主签名日期}", string.IsNullOrEmpty(dr["AgreementOwnerAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementOwnerAutographDate"].ToString()).ToString("yyyy-MM-dd"));
                     Agreement = Agreement.Replace("{经办人签名日期}", string.IsNullOrEmpty(dr["AgreementAgentAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementAgentAutographDate"].ToString()).ToString("yyyy-MM-dd"));
                 }
                 else if (type == "领回协议")
@@ -451,7 +451,7 @@ namespace Libraries
                     Agreement = Agreement.Replace("{其他类型钥匙}", (string.IsNullOrEmpty(KeyType) ? "" : ("," + KeyType.TrimEnd(new char[] { ',' }))));
                     Agreement = Agreement.Replace("{业主签名}", dr["AgreementOwnerAutograph"].ToString());
                     Agreement = Agreement.Replace("{经办人签名}", dr["AgreementAgentAutograph"].ToString());
-                    Agreement = Agreement.Replace("{经办人签名}", string.IsNullOrEmpty(dr["AgreementOwnerAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementOwnerAutographDate"].ToString()).ToString("yyyy-MM-dd"));
+                    Agreement = Agreement.Replace("{业主签名日期}", string.IsNullOrEmpty(dr["AgreementOwnerAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementOwnerAutographDate"].ToString()).ToString("yyyy-MM-dd"));
                     Agreement = Agreement.Replace("{经办人签名日期}", string.IsNullOrEmpty(dr["AgreementAgentAutographDate"].ToString()) ? "" : DateTime.Parse(dr["AgreementAgentAutographDate"].ToString()).ToString("yyyy-MM-dd"));
                 }
                 else if (type == "房屋委托协议")
