@@ -1929,7 +1929,7 @@ namespace Libraries
                                               (SELECT convert(VARCHAR(10), count(*)) FROM Tb_HSPR_IncidentAccept
                                                     WHERE DealManCode=UserCode AND isnull(IsDelete,0)=0 AND isnull(DealState,0)=0) AS IncidentCount 
                                             FROM view_Sys_User_RoleData_Filter2 a
-                                              LEFT JOIN Tb_Sys_Role b WHERE a.RoleCode=b.RoleCode
+                                              LEFT JOIN Tb_Sys_Role b ON a.RoleCode=b.RoleCode
                                             WHERE CommID=@CommID;", new { CommID = Model.CommID }));
                         }
                         var drCache = new List<DataRow>();
