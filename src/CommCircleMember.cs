@@ -56,7 +56,7 @@ namespace Libraries
         {
             DataRow dataRow0 = Data.Rows[0];
             BusinessRule.TWBusinRule h1 = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr);
-            h1.HSPR_CommSocialScope_Delete(dataRow0["CircleID"].ToString());
+            h1.HSPR_CommSocialScope_Delete(dataRow0["ScopeCode"].ToString());
             return "true";
         }
     }

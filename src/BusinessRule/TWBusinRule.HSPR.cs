@@ -360,8 +360,8 @@ namespace BusinessRule
         public void HSPR_CommissionStan_Update(ref DBComTables.Charges.TbHSPRCommissionStan row)
             => Exec(nameof(HSPR_CommissionStan_Update), row);
 
-        public void HSPR_CommSocialScope_Delete(string CircleID)
-            => Exec(nameof(HSPR_CommSocialScope_Delete), CircleID);
+        public void HSPR_CommSocialScope_Delete(string ScopeCode)
+            => Exec(nameof(HSPR_CommSocialScope_Delete), ScopeCode);
 
         public void HSPR_Community_Base_Delete(int CommID)
             => Exec(nameof(HSPR_Community_Base_Delete), CommID);
