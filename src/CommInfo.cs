@@ -350,13 +350,14 @@ namespace Libraries
             string hmWyglConnectionString = PubConstant.PrivateConnectionString;
             string corpId = Global_Var.LoginCorpID;
 
-            Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(async () =>
             {
                 var publishTime = AppGlobal.StrToDate(info.IssueDate);
-                if (publishTime > DateTime.Now)
+                TimeSpan waitTime;
+                while ((waitTime = publishTime - DateTime.Now) > TimeSpan.Zero)
                 {
                     //等待发布时间到达
-                    Thread.Sleep(publishTime - DateTime.Now);
+                    await Task.Delay((int)Math.Min(int.MaxValue, Math.Ceiling(waitTime.TotalMilliseconds)));
                 }
 
                 string jgAppKey = null;
