@@ -80,7 +80,14 @@ namespace Libraries
                     //删除
                     if (DR["OpType"].ToString() == "Delete")
                     {
-                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_ElegantDemeanor_Delete(t.IID);
+                        var delIID = t.IID;
+                        t.SQLEx = " and commid=" + Bp.LoginCommID + " and IID='" + Convert.ToString(delIID).Replace("'", "''") + "'";
+                        DataTable ChkDT = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_ElegantDemeanor_Filter(ref t);
+                        if (ChkDT == null || ChkDT.Rows.Count == 0)
+                        {
+                            return "false:记录不存在";
+                        }
+                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_ElegantDemeanor_Delete(delIID);
                         return ("true");
                     }
                     //列表查询
