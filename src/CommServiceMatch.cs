@@ -61,7 +61,7 @@ namespace Libraries
                 {
                     wheresql += " AND ScType=" + AppGlobal.StrToLong(dr_Read["ScType"].ToString());
                 }
-                if (dr_Read["ScTyCode"] != null && dr_Read["ScTyCode"].ToString() != "-1")
+                if (dr_Read["ScTyCode"] != null && dr_Read["ScTyCode"].ToString() != "" && dr_Read["ScTyCode"].ToString() != "-1")
                 {
                     wheresql += " AND ScTyCode=" + AppGlobal.StrToLong(dr_Read["ScTyCode"].ToString());
                 }
