@@ -124,8 +124,8 @@ namespace Libraries
             return Rerinfo;
         }
         /// <summary>
-        /// Validates that both cost items are issued to the project, checks for conflicts only on
-        /// insert, then saves with audit fields. Errors come back as "false|message".
+        /// Validates that both cost items are issued to the project, checks for conflicts on
+        /// insert and edit, then saves with audit fields. Errors come back as "false|message".
         /// </summary>
         private string Save(DataTable Data)
         {
@@ -159,10 +159,10 @@ namespace Libraries
                     return "false|提取费用科目在该项目不存在,先发放科目才能设置收入提取 ！";
                 }
             }
-            // Conflict checking runs only on insert, so an edit can change the dates or items
-            // without it. The codes are 1 for the item already set, 2 for a bad period and 3 for
+            // Conflict checking runs on insert and edit, passing CSID for the standard being saved.
+            // The codes are 1 for the item already set, 2 for a bad period and 3 for
             // an overlap with an existing standard. Any other result continues to save.
-            if (dr["OpType"].ToString() == "insert")
+            if (dr["OpType"].ToString() == "insert" || dr["OpType"].ToString() == "edit")
             {
                 string rs = new TWBusinRule(Bp.LoginSQLConnStr).CommissionStan_Check(CSID, CommID, CorpCostID, CorpStanID, ExtractBeginDate, ExtractEndDate, oldCorpCostID);
                 if (rs == "1")
