@@ -32,7 +32,7 @@ namespace Libraries
             if (OpType == "add" || OpType == "update")
             {
                 model = BaseModel<TbCommonCommonInfoType>.ToModel(dr);
-                model.OrganCode = Bp.LoginOrganCode;
+                model.OrganCode = Bp.LoginOrganCode == "" ? TWSysNodeCode.BlocCode : Bp.LoginOrganCode;
                 model.TypeName = dr["TypeName"].ToString();
                 model.Type = dr["Type"].ToString();
             }
