@@ -147,7 +147,7 @@ namespace Libraries
         private void SaveAdjunct(string nIID, List<UpLoadFileInfo> listFile)
         {
             //新增文件之前先删掉
-            new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).OAPublicWork_FilesAdjunct_DeleteFilter(AppGlobal.StrToInt(nIID), "0001");
+            new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).OAPublicWork_FilesAdjunct_DeleteFilter(AppGlobal.StrToInt(nIID), "0002");
             listFile.ForEach(i =>
             {
                 TbCommonFilesAdjunct tbRoomFilesAdjunct = new TbCommonFilesAdjunct();
@@ -156,7 +156,7 @@ namespace Libraries
                 tbRoomFilesAdjunct.AdjunctName = i.AdjunctName;
                 tbRoomFilesAdjunct.UserFilesCode = Bp.LoginUserCode.ToString();
                 tbRoomFilesAdjunct.FilPath = i.FilPath;
-                tbRoomFilesAdjunct.FileExName = i.AdjunctName.Substring(i.AdjunctName.IndexOf('.'), i.AdjunctName.Length - i.AdjunctName.IndexOf('.'));
+                tbRoomFilesAdjunct.FileExName = i.AdjunctName.LastIndexOf('.') >= 0 ? i.AdjunctName.Substring(i.AdjunctName.LastIndexOf('.')) : "";
                 //保存
                 new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).Common_FilesAdjunct_Base_Insert(ref tbRoomFilesAdjunct);
             });
