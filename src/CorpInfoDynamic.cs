@@ -73,8 +73,16 @@ namespace Libraries
                 case "delete":
                     try
                     {
-                        new BusinessRule.TWBusinRule().Corp_InfoDynamic_Base_Delete(AppGlobal.StrToLong(InfoID));
-                        Json = "true";
+                        DataTable dt_Delete = new BusinessRule.TWBusinRule().Corp_InfoDynamic_Base_Filter(ref tbCorpInfoDynamic);
+                        if (dt_Delete != null && dt_Delete.Rows.Count > 0 && AppGlobal.StrToInt(dt_Delete.Rows[0]["CorpID"].ToString()) == AppGlobal.StrToInt(Bp.LoginCorpID))
+                        {
+                            new BusinessRule.TWBusinRule().Corp_InfoDynamic_Base_Delete(AppGlobal.StrToLong(InfoID));
+                            Json = "true";
+                        }
+                        else
+                        {
+                            Json = "false";
+                        }
                     }
                     catch
                     {
@@ -144,7 +152,7 @@ namespace Libraries
                         rownew["HitCount"] = datarow["HitCount"].ToString();
                         tablenew.Rows.Add(rownew);
                     }
-                    Json = Libraries.JSONHelper.DataTableToEasyUiJson(table.Rows.Count, tablenew);
+                    Json = Libraries.JSONHelper.DataTableToEasyUiJson(intPageCount, tablenew);
                     #endregion
 
                     break;
