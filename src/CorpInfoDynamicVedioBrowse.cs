@@ -73,8 +73,16 @@ namespace Libraries
                 case "delete":
                     try
                     {
-                        new BusinessRule.TWBusinRule().Corp_InfoDynamicVedio_Base_Delete(AppGlobal.StrToLong(InfoID));
-                        Json = "true";
+                        Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out intRecordCount, out intPageCount, string.Format(" AND CorpID = {0} AND InfoID = {1} ", tbCorpInfoDynamicVedio.CorpID, AppGlobal.StrToLong(InfoID)), 1, 1, "IssueDate", 1, "Tb_Corp_InfoDynamicVedio", "InfoID");
+                        if (intRecordCount > 0)
+                        {
+                            new BusinessRule.TWBusinRule().Corp_InfoDynamicVedio_Base_Delete(AppGlobal.StrToLong(InfoID));
+                            Json = "true";
+                        }
+                        else
+                        {
+                            Json = "false";
+                        }
                     }
                     catch
                     {
