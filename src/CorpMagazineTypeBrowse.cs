@@ -75,6 +75,7 @@ namespace Libraries
                     }
                     break;
                 case "search":
+                    strWhere.Append(" And CorpID = " + AppGlobal.StrToInt(Bp.LoginCorpID));
                     if (dr_Read.Table.Columns.Contains("TypeName") && dr_Read["TypeName"].ToString() != "")
                     {
                         strWhere.Append(" And TypeName like '%" + AppGlobal.ChkStr(dr_Read["TypeName"].ToString()) + "%'");
