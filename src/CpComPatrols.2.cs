@@ -122,11 +122,11 @@ namespace Libraries
             }
             else
             {
-                strWhere = "Name='" + SqlEscape(M_Dictionary.Name) + "' and DType='" + SqlEscape(M_Dictionary.DType) + "' AND Id !='" + SqlEscape(M_Dictionary.Id) + "'";
+                strWhere = "Name='" + SqlEscape(M_Dictionary.Name) + "' and DType='" + SqlEscape(M_Dictionary.DType) + "' AND Id !='" + SqlEscape(M_Dictionary.Id) + "' and ISNULL(ISDELETE,0)=0 ";
                 dt = B_Dictionary.GetList(strWhere).Tables[0];
                 if (dt.Rows.Count > 0)
                 {
-                    if (dt.Rows[0]["Name"].ToString() == M_Dictionary.Name && dt.Rows[0]["Name"].ToString() != dt.Rows[0]["Name"].ToString())
+                    if (dt.Rows[0]["Name"].ToString() == M_Dictionary.Name && dt.Rows[0]["Id"].ToString() != M_Dictionary.Id)
                     {
                         resultMsg = "同类型的字典名称不能重复！";
                     }
