@@ -246,7 +246,7 @@ namespace Libraries
                     {
                         tbCpProjectTypeSettingsprojectType = oProjectType.ToString();
                     }
-                    sPointId = "DELETE Tb_CP_PointObject WHERE PointId='" + SqlSafe(model.PointId) + "';SELECT * FROM Tb_CP_PointObject WHERE  1<>1 ";
+                    sPointId = "SELECT * FROM Tb_CP_PointObject WHERE  1<>1 ";
                     DataTable dsPointObject1 = new DbHelperSQLP(Bp.LoginSQLConnStr).Query(sPointId).Tables[0];
 
                     sPointId = "EXEC Proc_Tb_CP_SysPointObject_Filter '" + SqlSafe(tbCpProjectTypeSettingsprojectType) + "','" + SqlSafe(model.SysPointId) + "','',''";
@@ -268,19 +268,23 @@ namespace Libraries
                     }
                     using (SqlConnection destinationConnection = new SqlConnection(Bp.LoginSQLConnStr))
                     {
-                        using (SqlBulkCopy bulkCopy = new SqlBulkCopy(destinationConnection))
+                        destinationConnection.Open();
+                        SqlTransaction tranPointObject = destinationConnection.BeginTransaction();
+                        new SqlCommand("DELETE Tb_CP_PointObject WHERE PointId='" + SqlSafe(model.PointId) + "'", destinationConnection, tranPointObject).ExecuteNonQuery();
+                        using (SqlBulkCopy bulkCopy = new SqlBulkCopy(destinationConnection, SqlBulkCopyOptions.Default, tranPointObject))
                         {
-                            destinationConnection.Open();
                             bulkCopy.DestinationTableName = "Tb_CP_PointObject";
                             bulkCopy.BatchSize = dsPointObject1.Rows.Count;
                             bulkCopy.WriteToServer(dsPointObject1);
                         }
+                        tranPointObject.Commit();
                     }
                 }
 
             }
             catch (Exception)
             {
+                result = 0;
                 resultMsg = "程序异常!";
             }
             return ResultMsg(result > 0, resultMsg, "");
