@@ -44,11 +44,11 @@ namespace Libraries
                 switch (Row["Type"].ToString().Trim())
                 {
                     case "PointDel":
-                        dt1 = DbHelperSQL.Query("SELECT COUNT(1) FROM Tb_CP_SysPointObject WHERE ISNULL(ISDELETE,0)=0 AND SYSPOINTID='" + Row["Id"].ToString().Trim() + "'").Tables[0];
+                        dt1 = DbHelperSQL.Query("SELECT COUNT(1) FROM Tb_CP_SysPointObject WHERE ISNULL(ISDELETE,0)=0 AND SYSPOINTID='" + SqlSafe(Row["Id"].ToString().Trim()) + "'").Tables[0];
                         if (dt1.Rows.Count>0) if (Convert.ToInt32(dt1.Rows[0][0])>0) retStr = "1";
                         break;
                     case "setPointDel":
-                        dt1 = DbHelperSQL.Query("SELECT COUNT(1) FROM Tb_CP_PointObject WHERE ISNULL(ISDELETE,0)=0 and charindex(PointId,'" + Row["Id"].ToString().Trim() + "')>0 ").Tables[0];
+                        dt1 = DbHelperSQL.Query("SELECT COUNT(1) FROM Tb_CP_PointObject WHERE ISNULL(ISDELETE,0)=0 and charindex(PointId,'" + SqlSafe(Row["Id"].ToString().Trim()) + "')>0 ").Tables[0];
                         if (dt1.Rows.Count > 0) if (Convert.ToInt32(dt1.Rows[0][0]) > 0) retStr = "1";
                         break;
                 }
@@ -191,7 +191,7 @@ namespace Libraries
 
             if (Row["SysPointId"].ToString() == "")
             {
-                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND (PointName='" + m.PointName + "' OR Sort='" + m.Sort.ToString() + "' ) ").Tables[0];
+                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND (PointName='" + SqlSafe(m.PointName) + "' OR Sort='" + SqlSafe(m.Sort.ToString()) + "' ) ").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
                     RetStr = "-1";
@@ -208,7 +208,7 @@ namespace Libraries
             else
             {
 
-                var dt = bll.GetList("ISNULL(IsDelete,0)=0 and (PointName='" + m.PointName + "' OR Sort='" + m.Sort.ToString() + "' ) AND SysPointId !='" + m.SysPointId + "' ").Tables[0];
+                var dt = bll.GetList("ISNULL(IsDelete,0)=0 and (PointName='" + SqlSafe(m.PointName) + "' OR Sort='" + SqlSafe(m.Sort.ToString()) + "' ) AND SysPointId !='" + SqlSafe(m.SysPointId) + "' ").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
 
@@ -217,8 +217,8 @@ namespace Libraries
                 else
                 {
 
-                    var sqlStr = @"SELECT TaskType FROM Tb_CP_SysPointObject WHERE SysPointId = '" + m.SysPointId + @"' AND ISNULL (IsDelete, 0) = 0
-                        AND EXISTS(SELECT[value] FROM dbo.funSplit(TaskType, ',') WHERE[value] NOT IN (SELECT[value] FROM dbo.funSplit('" + m.TaskType + "',',')))";
+                    var sqlStr = @"SELECT TaskType FROM Tb_CP_SysPointObject WHERE SysPointId = '" + SqlSafe(m.SysPointId) + @"' AND ISNULL (IsDelete, 0) = 0
+                        AND EXISTS(SELECT[value] FROM dbo.funSplit(TaskType, ',') WHERE[value] NOT IN (SELECT[value] FROM dbo.funSplit('" + SqlSafe(m.TaskType) + "',',')))";
                     var dtTask = new ELBELIA.DBUtility.DbHelperSQLP(bp.LoginSQLConnStr).Query(sqlStr).Tables[0];
                     if (dtTask.Rows.Count > 0)
                     {
@@ -248,15 +248,15 @@ namespace Libraries
 
             if (Row.Table.Columns.Contains("SysPointId") && !string.IsNullOrEmpty(Row["SysPointId"].ToString()))
             {
-                strWhere.Append(" And SysPointId = '" + Row["SysPointId"].ToString() + "'");
+                strWhere.Append(" And SysPointId = '" + SqlSafe(Row["SysPointId"].ToString()) + "'");
             }
             if (Row.Table.Columns.Contains("PointName") && !string.IsNullOrEmpty(Row["PointName"].ToString()))
             {
-                strWhere.Append(" And PointName like '%" + Row["PointName"].ToString() + "%'");
+                strWhere.Append(" And PointName like '%" + SqlSafe(Row["PointName"].ToString()) + "%'");
             }
             if (Row.Table.Columns.Contains("PointCode") && !string.IsNullOrEmpty(Row["PointCode"].ToString()))
             {
-                strWhere.Append(" and PointCode LIKE '%" + Row["PointCode"].ToString() + "%'");
+                strWhere.Append(" and PointCode LIKE '%" + SqlSafe(Row["PointCode"].ToString()) + "%'");
             }
 
 
@@ -350,17 +350,17 @@ namespace Libraries
                 if (Row["SysPointId"].ToString().Trim().IndexOf(',') > 0)
                 {
                     var arr = Row["SysPointId"].ToString().Split(',');
-                    strWhere.Append(" And SysPointId = '" + arr[0] + "'");
+                    strWhere.Append(" And SysPointId = '" + SqlSafe(arr[0]) + "'");
                 }
                 else
                 {
-                    strWhere.Append(" And SysPointId = '" + Row["SysPointId"].ToString().Trim() + "' ");
+                    strWhere.Append(" And SysPointId = '" + SqlSafe(Row["SysPointId"].ToString().Trim()) + "' ");
                 }
             }
 
             if (Row.Table.Columns.Contains("TaskType") && !string.IsNullOrEmpty(Row["TaskType"].ToString()))
             {
-                strWhere.AppendFormat(" And TaskType like '%{0}%'", Row["TaskType"].ToString());
+                strWhere.AppendFormat(" And TaskType like '%{0}%'", SqlSafe(Row["TaskType"].ToString()));
             }
 
             string viewName = "View_Tb_CP_SysPointObjectList";
@@ -386,7 +386,7 @@ namespace Libraries
 
             if (Row.Table.Columns.Contains("SysObjId") && !string.IsNullOrEmpty(Row["SysObjId"].ToString()))
             {
-                strWhere.Append(" And SysObjId = '" + Row["SysObjId"].ToString() + "'");
+                strWhere.Append(" And SysObjId = '" + SqlSafe(Row["SysObjId"].ToString()) + "'");
             }
 
 
@@ -410,7 +410,7 @@ namespace Libraries
 
             if (Row["SysObjId"].ToString() == "")
             {
-                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND ObjName='" + m.ObjName + "' AND SysPointId='" + m.SysPointId + "'").Tables[0];
+                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND ObjName='" + SqlSafe(m.ObjName) + "' AND SysPointId='" + SqlSafe(m.SysPointId) + "'").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
                     RetStr = "-1";
@@ -426,7 +426,7 @@ namespace Libraries
             }
             else
             {
-                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND ObjName='" + m.ObjName + "' AND SysPointId='" + m.SysPointId + "' AND SysObjId!='" + m.SysObjId + "' ").Tables[0];
+                var dt = bll.GetList("ISNULL(IsDelete,0)=0 AND ObjName='" + SqlSafe(m.ObjName) + "' AND SysPointId='" + SqlSafe(m.SysPointId) + "' AND SysObjId!='" + SqlSafe(m.SysObjId) + "' ").Tables[0];
                 if (dt.Rows.Count > 0)
                 {
                     RetStr = "-1";
@@ -492,19 +492,19 @@ namespace Libraries
 
             if (Row.Table.Columns.Contains("ObjName") && !string.IsNullOrEmpty(Row["ObjName"].ToString()))
             {
-                strWhere.Append(" And ObjName like '%" + Row["ObjName"].ToString() + "%'");
+                strWhere.Append(" And ObjName like '%" + SqlSafe(Row["ObjName"].ToString()) + "%'");
             }
 
             if (Row.Table.Columns.Contains("SysPointId") && !string.IsNullOrEmpty(Row["SysPointId"].ToString()))
             {
                 if (Row["SysPointId"].ToString().Trim().IndexOf(',') > 0)
                 {
-                    var strSplit = "'" + Row["SysPointId"].ToString().Replace(",", "','") + "'";
+                    var strSplit = "'" + SqlSafe(Row["SysPointId"].ToString()).Replace(",", "','") + "'";
                     strWhere.Append(" And SysPointId in (" + strSplit + ")");
                 }
                 else
                 {
-                    strWhere.Append(" And SysPointId = '" + Row["SysPointId"].ToString().Trim() + "' ");
+                    strWhere.Append(" And SysPointId = '" + SqlSafe(Row["SysPointId"].ToString().Trim()) + "' ");
                 }
             }
 
@@ -529,8 +529,8 @@ namespace Libraries
             string RetStr = "1";
 
             AppGlobal.FillModel(Row, M_SysStandard);
-            var dt = B_SysStandard.GetList(" ISNULL(IsDelete,0)=0 AND Code='" + M_SysStandard.Code + "'").Tables[0];
-            var dtSort = B_SysStandard.GetList(" ISNULL(IsDelete,0)=0 AND Sort='" + M_SysStandard.Sort.ToString() + "'").Tables[0];
+            var dt = B_SysStandard.GetList(" ISNULL(IsDelete,0)=0 AND Code='" + SqlSafe(M_SysStandard.Code) + "'").Tables[0];
+            var dtSort = B_SysStandard.GetList(" ISNULL(IsDelete,0)=0 AND Sort='" + SqlSafe(M_SysStandard.Sort.ToString()) + "'").Tables[0];
             if (Row["SysStandId"].ToString() == "")
             {
 
@@ -623,7 +623,7 @@ namespace Libraries
                             INNER JOIN dbo.Tb_CP_SysStandardRule B ON A.SysStandId = B.SysStandId WHERE ISNULL(B.IsDelete, 0)= 0
                             AND A.SysStandId = @SysStandId";
 
-                var stanrd = conn.Query<Tb_CP_SysStandard>(sql, new { SysStandId = SysStandId[i] }).SingleOrDefault();
+                var stanrd = conn.Query<Tb_CP_SysStandard>(sql, new { SysStandId = SysStandId[i] }).FirstOrDefault();
                 if (stanrd != null)
                 {
                     if (stanrd.Code != "")
