@@ -542,7 +542,7 @@ namespace Libraries
             {
                 if (Row.Table.Columns.Contains("TaskUserCode") && !string.IsNullOrEmpty(Row["TaskUserCode"].ToString()))
                 {
-                    if (Row["TaskUserCode"].ToString().Contains(bp.LoginUserCode))
+                    if (Row["TaskUserCode"].ToString().Split(',').Select(s => s.Trim()).Contains(bp.LoginUserCode))
                     {
                         sJson = "true";
                     }
