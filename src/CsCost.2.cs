@@ -120,7 +120,7 @@ namespace Libraries
                         BudgetSql = "select C." + AppGlobal.GetMonthStr(versionmonth) + @" AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
                     //季度
                     if (cm.PeriodState == 2)
@@ -130,7 +130,7 @@ namespace Libraries
                         BudgetSql = "select " + GetMonth(versionmonth) + @"  AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
                     //年度
                     if (cm.PeriodState == 3)
@@ -140,7 +140,7 @@ namespace Libraries
                         BudgetSql = "select " + GetMonth("12") + @" AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
 
                     IDataReader exebel = conn.ExecuteReader(BudgetSql, new { CostId = dtDetail.Rows[i]["CostId"].ToString().Trim(), CsIds = CsIds, BudgetYear = versionyear });
@@ -158,7 +158,7 @@ namespace Libraries
                         break;
                     }
                     #endregion
-                    else if (dtbel.Rows.Count == 1 && dtbel.Rows[0]["BudgetPayMoney"] != null)
+                    else if (dtbel.Rows.Count == 1 && dtbel.Rows[0]["BudgetPayMoney"] != null && dtbel.Rows[0]["BudgetPayMoney"] != DBNull.Value)
                     {
                         // Longer date-time strings are shortened to "year-month" here. The helper
                         // queries compare PayMonth as a seven-character string, so they need this
@@ -167,7 +167,7 @@ namespace Libraries
                         if (paymon.Length > 10)
                         {
                             DateTime dtime = Convert.ToDateTime(paymon);
-                            dtDetail.Rows[i]["PayMonth"] = dtime.Year + "-" + dtime.Month;
+                            dtDetail.Rows[i]["PayMonth"] = dtime.ToString("yyyy-MM");
                         }
                         Ammount = AmountOfContractPayable(dtDetail.Rows[i]["ChId"].ToString(), dtDetail.Rows[i]["CostId"].ToString(), dtDetail.Rows[i]["CsId"].ToString(), dtDetail.Rows[i]["PayMonth"].ToString(), PeriodState, versionyear);//在签付款金额
                         FundAmount = FundPlanAmount(dtDetail.Rows[i]["CostId"].ToString(), dtDetail.Rows[i]["CsId"].ToString(), dtDetail.Rows[i]["PayMonth"].ToString());//资金计划金额
@@ -198,14 +198,14 @@ namespace Libraries
                         //季度
                         if (cm.PeriodState == 2)
                         {
-                            // Quarterly and yearly control also subtract the reimbursement total
-                            // from January through the pay month.
-                            BudgetMoney = Math.Round((Convert.ToDouble(dtbel.Rows[0]["BudgetPayMoney"]) - (Ammount) - GetReimbursementYear - FundAmount - GetReimbursement - GetAmortizationMoney), 2);
+                            // Quarterly and yearly control subtract the reimbursement total from
+                            // January through the pay month in place of the monthly figure.
+                            BudgetMoney = Math.Round((Convert.ToDouble(dtbel.Rows[0]["BudgetPayMoney"]) - (Ammount) - GetReimbursementYear - FundAmount - GetAmortizationMoney), 2);
                         }
                         //年度
                         if (cm.PeriodState == 3)
                         {
-                            BudgetMoney = Math.Round((Convert.ToDouble(dtbel.Rows[0]["BudgetPayMoney"]) - (Ammount) - GetReimbursementYear - FundAmount - GetReimbursement - GetAmortizationMoney), 2);
+                            BudgetMoney = Math.Round((Convert.ToDouble(dtbel.Rows[0]["BudgetPayMoney"]) - (Ammount) - GetReimbursementYear - FundAmount - GetAmortizationMoney), 2);
                         }
                         // Nothing is left on the budget line, so "A|subject name" is returned
                         // whatever the requested amount.
@@ -328,7 +328,7 @@ namespace Libraries
                         BudgetSql = "select C." + AppGlobal.GetMonthStr(versionmonth) + @" AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
                     //季度
                     if (cm.PeriodState == 2)
@@ -336,7 +336,7 @@ namespace Libraries
                         BudgetSql = "select " + GetMonth(versionmonth) + @"  AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
                     //年度
                     if (cm.PeriodState == 3)
@@ -344,7 +344,7 @@ namespace Libraries
                         BudgetSql = "select " + GetMonth("12") + @" AS BudgetPayMoney from Tb_Budget_Plan A 
                                 LEFT OUTER JOIN Tb_Budget_PlanDetailTemp C ON A.PlanID = C.PlanID
                                 WHERE ISNULL(A.IsDelete,0) = 0";
-                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(C.BudgetProgram,@CsIds)>0 AND A.BudgetYear = @BudgetYear ";
+                        BudgetSql = BudgetSql + " AND A.BudgetCompany = @CostId  AND CHARINDEX(',' + CAST(C.BudgetProgram AS NVARCHAR(MAX)) + ',', ',' + @CsIds + ',')>0 AND A.BudgetYear = @BudgetYear ";
                     }
 
                     IDataReader exebel = conn.ExecuteReader(BudgetSql, new { CostId = dtDetail.Rows[i]["CostId"].ToString().Trim(), CsIds = CsIds, BudgetYear = versionyear });
