@@ -107,11 +107,11 @@ namespace Libraries
             }
             else
             {
-                whereStr_Same = "Name='" + SqlText(M_Dictionary.Name) + "' and DType='" + SqlText(M_Dictionary.DType) + "' AND Id !='" + SqlText(M_Dictionary.Id) + "'";
+                whereStr_Same = "Name='" + SqlText(M_Dictionary.Name) + "' and DType='" + SqlText(M_Dictionary.DType) + "' AND Id !='" + SqlText(M_Dictionary.Id) + "' and ISNULL(ISDELETE,0)=0 ";
                 SameDT = B_Dictionary.GetList(whereStr_Same).Tables[0];
                 if (SameDT.Rows.Count > 0)
                 {
-                    if (SameDT.Rows[0]["Name"].ToString() == M_Dictionary.Name && SameDT.Rows[0]["Name"].ToString() != SameDT.Rows[0]["Name"].ToString())
+                    if (!string.Equals(SameDT.Rows[0]["Id"].ToString(), M_Dictionary.Id, StringComparison.OrdinalIgnoreCase))
                     {
                         return str = "同类型的字典名称不能重复！";
                     }
