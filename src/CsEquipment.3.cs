@@ -405,7 +405,7 @@ namespace Libraries
         {
             bool MyResult = true;
             string sql = "";
-            sql = "SELECT COUNT(1) FROM dbo.Tb_Eq_Plan_Maintenance WHERE Id<>'" + EscapeSqlValue(PlanId) + "' AND Sort='" + EscapeSqlValue(Sort) + "'";
+            sql = "SELECT COUNT(1) FROM dbo.Tb_Eq_Plan_Maintenance WHERE ISNULL(IsDelete,0)=0 AND Id<>'" + EscapeSqlValue(PlanId) + "' AND Sort='" + EscapeSqlValue(Sort) + "'";
             int sum = 0;
             sum = int.Parse(new DbHelperSQLP(Bp.LoginSQLConnStr).Query(sql).Tables[0].Rows[0][0].ToString());
             if (sum > 0)
@@ -489,7 +489,8 @@ namespace Libraries
                 sql = "SELECT ISNULL(IsDelete,0) FROM dbo.Tb_Eq_Space WHERE SpaceId IN " +
                 "(SELECT SpaceId FROM Tb_Eq_Plan_Maintenance WHERE IsEnable=0 AND CHARINDEX(Id,'" + EscapeSqlValue(Row["Ids"].ToString()) + "')>0) " +
                 "ORDER BY IsDelete DESC";
-                string IsDelSpace = new DbHelperSQLP(Bp.LoginSQLConnStr).Query(sql).Tables[0].Rows[0][0].ToString();
+                DataTable dtSpace = new DbHelperSQLP(Bp.LoginSQLConnStr).Query(sql).Tables[0];
+                string IsDelSpace = dtSpace.Rows.Count > 0 ? dtSpace.Rows[0][0].ToString() : "0";
                 if (IsDelSpace == "1")
                 {
                     return "选中停用模板对应机房已删除，无法启用";
