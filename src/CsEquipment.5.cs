@@ -548,7 +548,7 @@ namespace Libraries
         {
             try
             {
-                BllEquipmentStatus.Delete(Row["EquipmentId"].ToString());
+                BllEquipmentStatus.Delete(Row["Id"].ToString());
             }
             catch (Exception ex)
             {
