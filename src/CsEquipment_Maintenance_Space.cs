@@ -700,8 +700,8 @@ namespace Libraries
             if (Row.Table.Columns.Contains("CommId") && !string.IsNullOrEmpty(Row["CommId"].ToString()))
             {
                 // CommId may be a list of several ids here. A plan matches when its CommId,
-                // converted to text, appears anywhere in that text.
-                strWhere += " and CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + Row["CommId"].ToString().Trim().Replace("'", "''") + "')>0";
+                // converted to text, equals one of the comma-separated ids in that text.
+                strWhere += " and CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',',','+'" + Row["CommId"].ToString().Trim().Replace(" ", "").Replace("'", "''") + "'+',')>0";
             }
             if (Row.Table.Columns.Contains("SystemId") && !string.IsNullOrEmpty(Row["SystemId"].ToString()))
             {
