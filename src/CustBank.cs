@@ -1482,6 +1482,11 @@ namespace Libraries
                 {
                     IsNoPay = AppGlobal.StrToInt(Row["IsNoPay"].ToString());
                 }
+                //如果选择为空，新加一个小于0的条件
+                if (hiIsSelectSQL == "-1")
+                {
+                    strSQL += " and 1<0 ";
+                }
                 TWBusinRule WBRule = new TWBusinRule(Bp.LoginSQLConnStr);
                 WBRule.HSPR_BankFeesSearch_UpdateAllIsPay(strSQL, IsNoPay);
      
