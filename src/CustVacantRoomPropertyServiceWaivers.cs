@@ -219,9 +219,9 @@ namespace Libraries
                {
                    using (IDbConnection conn = new SqlConnection(Bp.LoginSQLRpConnStr))
                    {
-                       // The job name used here does not carry the 总公司 prefix that appears in
+                       // The job name used here carries the same 总公司 prefix that appears in
                        // TaskName.
-                       string TaskName = StartDate + "业主空置房物业服务费减收汇总表";
+                       string TaskName = StartDate + "总公司业主空置房物业服务费减收汇总表";
                        //插入执行任务日志表
                        DynamicParameters paramInsert = new DynamicParameters();
                        paramInsert.Add("@UserCode", Bp.LoginUserCode);
