@@ -1857,7 +1857,7 @@ namespace Libraries
         {
             string strResult = "";
             long RoomID = StrRoomID.StrToLong();
-            string sql = " and RoomID=" + RoomID + " or CommID=" + Bp.LoginCommID;
+            string sql = " and RoomID=" + RoomID + " and CommID=" + Bp.LoginCommID;
             DataTable dt = new TWBusinRule(Bp.LoginSQLConnStr).HSPR_Customer_SearchCustIDByRoomID(sql);
             if (dt.Rows.Count > 0)
             {
