@@ -971,14 +971,12 @@ namespace Libraries
             int rows = Convert.ToInt32(dr["rows"]);
             int page = Convert.ToInt32(dr["page"]);
 
-            // This query applies the CommName, TaskNum and RoomSign LIKE filters unconditionally,
-            // and the Where string built above is not used. An empty filter becomes LIKE '%%',
-            // which matches every non-NULL value but drops rows where that column is NULL.
-            string sql1 = " SELECT * FROM View_Incident_Task_Filter WHERE 1=1   AND CommName LIKE '%" + SqlEscape(dr["CommName"].ToString()) + "%' AND TaskNum LIKE '%" + SqlEscape(dr["TaskNum"].ToString()) + "%'  AND RoomSign LIKE '%" + SqlEscape(dr["RoomSign"].ToString()) + "%' ";
+            // This query applies the Where string built above, as the other lists do.
+            string sql1 = " SELECT * FROM View_Incident_Task_Filter WHERE 1=1 " + Where;
             string sql1_1 = " AND CommID IN(SELECT CommID FROM Tb_Sys_RoleData WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0)";
             sql1 += sql1_1 + where1;
 
-            string sql2 = " Union all SELECT * FROM View_Incident_Task_Filter WHERE 1=1   AND CommName LIKE '%" + SqlEscape(dr["CommName"].ToString()) + "%' AND TaskNum LIKE '%" + SqlEscape(dr["TaskNum"].ToString()) + "%'  AND RoomSign LIKE '%" + SqlEscape(dr["RoomSign"].ToString()) + "%' ";
+            string sql2 = " Union all SELECT * FROM View_Incident_Task_Filter WHERE 1=1 " + Where;
             string sql2_2 = sql1_1 + where2;
             sql2 += sql2_2;
             //根据用户角色查询报事
@@ -1382,7 +1380,7 @@ namespace Libraries
             // Title and content are HTML anchors rendered by the message pages. The title carries
             // the sender and send time, and the content links to the task.
             tyl.MsgTitle = "<a href=\"/HM/M_Main/sys/MessageRead.aspx?Page=1&from=MessageBrowse.aspx&MessageCode=" + MessageCode + "\">【" + Bp.LoginUserName.ToString() + "】发出任务进展信息(" + System.DateTime.Now.ToString() + ")</a>"; //消息标题
-            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + TaskCode.ToString() + "\">点击查看详情</a>"; //消息内容
+            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + System.Web.HttpUtility.UrlEncode(TaskCode.ToString()) + "\">点击查看详情</a>"; //消息内容
             tyl.SendTime = System.DateTime.Now.ToString();
             // MsgType and MsgState are fixed at 1 for every task notification in this class.
             tyl.MsgType = 1;
@@ -1397,7 +1395,7 @@ namespace Libraries
             tyl.MessageCode = MessageCode; //消息编码
             tyl.UserCode = UserCode; //输出接收消息人的编码
             tyl.MsgTitle = "<a href=\"/HM/M_Main/sys/MessageRead.aspx?Page=1&from=MessageBrowse.aspx&MessageCode=" + MessageCode + "\">【" + Bp.LoginUserName.ToString() + "】发出退回信息(" + System.DateTime.Now.ToString() + ")</a>"; //消息标题
-            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + TaskCode.ToString() + "\">点击查看详情</a>"; //消息内容
+            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + System.Web.HttpUtility.UrlEncode(TaskCode.ToString()) + "\">点击查看详情</a>"; //消息内容
             tyl.SendTime = System.DateTime.Now.ToString();
             tyl.MsgType = 1;
             tyl.MsgState = 1;
@@ -1411,7 +1409,7 @@ namespace Libraries
             tyl.MessageCode = MessageCode; //消息编码
             tyl.UserCode = UserCode; //输出接收消息人的编码
             tyl.MsgTitle = "<a href=\"/HM/M_Main/sys/MessageRead.aspx?Page=1&from=MessageBrowse.aspx&MessageCode=" + MessageCode + "\">【" + Bp.LoginUserName.ToString() + "】发出分派通知信息(" + System.DateTime.Now.ToString() + ")</a>"; //消息标题
-            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + TaskCode.ToString() + "\">点击查看详情</a>"; //消息内容
+            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + System.Web.HttpUtility.UrlEncode(TaskCode.ToString()) + "\">点击查看详情</a>"; //消息内容
             tyl.SendTime = System.DateTime.Now.ToString();
             tyl.MsgType = 1;
             tyl.MsgState = 1;
@@ -1425,7 +1423,7 @@ namespace Libraries
             tyl.MessageCode = MessageCode; //消息编码
             tyl.UserCode = UserCode; //输出接收消息人的编码
             tyl.MsgTitle = "<a href=\"/HM/M_Main/sys/MessageRead.aspx?Page=1&from=MessageBrowse.aspx&MessageCode=" + MessageCode + "\">【" + Bp.LoginUserName.ToString() + "】发出催办信息(" + System.DateTime.Now.ToString() + ")</a>"; //消息标题
-            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + TaskCode.ToString() + "\">点击查看详情</a>"; //消息内容
+            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + System.Web.HttpUtility.UrlEncode(TaskCode.ToString()) + "\">点击查看详情</a>"; //消息内容
             tyl.SendTime = System.DateTime.Now.ToString();
             tyl.MsgType = 1;
             tyl.MsgState = 1;
@@ -1452,9 +1450,9 @@ namespace Libraries
             string SmsCode = strSmsCode + Id.Substring(1, (Id.Length - (SendNumber).ToString().Length)) + (SendNumber).ToString();
 
             TbSysUser tbUser = new TbSysUser();
-            tbUser.UserCode = Bp.LoginUserCode;
-            // The mobile number is read from the user row looked up by Bp.LoginUserCode. The
-            // UserCode argument is only passed through to Sms_Send_Insert, next to the message
+            tbUser.UserCode = UserCode;
+            // The mobile number is read from the user row looked up by the UserCode argument,
+            // which is also passed to Sms_Send_Insert, next to the message
             // text.
             DataTable dtUser = new TWBusinRule(Bp.LoginSQLConnStr).Sys_User_Base_Filter(ref tbUser);
             if (dtUser.Rows.Count > 0)
