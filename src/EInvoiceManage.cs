@@ -306,12 +306,14 @@ namespace Libraries
             if (a > 0)
             {
                 var JsonResult = new { Result = "false", Message = "票据已发起或完成红冲" };
+                DbConn.Dispose();
                 return JsonConvert.SerializeObject(JsonResult);
             }
             DataTable dtSrc = GetEinvoiceEvery(Row["InvoiceID"].ToString());
             if (dtSrc.Rows.Count == 0)
             {
                 var JsonResult = new { Result = "false", Message = "原票据不存在" };
+                DbConn.Dispose();
                 return JsonConvert.SerializeObject(JsonResult);
             }
             DataTable dttaxpayx = new DbHelperSQLP(Bp.ContionString_Burst_Charge_Main).Query("select AppKey,Payee,Checker from Tb_HSPR_BillsInfo where IsDelete = 0 and CommID=" + Bp.LoginCommID).Tables[0];
@@ -327,6 +329,7 @@ namespace Libraries
             if (AppKey == null)
             {
                 var JsonResult = new { Result = "false", Message = "项目未配置开票信息" };
+                DbConn.Dispose();
                 return JsonConvert.SerializeObject(JsonResult);
             }
             string EinvoiceSql = "select i.*,c.CustName,ISNULL(c.IsUnit,0) as CustType,c.MobilePhone from Tb_HSPR_CustomerBillInfo as i right join  PMS_Base.dbo.Tb_HSPR_Customer as c on i.CustID = c.CustID WHERE c.CustID = @CustID";
@@ -374,7 +377,7 @@ namespace Libraries
                 string JsonData = JsonConvert.SerializeObject(postData);
                 WriteLog("电子发票红冲请求信息", string.IsNullOrEmpty(AppKey) ? JsonData : JsonData.Replace(AppKey, "******"));
                 DateTime FlushTime = DateTime.Now;
-                DbConn.Execute("update Tb_HSPR_EInvoice set FlushTime=@FlushTime,FlushUser=@FlushUser,FlushState=0 where InvoiceID=@InvoiceID", new { FlushTime = FlushTime, FlushUser = Bp.LoginUserCode, InvoiceID = Row["InvoiceID"].ToString() });
+                DbConn.Execute("update Tb_HSPR_EInvoice set FlushTime=@FlushTime,FlushUser=@FlushUser,FlushState=@FlushState where InvoiceID=@InvoiceID", new { FlushTime = FlushTime, FlushUser = Bp.LoginUserCode, FlushState = SuccessNum > 0 ? 1 : 0, InvoiceID = Row["InvoiceID"].ToString() });
                 String Result = HttpUtil.HttpPost(GetConfig("EInvoice_Url"), JsonData);
                 if (Result != "")
                 {
@@ -387,7 +390,7 @@ namespace Libraries
                         SuccessNum++;
                         DbConn.Execute("update Tb_HSPR_EInvoice set FlushState=1 where InvoiceID=@InvoiceID", new { InvoiceID = Row["InvoiceID"].ToString() });
                         DbConn.Execute("insert into Tb_HSPR_EInvoiceFlushHis( InvoiceID,FlushTime,FlushUser,IsSuccess,FlushResult) values(@InvoiceID,@FlushTime,@FlushUser,@IsSuccess,@FlushResult)", new { InvoiceID = Row["InvoiceID"].ToString(), FlushTime = FlushTime, FlushUser = Bp.LoginUserCode, IsSuccess = 1, FlushResult = r_body });
-                        if (ei == 0)
+                        if (SuccessNum == 1)
                         {
                             DynamicParameters para = new DynamicParameters();
                             para.Add("@InvoiceID", Row["InvoiceID"].ToString());
@@ -396,14 +399,14 @@ namespace Libraries
                     }
                     else
                     {
-                        DbConn.Execute("update Tb_HSPR_EInvoice set FlushState=3,FlushErrMsg=@ErrMsg where InvoiceID=@InvoiceID", new { ErrMsg = r_body, InvoiceID = Row["InvoiceID"].ToString() });
+                        DbConn.Execute("update Tb_HSPR_EInvoice set FlushState=@FlushState,FlushErrMsg=@ErrMsg where InvoiceID=@InvoiceID", new { FlushState = SuccessNum > 0 ? 1 : 3, ErrMsg = r_body, InvoiceID = Row["InvoiceID"].ToString() });
                         DbConn.Execute("insert into Tb_HSPR_EInvoiceFlushHis( InvoiceID,FlushTime,FlushUser,IsSuccess,FlushResult) values(@InvoiceID,@FlushTime,@FlushUser,@IsSuccess,@FlushResult)", new { InvoiceID = Row["InvoiceID"].ToString(), FlushTime = FlushTime, FlushUser = Bp.LoginUserCode, IsSuccess = 0, FlushResult = r_body });
                         ErrMsg += " " + r_body;
                     }
                 }
                 else
                 {
-                    DbConn.Execute("update Tb_HSPR_EInvoice set FlushState=3,FlushErrMsg=@ErrMsg where InvoiceID=@InvoiceID", new { ErrMsg = "请求红冲链接失败", InvoiceID = Row["InvoiceID"].ToString() });
+                    DbConn.Execute("update Tb_HSPR_EInvoice set FlushState=@FlushState,FlushErrMsg=@ErrMsg where InvoiceID=@InvoiceID", new { FlushState = SuccessNum > 0 ? 1 : 3, ErrMsg = "请求红冲链接失败", InvoiceID = Row["InvoiceID"].ToString() });
                     DbConn.Execute("insert into Tb_HSPR_EInvoiceFlushHis( InvoiceID,FlushTime,FlushUser,IsSuccess,FlushResult) values(@InvoiceID,@FlushTime,@FlushUser,@IsSuccess,@FlushResult)", new { InvoiceID = Row["InvoiceID"].ToString(), FlushTime = FlushTime, FlushUser = Bp.LoginUserCode, IsSuccess = 0, FlushResult = "请求红冲链接失败" });
                     ErrMsg += " 请求红冲链接失败";
                 }
