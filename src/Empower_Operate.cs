@@ -87,18 +87,28 @@ namespace Libraries
 					DelSql += "OR (RoleCode = '" + Cols[0].Replace("'", "''") + "' AND FunCode = '" + Cols[1].Replace("'", "''") + "') ";
 				}
 
+				using (SqlConnection conn = new SqlConnection(bp.LoginSQLConnStr))
+				{
+				conn.Open();
+				SqlTransaction tran = conn.BeginTransaction();
 				// 先删后增
 				if (!string.IsNullOrEmpty(DelSql))
 				{
 					DelSql = DelSql.Remove(0, 2);
 					Sql = "DELETE FROM Tb_Sys_FunctionPope WHERE " + DelSql;
-					new DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(Sql);
+					new SqlCommand(Sql, conn, tran).ExecuteNonQuery();
 				}
 
 				// 批量增加
 				if (dtData.Rows.Count > 0)
 				{
-					Common.BatchOperate.InsertSingleTable(bp.LoginSQLConnStr, dtData, "Tb_Sys_FunctionPope");
+					SqlBulkCopy bulkCopy = new SqlBulkCopy(conn, SqlBulkCopyOptions.Default, tran);
+					bulkCopy.DestinationTableName = "Tb_Sys_FunctionPope";
+					foreach (DataColumn dc in dtData.Columns) bulkCopy.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
+					bulkCopy.WriteToServer(dtData);
+				}
+
+				tran.Commit();
 				}
 
 				exer.result = true;
