@@ -90,17 +90,27 @@ namespace Libraries
 				}
 
 				// 先删后增
+				using (SqlConnection conn = new SqlConnection(bp.LoginSQLConnStr))
+				{
+				conn.Open();
+				SqlTransaction tran = conn.BeginTransaction();
 				if (!string.IsNullOrEmpty(DelSql))
 				{
 					DelSql = DelSql.Remove(0, 2);
 					Sql = "DELETE FROM Tb_Sys_DepartmentRolePermissions WHERE " + DelSql;
-					new DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(Sql);
+					new SqlCommand(Sql, conn, tran).ExecuteNonQuery();
 				}
 
 				// 批量增加
 				if (dtData.Rows.Count > 0)
 				{
-					Common.BatchOperate.InsertSingleTable(bp.LoginSQLConnStr, dtData, "Tb_Sys_DepartmentRolePermissions");
+					SqlBulkCopy bulkCopy = new SqlBulkCopy(conn, SqlBulkCopyOptions.Default, tran);
+					bulkCopy.DestinationTableName = "Tb_Sys_DepartmentRolePermissions";
+					foreach (DataColumn dc in dtData.Columns) bulkCopy.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
+					bulkCopy.WriteToServer(dtData);
+				}
+
+				tran.Commit();
 				}
 
 				exer.result = true;
