@@ -95,18 +95,28 @@ namespace Libraries
 					DelSql += "OR (RoleCode = '" + Cols[0].Replace("'", "''") + "' AND OrganCode = '" + Cols[1].Replace("'", "''") + "' AND CommID = '" + Cols[2].Replace("'", "''") + "') ";
 				}
 
+				using (SqlConnection conn = new SqlConnection(bp.LoginSQLConnStr))
+				{
+				conn.Open();
+				SqlTransaction tran = conn.BeginTransaction();
 				// 先删后增
 				if (!string.IsNullOrEmpty(DelSql))
 				{
 					DelSql = DelSql.Remove(0, 2);
 					Sql = "DELETE FROM Tb_Sys_RoleData WHERE " + DelSql;
-					new DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(Sql);
+					new SqlCommand(Sql, conn, tran).ExecuteNonQuery();
 				}
 
 				// 批量增加
 				if (dtData.Rows.Count > 0)
 				{
-					Common.BatchOperate.InsertSingleTable(bp.LoginSQLConnStr, dtData, "Tb_Sys_RoleData");
+					SqlBulkCopy bulkCopy = new SqlBulkCopy(conn, SqlBulkCopyOptions.Default, tran);
+					bulkCopy.DestinationTableName = "Tb_Sys_RoleData";
+					foreach (DataColumn dc in dtData.Columns) bulkCopy.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
+					bulkCopy.WriteToServer(dtData);
+				}
+
+				tran.Commit();
 				}
 
 				exer.result = true;
