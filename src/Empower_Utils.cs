@@ -73,7 +73,7 @@ namespace Libraries
 
 			if (!string.IsNullOrEmpty(dr["DepCode"].ToString()))
 			{
-				sqlWhere = " AND ISNULL(DepCode,'') = ''";
+				sqlWhere += " AND ISNULL(DepCode,'') = '" + dr["DepCode"].ToString().Replace("'", "''") + "'";
 			}
 
 			return GetList(dr, sqlWhere, "View_Tb_Sys_Role", "RoleCode", 1, "RoleCode", "");
