@@ -221,7 +221,7 @@ namespace Libraries
             }
             if (BuildSNums.ToString() != "")
             {
-                filter = filter + " And BuildSNums = " + SqlIDs(BuildSNums.ToString()) + " ";
+                filter = filter + " And BuildSNum in (" + SqlIDs(BuildSNums.ToString()) + ") ";
             }
             filter = filter + " and FeesDueDate between '" + CreDate1 + "' and '" + CreDate2 + "'";
             string selectTable = " view_HSPR_Fees_SearchFeesAreaFilter WITH(NOLOCK) ";
@@ -972,7 +972,7 @@ namespace Libraries
                     {
                         foreach (System.Data.DataRow drRoom in dtRoom.Rows)
                         {
-                            if (SelRoomIDs.IndexOf(drRoom["RoomID"].ToString()) < 0)
+                            if (("," + SelRoomIDs + ",").IndexOf("," + drRoom["RoomID"].ToString() + ",") < 0)
                             {
                                 SelRoomIDs = SelRoomIDs + "," + drRoom["RoomID"].ToString();
                             }

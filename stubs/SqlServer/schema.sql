@@ -928,7 +928,7 @@ CREATE VIEW View_HSPR_EntrustType AS SELECT t.* FROM Tb_HSPR_EntrustType t;
 CREATE VIEW view_HSPR_Fees_Filter AS SELECT t.*, NULL AS IsFreeze, NULL AS IsProperty, NULL AS IsPrec FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_Fees_FreezeFilter AS SELECT t.*, NULL AS IsFreeze, NULL AS CostSNum FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_Fees_Search_NEW_Filter AS SELECT t.*, NULL AS ParkID, NULL AS BuildSnum, NULL AS RegionSNum, NULL AS ChargeTypeID FROM tb_HSPR_Fees t;
-CREATE VIEW view_HSPR_Fees_SearchFeesAreaFilter AS SELECT t.*, NULL AS ParkID, NULL AS BuildSNums FROM tb_HSPR_Fees t;
+CREATE VIEW view_HSPR_Fees_SearchFeesAreaFilter AS SELECT t.*, NULL AS ParkID, NULL AS BuildSNum FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_Fees_SearchFilter AS SELECT t.*, NULL AS ContID, NULL AS BuildArea, NULL AS CalcAmount, NULL AS CalcAmount2, NULL AS PaidAmount, NULL AS PrecAmount, NULL AS WaivAmount, NULL AS RefundAmount, NULL AS DebtsAmount, NULL AS BuildSnum, NULL AS RegionSNum, NULL AS CarparkID, NULL AS ParkID, NULL AS IsFreeze, NULL AS IsProperty, NULL AS IsPrec, NULL AS LeaseContID, NULL AS IncidentID, NULL AS AccountsDueDate FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_FeesDailyCorpCommiss_Filter AS SELECT t.*, NULL AS DailySNum, NULL AS DailyID FROM Tb_HSPR_FeesDailyCorpCommiss t;
 CREATE VIEW view_HSPR_FeesDetail_Filter AS SELECT t.*, NULL AS CommID FROM Tb_HSPR_FeesDetail t;
