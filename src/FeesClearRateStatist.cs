@@ -405,8 +405,8 @@ namespace Libraries
         private void GetClearRateStatist()
         {
             // The statistics record is registered under a fresh ID and removed in finally,
-            // whatever the outcome. Exceptions are swallowed here, so Operate still goes on to
-            // read whatever rows are in the result view.
+            // whatever the outcome. Exceptions are passed on to the caller, so Operate does not
+            // read the result view after a failed run.
             string vStatID = Guid.NewGuid().ToString();
             try
             {
@@ -564,6 +564,7 @@ namespace Libraries
             catch
             {
                 AppGlobal.Statist_Del(vStatID);
+                throw;
             }
             finally
             {
