@@ -164,7 +164,7 @@ namespace Libraries
         {
             int count; int records;
             DataRow dr = Data.Rows[0];
-            string sqlWhere = " AND UserCode='" + SqlText(dr["UserCode"].ToString()) + "' and OrganCode like '" + SqlText(dr["OrganCode"].ToString()) + "%' and [Year] = " + int.Parse(dr["Year"].ToString()).ToString() + "   and [Month] = " + int.Parse(dr["Month"].ToString()).ToString() + " and HousingType = '综合' ";
+            string sqlWhere = " AND UserCode='" + SqlText(Bp.LoginUserCode.ToString()) + "' and OrganCode like '" + SqlText(dr["OrganCode"].ToString()) + "%' and [Year] = " + int.Parse(dr["Year"].ToString()).ToString() + "   and [Month] = " + int.Parse(dr["Month"].ToString()).ToString() + " and HousingType = '综合' ";
 
             DataSet myds = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out count, out records, sqlWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "SortID", 0,
                         "View_HSPR_FeesCommissCorpChargeRateDetail_BRATAREN_Filter", "IID");
