@@ -157,7 +157,7 @@ namespace Libraries
 
             }
             System.Data.DataSet ds = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out RecCount, out counts, " and UserCode = '" + Bp.LoginUserCode + "' ",
-                Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "FeesDueDate", 0, "Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_BRATAREN", "IID");
+                Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "FeesDueDate", 0, "Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN", "IID");
 
             string serialObject = JSONHelper.ToEasyUiGrid(ds);
 

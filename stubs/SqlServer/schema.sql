@@ -295,7 +295,7 @@ CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRate_BRATAREN (UserCode nvarch
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRate_BRATAREN_New (UserCode nvarchar, ViewType nvarchar, OrganCode nvarchar, CommID int, SortID bigint, IID bigint);
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRate_New_BRATAREN (UserCode nvarchar, ViewType nvarchar, OrganCode nvarchar, CommID int, StatMonth nvarchar, SortID bigint, IID bigint);
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_BRATAREN (UserCode nvarchar, DealAmount decimal(18,2), FeesDueDate datetime);
-CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN (UserCode nvarchar, DealAmount decimal(18,2));
+CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN (UserCode nvarchar, DealAmount decimal(18,2), FeesDueDate datetime);
 CREATE TABLE Tb_HSPR_FeesCorpChargeRateDetail (SearchUserCode nvarchar, BuildSnum bigint, RoomID bigint, CustID bigint, CostID bigint, DetailType nvarchar, IID bigint);
 CREATE TABLE Tb_HSPR_FeesDailyCorpCommiss (CommID int, UserCode nvarchar, DailyType nvarchar, NotScrollRows nvarchar, PrintPageNo nvarchar, StartDate datetime, EndDate datetime, DailyDate datetime, UserName nvarchar, CostID bigint, EtFileName nvarchar, FileName nvarchar);
 CREATE TABLE Tb_HSPR_FeesDetail (FeesID bigint, RecdID bigint, CostID bigint, CustID bigint, RoomID bigint, BillsSign nvarchar, IsDelete int DEFAULT 0, LateFeeAmount decimal(18,2), ChargeAmount decimal(18,2), ReceID bigint, RFID bigint, BillCode nvarchar);
