@@ -255,8 +255,9 @@ namespace Libraries
 
                  #region 调整费用查询 ---费用调整
 
-                    // Filter conditions are built only for "1". Any other value leaves sqlwhere as
-                    // it stands.
+                    // The community scope always applies. The other filter conditions are built
+                    // only for "1".
+                    sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
                     if (hiIsSQLData == "1")
                     {
                         sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
@@ -352,7 +353,7 @@ namespace Libraries
                         string SetBeginDate = drCond["SetBeginDate"].ToString() + " 0:00:00";
                         string SetEndDate = drCond["SetEndDate"].ToString() + " 23:59:59";
 
-                        if (SetBeginDate != "" && SetEndDate != "")
+                        if (drCond["SetBeginDate"].ToString() != "" && drCond["SetEndDate"].ToString() != "")
                         {
                             // Adjustments are filtered on ChangeDate here. The deleted-fees search
                             // uses ChangeTime for the same inputs.
@@ -370,7 +371,7 @@ namespace Libraries
                             string EditBeginDate = drCond["EditBeginDate"].ToString() + " 0:00:00";
                             string EditEndDate = drCond["EditEndDate"].ToString() + " 23:59:59";
 
-                            if (EditBeginDate != "" && EditEndDate != "")
+                            if (drCond["EditBeginDate"].ToString() != "" && drCond["EditEndDate"].ToString() != "")
                             {
                                 // FeesDateType 1 filters on FeesDueDate, and any other value
                                 // filters on AccountsDueDate.
@@ -428,6 +429,7 @@ namespace Libraries
                 case "FeesDelSearch":
 
                  #region 删除费用查询  ----费用删除
+                    sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
                     if (hiIsSQLData == "1")
                     {
                         sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
@@ -516,7 +518,7 @@ namespace Libraries
                         string SetBeginDate = drCond["SetBeginDate"].ToString() + " 0:00:00";
                         string SetEndDate = drCond["SetEndDate"].ToString() + " 23:59:59";
 
-                        if (SetBeginDate != "" && SetEndDate != "")
+                        if (drCond["SetBeginDate"].ToString() != "" && drCond["SetEndDate"].ToString() != "")
                         {
                             sqlwhere = sqlwhere + " And ChangeTime between '" + SqlStr(SetBeginDate) + "' and '" + SqlStr(SetEndDate) + "' ";
                         }
@@ -532,7 +534,7 @@ namespace Libraries
                             string EditBeginDate = drCond["EditBeginDate"].ToString() + " 0:00:00";
                             string EditEndDate = drCond["EditEndDate"].ToString() + " 23:59:59";
 
-                            if (EditBeginDate != "" && EditEndDate != "")
+                            if (drCond["EditBeginDate"].ToString() != "" && drCond["EditEndDate"].ToString() != "")
                             {
                                 if (FeesDateType == 1)
                                 {
