@@ -599,7 +599,7 @@ namespace Libraries
                     }
                     if ((decRefundAmount + decPreAmount) != 0 || decRefundLateFeeAmount != 0)
                     {
-                        if (iCostID != 0)
+                        if (iCommisionCostID != 0)
                         {
                             #region 收款日报_统计_Item（分类型统计，退款）
                             if (IsSelCb1 == 1)
@@ -813,7 +813,7 @@ namespace Libraries
                     }
                     if ((decRefundAmount + decPreAmount) != 0 || decRefundLateFeeAmount != 0)
                     {
-                        if (iCostID != 0)
+                        if (iCommisionCostID != 0)
                         {
                             #region 收款日报_统计_Item（分类型统计，退款）
                             if (IsSelCb1 == 1)
@@ -1592,11 +1592,12 @@ namespace Libraries
                     {
                         iBillUseCase1 = 1;//正序
                     }
-                    // A receipt starts a new range in any of three cases: its bill type differs
-                    // from the previous row, its normalized use case differs, or its code is not
-                    // the value GetAddBillsSign derived from the previous code. The range that
-                    // just ended is appended to sbBills before the group variables are reset.
-                    if (iOldBillType != ilBillTypeID || strBillCode != strOldUsed || iBillUseCase2 != iBillUseCase1)
+                    // A receipt starts a new range in any of four cases: its bill type differs
+                    // from the previous row, its normalized use case differs, its IsRevo differs,
+                    // or its code is not the value GetAddBillsSign derived from the previous code.
+                    // The range that just ended is appended to sbBills before the group variables
+                    // are reset.
+                    if (iOldBillType != ilBillTypeID || strBillCode != strOldUsed || iBillUseCase2 != iBillUseCase1 || iBillUseCase2a != iIsRevo)
                     {
                         // Appends the finished range. A single code is written as "A;" and a run
                         // as "A-B;", e.g. first 0001 and last 0003 give "0001-0003;".
