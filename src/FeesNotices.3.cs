@@ -72,7 +72,7 @@ namespace Libraries
                 }
 
                 //处理票据
-                if (iOldBillTypeID != iBillTypeID || strNextBillsSign != strBillsSign || iBillUseCase != iOldBillUseCase)
+                if (iOldBillTypeID != iBillTypeID || strNextBillsSign != strBillsSign || iBillUseCase != iOldBillUseCase || iIsRevo != iOldIsRevo)
                 {
                     // The run that just ended is written to the range text, as a single number
                     // when it holds one receipt or as "first-last" otherwise. On the first row
