@@ -610,6 +610,7 @@ namespace Libraries
                 {
                     intIsProperty = AppGlobal.StrToInt(dr["IsProperty"].ToString());
                     intIsPrec = AppGlobal.StrToInt(dr["IsPrec"].ToString());
+                    intIsOffFine = AppGlobal.StrToInt(dr["IsSingles"].ToString());
                     if (intIsProperty == 0)
                     {
                         intSingles = 0;
