@@ -61,6 +61,15 @@ namespace Libraries
         {
             DataRow dr = Data.Rows[0];
             TWBusinRule twb = new TWBusinRule(Bp.LoginSQLConnStr);
+            using (IDbConnection conn = new SqlConnection(Bp.LoginSQLConnStr))
+            {
+                int owned = conn.ExecuteScalar<int>("SELECT COUNT(1) FROM view_HSPR_FeesOffSet_Filter WHERE IID=@IID AND isnull(OrganCode,'') like @OrganCode",
+                    new { IID = AppGlobal.StrToLong(dr["IID"].ToString()), OrganCode = Bp.LoginOrganCode + "%" });
+                if (owned == 0)
+                {
+                    return "false";
+                }
+            }
             // A non-numeric IID is converted by StrToLong before the delete is called.
             twb.HSPR_FeesOffSet_Delete(AppGlobal.StrToLong(dr["IID"].ToString()));
 
