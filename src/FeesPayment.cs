@@ -676,7 +676,7 @@ namespace Libraries
                     CommID = dr["CommID"].ToString();
                 }
 
-                if (CommID == "0")
+                if (AppGlobal.StrToInt(CommID) == 0)
                 {
                     CommID = Bp.LoginCommID;
                 }
@@ -740,7 +740,7 @@ namespace Libraries
                 CommID = dr["CommID"].ToString();
             }
 
-            if (CommID == "0")
+            if (AppGlobal.StrToInt(CommID) == 0)
             {
                 CommID = Bp.LoginCommID;
             }
