@@ -168,7 +168,7 @@ namespace Libraries
                 TbFile.AdjunctName = i.AdjunctName;
                 TbFile.UserFilesCode = Bp.LoginUserCode.ToString();
                 TbFile.FilPath = i.FilPath;
-                TbFile.FileExName = i.AdjunctName.Substring(i.AdjunctName.IndexOf('.'), i.AdjunctName.Length - i.AdjunctName.IndexOf('.'));
+                TbFile.FileExName = i.AdjunctName.LastIndexOf('.') >= 0 ? i.AdjunctName.Substring(i.AdjunctName.LastIndexOf('.')) : "";
                 new TWBusinRule(Bp.LoginSQLConnStr).Common_FilesAdjunct_Base_Insert(ref TbFile);
             });
         }
