@@ -129,9 +129,9 @@ namespace Libraries
             }
             if (row.Table.Columns.Contains("CommID") && !String.IsNullOrEmpty(row["CommID"].ToString()))
             {
-                sqlStr += " And CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + SqlSafe(row["CommID"].ToString()) + "')>0";
-                sqlStr3 += " And CHARINDEX(CONVERT(VARCHAR(10),re.CommId),'" + SqlSafe(row["CommID"].ToString()) + "')>0";
-                sqlSrt4 += " And CHARINDEX(CONVERT(VARCHAR(10),rb.CommId),'" + SqlSafe(row["CommID"].ToString()) + "')>0";
+                sqlStr += " And CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',','," + SqlSafe(row["CommID"].ToString().Replace(" ", "")) + ",')>0";
+                sqlStr3 += " And CHARINDEX(','+CONVERT(VARCHAR(10),re.CommId)+',','," + SqlSafe(row["CommID"].ToString().Replace(" ", "")) + ",')>0";
+                sqlSrt4 += " And CHARINDEX(','+CONVERT(VARCHAR(10),rb.CommId)+',','," + SqlSafe(row["CommID"].ToString().Replace(" ", "")) + ",')>0";
             }
 
             string tableName = @"(SELECT CommId,CommName,KeeperName,STUFF((SELECT ',' + re.RegionName FROM View_Tb_HSPR_KeeperEvaluation re INNER JOIN View_Tb_HSPR_KeeperEvaluation li ON re.ID=li.ID where 1=1 AND re.KeeperCode=tk.KeeperCode " + sqlStr3 + " GROUP BY re.RegionName FOR XML PATH('')),1,1,'')+'-'+STUFF((SELECT ',' + rb.BuildName FROM View_Tb_HSPR_KeeperEvaluation rb INNER JOIN View_Tb_HSPR_KeeperEvaluation li ON rb.ID=li.ID where 1=1 AND rb.KeeperCode=tk.KeeperCode " + sqlSrt4 + " GROUP BY rb.BuildName FOR XML PATH('')),1,1,'') RegionBuildName,CONVERT(DECIMAL(10,2),AVG(Score)) Score,COUNT(1) EvaluationCount FROM View_Tb_HSPR_KeeperEvaluation tk where 1=1 " + sqlStr + " GROUP BY KeeperCode,KeeperName,CommId,CommName)_t";
@@ -187,7 +187,7 @@ namespace Libraries
             }
             if (row.Table.Columns.Contains("CommID") && !String.IsNullOrEmpty(row["CommID"].ToString()))
             {
-                sqlStr += " And CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + SqlSafe(row["CommID"].ToString()) + "')>0";
+                sqlStr += " And CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',','," + SqlSafe(row["CommID"].ToString().Replace(" ", "")) + ",')>0";
             }
 
             //查看权限
@@ -490,7 +490,7 @@ namespace Libraries
 
                 if (Data.Columns.Contains("RoomIDs") && !String.IsNullOrEmpty(row["RoomIDs"].ToString()))
                 {
-                    string sqlText = "UPDATE TB_HSPR_Room SET UserCode='" + SqlSafe(row["UserCode"].ToString()) + "'" + " " + @" WHERE CHARINDEX(CONVERT(VARCHAR(50),RoomID),'" + SqlSafe(row["RoomIDs"].ToString()) + "')>0";
+                    string sqlText = "UPDATE TB_HSPR_Room SET UserCode='" + SqlSafe(row["UserCode"].ToString()) + "'" + " " + @" WHERE CHARINDEX(','+CONVERT(VARCHAR(50),RoomID)+',','," + SqlSafe(row["RoomIDs"].ToString().Replace(" ", "")) + ",')>0";
 
                     int n = new DbHelperSQLP(Bp.LoginSQLConnStr).ExecuteSql(sqlText);
                     if (n == 0)
@@ -535,7 +535,7 @@ namespace Libraries
 
                 if (Data.Columns.Contains("RoomIDs") && !String.IsNullOrEmpty(row["RoomIDs"].ToString()))
                 {
-                    string sqlText = "UPDATE TB_HSPR_Room SET UserCode=''" + " " + @" WHERE CHARINDEX(CONVERT(VARCHAR(50),RoomID),'" + SqlSafe(row["RoomIDs"].ToString()) + "')>0";
+                    string sqlText = "UPDATE TB_HSPR_Room SET UserCode=''" + " " + @" WHERE CHARINDEX(','+CONVERT(VARCHAR(50),RoomID)+',','," + SqlSafe(row["RoomIDs"].ToString().Replace(" ", "")) + ",')>0";
                     int n = new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(sqlText);
                     if (n == 0)
                     {
