@@ -588,6 +588,10 @@ namespace Libraries
                     wherestr += " and BigCorpTypeID in (" + SqlNumberList(BigCorpTypeID.Substring(1, BigCorpTypeID.Length - 2)) + ") ";
                 }
                 #endregion 
+
+                #region 报事地点
+                wherestr += " and IncidentPlace = '户内'";
+                #endregion 
             }
             else
             {
