@@ -185,7 +185,7 @@ namespace Libraries
                 {
                     if (!string.IsNullOrEmpty(dr["RoleNames"].ToString()))
                     {
-                        strAndFilter.Append(" and UserName like '%" + dr["RoleNames"]?.ToString() + "%'");
+                        strAndFilter.Append(" and UserName like '%" + SqlText(dr["RoleNames"]?.ToString()) + "%'");
                     }
                 }
                 if (dr.Table.Columns.Contains("IncidentSource"))
@@ -202,7 +202,7 @@ namespace Libraries
                 }
                 if (BigCorpTypeID != "")
                 {
-                    strAndFilter.Append(" and BigCorpTypeID in (" + BigCorpTypeID.Substring(1, BigCorpTypeID.Length - 2) + ") ");
+                    strAndFilter.Append(" and BigCorpTypeID in (" + SqlNumberList(BigCorpTypeID.Trim('[', ']', ',', '\'', '"')) + ") ");
                 }
             }
             else
@@ -211,7 +211,7 @@ namespace Libraries
                 {
                     if (!string.IsNullOrEmpty(dr["RoleNames1"].ToString()))
                     {
-                        strAndFilter.Append(" and UserName like '%" + dr["RoleNames1"]?.ToString() + "%'");
+                        strAndFilter.Append(" and UserName like '%" + SqlText(dr["RoleNames1"]?.ToString()) + "%'");
                     }
                 }
                 if (Data.Columns.Contains("BigCorpTypeID1"))
@@ -220,7 +220,7 @@ namespace Libraries
                 }
                 if (BigCorpTypeID != "")
                 {
-                    strAndFilter.Append(" and BigCorpTypeID in (" + BigCorpTypeID.Substring(1, BigCorpTypeID.Length - 2) + ") ");
+                    strAndFilter.Append(" and BigCorpTypeID in (" + SqlNumberList(BigCorpTypeID.Trim('[', ']', ',', '\'', '"')) + ") ");
                 }
                 if (dr.Table.Columns.Contains("IncidentSource1"))
                 {
@@ -272,7 +272,7 @@ namespace Libraries
                 }
                 if (IncidentNum != "")
                 {
-                    strAndFilter.Append(" and IncidentNum='" + IncidentNum + "'");
+                    strAndFilter.Append(" and IncidentNum='" + SqlText(IncidentNum) + "'");
                 }
                 string CoordinateNum = "";
                 if (dr.Table.Columns.Contains("CoordinateNum"))
@@ -330,7 +330,7 @@ namespace Libraries
                 {
                     if (!string.IsNullOrEmpty(dr["RoomID"].ToString()))
                     {
-                        strAndFilter.Append(" and RoomID = '" + dr["RoomID"].ToString() + "' ");
+                        strAndFilter.Append(" and RoomID = '" + SqlText(dr["RoomID"].ToString()) + "' ");
                     }
                 }
                 if (Data.Columns.Contains("CustID"))
@@ -408,9 +408,9 @@ namespace Libraries
                     {
                         if (dr.Table.Columns.Contains("IsBeoverdueHour"))
                         {
-                            if (!string.IsNullOrEmpty(dr["IsBeoverdueHour"].ToString()) && dr["IsBeoverdueHour"].ToString() != "0")
+                            if (!string.IsNullOrEmpty(dr["IsBeoverdueHour"].ToString()) && dr["IsBeoverdueHour"].ToString() != "0" && IsSqlComparison(dr["Operat"].ToString()))
                             {
-                                strAndFilter.Append(" and IsBeoverdueHour " + dr["Operat"].ToString() + " " + dr["IsBeoverdueHour"].ToString() + " ");
+                                strAndFilter.Append(" and IsBeoverdueHour " + dr["Operat"].ToString() + " " + SqlNumber(dr["IsBeoverdueHour"].ToString()) + " ");
                             }
                         }
                     }
@@ -459,7 +459,7 @@ namespace Libraries
             }
             if (IsClose != "")
             {
-                strAndFilter.Append(" and ReplyDate IS  NULL and ISNULL(IsClose,0) = " + IsClose + " ");
+                strAndFilter.Append(" and ReplyDate IS  NULL and ISNULL(IsClose,0) = " + SqlNumber(IsClose) + " ");
             }
 
             string IncidentDate1 = "";//发生时间
@@ -474,11 +474,11 @@ namespace Libraries
             }
             if (IncidentDate1 != "")
             {
-                strAndFilter.Append(" and IncidentDate >='" + IncidentDate1 + " '");
+                strAndFilter.Append(" and IncidentDate >='" + SqlText(IncidentDate1) + " '");
             }
             if (IncidentDate2 != "")
             {
-                strAndFilter.Append(" and IncidentDate <='" + IncidentDate2 + "'");
+                strAndFilter.Append(" and IncidentDate <='" + SqlText(IncidentDate2) + "'");
             }
             string ReserveDate1 = "";
             if (Data.Columns.Contains("ReserveDate1"))
@@ -723,7 +723,7 @@ namespace Libraries
                 }
                 if (IncidentNum != "")
                 {
-                    strAndFilter.Append(" and IncidentNum = '" + IncidentNum + "'");
+                    strAndFilter.Append(" and IncidentNum = '" + SqlText(IncidentNum) + "'");
                 }
 
                 if (Data.Columns.Contains("CoordinateNum"))//报事协同编号
@@ -793,7 +793,7 @@ namespace Libraries
                 }
                 if (CustNames != "")
                 {
-                    strAndFilter.Append(" and CustName = '" + CustNames + "'");
+                    strAndFilter.Append(" and CustName = '" + SqlText(CustNames) + "'");
                 }
                 if (Data.Columns.Contains("Phone"))//手机号
                 {
@@ -853,7 +853,7 @@ namespace Libraries
                 {
                     if (!string.IsNullOrEmpty(dr["AdmiMan"].ToString()))
                     {
-                        strAndFilter.Append(" and AdmiMan like '%" + dr["AdmiMan"].ToString() + "%' ");
+                        strAndFilter.Append(" and AdmiMan like '%" + SqlText(dr["AdmiMan"].ToString()) + "%' ");
                     }
                 }
                 if (Data.Columns.Contains("DispMan"))//派单人
@@ -866,7 +866,7 @@ namespace Libraries
             }
             if (IncidentSource != "" && IncidentSource != "报事来源")//报事来源
             {
-                strAndFilter.Append(" and IncidentSource = '" + IncidentSource + "'");
+                strAndFilter.Append(" and IncidentSource = '" + SqlText(IncidentSource) + "'");
             }
             if (IncidentPlace != "" && IncidentPlace != "报事位置")//报事位置
             {
@@ -878,7 +878,7 @@ namespace Libraries
             }
             if (BigCorpTypeID != "" && BigCorpTypeID != "报事类别")//报事类别
             {
-                strAndFilter.Append(" and BigCorpTypeID in (" + BigCorpTypeID.Substring(1, BigCorpTypeID.Length - 2) + ") ");
+                strAndFilter.Append(" and BigCorpTypeID in (" + SqlNumberList(BigCorpTypeID.Trim('[', ']', ',', '\'', '"')) + ") ");
             }
             if (IsTousu != "" && IsTousu != "投诉")//投诉
             {
