@@ -426,7 +426,7 @@ namespace Libraries
                                 TbHSPRIncidentAcceptChange lIncidentAcceptChange = new TbHSPRIncidentAcceptChange();
                                 lIncidentAcceptChange.IncidentID = lIncidentAccept.IncidentID;
 
-                                lIncidentAcceptChange.ChangeDate = DateTime.Now.ToLongTimeString();
+                                lIncidentAcceptChange.ChangeDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                 lIncidentAcceptChange.ChangeUserCode = Bp.LoginUserCode;
 
                                 new TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentAcceptChange_Insert(ref lIncidentAcceptChange);
