@@ -265,13 +265,13 @@ namespace Libraries
                                     string oausersql = " and UserCode='" + Mem.Replace("'", "''") + "'";
 
                                     DataTable olduser = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).Sys_User_Filter(oausersql);
-                                    // An unknown user code leaves the result empty. Rows[0] then
-                                    // throws, and the whole close reports "false" even though the
-                                    // update has already run.
+                                    // An unknown user code leaves the result empty, so that
+                                    // recipient is skipped and the rest are still marked done.
+                                    if (olduser.Rows.Count == 0) continue;
                                     string oloa_id = olduser.Rows[0]["LoginCode"].ToString();
-                                    // The hh in this format is a 12-hour clock, so 14:05 is sent
-                                    // as 02:05.
-                                    AppGlobal.SendLanlingOAToDone(Oatitle, DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), oloa_id, oacontent);
+                                    // The HH in this format is a 24-hour clock, so 14:05 is sent
+                                    // as 14:05.
+                                    AppGlobal.SendLanlingOAToDone(Oatitle, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), oloa_id, oacontent);
                                 }                               
                             }
 
