@@ -80,7 +80,14 @@ namespace Libraries
                 case "delete":
                     try
                     {
-                        // Delete uses only TypeID, so the community is not checked here.
+                        // Delete uses only TypeID, so the type is first confirmed to belong to the login community.
+                        tb.SQLEx = " and TypeID = " + tb.TypeID + " And CommID = " + tb.CommID;
+                        DataTable dtOwn = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentCrewType_Filter(ref tb);
+                        if (dtOwn == null || dtOwn.Rows.Count == 0)
+                        {
+                            res = "false";
+                            break;
+                        }
                         new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentCrewType_Delete(AppGlobal.StrToLong(TypeID));
 
                         res = "true";
