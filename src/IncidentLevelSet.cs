@@ -649,7 +649,7 @@ namespace Libraries
             }
             if (SeaCommID != "")
             {
-                where = where + " And CommID like '%" + AppGlobal.ChkStr(SeaCommID) + "%'";
+                where = where + " And CommID = '" + AppGlobal.ChkStr(SeaCommID) + "'";
             }
 
             int pages = 0;
