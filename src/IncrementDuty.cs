@@ -71,7 +71,7 @@ namespace Libraries
             {
                 if (dr["CorpCostIDs"].ToString() != "")
                 {
-                    WhereSql += " and CorpCostID in('" + dr["CorpCostIDs"].ToString().Replace("'", "''") + "')";
+                    WhereSql += " and CorpCostID in('" + dr["CorpCostIDs"].ToString().Replace("'", "''").Replace(",", "','") + "')";
                 }
             }
             int PageCount;
