@@ -137,6 +137,18 @@ namespace Libraries
                 Tb_Key_KeyInfo M_Tb_Key_KeyInfo = new Tb_Key_KeyInfo();
                 Helper.DataRowToModel(M_Tb_Key_KeyInfo, dr);
 
+                string wheresql = SqlHelper.GetSearchSql(dr, new string[,]{
+                { "KeyCode","=" }, 
+                { "DataType","=" } 
+            });
+                wheresql += " AND ID !='" + ("" + M_Tb_Key_KeyInfo.ID).Replace("'", "''") + "' ";
+                Sql = "SELECT COUNT(1) FROM " + TableView + " Where 1=1 " + wheresql + " AND State <> '已损坏'";
+                if (int.Parse(new ELBELIA.DBUtility.DbHelperSQLP(bp.LoginSQLConnStr).GetSingle(Sql).ToString()) > 0)
+                {
+                    ExecResult.msg = "钥匙编号重复!";
+                    return ExecResult.ToJson();
+                }
+
                 //1.原数据 更新
                 M_Tb_Key_KeyInfo.State = "已损坏";
                 M_Tb_Key_KeyInfo.UpdateUserId = bp.LoginUserCode;
@@ -157,20 +169,6 @@ namespace Libraries
                 new ELBELIA.DBUtility.DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(Sql);
 
                 //3.新增数据
-                string wheresql = SqlHelper.GetSearchSql(dr, new string[,]{
-                { "KeyCode","=" }, 
-                { "DataType","=" } 
-            });
-                if (dr["OpType"].ToString() == "Edit")//更新 直接排除自己
-                {
-                    wheresql += " AND ID !='" + ("" + M_Tb_Key_KeyInfo.ID).Replace("'", "''") + "' ";
-                }
-                Sql = "SELECT COUNT(1) FROM " + TableView + " Where 1=1 " + wheresql + " AND State <> '已损坏'";
-                if (int.Parse(new ELBELIA.DBUtility.DbHelperSQLP(bp.LoginSQLConnStr).GetSingle(Sql).ToString()) > 0)
-                {
-                    ExecResult.msg = "钥匙编号重复!";
-                    return ExecResult.ToJson();
-                }
                 M_Tb_Key_KeyInfo.ID = Guid.NewGuid().ToString();
                 M_Tb_Key_KeyInfo.AddUserId = bp.LoginUserCode;
                 M_Tb_Key_KeyInfo.AddTime = DateTime.Now;
@@ -239,18 +237,18 @@ namespace Libraries
                             drtemp = dt.NewRow();
                             
                             drtemp["ID"] = System.Guid.NewGuid().ToString();
-                            drtemp["KeyTypeIDName"] = row.GetCell(0).ToString().Trim();
-                            drtemp["KeyCode"] = row.GetCell(1).ToString().Trim();
-                            drtemp["KeyCount"] = row.GetCell(2).ToString().Trim();
-                            drtemp["RegisterUserName"] = row.GetCell(3).ToString().Trim();
+                            drtemp["KeyTypeIDName"] = ("" + row.GetCell(0)).Trim();
+                            drtemp["KeyCode"] = ("" + row.GetCell(1)).Trim();
+                            drtemp["KeyCount"] = ("" + row.GetCell(2)).Trim();
+                            drtemp["RegisterUserName"] = ("" + row.GetCell(3)).Trim();
                             if (dr["DataType"].ToString() == "公区钥匙")
                             {
-                                drtemp["KeyName"] = row.GetCell(4).ToString().Trim();
+                                drtemp["KeyName"] = ("" + row.GetCell(4)).Trim();
                             }
                             else
                             {
-                                drtemp["CustName"] = row.GetCell(4).ToString().Trim();
-                                drtemp["RoomSign"] = row.GetCell(5).ToString().Trim();
+                                drtemp["CustName"] = ("" + row.GetCell(4)).Trim();
+                                drtemp["RoomSign"] = ("" + row.GetCell(5)).Trim();
                             }
 
                             dt.Rows.Add(drtemp);
@@ -364,12 +362,12 @@ namespace Libraries
                                 ExecResult.msg = string.Format("[钥匙编号]列第{0}行数据为[{1}]重复,导入失败!", i + 1, drtemp["KeyCode"]);
                                 return ExecResult.ToJson();
                             }
-                            drtemp["KeyCount"] = row.GetCell(2).ToString().Trim();
-                            drtemp["RegisterUserName"] = row.GetCell(3).ToString().Trim();
+                            drtemp["KeyCount"] = ("" + row.GetCell(2)).Trim();
+                            drtemp["RegisterUserName"] = ("" + row.GetCell(3)).Trim();
                           
                             if (dr["DataType"].ToString() == "公区钥匙")
                             {
-                                drtemp["KeyName"] = row.GetCell(4).ToString().Trim();
+                                drtemp["KeyName"] = ("" + row.GetCell(4)).Trim();
                             }
                             else
                             {
@@ -398,8 +396,8 @@ namespace Libraries
                             dt.Rows.Add(drtemp);
                         }
                     }
-                    ExecResult.result = true;
                     Common.BatchOperate.InsertSingleTable(bp.LoginSQLConnStr, dt, TableName);
+                    ExecResult.result = true;
                 }
                 catch (Exception ex)
                 {
