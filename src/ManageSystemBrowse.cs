@@ -165,7 +165,7 @@ namespace Libraries
                 AdjunctModel.AdjunctName = i.AdjunctName;
                 AdjunctModel.UserFilesCode = Bp.LoginUserCode.ToString();
                 AdjunctModel.FilPath = i.FilPath;
-                AdjunctModel.FileExName = i.AdjunctName.Substring(i.AdjunctName.IndexOf('.'), i.AdjunctName.Length - i.AdjunctName.IndexOf('.'));
+                AdjunctModel.FileExName = i.AdjunctName.LastIndexOf('.') >= 0 ? i.AdjunctName.Substring(i.AdjunctName.LastIndexOf('.')) : "";
                 new TWBusinRule(Bp.LoginSQLConnStr).Common_FilesAdjunct_Base_Insert(ref AdjunctModel);
             });
         }
