@@ -257,6 +257,7 @@ namespace Libraries
                 foreach (string sPaid in sArrPaid)
                 {
                     sTagType = sPaid;
+                    nPaidFee = 0;
 
                     iTag = 0;
                     DataTable dsCheck = dsTWBusinRule.HSPR_FeesCommissColligateStatist_MultiPaidFilter(iCommID,strFeeDueDate1,strFeeDueDate2,strChargeDate1,strChargeDate2,RegionSNums,iCustTypeID,iChargeTypeID,iRoomState,iSelCustID,iSelRoomID,strBuildSNums,strCarparkIDs,iListType,iFeesDateType,sTagType,strOptUserCode,strOptCode);
@@ -519,6 +520,7 @@ namespace Libraries
                     foreach (string sPrec in sArrPrec)
                     {
                         sTagType = sPrec;
+                        nPrecOffsetAmount = 0;
 
                         iTag = 0;
                         sTag = Convert.ToString(k) + "_HSPR_FeesCommissColligateStatist_MultiPrecOffsetFilter";
@@ -865,6 +867,7 @@ namespace Libraries
                     foreach (string sWaiv in sArrWaiv)
                     {
                         sTagType = sWaiv;
+                        nWaivAmount = 0;
 
                         iTag = 0;
                         // Waiver filter for this account type and round; iFlag selects the round
@@ -1061,6 +1064,7 @@ namespace Libraries
                     foreach (string sRe in sArrRe)
                     {
                         sTagType = sRe;
+                        nRefundFee = 0;
 
                         iTag = 0;
                         // Refund filter for this account type and round; its rows carry refund
@@ -1126,7 +1130,7 @@ namespace Libraries
                                         iLateTag = 0;
                                         sPath = "k=" + k.ToString() + ",C=" + iCommTag.ToString() + ",L=" + iLateTag.ToString() 
                                                         + ",P=" + iAccountType.ToString() + ",H=" + i.ToString();
-                                        dsTWBusinRule.HSPR_FeesCommissColligateStatistDetail_MultiRefundInsUpdate(iCommID,strUserCode,strFeeDueDate1,strFeeDueDate2,strChargeDate1,strChargeDate2,iSelCustID,iSelRoomID,strBuildSNums,strCarparkIDs,RegionSNums,iCustTypeID,iChargeTypeID,iRoomState,iAccountType, strOptUserCode,strOptCode,lCostID,lStanID,iListType,iFeesDateType,sTagType,sTagField,iTag,lStandingAccountID,iCommTag,i,iLateTag, sPath);
+                                        dsTWBusinRule.HSPR_FeesCommissColligateStatistDetail_MultiRefundInsUpdate(iCommID,strUserCode,strFeeDueDate1,strFeeDueDate2,strChargeDate1,strChargeDate2,iSelCustID,iSelRoomID,strBuildSNums,strCarparkIDs,RegionSNums,iCustTypeID,iChargeTypeID,iRoomState,iAccountType, strOptUserCode,strOptCode,lCommisionCostID,0,iListType,iFeesDateType,sTagType,sTagField,iTag,lStandingAccountID,iCommTag,i,iLateTag, sPath);
                                     }
 
                                     iTag = 1;
@@ -1240,7 +1244,7 @@ namespace Libraries
 
                                 iTag = 1;
 
-                                lStandingAccountID = dsTWBusinRule.HSPR_FeesCommissColligateStatist_MultiInsUpdate(iCommID, strUserCode, strFeeDueDate1,strFeeDueDate2,strChargeDate1, strChargeDate2,iTag, 0,0,sTagType,sTagField,nLateFeeAmount);
+                                lStandingAccountID = dsTWBusinRule.HSPR_FeesCommissColligateStatist_MultiInsUpdate(iCommID, strUserCode, strFeeDueDate1,strFeeDueDate2,strChargeDate1, strChargeDate2,iTag, 0,0,sTagType,sTagField + "1",nLateFeeAmount);
 
                                 if((lStandingAccountID!=0)&&(IsDetail==true))
                                 {
