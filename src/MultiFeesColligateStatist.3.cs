@@ -54,7 +54,7 @@ namespace Libraries
             long iCorpCostID = 0, iCorpStanID = 0, iInAccountID = 0;
             int iAccountWay = 0, iSourceType = 0;
             // decLateFeeAmount is shared by all steps and is only set to zero where declared, in
-            // the balance steps, and by the rows that read a late fee.
+            // the balance and advance-receipt steps, and by the rows that read a late fee.
             decimal decLateFeeAmount = 0, decOffsetLateFeeAmount = 0;
             decimal decSumSurplusAmount = 0;
 
@@ -270,12 +270,12 @@ namespace Libraries
                     iWriteType = 2;
                     iCorpCostID = 0;
                     iCorpStanID = 0;
-                    // decDueAmount is only set to zero where it is declared, before the community
-                    // loop. The value written here therefore includes every property row added
-                    // since then, not just the rows of this write type.
+                    // decDueAmount is set to zero after each summary write, so the value written
+                    // here includes only the property rows of this write type.
                     twRule.HSPR_FeesCorpCommissColligateSecStatist_MultiInsUpdate(iType, strUserCode, strFeeDueDate1, strFeeDueDate2
                                             , strChargeDate1, strChargeDate2, iWriteType, iCorpCostID, iCorpStanID
                                             , strWriteType, strPaidAmount, decDueAmount);
+                    decDueAmount = 0;
 
                     // The advance-payment filter runs inside the same write-type loop, so its rows
                     // share the write type and "_PaidAmount" suffix with the paid step.
@@ -554,6 +554,7 @@ namespace Libraries
                         twRule.HSPR_FeesCorpCommissColligateSecStatist_MultiInsUpdate(iType, strUserCode, strFeeDueDate1, strFeeDueDate2
                                                 , strChargeDate1, strChargeDate2, iWriteType, iCorpCostID, iCorpStanID
                                                 , strWriteType, strPaidAmount, decOffsetDueAmount);
+                        decOffsetDueAmount = 0;
                     }
                     // One progress step per property-index pass covers all eight offset write
                     // types.
@@ -685,6 +686,7 @@ namespace Libraries
                         twRule.HSPR_FeesCorpCommissColligateSecStatist_MultiInsUpdate(iType, strUserCode, strFeeDueDate1, strFeeDueDate2
                                                 , strChargeDate1, strChargeDate2, iWriteType, iCorpCostID, iCorpStanID
                                                 , strWriteType, strPaidAmount, decWaivDueAmount);
+                        decWaivDueAmount = 0;
                     }
                     // iProcIndex is advanced twice here, once for the waiver step and once more
                     // before the advance-receipt step.
@@ -729,8 +731,9 @@ namespace Libraries
                                                 , strChargeDate1, strChargeDate2, iWriteType, iCorpCostID, iCorpStanID
                                                 , strWriteType, strPaidAmount, decValue);
 
-                                // This late fee write uses decLateFeeAmount as it stands. The row
-                                // does not read a late fee column here.
+                                // The row does not read a late fee column here, so the late fee
+                                // is set to zero.
+                                decLateFeeAmount = 0;
                                 twRule.HSPR_FeesCorpCommissColligateSecStatist_MultiInsUpdate(iType, strUserCode, strFeeDueDate1, strFeeDueDate2
                                                         , strChargeDate1, strChargeDate2, 1, 0, 0
                                                         , strWriteType, strPaidAmount, decLateFeeAmount);
@@ -1282,7 +1285,8 @@ namespace Libraries
                                             , iFilterCorpStanID, iFilterInAccountID, iFeesDate, iCommCostID, iInAccountID2, strFilterIDs, strFilterCodes, iListType, iFeesDateType
                                             , strWriteType, strTempUserCode, strTempCode);
                 // Only the first row of the surplus result is used. With no rows,
-                // decSumSurplusAmount keeps the value it already held.
+                // decSumSurplusAmount is zero.
+                decSumSurplusAmount = 0;
                 if (dtSurplusFilter.Rows.Count > 0)
                 {
                     DataRow drSurplusFilter = dtSurplusFilter.Rows[0];
@@ -1295,8 +1299,15 @@ namespace Libraries
                 strWriteType = "Fe_Ccd";
                 strPaidAmount = "_PaidAmount";
                 // The surplus is written as an iWriteType 5 row with zero IDs under "Fe_Ccd" /
-                // "_PaidAmount". iType is not set here, so the row goes to whatever iType the last
-                // processed row left behind.
+                // "_PaidAmount". iType is set from the current community, or 0 when gathering.
+                if (iIsGather == 0)
+                {
+                    iType = iCommID;
+                }
+                else
+                {
+                    iType = 0;//公司合计 部门统计
+                }
                 twRule.HSPR_FeesCorpCommissColligateSecStatist_MultiInsUpdate(iType, strUserCode, strFeeDueDate1, strFeeDueDate2
                                     , strChargeDate1, strChargeDate2, iWriteType, iCorpCostID, iCorpStanID
                                     , strWriteType, strPaidAmount, decSumSurplusAmount);
