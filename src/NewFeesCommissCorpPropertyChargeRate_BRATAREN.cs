@@ -158,7 +158,7 @@ namespace Libraries
                 dynamicParams.Add("@IsActualSub", IsActualSub);
                 conn.Execute("Proc_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN_Init", dynamicParams, commandTimeout: 60, commandType: CommandType.StoredProcedure);
             }
-            DataSet DST = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out total, out totalpage, " and UserCode = '" + SqlText(Bp.LoginUserCode) + "' ", Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "FeesDueDate", 0, "Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_BRATAREN", "IID");
+            DataSet DST = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out total, out totalpage, " and UserCode = '" + SqlText(Bp.LoginUserCode) + "' ", Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "FeesDueDate", 0, "Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN", "IID");
             string json = JSONHelper.ToEasyUiGrid(DST);
             return json;
         }
@@ -187,7 +187,7 @@ namespace Libraries
             DataRow dr = Data.Rows[0];
             // OrganCode matches by prefix, so "0102" also takes in "010203"; Year and Month keep
             // only digits, and only rows with HousingType "综合" are returned.
-            string strWhere = " AND UserCode='" + SqlText(dr["UserCode"].ToString()) + "' and OrganCode like '" + SqlText(dr["OrganCode"].ToString()) + "%' and [Year] = "+ SqlIdList(dr["Year"].ToString()) + "   and [Month] = "+ SqlIdList(dr["Month"].ToString()) + " and HousingType = '综合' ";
+            string strWhere = " AND UserCode='" + SqlText(Bp.LoginUserCode) + "' and OrganCode like '" + SqlText(dr["OrganCode"].ToString()) + "%' and [Year] = "+ SqlIdList(dr["Year"].ToString()) + "   and [Month] = "+ SqlIdList(dr["Month"].ToString()) + " and HousingType = '综合' ";
 
             DST = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out totalRecordNum, out totalPageNum, strWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "SortID", 0, "View_HSPR_FeesCommissCorpChargeRateDetail_BRATAREN_Filter", "IID");
             string json = JSONHelper.ToEasyUiGrid(DST);
