@@ -79,15 +79,15 @@ namespace Libraries
 
                     if (Data.Columns.Contains("hidKnowID") && dr["hidKnowID"].ToString().Trim().Length > 0)
                     {
-                        Where = " And KnowID =" + AppGlobal.ChkNum(dr["hidKnowID"].ToString().Trim());
+                        Where += " And KnowID =" + AppGlobal.ChkNum(dr["hidKnowID"].ToString().Trim());
                     }
                     if (Data.Columns.Contains("hidKnowCode") && dr["hidKnowCode"].ToString().Trim().Length > 0)
                     {
-                        Where = " And KnowCode ='" + AppGlobal.ChkStr(dr["hidKnowCode"].ToString().Trim()) + "'";
+                        Where += " And KnowCode ='" + AppGlobal.ChkStr(dr["hidKnowCode"].ToString().Trim()) + "'";
                     }
                     if (!Data.Columns.Contains("page"))
                     {
-                        myds = GetList(out PageCount, out Counts, sql.ToString(), 1, 5, "KnowDate", 1, "view_Sys_Knowledge_Filter", "KnowID");
+                        myds = GetList(out PageCount, out Counts, Where, 1, 5, "KnowDate", 1, "view_Sys_Knowledge_Filter", "KnowID");
                     }
                     else
                     {
