@@ -62,7 +62,7 @@ namespace Libraries
                         strWhere.Append("And CommID= " + Bp.LoginCommID + " And IsSubmit=1");
                         if (Data.Columns.Contains("txtRoomSign"))
                         {
-                            strWhere.Append(" And CustName like '%" + AppGlobal.ChkStr(Row["txtRoomSign"].ToString().Trim()) + "%'");
+                            strWhere.Append(" And RoomSign like '%" + AppGlobal.ChkStr(Row["txtRoomSign"].ToString().Trim()) + "%'");
                         }
                         DBComTables.HSPR.TbHSPRRenoCust Params=new DBComTables.HSPR.TbHSPRRenoCust();
                         Params.SQLEx = strWhere.ToString();
