@@ -48,6 +48,7 @@ namespace Libraries
             p.FeesStateDate = Row["StartDate"].ToString();
             p.FeesEndDate = Row["EndDate"].ToString();
             p.DueAmount = AppGlobal.StrToDec(Row["TotalAmount"].ToString());
+            p.OrderCode = Row["OrderCode"].ToString();
 
             //费用标准ID
             TbHSPRCostStandard Params2 = new TbHSPRCostStandard();
@@ -70,8 +71,11 @@ namespace Libraries
             }
 
             //保存费用信息
-            TWBusinRule s = new TWBusinRule(ConnStr);
-            s.HSPR_Fees_Base_Insert(ref p);
+            if (Row["OpType"].ToString() == "insert")
+            {
+                TWBusinRule s = new TWBusinRule(ConnStr);
+                s.HSPR_Fees_Base_Insert(ref p);
+            }
 
             return "true";
         }

@@ -292,6 +292,7 @@ namespace DBComTables.Charges
         public string FeesDueDate { get; set; }
         public string FeesEndDate { get; set; }
         public string FeesStateDate { get; set; }
+        public string OrderCode { get; set; }
         public long RoomID { get; set; }
         public string SQLEx { get; set; }
         public long StanID { get; set; }
