@@ -166,7 +166,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("IsSale"))
             {
-                strIsSale = firstRow["ReserveSale"].ToString();
+                strIsSale = firstRow["IsSale"].ToString();
             }
             if (Data.Columns.Contains("BeginTakeOverDate"))
             {
@@ -240,7 +240,7 @@ namespace Libraries
                             sb.Append(" and RoomSign like '%" + AppGlobal.ChkStr(RoomSign) + "%' ");
                         }
                     }
-                    if (StanAmount1 != "" && StanAmount1 != "")
+                    if (StanAmount1 != "" && StanAmount2 != "")
                     {
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     }
@@ -399,7 +399,7 @@ namespace Libraries
                         sb.Append(" and ParkType='" + AppGlobal.ChkStr(strParkType) + "'");
                     if (ParkName != "")
                         sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(ParkName) + "%'");
-                    if (StanAmount1 != "" && StanAmount1 != "")
+                    if (StanAmount1 != "" && StanAmount2 != "")
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     if (CustID != "")
                         sb.Append(" and NCustID=" + AppGlobal.StrToLong(CustID));
@@ -470,7 +470,7 @@ namespace Libraries
                         sb.Append(" and ParkType='" + AppGlobal.ChkStr(strParkType) + "'");
                     if (ParkName != "")
                         sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(ParkName) + "%'");
-                    if (StanAmount1 != "" && StanAmount1 != "")
+                    if (StanAmount1 != "" && StanAmount2 != "")
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     if (CustID != "")
                         sb.Append(" and NCustID=" + AppGlobal.StrToLong(CustID));
@@ -817,7 +817,7 @@ namespace Libraries
                             sb.Append(" and RoomSign like '%" + AppGlobal.ChkStr(RoomSign) + "%' ");
                         }
                     }
-                    if (StanAmount1 != "" && StanAmount1 != "")
+                    if (StanAmount1 != "" && StanAmount2 != "")
                     {
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     }
