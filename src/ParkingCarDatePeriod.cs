@@ -59,9 +59,9 @@ namespace Libraries
                     }
                     break;
                 case "update":/*修改*/
-                    // The record is looked up by CarID, not by Id, and only CarID and ParkID are
+                    // The record is looked up by Id, and only CarID and ParkID are
                     // overwritten before saving.
-                    m = new Bll_Tb_HSPR_Parking_Car_DatePeriod(Libraries.Bp.LoginSQLConnStr).GetModel(carid);
+                    m = new Bll_Tb_HSPR_Parking_Car_DatePeriod(Libraries.Bp.LoginSQLConnStr).GetModel(id);
                     m.CarID = carid;
                     m.ParkID = Int64.Parse(parkid);
                     try

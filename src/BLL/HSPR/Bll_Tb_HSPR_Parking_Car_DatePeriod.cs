@@ -37,12 +37,12 @@ namespace BLL.HSPR
         }
 
         /// <summary>
-        /// 该车辆未删除的登记 (没有时为 null)
+        /// 该 Id 未删除的登记 (没有时为 null)
         /// </summary>
-        public Tb_HSPR_Parking_Car_DatePeriod GetModel(string carId)
+        public Tb_HSPR_Parking_Car_DatePeriod GetModel(string id)
         {
             return global::Common.RowStore.List<Tb_HSPR_Parking_Car_DatePeriod>(connStr, Table,
-                "CarID = @CarID AND ISNULL(Status,0) <> 1", new { CarID = carId }).FirstOrDefault();
+                "Id = @Id AND ISNULL(Status,0) <> 1", new { Id = id }).FirstOrDefault();
         }
     }
 }
