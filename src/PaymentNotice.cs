@@ -233,6 +233,10 @@ namespace Libraries
 
             if (tmpSQL1 != "")
             {
+                if (!IsConditionFragment(tmpSQL1))
+                {
+                    return "false|搜索条件无效";
+                }
                 tmpSQL = tmpSQL + " and (1<0 " + tmpSQL1 + ")";
             }
 
@@ -708,6 +712,27 @@ namespace Libraries
             {
                 return "false|生成成功";
             }
+        }
+
+        /// <summary>
+        /// 额外搜索条件只能是一组括号配对、无语句分隔和注释的条件
+        /// </summary>
+        private static bool IsConditionFragment(string s)
+        {
+            if (s.Contains(";") || s.Contains("--") || s.Contains("/*"))
+                return false;
+            int depth = 0;
+            bool inStr = false;
+            foreach (char c in s)
+            {
+                if (c == '\'')
+                    inStr = !inStr;
+                else if (!inStr && c == '(')
+                    depth++;
+                else if (!inStr && c == ')' && --depth < 0)
+                    return false;
+            }
+            return !inStr && depth == 0;
         }
 
         /// <summary>
