@@ -65,6 +65,12 @@ namespace Libraries
                 #region 删除外出登记
                 case "DelWorkLeaveBrowse":
                     id = Row["Id"].ToString();
+                    ds = GetList(out PageCount, out Counts, " AND infoID=" + AppGlobal.StrToInt(AppGlobal.ChkStr(id)) + " AND UserCode='" + Bp.LoginUserCode.ToString() + "'", 1, 1, "infoID", 0, "view_OAPublicWork_PeopleOutWork_Filter", "infoID");
+                    if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                    {
+                        strResult = "false";
+                        break;
+                    }
                     TWOAWorkFlow Tw=new TWOAWorkFlow(Bp.LoginSQLConnStr);
                     Tw.OAPublicWork_PeopleOutWork_Delete(AppGlobal.StrToInt(AppGlobal.ChkStr(id)));
                     strResult = "true";
@@ -120,6 +126,12 @@ namespace Libraries
 
                 #region 删除计划体系
                 case "DelWorkPlan":
+                    ds = GetList(out PageCount, out Counts, " AND InfoId=" + AppGlobal.StrToInt(AppGlobal.ChkStr(Row["Id"].ToString())) + " AND WorkPlanUser='" + Bp.LoginUserCode.ToString() + "'", 1, 1, "InfoId", 0, "View_WorkPlan_WorkPlanList_Filter", "InfoId");
+                    if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                    {
+                        strResult = "false";
+                        break;
+                    }
                     TWOAWorkFlow tw = new TWOAWorkFlow(Bp.LoginSQLConnStr);
                     tw.WorkPlan_WorkPlanList_Delete(AppGlobal.StrToInt(AppGlobal.ChkStr(Row["Id"].ToString())));
                     strResult = "true";
