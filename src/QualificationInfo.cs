@@ -132,9 +132,9 @@ namespace Libraries
             {
                 strb.Append(" and CommID = " + AppGlobal.StrToInt(Bp.LoginCommID));
             }
-            if (Bp.LoginOrganCode != "01")
+            if (!string.IsNullOrEmpty(OrganCode))
             {
-                strb.Append(" and OrganCode = '" + Bp.LoginOrganCode + "'");
+                strb.Append(" and OrganCode = '" + OrganCode.Replace("'", "''") + "'");
             }
             
             var Model = new ELBELIA.BLL.HSPR.Bll_Tb_HSPR_QualificationInfo().GetModel(strb.ToString());
