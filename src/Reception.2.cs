@@ -187,7 +187,7 @@ namespace Libraries
                 DataTable Fuser = new TWBusinRule(Bp.LoginSQLConnStr).Sys_User_Base_Filter(ref Vuser);
                 foreach (DataRow VRow in Fuser.Rows)
                 {
-                    retOptions = retOptions + "<option value='" + VRow["UserCode"].ToString() + "'>" + VRow["UserName"].ToString() + "</option>";
+                    retOptions = retOptions + "<option value='" + System.Net.WebUtility.HtmlEncode(VRow["UserCode"].ToString()) + "'>" + System.Net.WebUtility.HtmlEncode(VRow["UserName"].ToString()) + "</option>";
                 }
                 retOptions = "<option></option>" + retOptions;
                 Fuser.Dispose();
