@@ -739,7 +739,7 @@ namespace Libraries
         private string GetRefundFeesApplyDetailNEW(DataTable Data)
         {
             DataRow dr = Data.Rows[0];
-            string strCommID = "";//小区编号
+            string strCommID = Bp.LoginCommID;//小区编号
             if (Data.Columns.Contains("CommID") && !string.IsNullOrWhiteSpace(dr["CommID"].ToString()))
             {
                 strCommID = dr["CommID"].ToString();
@@ -752,7 +752,7 @@ namespace Libraries
             string SQLEx = "";//查询sql
             if (strCommID != "")
             {
-                SQLEx += " and CommID=" + AppGlobal.StrToLong(strCommID).ToString();
+                SQLEx += " and CommID=" + AppGlobal.StrToLong(Bp.LoginCommID).ToString();
             }
             if (strRefundID != "")
             {
@@ -1234,8 +1234,8 @@ namespace Libraries
                             }
                             bllRefundApply.DeleteDetail(strId, Bp.ContionString_Burst_Charge_Main);
                         }
+                        result = "true" + "|" + "删除成功";//返回
                     }
-                    result = "true" + "|" + "删除成功";//返回
                 }
                 else//未保存
                 {
@@ -1297,8 +1297,16 @@ namespace Libraries
                         string strRefundID = dateItem["RefundID"].ToString();
                         bllRefundApply.CancelRefundFeesApply(strRefundID.ToString(), Bp.ContionString_Burst_Charge_Main);
                         long RefundID = AppGlobal.StrToLong(strRefundID);
+                        int iBusinessType = AppGlobal.StrToInt(dateItem["BusinessType"].ToString());
                         BusinessRule.TWBusinRule twBusiness = new BusinessRule.TWBusinRule(Bp.ContionString_Burst_Charge_Main);
-                        twBusiness.HSPR_RefundFees_Base_Delete(RefundID);
+                        if (iBusinessType == 2 || iBusinessType == 4)
+                        {
+                            twBusiness.HSPR_PrecRefundAudit_Delete(RefundID);
+                        }
+                        else
+                        {
+                            twBusiness.HSPR_RefundFees_Base_Delete(RefundID);
+                        }
                     }
                 }
                 bllRefundApply.Delete(strId);
