@@ -1844,7 +1844,8 @@ namespace Libraries
                 {
                     //如果没有设置审核则等于装修已完成
                     sql = "update Tb_Reno_Renovation set  AuditState='已审核',EditUserID='" + bp.LoginUserCode + "',EditDate=getdate() where ID='" + SqlEscape(model.ID) + "'";
-                    new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(sql);
+                    num = new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(sql);
+                    return ResultMsg(num > 0, msg);
                 }
 
                 sql = "UPDATE dbo.Tb_Reno_Renovation SET AuditState='审核中',EditUserID='" + bp.LoginUserCode + "',EditDate=getdate() WHERE ID='" + SqlEscape(model.ID) + "'";
