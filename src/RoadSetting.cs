@@ -65,7 +65,7 @@ namespace Libraries
 
             if (dr.Table.Columns.Contains("RoadXh") && !string.IsNullOrEmpty(dr["RoadXh"].ToString()))
             {
-                strWhere += " and RoadXh like '%" + AppGlobal.ToWildcard(dr["RoadXh"].ToString()) + "%' ";
+                strWhere += " and RoadXh like '%" + AppGlobal.ToWildcard(dr["RoadXh"].ToString()).Replace("'", "''") + "%' ";
             }
             DataSet ds = BaseGetData.GetList(Bp.LoginSQLRpConnStr, out totalCount, out pageCount, strWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "RoadXh", 0, "View_Tb_Sys_ReportRoadSetting_New", "RoadXh");
             string jsonText = JSONHelper.ToEasyUiGrid(ds);
@@ -124,7 +124,7 @@ namespace Libraries
 
             if (dr.Table.Columns.Contains("RoadXh") && !string.IsNullOrEmpty(dr["RoadXh"].ToString()))
             {
-                strWhere += " and RoadXh like '%" + AppGlobal.ToWildcard(dr["RoadXh"].ToString()) + "%' ";
+                strWhere += " and RoadXh like '%" + AppGlobal.ToWildcard(dr["RoadXh"].ToString()).Replace("'", "''") + "%' ";
             }
             DataSet ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out totalCount, out pageCount, strWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "InfoId", 0, "Tb_Sys_ReportRoadSetting", "InfoId");
             string jsonText = JSONHelper.ToEasyUiGrid(ds);
