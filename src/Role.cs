@@ -125,11 +125,11 @@ namespace Libraries {
             }
             //多银行多机构下 读取所属机构下的所有内部用户
             if (Bp.LoginOrganCode != TypeRule.TWSysNodeCode.BlocCode && Bp.LoginOrganCode != "") {
-                where += " AND (DepCode IN(SELECT DepCode FROM Tb_Sys_DepartmentRolePermissions WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0) OR ISNULL(DepCode,'''')='''')";
+                where += " AND (DepCode IN(SELECT DepCode FROM Tb_Sys_DepartmentRolePermissions WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0) OR ISNULL(DepCode,'')='')";
             }
             //多银行版下 若是银行系统用户只能读取自己的个人用户
             else if (Bp.LoginCommID != "0") {
-                where += " AND (DepCode IN(SELECT DepCode FROM Tb_Sys_DepartmentRolePermissions WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0) OR ISNULL(DepCode,'''')='''')";
+                where += " AND (DepCode IN(SELECT DepCode FROM Tb_Sys_DepartmentRolePermissions WHERE CHARINDEX(RoleCode,'" + Bp.LoginRoles.Replace("'", "").ToString() + "')>0) OR ISNULL(DepCode,'')='')";
             }
 
             DataSet ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out TotalCount, out Pages, where.ToString(),
