@@ -92,9 +92,7 @@ namespace Libraries
                 adjunct.RoomID = RoomID;
                 adjunct.AdjunctName = file.AdjunctName;
                 adjunct.FilPath = file.FilPath;
-                int dotIndex = file.AdjunctName.IndexOf('.');
-                // The extension starts at the first dot, so "a.b.pdf" gives ".b.pdf" and a name
-                // with no dot gives "".
+                int dotIndex = file.AdjunctName.LastIndexOf('.');
                 adjunct.FileExName = dotIndex >= 0 ? file.AdjunctName.Substring(dotIndex, file.AdjunctName.Length - dotIndex) : "";
                 new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_RoomAdjunct_Base_Insert(adjunct);
             });
@@ -453,7 +451,7 @@ namespace Libraries
                 sbSQL.Clear();
                 sbSQL.Append("SELECT *,");
                 sbSQL.Append(" CASE WHEN LEN(ISNULL(FloorName,'')) > 0 THEN FloorName ");
-                sbSQL.Append(" ELSE CASE WHEN ISNUMERIC(CAST(FloorSNum AS VARCHAR(50)))=0 THEN FloorSNum ELSE ISNULL(CAST(FloorSNum AS VARCHAR(50)),'')+'单元' END ");
+                sbSQL.Append(" ELSE CASE WHEN ISNUMERIC(CAST(FloorSNum AS VARCHAR(50)))=0 THEN FloorSNum ELSE ISNULL(CAST(FloorSNum AS VARCHAR(50)),'')+'层' END ");
                 sbSQL.Append(" END AS NewFloorName ");
                 sbSQL.Append(" FROM( ");
                 // The floor list can also be narrowed by unit, which the unit list cannot.
