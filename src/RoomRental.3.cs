@@ -350,7 +350,7 @@ namespace Libraries
                                                     // The waiver started before the period: count from
                                                     // the period start to the waiver end, or nothing if
                                                     // the waiver is already over.
-                                                    if (AppGlobal.CompDateDay(CaluStartDate2, WaivEndDate2) <= 0)
+                                                    if (AppGlobal.CompDateDay(CaluStartDate2, WaivEndDate2) > 0)
                                                         WaivDays = (WaivEndDate2 - CaluStartDate2).Days;
                                                     else
                                                         WaivDays = 0;
@@ -691,6 +691,7 @@ namespace Libraries
                                     }
                                 }
                             }
+                            InsertFee(bIsAuditing, ContID, CommID, CostID, CustID, RoomID, CaluDueDate, CaluStartDate, CaluEndDate, TotalAmount, Remark, UserCode, Comment, SetID);
                             // break leaves the foreach over settings, so no later setting of this
                             // contract is processed once this per-customer pass has run.
                             break;
@@ -1750,7 +1751,7 @@ namespace Libraries
                                         }
                                         else
                                         {
-                                            if (AppGlobal.CompDateDay(CaluStartDate2, WaivEndDate2) <= 0)
+                                            if (AppGlobal.CompDateDay(CaluStartDate2, WaivEndDate2) > 0)
                                                 AppGlobal.CompDateMonthDay(CaluStartDate2, WaivEndDate2, ref WaivMonths, ref WaivDays);
                                             else
                                                 WaivDays = 0;
