@@ -169,8 +169,12 @@ namespace Libraries
                             // Drops the leading comma added by the loop. Example: nodes "0", "12",
                             // "15" give ",12,15", which becomes "12,15".
                             InPopedomStr = InPopedomStr.Substring(1);
+                            CostlParam = CostlParam + " and CommID in (" + InPopedomStr + ")";
                         }
-                        CostlParam = CostlParam + " and CommID in (" + InPopedomStr + ")";
+                        else
+                        {
+                            CostlParam += " and CommID = " + Bp.LoginCommID;
+                        }
                     }
                 }
             }
