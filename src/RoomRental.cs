@@ -888,7 +888,7 @@ namespace Libraries
             }
             if (MobilePhone.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And PaperCode like '%" + MobilePhone.ToString().Trim().Replace("'", "''") + "%'";
+                strWhere = strWhere + " And MobilePhone like '%" + MobilePhone.ToString().Trim().Replace("'", "''") + "%'";
             }
 
             if (PaperCode.ToString().Trim() != "")
@@ -1146,7 +1146,7 @@ namespace Libraries
                     dr["ReletDate"] = AppGlobal.StrToDate(dr["ReletDate"].ToString());
                 }
             }
-            return JSONHelper.DataTableToEasyUiJson(mydb.Rows.Count, mydb).Replace(" 0:00:00", "");
+            return JSONHelper.DataTableToEasyUiJson(totalPage, mydb).Replace(" 0:00:00", "");
         }
         /// <summary>
         /// 租赁书-修改入住日期
