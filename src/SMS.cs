@@ -255,7 +255,15 @@ namespace Libraries
             }
             if (Data.Columns.Contains("nDay") && !string.IsNullOrEmpty(dr["nDay"].ToString()) && dr["nDay"].ToString() != "0")
             {
-                strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and day(BirthDay) >= {0} ", AppGlobal.StrToInt(dr["nDay"].ToString())));
+                int startMonth = Data.Columns.Contains("nMonth") ? AppGlobal.StrToInt(dr["nMonth"].ToString()) : 0;
+                if (startMonth != 0)
+                {
+                    strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and (month(BirthDay) > {1} or day(BirthDay) >= {0}) ", AppGlobal.StrToInt(dr["nDay"].ToString()), startMonth));
+                }
+                else
+                {
+                    strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and day(BirthDay) >= {0} ", AppGlobal.StrToInt(dr["nDay"].ToString())));
+                }
             }
 
             if (Data.Columns.Contains("endnMonth") && !string.IsNullOrEmpty(dr["endnMonth"].ToString()) && dr["endnMonth"].ToString() != "0")
@@ -264,7 +272,15 @@ namespace Libraries
             }
             if (Data.Columns.Contains("endnDay") && !string.IsNullOrEmpty(dr["endnDay"].ToString()) && dr["endnDay"].ToString() != "0")
             {
-                strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and day(BirthDay) <= {0} ", AppGlobal.StrToInt(dr["endnDay"].ToString())));
+                int endMonth = Data.Columns.Contains("endnMonth") ? AppGlobal.StrToInt(dr["endnMonth"].ToString()) : 0;
+                if (endMonth != 0)
+                {
+                    strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and (month(BirthDay) < {1} or day(BirthDay) <= {0}) ", AppGlobal.StrToInt(dr["endnDay"].ToString()), endMonth));
+                }
+                else
+                {
+                    strSql.Append(string.Format(@"  and BirthDay > '1900-1-1' and day(BirthDay) <= {0} ", AppGlobal.StrToInt(dr["endnDay"].ToString())));
+                }
             }
 
             if (Data.Columns.Contains("Telephone") && !string.IsNullOrEmpty(dr["Telephone"].ToString().Trim()))
@@ -528,6 +544,10 @@ namespace Libraries
                     {
                         limitConut = 65;
                     }
+                }
+                if (limitConut == 0)
+                {
+                    limitConut = 60;
                 }
                 long AutoID = 1;
                 string sCodeFormat = "000000";
