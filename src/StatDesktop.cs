@@ -184,8 +184,8 @@ namespace Libraries
                           AND RoleCode IN(SELECT SysRoleCode FROM Tb_Sys_Role
                          WHERE RoleCode IN(SELECT RoleCode FROM Tb_Sys_UserRole
                           WHERE UserCode = '" + Bp.LoginUserCode + @"'))
-                          AND CONVERT(nvarchar(100), BeginTime, 23) <= '" + DateTime.Now.ToShortDateString() + @"'
-                          AND CONVERT(nvarchar(100), EndTime, 23) >= '" + DateTime.Now.ToShortDateString() + @"'  AND Statue = '未完成'";
+                          AND CONVERT(nvarchar(100), BeginTime, 23) <= '" + DateTime.Now.ToString("yyyy-MM-dd") + @"'
+                          AND CONVERT(nvarchar(100), EndTime, 23) >= '" + DateTime.Now.ToString("yyyy-MM-dd") + @"'  AND Statue = '未完成'";
                 //结果
                 string engineeringCount = (DbHelperSQL.GetSingle(Sql)).ToString();
 
@@ -195,8 +195,8 @@ namespace Libraries
                           AND RoleCode IN(SELECT SysRoleCode FROM Tb_Sys_Role
                          WHERE RoleCode IN(SELECT RoleCode FROM Tb_Sys_UserRole
                           WHERE UserCode = '" + Bp.LoginUserCode + @"'))
-                          AND CONVERT(nvarchar(100), BeginTime, 23) <= '" + DateTime.Now.ToShortDateString() + @"'
-                          AND CONVERT(nvarchar(100), EndTime, 23) >= '" + DateTime.Now.ToShortDateString() + @"'  AND Statue = '未完成'";
+                          AND CONVERT(nvarchar(100), BeginTime, 23) <= '" + DateTime.Now.ToString("yyyy-MM-dd") + @"'
+                          AND CONVERT(nvarchar(100), EndTime, 23) >= '" + DateTime.Now.ToString("yyyy-MM-dd") + @"'  AND Statue = '未完成'";
                 //结果
                 string SubcontractCount = (DbHelperSQL.GetSingle(Sql2)).ToString();
 
