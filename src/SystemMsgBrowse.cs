@@ -89,8 +89,16 @@ namespace Libraries
                     try
                     {
                         BusinessRule.TWBusinRule h1 = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr);
-                        h1.Sys_InfoDesktop_Base_Delete(AppGlobal.StrToLong(InfoID));
-                        jsonOutput = "true";
+                        DataSet ds_Own = BaseGetData.GetList(Bp.LoginSQLConnStr, out num, out i, " and CorpID=" + AppGlobal.StrToInt(Bp.LoginCorpID) + " and InfoID=" + AppGlobal.StrToLong(InfoID), 1, 1, "InfoID", 1, "view_Sys_InfoDesktop_Filter", "InfoID");
+                        if (ds_Own.Tables.Count > 0 && ds_Own.Tables[0].Rows.Count > 0)
+                        {
+                            h1.Sys_InfoDesktop_Base_Delete(AppGlobal.StrToLong(InfoID));
+                            jsonOutput = "true";
+                        }
+                        else
+                        {
+                            jsonOutput = "false";
+                        }
                     }
                     catch
                     {
