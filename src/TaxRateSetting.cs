@@ -395,11 +395,11 @@ namespace Libraries
                         if (!string.IsNullOrEmpty(dr["CorpCostID"].ToString()))
                         {
                             if (dr["Type"].ToString().Trim() == "GetEdit")
-                                sql += " AND CorpCostID in(" + AppGlobal.StrToStr(dr["CorpCostID"].ToString().Trim()) + ")";
+                                sql += " AND CorpCostID in(" + SafeIdList(dr["CorpCostID"].ToString().Trim()) + ")";
                             else if (dr["Type"].ToString().Trim() == "GetAdd")
-                                sql += " AND TaxRateSettingID in (" + AppGlobal.StrToStr(dr["CorpCostID"].ToString().Trim()) + ") ";
+                                sql += " AND TaxRateSettingID in (" + SafeIdList(dr["CorpCostID"].ToString().Trim()) + ") ";
                             else
-                                sql += " AND CorpCostID in( SELECT CorpCostID FROM TB_HSPR_CostItem WHERE  CostID IN ( " + AppGlobal.StrToStr(dr["CorpCostID"].ToString().Trim()) + "))";
+                                sql += " AND CorpCostID in( SELECT CorpCostID FROM TB_HSPR_CostItem WHERE  CostID IN ( " + SafeIdList(dr["CorpCostID"].ToString().Trim()) + "))";
                             if (dr["Type"].ToString().Trim() == "GetAdd")
                             {
                                 viewTableName = "View_HSPR_CorpCostItem_NEW_Filter";
