@@ -87,7 +87,14 @@ namespace Libraries
                     {
                         try
                         {
-                            // Deletion is by HandTypeCode alone, taken from the request row.
+                            // Deletion is by HandTypeCode, taken from the request row, within the login community.
+                            trailer.SQLEx = "  and CommID = " + Bp.LoginCommID + " And HandTypeCode = '" + AppGlobal.ChkStr(code) + "'";
+                            DataTable ownTb = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_HandoverType_Base_Filter(ref trailer);
+                            if (ownTb == null || ownTb.Rows.Count == 0)
+                            {
+                                strRes = "false";
+                                break;
+                            }
                             new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_HandoverType_Base_Delete(code);
                             strRes = "true";
                         }
