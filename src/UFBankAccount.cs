@@ -82,11 +82,11 @@ namespace Libraries
             }
             if (BankAccountCode.ToString().Trim() != "")
             {
-                StrWhere += " And BankAccountCode like '%" + AppGlobal.ToWildcard(BankAccountCode.ToString().Trim()) + "%'";
+                StrWhere += " And BankAccountCode like '%" + AppGlobal.ToWildcard(BankAccountCode.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (BankAccountName.ToString().Trim() != "")
             {
-                StrWhere += " And BankAccountName like '%" + AppGlobal.ToWildcard(BankAccountName.ToString().Trim()) + "%'";
+                StrWhere += " And BankAccountName like '%" + AppGlobal.ToWildcard(BankAccountName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "IID", 0, "view_UFVoucher_BankAccount_Filter", "IID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
