@@ -112,11 +112,11 @@ namespace Libraries
             #region
             if (sXmlCode.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And BankTypeCode like '%" + AppGlobal.ToWildcard(sXmlCode.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And BankTypeCode like '%" + AppGlobal.ToWildcard(sXmlCode.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (sXmlName.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And BankTypeName like '%" + AppGlobal.ToWildcard(sXmlName.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And BankTypeName like '%" + AppGlobal.ToWildcard(sXmlName.ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             #endregion
