@@ -111,11 +111,11 @@ namespace Libraries
             #region
             if (sCashAccountCode.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And CashAccountCode like '%" + AppGlobal.ToWildcard(sCashAccountCode.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And CashAccountCode like '%" + AppGlobal.ToWildcard(sCashAccountCode.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (sCashAccountName.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And CashAccountName like '%" + AppGlobal.ToWildcard(sCashAccountName.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And CashAccountName like '%" + AppGlobal.ToWildcard(sCashAccountName.ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             #endregion
