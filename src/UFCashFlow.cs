@@ -118,7 +118,7 @@ public class UFCashFlow : PubInfo
             l_CashFlowName = dr["CashFlowName"].ToString();
         }
 
-        string strWhere = " ";
+        string strWhere = " and isnull(CommID,0) = " + AppGlobal.StrToInt(Bp.LoginCommID) + " and isnull(OrganCode,'') = '" + (Bp.LoginOrganCorp ?? "").Replace("'", "''") + "' ";
 
         if (l_CashFlowName.ToString().Trim() != "")
         {

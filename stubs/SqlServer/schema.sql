@@ -814,7 +814,7 @@ CREATE TABLE view_UFVoucher_BankAccount_Filter (CommID int, BankAccountCode nvar
 CREATE TABLE view_UFVoucher_BankType_Filter (CommID int, BankTypeCode nvarchar, BankTypeName nvarchar, OrganCode nvarchar, IID INTEGER PRIMARY KEY);
 CREATE TABLE view_UFVoucher_BusiClass_Filter (CommID int, BusiClassName nvarchar, OrganCode nvarchar, IID INTEGER PRIMARY KEY);
 CREATE TABLE view_UFVoucher_CashAccount_Filter (CommID int, CashAccountCode nvarchar, CashAccountName nvarchar, OrganCode nvarchar, IID INTEGER PRIMARY KEY);
-CREATE TABLE view_UFVoucher_CashFlow_Filter (CashFlowName nvarchar, IID INTEGER PRIMARY KEY);
+CREATE TABLE view_UFVoucher_CashFlow_Filter (CashFlowName nvarchar, CommID int, IID INTEGER PRIMARY KEY, OrganCode nvarchar);
 CREATE TABLE view_UFVoucher_ChargeMode_Filter (CommID int, ChargeModeCode nvarchar, ChargeModeName nvarchar, OrganCode nvarchar, IID INTEGER PRIMARY KEY);
 CREATE TABLE view_UFVoucher_ConfigAccountSubject_Filter (CommID int, CostName nvarchar, AccountSubjectName nvarchar, AccountSubjectName2 nvarchar, BusiClassName nvarchar, OrganCode nvarchar, SubjectSetType nvarchar, CorpCostID bigint, ConfigID INTEGER PRIMARY KEY);
 CREATE TABLE view_UFVoucher_ConfigChargeMode_Filter (CommID int, ChargeMode nvarchar, ChargeModeName nvarchar, BusiClassName nvarchar, OrganCode nvarchar, ConfigID INTEGER PRIMARY KEY);
