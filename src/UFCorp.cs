@@ -80,7 +80,7 @@ namespace Libraries
             }
             if (UFCorpName.ToString().Trim() != "")
             {
-                StrWhere += " And UFCorpName like '%" + AppGlobal.ToWildcard(UFCorpName.ToString().Trim()) + "%'";
+                StrWhere += " And UFCorpName like '%" + AppGlobal.ToWildcard(UFCorpName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "IID", 0, "view_UFVoucher_Corp_Filter", "IID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
