@@ -108,7 +108,7 @@ namespace Libraries
             #region
             if (sCurrTypeName.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And CurrTypeName like '%" + AppGlobal.ToWildcard(sCurrTypeName.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And CurrTypeName like '%" + AppGlobal.ToWildcard(sCurrTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             #endregion
 
