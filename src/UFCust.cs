@@ -88,7 +88,7 @@ namespace Libraries
             }
             if (CustName.ToString().Trim() != "")
             {
-                StrWhere += " And CustName like '%" + AppGlobal.ToWildcard(CustName.ToString().Trim()) + "%'";
+                StrWhere += " And CustName like '%" + AppGlobal.ToWildcard(CustName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "IID", 0, "view_UFVoucher_Cust_Filter", "IID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
