@@ -63,7 +63,7 @@ namespace Libraries
             string StrWhere = " ";
             if (CustTypeName.ToString().Trim() != "")
             {
-                StrWhere += " And CustTypeName like '%" + AppGlobal.ToWildcard(CustTypeName.ToString().Trim()) + "%'";
+                StrWhere += " And CustTypeName like '%" + AppGlobal.ToWildcard(CustTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "CustTypeID", 0, "view_UFVoucher_CustType_Filter", "CustTypeID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
