@@ -76,7 +76,7 @@ namespace Libraries
             }
             if (DepName.ToString().Trim() != "")
             {
-                StrWhere += " And DepName like '%" + AppGlobal.ToWildcard(DepName.ToString().Trim()) + "%'";
+                StrWhere += " And DepName like '%" + AppGlobal.ToWildcard(DepName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "IID", 0, "view_UFVoucher_Dept_Filter", "IID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
