@@ -35,9 +35,7 @@ namespace Libraries
             CommID = AppGlobal.StrToInt(strCommID);
             if(CommID == 0) CommID = AppGlobal.StrToInt(Bp.LoginCommID);
             ContionString = Bp.ContionString_Burst_Charge_Main;
-            CommID = AppGlobal.StrToInt(Bp.LoginCommID);
-            if (CommID == 0) CommID = 601413;
-            ContionString = Libraries.核心.Burst.GetCommBurstConnectonStr(CommID.ToString(), Bp.LoginCorpID);
+            if (CommID != 0) ContionString = Libraries.核心.Burst.GetCommBurstConnectonStr(CommID.ToString(), Bp.LoginCorpID);
 
             switch (OpType)
             {
@@ -202,18 +200,18 @@ namespace Libraries
                 iIsCashflow = AppGlobal.StrToInt(drTmp["IsCashflow"].ToString());
                 strheader += "\"isVerify\":\"" + "0" + "\"";//是否审批标识：0 未审批 1 已审批
                 strheader += ",\"isImpCashflow\":\"" + drTmp["IsCashflow"].ToString() + "\"";//现金流量导入标识：1 导入 0 不导入
-                strheader += ",\"companyNumber\":\"" + drTmp["Company"].ToString() + "\"";//公司编码
+                strheader += ",\"companyNumber\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Company"].ToString()) + "\"";//公司编码
                 strheader += ",\"bookedDate\":\"" + drTmp["PreparedDate"].ToString() + "\"";//记账日期
                 strheader += ",\"bizDate\":\"" + drTmp["PreparedDate"].ToString() + "\"";//业务日期
                 strheader += ",\"periodYear\":\"" + drTmp["Fiscal_Year"].ToString() + "\"";//会计年
                 strheader += ",\"periodNumber\":\"" + drTmp["Accounting_Period"].ToString() + "\"";//会计期间
-                strheader += ",\"voucherType\":\"" + drTmp["Voucher_Type"].ToString() + "\"";//凭证类型编码
+                strheader += ",\"voucherType\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Voucher_Type"].ToString()) + "\"";//凭证类型编码
                 strheader += ",\"attaches\":\"" + drTmp["Attachment_Number"].ToString() + "\"";//附件数
-                strheader += ",\"description\":\"" + drTmp["Memo1"].ToString() + "\"";//凭证摘要
-                strheader += ",\"voucherNumber\":\"" + drTmp["Voucher_ID"].ToString() + "\"";//凭证号
-                strheader += ",\"creator\":\"" + drTmp["Enter"].ToString() + "\"";//制单人
-                strheader += ",\"poster\":\"" + drTmp["Cashier"].ToString() + "\"";//出纳
-                strheader += ",\"auditor\":\"" + drTmp["Checker"].ToString() + "\"";//审核人
+                strheader += ",\"description\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Memo1"].ToString()) + "\"";//凭证摘要
+                strheader += ",\"voucherNumber\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Voucher_ID"].ToString()) + "\"";//凭证号
+                strheader += ",\"creator\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Enter"].ToString()) + "\"";//制单人
+                strheader += ",\"poster\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Cashier"].ToString()) + "\"";//出纳
+                strheader += ",\"auditor\":\"" + HttpUtility.JavaScriptStringEncode(drTmp["Checker"].ToString()) + "\"";//审核人
             }
 
             foreach (DataRow dr in DTable.Rows)
@@ -239,7 +237,7 @@ namespace Libraries
                         {
                             strAsstInfos += ",\"asstActType" + n.ToString() + "\":\"" + strArray[0] + "\"";//辅助核算类型编码1（参照固定资产等辅助核算项目预置信息）
                             strAsstInfos += ",\"asstActNumber" + n.ToString() + "\":\"" + strArray[1] + "\"";//辅助项编码1
-                            strAsstInfos += ",\"asstActName" + n.ToString() + "\":\"" + strArray[2] + "\"";//辅助项名称1
+                            strAsstInfos += ",\"asstActName" + n.ToString() + "\":\"" + HttpUtility.JavaScriptStringEncode(strArray[2]) + "\"";//辅助项名称1
                         }
                     }
                     strAsstInfos += "}";
@@ -260,7 +258,8 @@ namespace Libraries
                         string[] strArray = strCash.Replace("---", "|").Split('|');
                         if (strArray.Length >= 5)
                         {
-                            strCashFlowInfos = "{";
+                            if (strCashFlowInfos != "") strCashFlowInfos += ",";
+                            strCashFlowInfos += "{";
                             strCashFlowInfos += "\"oppAccountSeq\":\"" + strArray[0] + "\"";//对方科目分录
                             strCashFlowInfos += ",\"itemflag\":\"" + iItemflag + "\"";//是否考虑合并抵销
                             strCashFlowInfos += ",\"primaryItem\":\"" + strArray[1] + "\"";//主表项
@@ -279,7 +278,7 @@ namespace Libraries
                                 n = 1;
                                 strCashFlowInfos += ",\"cashAsstActType" + n.ToString() + "\":\"" + strArray[5] + "\"";//现金流辅助核算类型1
                                 strCashFlowInfos += ",\"cashAsstActNumber" + n.ToString() + "\":\"" + strArray[6] + "\"";//现金流辅助核算编码1
-                                strCashFlowInfos += ",\"cashAsstActName" + n.ToString() + "\":\"" + strArray[7] + "\"";//现金流辅助核算名称1
+                                strCashFlowInfos += ",\"cashAsstActName" + n.ToString() + "\":\"" + HttpUtility.JavaScriptStringEncode(strArray[7]) + "\"";//现金流辅助核算名称1
                             }
 
                             strCashFlowInfos += "}";
@@ -300,7 +299,7 @@ namespace Libraries
 
                 strEntrys = "{";
                 strEntrys += "\"entrySeq\":\"" + dr["Entry_ID"].ToString() + "\"";//行号
-                strEntrys += ",\"voucherAbstract\":\"" + dr["Abstract"].ToString() + "\"";//摘要
+                strEntrys += ",\"voucherAbstract\":\"" + HttpUtility.JavaScriptStringEncode(dr["Abstract"].ToString()) + "\"";//摘要
                 strEntrys += ",\"accountNumber\":\"" + dr["Account_Code"].ToString() + "\"";//科目编码
                 strEntrys += ",\"currencyNumber\":\"" + "RMB" + "\"";//币种编码
                 strEntrys += ",\"localRate\":\"" + "1.000" + "\"";//本币汇率
@@ -349,7 +348,7 @@ namespace Libraries
             strheader += "}";
 
             string strRtn = "";
-            if (strheader.ToString() != "")
+            if (sbBills.ToString() != "")
             {
                 strRtn = "{";
                 strRtn += "\"billType\":\"" + "Voucher" + "\"";  //   单据档案类型编码   非空
@@ -393,7 +392,7 @@ namespace Libraries
                 strBill += ",\"oppAcctNumber\":\"" + dr["oppAcctNumber"].ToString() + "\"";//交易对方账号
                 strBill += ",\"oppBank\":\"" + dr["OppBank"].ToString() + "\"";//交易对方银行
                 strBill += ",\"billNumber\":\"" + dr["BillNumber"].ToString() + "\"";//票据号
-                strBill += ",\"description\":\"" + dr["Description"].ToString() + "\"";//摘要
+                strBill += ",\"description\":\"" + HttpUtility.JavaScriptStringEncode(dr["Description"].ToString()) + "\"";//摘要
                 strBill += "}";
                 sbBills.Append(strBill);
                 if (sbBills.ToString() != "" && m < DTable.Rows.Count)
@@ -429,7 +428,7 @@ namespace Libraries
             {
                 m++;
                 string strBill = "{";
-                strBill += "\"name\":\"" + dr["UFCustName"].ToString() + "\"";//名称
+                strBill += "\"name\":\"" + HttpUtility.JavaScriptStringEncode(dr["UFCustName"].ToString()) + "\"";//名称
                 strBill += ",\"number\":\"" + dr["UFCustCode"].ToString() + "\"";//编码
                 strBill += ",\"type\":\"" + dr["CustTypeCode"].ToString() + "\"";//客户类型
 
@@ -508,17 +507,17 @@ namespace Libraries
 
             if (strUFCustName.ToString().Trim() != "")
             {
-                strWhere += " And UFCustName like '%" + AppGlobal.ToWildcard(strUFCustName.ToString().Trim()) + "%'";
+                strWhere += " And UFCustName like '%" + AppGlobal.ToWildcard(strUFCustName.ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (strCustTypeName.ToString().Trim() != "")
             {
-                strWhere += " And CustTypeName like '%" + AppGlobal.ToWildcard(strCustTypeName.ToString().Trim()) + "%'";
+                strWhere += " And CustTypeName like '%" + AppGlobal.ToWildcard(strCustTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (strUFCorpName.ToString().Trim() != "")
             {
-                strWhere += " And UFCorpName like '%" + AppGlobal.ToWildcard(strUFCorpName.ToString().Trim()) + "%'";
+                strWhere += " And UFCorpName like '%" + AppGlobal.ToWildcard(strUFCorpName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             Bp.LoginExcelSQL = strWhere;
 
