@@ -642,11 +642,11 @@ namespace Libraries
             }
             if (!string.IsNullOrEmpty(FeeDueDate2))
             {
-                strwhere.AppendFormat(" and FeesEndDate>'{0}'", FeeDueDate2.Replace("'", "''"));
+                strwhere.AppendFormat(" and FeesEndDate<='{0}'", FeeDueDate2.Replace("'", "''"));
             }
             if (!string.IsNullOrEmpty(CostIDs))
             {
-                strwhere.AppendFormat(" and CostID in('{0}')", CostIDs.Replace("'", "''"));
+                strwhere.AppendFormat(" and CostID in('{0}')", string.Join("','", CostIDs.Replace("'", "''").Split(',').Select(s => s.Trim())));
             }
             if (!string.IsNullOrEmpty(CustID))
             {
