@@ -341,7 +341,7 @@ namespace Libraries
 
             for (int i = 0; i < tableName.Length; i++)
             {
-                sqlCommon += $@"SELECT @Count+= COUNT(1) FROM {tableName[i]} WHERE ISNULL(IsDelete,0)=0 AND {whereField[i]} = '{id}';";
+                sqlCommon += $@"SELECT @Count+= COUNT(1) FROM {tableName[i]} WHERE ISNULL(IsDelete,0)=0 AND {whereField[i]} IN ('{id}');";
             }
             sqlCommon += "SELECT @Count;";
             return int.Parse( new DbHelperSQLP(Bp.LoginSQLConnStr).GetSingle(sqlCommon).ToString());
