@@ -152,7 +152,7 @@ namespace Libraries
                             condition += " AND ( 1 <> 1 ";
                             foreach (string type in typeArray)
                             {
-                                condition = condition + "OR TypeID like '%" + type.Replace("'", "''") + "%'";
+                                condition = condition + "OR TypeID = " + AppGlobal.StrToLong(type) + " ";
                             }
                             condition += ")";
                         }

@@ -12,7 +12,7 @@ namespace Libraries.Tests
             Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
             string page = Assert.Single(sql, l => l.Contains("FROM view_HSPR_WatchArrangements_Filter WHERE"));
             Assert.Contains("And CommID = 3", page);
-            Assert.Contains("OR TypeID like ''%7%''OR TypeID like ''%9%'')", page);
+            Assert.Contains("OR TypeID = 7 OR TypeID = 9 )", page);
             Assert.Contains("WatchDate >= ''2024-05-01''", page);
         }
     }
