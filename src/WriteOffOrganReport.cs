@@ -164,15 +164,15 @@ namespace Libraries
 
                 #region  更新费用类别
 
-                // Cost ids are mapped to company cost ids only when hCommID is filled; otherwise
-                // CorpCostIDs goes to the job as the caller sent it.
-                if (dr["hCommID"].ToString() != "")
+                // Cost ids are mapped to company cost ids only when hCommID is filled and
+                // CorpCostIDs holds ids; otherwise CorpCostIDs goes to the job as the caller sent it.
+                if (dr["hCommID"].ToString() != "" && QuoteIdList(CorpCostIDs) != "")
                 {
                     #region  获取HIS费用类别
 
                     TbHSPRCostItem objF = new TbHSPRCostItem();
-                    // QuoteIdList turns "3, 5,,7" into '3','5','7'; if CorpCostIDs holds no ids
-                    // the list is empty and the in() clause is empty too.
+                    // QuoteIdList turns "3, 5,,7" into '3','5','7'; this block is only reached
+                    // when CorpCostIDs holds ids, so the in() clause is never empty.
                     objF.SQLEx = " and CostID in(" + QuoteIdList(CorpCostIDs) + ") ";
                     DataTable dtF = new TWBusinRule(Bp.ContionString_Burst_Charge_Read).HSPR_CostItem_Base_Filter(ref objF);
                     // When no cost item matches, CorpCostIDs keeps its original value.
