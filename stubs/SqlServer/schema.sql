@@ -222,7 +222,7 @@ CREATE TABLE Tb_HSPR_BankJSBAgentSet (CommID int, HashEncrypt nvarchar, IID INTE
 CREATE TABLE Tb_HSPR_BankKFTAgentSet (Id nvarchar PRIMARY KEY, IsDelete int DEFAULT 0, MerchantID nvarchar, CommID int);
 CREATE TABLE Tb_HSPR_BankNCCAgentSet (CommID int, HashEncrypt nvarchar, IID INTEGER PRIMARY KEY, MerchantID nvarchar, MerchantKey nvarchar, NCCAccount nvarchar, NCCUserName nvarchar);
 CREATE TABLE Tb_HSPR_BankNoPay (CommID int, CostID bigint, CustID bigint, IID integer PRIMARY KEY);
-CREATE TABLE Tb_HSPR_BankRecordBatch (SurrID nvarchar, Amount int, BankNo nvarchar, ActAllDueAmount decimal(18,2));
+CREATE TABLE Tb_HSPR_BankRecordBatch (SurrID nvarchar, Amount int, BankNo nvarchar, ActAllDueAmount decimal(18,2), CommID int);
 CREATE TABLE tb_HSPR_BankRecordDetail (FeesID bigint, SurrID nvarchar);
 CREATE TABLE Tb_HSPR_BankSurr (SurrID bigint PRIMARY KEY, IsAudit int, SurrState nvarchar, OrderNo nvarchar);
 CREATE TABLE Tb_HSPR_BankTLAgentSet (CertiFileName nvarchar, CertiFilePwd nvarchar, CommID int, HashEncrypt nvarchar, IID INTEGER PRIMARY KEY, MerchantID nvarchar, PublicCertiFileName nvarchar, TLUserName nvarchar, TLUserPass nvarchar);
@@ -885,7 +885,7 @@ CREATE VIEW view_HSPR_AuditCorpCostItemFees_Filter AS SELECT t.* FROM Tb_HSPR_Au
 CREATE VIEW view_HSPR_AuditCorpCostItemWaiv_Filter AS SELECT t.* FROM Tb_HSPR_AuditCorpCostItemWaiv t;
 CREATE VIEW view_HSPR_AutoFeeSet_Filter AS SELECT t.* FROM Tb_HSPR_AutoFeeSet t;
 CREATE VIEW view_HSPR_BankNoPay_Filter AS SELECT t.*, NULL AS RoomID FROM Tb_HSPR_BankNoPay t;
-CREATE VIEW view_HSPR_BankRecordBatch_Filter AS SELECT t.*, NULL AS charset, NULL AS BankCustCode, NULL AS BankAccount, NULL AS BankIDs, NULL AS BankAgreement, NULL AS OrganCode, NULL AS transactionTypeCode, NULL AS clearingBankNumber, NULL AS CommID, NULL AS IsSucc, NULL AS IID FROM Tb_HSPR_BankRecordBatch t;
+CREATE VIEW view_HSPR_BankRecordBatch_Filter AS SELECT t.*, NULL AS charset, NULL AS BankCustCode, NULL AS BankAccount, NULL AS BankIDs, NULL AS BankAgreement, NULL AS OrganCode, NULL AS transactionTypeCode, NULL AS clearingBankNumber, NULL AS IsSucc, NULL AS IID FROM Tb_HSPR_BankRecordBatch t;
 CREATE VIEW view_HSPR_BankRecordDetail_Filter AS SELECT t.*, NULL AS CustID, NULL AS BankAccount, NULL AS BankIDs, NULL AS IID FROM tb_HSPR_BankRecordDetail t;
 CREATE VIEW view_HSPR_BankSurr_Filter AS SELECT t.*, NULL AS CommID, NULL AS BeginDate, NULL AS AuditUserName FROM Tb_HSPR_BankSurr t;
 CREATE VIEW view_HSPR_Building_Filter AS SELECT t.* FROM Tb_HSPR_Building t;
