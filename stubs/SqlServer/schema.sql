@@ -298,7 +298,7 @@ CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_BRATAREN (UserCode 
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN (UserCode nvarchar, DealAmount decimal(18,2), FeesDueDate datetime);
 CREATE TABLE Tb_HSPR_FeesCorpChargeRateDetail (SearchUserCode nvarchar, BuildSnum bigint, RoomID bigint, CustID bigint, CostID bigint, DetailType nvarchar, IID bigint);
 CREATE TABLE Tb_HSPR_FeesDailyCorpCommiss (CommID int, UserCode nvarchar, DailyType nvarchar, NotScrollRows nvarchar, PrintPageNo nvarchar, StartDate datetime, EndDate datetime, DailyDate datetime, UserName nvarchar, CostID bigint, EtFileName nvarchar, FileName nvarchar);
-CREATE TABLE Tb_HSPR_FeesDetail (FeesID bigint, RecdID bigint, CostID bigint, CustID bigint, RoomID bigint, BillsSign nvarchar, IsDelete int DEFAULT 0, LateFeeAmount decimal(18,2), ChargeAmount decimal(18,2), ReceID bigint, RFID bigint, BillCode nvarchar);
+CREATE TABLE Tb_HSPR_FeesDetail (FeesID bigint, RecdID bigint, CostID bigint, CustID bigint, RoomID bigint, BillsSign nvarchar, IsDelete int DEFAULT 0, LateFeeAmount decimal(18,2), ChargeAmount decimal(18,2), ReceID bigint, RFID bigint, BillCode nvarchar, CommID int);
 CREATE TABLE Tb_HSPR_FeesDueTransAudit (IsDelete int DEFAULT 0);
 CREATE TABLE Tb_HSPR_FeesOffSet (CommID int, IID INTEGER PRIMARY KEY, OrganCode nvarchar);
 CREATE TABLE Tb_HSPR_FeesReceipts (ID nvarchar);
@@ -453,7 +453,7 @@ CREATE TABLE Tb_OL_WeiXinPayDetail (Id nvarchar PRIMARY KEY, PayOrderId nvarchar
 CREATE TABLE Tb_OL_WeiXinPayOrder (Id nvarchar PRIMARY KEY, CommID int, IsSucc int, IsDelete int DEFAULT 0, time_start nvarchar);
 CREATE TABLE Tb_Parking_Manage (State nvarchar, Reason nvarchar, AuditingUser nvarchar, AuditingDate datetime, ERPParkingCode nvarchar, AuthorityPeople nvarchar, ID nvarchar, CustNameNew nvarchar, CardId nvarchar, Telephone nvarchar, CarNumber nvarchar, CarBrand nvarchar, CommID int);
 CREATE TABLE Tb_Parking_Update_History (Content nvarchar, Operator nvarchar, OperatorType nvarchar);
-CREATE TABLE Tb_Payment_Comm (CommID int, MerNo nvarchar, SubMerNo nvarchar);
+CREATE TABLE Tb_Payment_Comm (CommID int, MerNo nvarchar, SubMerNo nvarchar, [Key] nvarchar);
 CREATE TABLE Tb_Payment_Order (MerOrderNo nvarchar, CommID int, CustID bigint, RoomID bigint, Memo nvarchar, PayAmt nvarchar, Success nvarchar, PaymentCommId nvarchar, ID nvarchar);
 CREATE TABLE Tb_Plan_Change (ChangeId nvarchar PRIMARY KEY, PlanId nvarchar, DetailId nvarchar, AuditingState nvarchar, ChangePlanStartTime datetime, ChangePlanEndTime datetime, ChangePlanContent nvarchar, ChangePlanExplain nvarchar, ChangeTarget nvarchar, ChangePlanCost decimal(18,2), ChangePlanNode nvarchar);
 CREATE TABLE Tb_Plan_Evaluation (EvaId nvarchar PRIMARY KEY, AuditingState nvarchar);
@@ -931,7 +931,7 @@ CREATE VIEW view_HSPR_Fees_Search_NEW_Filter AS SELECT t.*, NULL AS ParkID, NULL
 CREATE VIEW view_HSPR_Fees_SearchFeesAreaFilter AS SELECT t.*, NULL AS ParkID, NULL AS BuildSNum FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_Fees_SearchFilter AS SELECT t.*, NULL AS ContID, NULL AS BuildArea, NULL AS CalcAmount, NULL AS CalcAmount2, NULL AS PaidAmount, NULL AS PrecAmount, NULL AS WaivAmount, NULL AS RefundAmount, NULL AS DebtsAmount, NULL AS BuildSnum, NULL AS RegionSNum, NULL AS CarparkID, NULL AS ParkID, NULL AS IsFreeze, NULL AS IsProperty, NULL AS IsPrec, NULL AS LeaseContID, NULL AS IncidentID, NULL AS AccountsDueDate FROM tb_HSPR_Fees t;
 CREATE VIEW view_HSPR_FeesDailyCorpCommiss_Filter AS SELECT t.*, NULL AS DailySNum, NULL AS DailyID FROM Tb_HSPR_FeesDailyCorpCommiss t;
-CREATE VIEW view_HSPR_FeesDetail_Filter AS SELECT t.*, NULL AS CommID FROM Tb_HSPR_FeesDetail t;
+CREATE VIEW view_HSPR_FeesDetail_Filter AS SELECT t.* FROM Tb_HSPR_FeesDetail t;
 CREATE VIEW view_HSPR_FeesOffSet_Filter AS SELECT t.*, NULL AS string FROM Tb_HSPR_FeesOffSet t;
 CREATE VIEW view_HSPR_FeesReceipts_Filter AS SELECT t.*, NULL AS IsDelete, NULL AS CommID, NULL AS ReceID, NULL AS BillsSign, NULL AS CustName, NULL AS BillsDate, NULL AS SourceType, NULL AS RoomSign, NULL AS ChargeMode FROM Tb_HSPR_FeesReceipts t;
 CREATE VIEW view_HSPR_FeesTransferDaily_Filter AS SELECT t.*, NULL AS href, NULL AS onclick, NULL AS DailyID, NULL AS CostSNum, NULL AS CostName, NULL AS CostID, NULL AS StartDate, NULL AS BefAmount, NULL AS NowAmount, NULL AS AftAmount, NULL AS LateFeeAmount, NULL AS PaidAmount, NULL AS PrecAmount, NULL AS RefundAmount, NULL AS PreRefundAmount1, NULL AS PreRefundAmount2, NULL AS SumAmount, NULL AS OffsetAmount, NULL AS WaivAmount FROM Tb_HSPR_FeesTransferDaily t;
