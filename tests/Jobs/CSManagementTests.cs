@@ -17,6 +17,16 @@ namespace Libraries.Tests
             Assert.Contains("WHERE UserCode=''admin''", line);
         }
 
+        // the one name field is matched against the organisation's or the community's name
+        [Fact]
+        public void GetSupplierListMatchesTheOrganNameAgainstBothNames()
+        {
+            string[] sql;
+            Site.Call("Class=CSManagement&Command=GetSupplierList&OrganName=North&CommName=&BussName=&ContactPhone=&page=1&rows=10", out sql);
+            string line = Assert.Single(sql, l => l.Contains("View_Management_Supplier_Filter"));
+            Assert.Contains("(OrganName like ''%North%'' OR CommName LIKE ''%North%'')", line);
+        }
+
         // an order sent without a number gets the community's next one
         [Fact]
         public void SaveOrderWithoutANumberGivesEachOrderItsOwn()
