@@ -16,5 +16,13 @@ namespace Libraries.Tests
             Assert.Contains("Proc_HSPR_FeesCommissCorpPropertyChargeRate_Brataren_ForJob", task);
             Assert.Contains("@CorpCostIDs=*9*5*9*,@CorpStanIDs=*9*8*9*,@StaticDate=*9*2024-01*9*", task);
         }
+
+        [Fact]
+        public void LoadCorpDataDetailPagesTheSignedInUsersRows()
+        {
+            string[] sql;
+            Site.Call("Class=FeesCommissCorpPropertyChargeRate_BRATAREN&Command=LoadCorpDataDetail&UserCode=other&OrganCode=01&Year=2024&Month=3&page=1&rows=10", out sql);
+            Assert.Contains("UserCode=''admin'' and OrganCode like ''01%''", Assert.Single(sql, l => l.Contains("View_HSPR_FeesCommissCorpChargeRateDetail_BRATAREN_Filter")));
+        }
     }
 }
