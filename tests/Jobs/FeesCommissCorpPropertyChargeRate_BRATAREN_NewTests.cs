@@ -16,5 +16,15 @@ namespace Libraries.Tests
             Assert.Contains("exec Proc_HSPR_FeesCommissCorpPropertyChargeRate_BRATAREN_New", job);
             Assert.Contains("@CorpCostIDs=''5'',@CorpStanIDs=''8'',@StaticDate=''2024-01''", job);
         }
+
+        [Fact]
+        public void LoadDataDetailPagesTheDetailRowsTheInitWrote()
+        {
+            string signIn = Site.SignIn.Replace("LoginUserCode=admin", "LoginUserCode=rd1");
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_FeesCommissCorpPropertyChargeRateDetail_New_BRATAREN (UserCode, DealAmount, FeesDueDate) VALUES ('rd1', 12.5, '2024-01-31')"));
+            string answer = Site.Call("Class=FeesCommissCorpPropertyChargeRate_BRATAREN_New&Command=LoadDataDetail&IID=1&DataType=1&IsActualSub=0&CorpCostIDs=5&hiIsSQLData=0&page=1&rows=10", signIn);
+            Assert.StartsWith("{\"total\":1,", answer);
+            Assert.Contains("12.5", answer);
+        }
     }
 }
