@@ -19,7 +19,7 @@ namespace Libraries
             tyl.UserCode = UserCode;
             tyl.MsgTitle = "<a href=\"/HM/M_Main/sys/MessageRead.aspx?Page=1&from=MessageBrowse.aspx&MessageCode=" + MessageCode + "\">【"
                 + Bp.LoginUserName + "】" + Title + "(" + SendTime + ")</a>";
-            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + TaskCode + "\">点击查看详情</a>";
+            tyl.Content = "<a href=\"/HM/M_Main/incidentNew/ProcessingManage.aspx?TaskCode=" + System.Web.HttpUtility.UrlEncode(TaskCode) + "\">点击查看详情</a>";
             tyl.SendTime = SendTime;
             tyl.SendMan = Bp.LoginUserName;
             tyl.MsgType = MsgType;
