@@ -15,5 +15,13 @@ namespace Libraries.Tests
             Assert.Contains("And CostID = 9", line);
             Assert.Contains("And CustID = 11", line);
         }
+
+        [Fact]
+        public void UpdateAllIsPayChangesNoFeeWhenTheListShowedNone()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=CustBank&Command=UpdateAllIsPay&hiIsSelectSQL=-1&IsPay=0&IsNoPay=1", out sql));
+            Assert.Contains(" and 1<0 ", Assert.Single(sql, l => l.Contains("RPC Proc_HSPR_BankFeesSearch_UpdateAllIsPay")));
+        }
     }
 }
