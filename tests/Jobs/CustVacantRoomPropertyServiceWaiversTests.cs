@@ -16,5 +16,14 @@ namespace Libraries.Tests
             Assert.Contains("@FeesDueStartDate=''2024-03-01 00:00:00''", job);
             Assert.Contains("@CommID=''8'',@CostID=''5'',@StartYear=''2024'',@StartMonth=''03''", job);
         }
+
+        [Fact]
+        public void TakeProgressCorpSumEndsTheHeadOfficeJobWhenDone()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Task (Id, UserCode, TaskName, Curr, Amount) VALUES ('rv-1', 'admin', '总公司业主空置房物业服务费减收汇总表', 100, 100)"));
+            string[] sql;
+            Site.Call("Class=CustVacantRoomPropertyServiceWaivers&Command=TakeProgressCorpSum&StartDate=2024", out sql);
+            Assert.Contains("@JobName=N'2024总公司业主空置房物业服务费减收汇总表'", Assert.Single(sql, l => l.StartsWith("RPC Proc_Job_End")));
+        }
     }
 }
