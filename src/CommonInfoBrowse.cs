@@ -163,7 +163,7 @@ namespace Libraries
                 model.AdjunctName = i.AdjunctName;
                 model.UserFilesCode = Bp.LoginUserCode.ToString();
                 model.FilPath = i.FilPath;
-                model.FileExName = i.AdjunctName.Substring(i.AdjunctName.IndexOf('.'), i.AdjunctName.Length - i.AdjunctName.IndexOf('.'));
+                model.FileExName = i.AdjunctName.LastIndexOf('.') >= 0 ? i.AdjunctName.Substring(i.AdjunctName.LastIndexOf('.')) : "";
                 new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).Common_FilesAdjunct_Base_Insert(ref model);
             });
         }
