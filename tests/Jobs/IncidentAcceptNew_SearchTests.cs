@@ -97,5 +97,13 @@ namespace Libraries.Tests
             Assert.Contains(sql, l => l.Contains("ReplyResult = 0 AND ReplyWay =''继续回访''"));
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
+
+        [Fact]
+        public void IncidentReplySearchNewOfTheShortFiltersListsOnlyInHomeIncidents()
+        {
+            string[] sql;
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=IncidentAcceptNew_Search&Command=IncidentReplySearchNew&SearchType=1&IsMore=0&page=1&rows=10", out sql));
+            Assert.Contains(" and IncidentPlace = ''户内''", Assert.Single(sql));
+        }
     }
 }
