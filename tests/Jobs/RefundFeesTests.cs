@@ -19,5 +19,15 @@ namespace Libraries.Tests
             Assert.Contains("@CostIDsID=N'7,8'", line);
             Assert.Contains("@BusinessType=1", line);
         }
+
+        [Fact]
+        public void DeleRefundFeesApplyDeletesThePrepaymentAuditOfAPrepaymentRefund()
+        {
+            string[] sql;
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_RefundFeesApplyDetail (ID, RFAID, RefundID, BusinessType) VALUES ('r6Apply', 'r6Apply', 93631, 2)"));
+            Assert.Equal("true", Site.Call("Class=RefundFees&Command=DeleRefundFeesApply&ID=r6Apply", out sql));
+            Assert.Contains(sql, l => l.Contains("Proc_HSPR_PrecRefundAudit_Delete") && l.Contains("93631"));
+            Assert.DoesNotContain(sql, l => l.Contains("Proc_HSPR_RefundFees_Base_Delete"));
+        }
     }
 }
