@@ -26,5 +26,15 @@ namespace Libraries.Tests
             Assert.Contains("\"total\":1", list);
             Assert.Contains("\"CostName\":\"H23aCost\"", list);
         }
+
+        // With no audit roles set, a renovation sent for audit is audited at once and stays so
+        [Fact]
+        public void SentForAuditWithoutAuditRolesIsAudited()
+        {
+            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveRenovation&OpType=add&ID=r6Reno&RoomID=r6Room&RenovationState=施工&ApplicationPath="));
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Reno_AttachedFile (ID, RID, FileName) VALUES ('r6File', 'r6Reno', 'plan.pdf')"));
+            Assert.Contains("true", Site.Call("Class=Renovation&Command=SaveRenovationAuditing&OpType=edit&ID=r6Reno&RoomID=r6Room&RenovationState=施工&ApplicationPath="));
+            Assert.Contains("\"AuditState\":\"已审核\"", Site.Call("Class=Renovation&Command=GetModelRenovation&ID=r6Reno"));
+        }
     }
 }
