@@ -29,6 +29,13 @@ namespace Libraries.Tests
             Assert.Contains("KeyType = ''门''", line);
         }
 
+        [Fact]
+        public void LeaseCustomerLiveGivesTheTotalOfAllPagesNotOfThisPage()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_CustomerLive (LiveID, CustID, RoomID, LeaseContID, LiveType, IsDelLive) VALUES (93611, 21, 31, 9361, 2, 0), (93612, 22, 32, 9361, 2, 0), (93613, 23, 33, 9361, 2, 0)"));
+            Assert.StartsWith("{\"total\":3,", Site.Call("Class=RoomRental&Command=LeaseCustomerLive&ContID=9361&page=1&rows=2"));
+        }
+
         // The lease-fee helpers are private and the fee calculation reaches them only with a contract and its
         // settings on file, which the stand-in starts without; so they are called here directly, inside a request.
         static string Run(Func<Func<string, object[], object>, object> body, out string[] sql)
