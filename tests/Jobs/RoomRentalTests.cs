@@ -30,6 +30,14 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void LeaseContractNewFilterListFindsTheContractByTheCustomersMobilePhone()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_Customer (CustID, CommID, CustName, MobilePhone, PaperCode) VALUES (93641, 3, 'r6Renter', '13900093641', '')"));
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_LeaseContract (ContID, CommID, CustID, IsDelete) VALUES (93641, 3, 93641, 0)"));
+            Assert.Contains("\"CustName\":\"r6Renter\"", Site.Call("Class=RoomRental&Command=LeaseContractNewFilterList&MobilePhone=0009364&page=1&rows=10"));
+        }
+
+        [Fact]
         public void LeaseCustomerLiveGivesTheTotalOfAllPagesNotOfThisPage()
         {
             Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_CustomerLive (LiveID, CustID, RoomID, LeaseContID, LiveType, IsDelLive) VALUES (93611, 21, 31, 9361, 2, 0), (93612, 22, 32, 9361, 2, 0), (93613, 23, 33, 9361, 2, 0)"));
