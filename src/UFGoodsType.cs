@@ -108,7 +108,7 @@ namespace Libraries
             #region
             if (sGoodsTypeName.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And GoodsTypeName like '%" + AppGlobal.ToWildcard(sGoodsTypeName.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And GoodsTypeName like '%" + AppGlobal.ToWildcard(sGoodsTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             #endregion
 
