@@ -62,7 +62,7 @@ namespace Libraries
             string StrWhere = " ";
             if (SubjectTypeName.ToString().Trim() != "")
             {
-                StrWhere += " And SubjectTypeName like '%" + AppGlobal.ToWildcard(SubjectTypeName.ToString().Trim()) + "%'";
+                StrWhere += " And SubjectTypeName like '%" + AppGlobal.ToWildcard(SubjectTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             DataSet mydat = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out TotalCount, out TempIndex, StrWhere.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "SubjectTypeID", 0, "view_UFVoucher_SubjectType_Filter", "SubjectTypeID");
             string strJsonData = JSONHelper.ToEasyUiGrid(mydat);
