@@ -108,7 +108,7 @@ namespace Libraries
             #region
             if (sTradeTypeName.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And TradeTypeName like '%" + AppGlobal.ToWildcard(sTradeTypeName.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And TradeTypeName like '%" + AppGlobal.ToWildcard(sTradeTypeName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             #endregion
 
