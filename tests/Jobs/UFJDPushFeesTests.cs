@@ -48,5 +48,19 @@ namespace Libraries.Tests
             Assert.Contains(cust, l => l.StartsWith("RPC Proc_UFJDVoucher_SendCust_Refer") && l.Contains("\"number\":\"U9201\"") && l.Contains("\"type\":\"T1\""));
             Assert.DoesNotContain(sub.Concat(journal).Concat(cust), l => l.StartsWith("NOT RUN"));
         }
+
+        // an entry's cash-flow items are all pushed, not only the last
+        [Fact]
+        public void PushSubSendsEveryCashFlowItemOfAnEntry()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql(
+                "INSERT INTO view_UFJDVoucher_Head_Filter (VID, CommID, OrganCode, PushSetType, StatType, BeginDate, EndDate, IsRefer, IsSend, ResultCode, ResultMessage) VALUES (9202, 9202, '0192', '1', 21, '2024-01-01', '2024-01-31', 1, 1, '1', 'ok'); "
+                + "INSERT INTO view_UFJDVoucher_Entry_Filter (VID, Entry_ID, IsCashflow, Company, Account_Code, Abstract, Amount, Primary_Debit_Amount, Primary_Credit_Amount, CashFlowInfos) VALUES (9202, 1, 1, 'C9202', '1001', 'fees', 100, 100, 0, '1---P1---S1---30---T||1---P2---S2---70---T')"));
+            string[] sub;
+            Assert.Equal("true|提交成功，推送成功", Site.Call("Class=UFJDPushFees&Command=PushSub&VID=9202&BillDate=2024-02-01", out sub));
+            string refer = Assert.Single(sub, l => l.StartsWith("RPC Proc_UFJDVoucher_Head_Refer"));
+            Assert.Contains("\"primaryItem\":\"P1\"", refer);
+            Assert.Contains("\"primaryItem\":\"P2\"", refer);
+        }
     }
 }
