@@ -15,5 +15,13 @@ namespace Libraries.Tests
             Assert.Contains("FeesStartDate >= ''2024-03-01 00:00:00''", call);
             Assert.Contains("FeesEndDate <= ''2024-06-30 23:59:59''", call);
         }
+
+        // several cost items come as one comma list
+        [Fact]
+        public void LoadCorpDataFindsEachPickedCostItem()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO view_HSPR_UrgeFeesGenerateDetail (IID, CommID, ISUrgeFees, CostID) VALUES (93711, 3, '是', 93711), (93712, 3, '是', 93712)"));
+            Assert.StartsWith("{\"total\":2,", Site.Call("Class=UrgeFeesNew&Command=LoadCorpData&CostIDs=93711,93712&page=1&rows=10"));
+        }
     }
 }
