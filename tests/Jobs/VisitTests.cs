@@ -44,6 +44,18 @@ namespace Libraries.Tests
             }
         }
 
+        // rows picked together come as one comma list
+        [Fact]
+        public void DelDictionaryDeletesSeveralRowsAtOnce()
+        {
+            string[] a, b;
+            Site.Call("Class=Visit&Command=SaveDictionary&OpType=Add&DType=R3Type&Name=R3DictA", out a);
+            Site.Call("Class=Visit&Command=SaveDictionary&OpType=Add&DType=R3Type&Name=R3DictB", out b);
+            string ids = System.Text.RegularExpressions.Regex.Match(a[0], @"N'([0-9a-f-]{36})'").Groups[1].Value + "," + System.Text.RegularExpressions.Regex.Match(b[0], @"N'([0-9a-f-]{36})'").Groups[1].Value;
+            Assert.Contains("\"result\":true", Site.Call("Class=Visit&Command=DelDictionary&idList=" + ids));
+            Assert.StartsWith("{\"total\":0,", Site.Call("Class=Visit&Command=GetListDictionary&DType=R3Type&Name=R3Dict&page=1&rows=10"));
+        }
+
         [Fact]
         public void EditsCheckTheTimeStamp()
         {
