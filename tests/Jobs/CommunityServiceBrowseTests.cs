@@ -23,5 +23,16 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"total\":1,", answer);
             Assert.Contains("\"Title\":\"H23cWash\"", answer);
         }
+
+        // an update with attachments first removes the service's own attachments, the type it saves them under
+        [Fact]
+        public void UpdateReplacesTheServicesOwnAttachments()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=CommunityServiceBrowse&Command=update&InfoId=7&Title=r2Wash&xxgg=text&FileURL=" +
+                System.Uri.EscapeDataString(",{\"AdjunctName\":\"a.jpg\",\"FilPath\":\"a.jpg\"}"), out sql));
+            Assert.Contains("@TypeCode=N'0002'", Assert.Single(sql, l => l.Contains("Proc_OAPublicWork_FilesAdjunct_DeleteFilter")));
+            Assert.Contains("@TypeCode=N'0002'", Assert.Single(sql, l => l.Contains("Proc_Common_FilesAdjunct_Base_Insert")));
+        }
     }
 }
