@@ -252,5 +252,16 @@ namespace Libraries.Tests
             Assert.Contains("true", Site.Call("Class=CpComPatrols&Command=SaveRiskLevel&ID=&Level=H23aSevere&Sort=9023"));
             Assert.Contains("\"total\":1", Site.Call("Class=CpComPatrols&Command=GetListRiskLevel&Level=H23aSevere&page=1&rows=10"));
         }
+
+        // renaming a dictionary entry to the name of another entry of its type is refused
+        [Fact]
+        public void DictionaryRenameToAnotherEntrysNameIsRefused()
+        {
+            string[] sql;
+            Assert.Equal("", Site.Call("Class=CpComPatrols&Command=SaveDictionary&OpType=insert&Id=&Name=r2A&DType=r2Type", out sql));
+            Assert.Equal("", Site.Call("Class=CpComPatrols&Command=SaveDictionary&OpType=insert&Id=&Name=r2B&DType=r2Type", out sql));
+            string id = Regex.Match(Assert.Single(sql, l => l.Contains("INSERT INTO Tb_CP_Dictionary")), "[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}").Value;
+            Assert.Equal("同类型的字典名称不能重复！", Site.Call("Class=CpComPatrols&Command=SaveDictionary&OpType=update&Id=" + id + "&Name=r2A&DType=r2Type", out sql));
+        }
     }
 }
