@@ -28,7 +28,7 @@ namespace Libraries
             string strWhere = " And isnull(isdelete,0)=0 AND CommId in ( select CommId from view_Sys_User_RoleData_Filter WHERE UserCode ='" + Bp.LoginUserCode + "')";
             if (Row.Table.Columns.Contains("CommId") == true && !string.IsNullOrEmpty(Row["CommId"].ToString()))
             {
-                strWhere += " and CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + Row["CommId"].ToString().Trim().Replace("'", "''") + "')>0";
+                strWhere += " and CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',',','+'" + Row["CommId"].ToString().Trim().Replace(" ", "").Replace("'", "''") + "'+',')>0";
             }
             if (Row.Table.Columns.Contains("SystemId") == true && !string.IsNullOrEmpty(Row["SystemId"].ToString()))
             {
@@ -350,7 +350,7 @@ namespace Libraries
             string strWhere = " And isnull(isdelete,0)=0 AND IsAuditing=1 AND IsEnable=1 AND CommId in ( select CommId from view_Sys_User_RoleData_Filter WHERE UserCode ='" + Bp.LoginUserCode + "')";
             if (Row.Table.Columns.Contains("CommId") == true && !string.IsNullOrEmpty(Row["CommId"].ToString()))
             {
-                strWhere += " and CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + Row["CommId"].ToString().Trim().Replace("'", "''") + "')>0";
+                strWhere += " and CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',',','+'" + Row["CommId"].ToString().Trim().Replace(" ", "").Replace("'", "''") + "'+',')>0";
             }
             if (Row.Table.Columns.Contains("Id") == true && !string.IsNullOrEmpty(Row["Id"].ToString()))
             {
