@@ -335,7 +335,7 @@ namespace Libraries
             }
             if (Row.Table.Columns.Contains("CommId") && !string.IsNullOrEmpty(Row["CommId"].ToString()))
             {
-                Condition += " and CHARINDEX(CONVERT(VARCHAR(10),CommId),'" + SqlSafe_Inspection(Row["CommId"].ToString().Trim()) + "')>0";
+                Condition += " and CHARINDEX(','+CONVERT(VARCHAR(10),CommId)+',',','+'" + SqlSafe_Inspection(Row["CommId"].ToString().Trim().Replace(" ", "")) + "'+',')>0";
             }
             if (Row.Table.Columns.Contains("Id") && !string.IsNullOrEmpty(Row["Id"].ToString()))
             {
