@@ -253,6 +253,15 @@ namespace Libraries.Tests
             Assert.Contains("\"total\":1", Site.Call("Class=CpComPatrols&Command=GetListRiskLevel&Level=H23aSevere&page=1&rows=10"));
         }
 
+        // a task's user list grants the right to the users it names, not to one whose code is part of a named code
+        [Fact]
+        public void TaskRightGoesToTheNamedUsersOnly()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=CpComPatrols&Command=CheckIsJurisdiction&TaskUserCode=r2u,admin", out sql));
+            Assert.Equal("false", Site.Call("Class=CpComPatrols&Command=CheckIsJurisdiction&TaskUserCode=r2u,admin2", out sql));
+        }
+
         // renaming a dictionary entry to the name of another entry of its type is refused
         [Fact]
         public void DictionaryRenameToAnotherEntrysNameIsRefused()
