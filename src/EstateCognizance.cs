@@ -142,7 +142,7 @@ namespace Libraries
                     }
                     if (Data.Columns.Contains("ParkName") && dr["ParkName"].ToString() != "")
                     {
-                        sqlwhere.Append(" and ParkName like '%" + AppGlobal.ToWildcard(dr["ParkName"].ToString()) + "%'");
+                        sqlwhere.Append(" and ParkName like '%" + AppGlobal.ToWildcard(dr["ParkName"].ToString()).Replace("'", "''") + "%'");
                     }
                     if (Data.Columns.Contains("Cognizance"))
                     {
