@@ -560,23 +560,23 @@ namespace Libraries
 
                     if (IncidentNum != "")
                     {
-                        where = where + " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum) + "%'";
+                        where = where + " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum).Replace("'", "''") + "%'";
                     }
                     if (CoordinateNum != "")
                     {
-                        where = where + " and DispType = 1 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum) + "%' ";
+                        where = where + " and DispType = 1 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum).Replace("'", "''") + "%' ";
                     }
                     if (CoordinateNum2 != "")
                     {
-                        where = where + " and DispType = 2 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2) + "%' ";
+                        where = where + " and DispType = 2 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2).Replace("'", "''") + "%' ";
                     }
                     if (CoordinateNum3 != string.Empty)
                     {
-                        where = where + " and DispType = 3 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3) + "%' ";
+                        where = where + " and DispType = 3 and  CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3).Replace("'", "''") + "%' ";
                     }
                     if (DealMan != "")
                     {
-                        where = where + " and DealMan like '%" + AppGlobal.ToWildcard(DealMan) + "%' ";
+                        where = where + " and DealMan like '%" + AppGlobal.ToWildcard(DealMan).Replace("'", "''") + "%' ";
                     }
                     if (IsReceipt != "")
                     {
