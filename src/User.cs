@@ -176,7 +176,7 @@ namespace Libraries
 
             if (DataRow0["UserName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("hiCommID") && DataRow0["hiCommID"].ToString() != "")
@@ -728,28 +728,28 @@ namespace Libraries
 
             if (Data.Columns.Contains("DepName") && DataRow0["DepName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("UserName") && DataRow0["UserName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             //登录账号
             if (Data.Columns.Contains("LoginCode") && DataRow0["LoginCode"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("RoleName") && DataRow0["RoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("SysRoleName") && DataRow0["SysRoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
@@ -794,28 +794,28 @@ namespace Libraries
 
             if (Data.Columns.Contains("DepName") && DataRow0["DepName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("UserName") && DataRow0["UserName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             //登录账号
             if (Data.Columns.Contains("LoginCode") && DataRow0["LoginCode"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("RoleName") && DataRow0["RoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("SysRoleName") && DataRow0["SysRoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
@@ -866,28 +866,28 @@ namespace Libraries
 
             if (Data.Columns.Contains("DepName") && DataRow0["DepName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("UserName") && DataRow0["UserName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             //登录账号
             if (Data.Columns.Contains("LoginCode") && DataRow0["LoginCode"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("RoleName") && DataRow0["RoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("SysRoleName") && DataRow0["SysRoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
@@ -982,28 +982,28 @@ namespace Libraries
 
             if (DataRow0["DepName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and DepName like '%" + AppGlobal.ToWildcard(DataRow0["DepName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (DataRow0["UserName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserName like '%" + AppGlobal.ToWildcard(DataRow0["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             //登录账号
             if (DataRow0["LoginCode"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and LoginCode like '%" + AppGlobal.ToWildcard(DataRow0["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (DataRow0["RoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (DataRow0["SysRoleName"].ToString().Trim() != "")
             {
-                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()) + "%'";
+                SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Data.Columns.Contains("CkMobile"))
