@@ -768,7 +768,7 @@ namespace Libraries
                 }
                 if (UserNames != "")
                 {
-                    strAndFilter.Append(" and UserName like '%" + AppGlobal.ToWildcard(UserNames) + "%' ");
+                    strAndFilter.Append(" and UserName like '%" + AppGlobal.ToWildcard(UserNames).Replace("'", "''") + "%' ");
                 }
                 string BuildSNums = "";
                 if (dr.Table.Columns.Contains("BuildSNum"))
@@ -785,7 +785,7 @@ namespace Libraries
                 }
                 if (RoomSign != "")
                 {
-                    strAndFilter.Append(" and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign) + "%' ");
+                    strAndFilter.Append(" and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign).Replace("'", "''") + "%' ");
                 }
                 if (dr.Table.Columns.Contains("CustNames"))//业主名称
                 {
