@@ -356,7 +356,7 @@ namespace Libraries
                     }
                     if (RoomSign.ToString().Trim() != "")
                     {
-                        strWhere.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(RoomSign) + "%' ");
+                        strWhere.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(RoomSign).Replace("'", "''") + "%' ");
                     }
 
                     //Excel导出用
