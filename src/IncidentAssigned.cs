@@ -638,20 +638,20 @@ namespace Libraries
 
                         if (IncidentNum != "")
                         {
-                            sqlwhere = sqlwhere + " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum) + "%' ";
+                            sqlwhere = sqlwhere + " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum).Replace("'", "''") + "%' ";
                         }
 
                         if (CoordinateNum != "")
                         {
-                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.Dispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum) + "%'";
+                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.Dispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum).Replace("'", "''") + "%'";
                         }
                         if (CoordinateNum2 != "")
                         {
-                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.Coordination + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2) + "%'";
+                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.Coordination + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2).Replace("'", "''") + "%'";
                         }
                         if (CoordinateNum3 != "")
                         {
-                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.OralDispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3) + "%'";
+                            sqlwhere = sqlwhere + " and DispType = " + TypeRule.TWIncidentDispType.OralDispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3).Replace("'", "''") + "%'";
                         }
 
                         if (CustName != "")
