@@ -1665,19 +1665,19 @@ namespace Libraries
             }
             if (Row.Table.Columns.Contains("UserName") && Row["UserName"].ToString() != "")
             {
-                strSqlEx += " and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()) + "%'";
+                strSqlEx += " and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("LoginCode") && Row["LoginCode"].ToString() != "")
             {
-                strSqlEx += " and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()) + "%'";
+                strSqlEx += " and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("RoleName") && Row["RoleName"].ToString() != "")
             {
-                strSqlEx += " and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()) + "%'";
+                strSqlEx += " and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("SysRoleName") && Row["SysRoleName"].ToString() != "")
             {
-                strSqlEx += " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()) + "%'";
+                strSqlEx += " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
             if (Row.Table.Columns.Contains("CkMobile") && Row["CkMobile"].ToString() != "")
