@@ -771,11 +771,11 @@ namespace Libraries
             }
             if (RenoPermitSign != "")
             {
-                sql = sql + " and RenoPermitSign like '%" + AppGlobal.ToWildcard(RenoPermitSign) + "%'";
+                sql = sql + " and RenoPermitSign like '%" + AppGlobal.ToWildcard(RenoPermitSign).Replace("'", "''") + "%'";
             }
             if (ConsUnit != "")
             {
-                sql = sql + " and ConsUnit like '%" + AppGlobal.ToWildcard(ConsUnit) + "%'";
+                sql = sql + " and ConsUnit like '%" + AppGlobal.ToWildcard(ConsUnit).Replace("'", "''") + "%'";
             }
 
             string RenoStartDate_ = "";
@@ -912,11 +912,11 @@ namespace Libraries
 
             if (AcceptDep != "")
             {
-                sql = sql + " and AcceptDep like '%" + AppGlobal.ToWildcard(AcceptDep) + "%'";
+                sql = sql + " and AcceptDep like '%" + AppGlobal.ToWildcard(AcceptDep).Replace("'", "''") + "%'";
             }
             if (AcceptMan != "")
             {
-                sql = sql + " and AcceptMan like '%" + AppGlobal.ToWildcard(AcceptMan) + "%'";
+                sql = sql + " and AcceptMan like '%" + AppGlobal.ToWildcard(AcceptMan).Replace("'", "''") + "%'";
             }
             if (AcceptSNum != "")
             {
