@@ -86,19 +86,19 @@ namespace Libraries
             }
             if (Row.Table.Columns.Contains("UserName") && Row["UserName"].ToString() != "")
             {
-                sSQL = sSQL + " and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()) + "%'";
+                sSQL = sSQL + " and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("LoginCode") && Row["LoginCode"].ToString() != "")
             {
-                sSQL = sSQL + " and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()) + "%'";
+                sSQL = sSQL + " and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("RoleName") && Row["RoleName"].ToString() != "")
             {
-                sSQL = sSQL + " and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()) + "%'";
+                sSQL = sSQL + " and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("SysRoleName") && Row["SysRoleName"].ToString() != "")
             {
-                sSQL = sSQL + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()) + "%'";
+                sSQL = sSQL + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (Row.Table.Columns.Contains("CkMobile") && Row["CkMobile"].ToString() != "")
             {
