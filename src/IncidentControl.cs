@@ -145,7 +145,7 @@ namespace Libraries
                         }
                         if(InfoSource != "")
                         {
-                            strWhere.Append(" and  InfoSource like '%" + AppGlobal.ToWildcard(InfoSource) + "%' ");
+                            strWhere.Append(" and  InfoSource like '%" + AppGlobal.ToWildcard(InfoSource).Replace("'", "''") + "%' ");
                         }
 
                         string CheckIsTousu = "";
