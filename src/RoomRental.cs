@@ -139,7 +139,7 @@ namespace Libraries
             }
             if (RoomSign != "")
             {
-                strWhere = strWhere + " and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign) + "%' ";
+                strWhere = strWhere + " and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign).Replace("'", "''") + "%' ";
             }
             if (RoomState != "")
             {
@@ -673,7 +673,7 @@ namespace Libraries
             }
             if (RoomSign != "")
             {
-                strWhere = strWhere + " and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign) + "%' ";
+                strWhere = strWhere + " and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign).Replace("'", "''") + "%' ";
             }
             if (PropertyStartArea != "")
             {
@@ -876,11 +876,11 @@ namespace Libraries
             }
             if (ContSign.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And ContSign like '%" + AppGlobal.ToWildcard(ContSign.ToString().Trim()) + "%'";
+                strWhere = strWhere + " And ContSign like '%" + AppGlobal.ToWildcard(ContSign.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (CustName.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And CustName like '%" + AppGlobal.ToWildcard(CustName.ToString().Trim()) + "%'";
+                strWhere = strWhere + " And CustName like '%" + AppGlobal.ToWildcard(CustName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (FixedTel.ToString().Trim() != "")
             {
@@ -897,7 +897,7 @@ namespace Libraries
             }
             if (RoomSign.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And RoomSigns like '%" + AppGlobal.ToWildcard(RoomSign.ToString().Trim()) + "%'";
+                strWhere = strWhere + " And RoomSigns like '%" + AppGlobal.ToWildcard(RoomSign.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (IsLeaseContract != "")
             {
@@ -1014,11 +1014,11 @@ namespace Libraries
             }
             if (RoomName.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And RoomName like '%" + AppGlobal.ToWildcard(RoomName.ToString().Trim()) + "%'";
+                strWhere = strWhere + " And RoomName like '%" + AppGlobal.ToWildcard(RoomName.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (RoomSign.ToString().Trim() != "")
             {
-                strWhere = strWhere + " And RoomSign like '%" + AppGlobal.ToWildcard(RoomSign.ToString().Trim()) + "%'";
+                strWhere = strWhere + " And RoomSign like '%" + AppGlobal.ToWildcard(RoomSign.ToString().Trim()).Replace("'", "''") + "%'";
             }
             if (RoomState != null)
             {
