@@ -441,22 +441,22 @@ namespace Libraries
                     //事项单号
                     if (IncidentNum != "")
                     {
-                        strWhere_personCustomerre += " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum) + "%' ";
+                        strWhere_personCustomerre += " and IncidentNum like '%" + AppGlobal.ToWildcard(IncidentNum).Replace("'", "''") + "%' ";
                     }
                     //派工单号
                     if (CoordinateNum != "")
                     {
-                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.Dispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum) + "%'";
+                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.Dispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum).Replace("'", "''") + "%'";
                     }
                     //协调单号
                     if (CoordinateNum2 != "")
                     {
-                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.Coordination + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2) + "%'";
+                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.Coordination + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum2).Replace("'", "''") + "%'";
                     }
                     //口头命令号
                     if (CoordinateNum3 != "")
                     {
-                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.OralDispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3) + "%'";
+                        strWhere_personCustomerre += " and DispType = " + TWIncidentDispType.OralDispatching + " and CoordinateNum like '%" + AppGlobal.ToWildcard(CoordinateNum3).Replace("'", "''") + "%'";
                     }
                     //业户
                     if (CustName != "")
