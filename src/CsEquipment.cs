@@ -699,19 +699,19 @@ namespace Libraries
             }
             if (Row.Table.Columns.Contains("UserName") && Row["UserName"].ToString() != "")
             {
-                strWhere.Append(" and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()) + "%'");
+                strWhere.Append(" and UserName like '%" + AppGlobal.ToWildcard(Row["UserName"].ToString().Trim()).Replace("'", "''") + "%'");
             }
             if (Row.Table.Columns.Contains("LoginCode") && Row["LoginCode"].ToString() != "")
             {
-                strWhere.Append(" and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()) + "%'");
+                strWhere.Append(" and LoginCode like '%" + AppGlobal.ToWildcard(Row["LoginCode"].ToString().Trim()).Replace("'", "''") + "%'");
             }
             if (Row.Table.Columns.Contains("RoleName") && Row["RoleName"].ToString() != "")
             {
-                strWhere.Append(" and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()) + "%'");
+                strWhere.Append(" and UserRoleNames like '%" + AppGlobal.ToWildcard(Row["RoleName"].ToString().Trim()).Replace("'", "''") + "%'");
             }
             if (Row.Table.Columns.Contains("SysRoleName") && Row["SysRoleName"].ToString() != "")
             {
-                strWhere.Append(" and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()) + "%'");
+                strWhere.Append(" and UserSysRoleNames like '%" + AppGlobal.ToWildcard(Row["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'");
             }
             if (Row.Table.Columns.Contains("CkMobile") && Row["CkMobile"].ToString() != "")
             {
