@@ -57,7 +57,7 @@ namespace Libraries
             #region
             if (stypename.ToString().Trim() != "")
             {
-                sWhere = sWhere + " And CustTypeName like '%" + AppGlobal.ToWildcard(stypename.ToString().Trim()) + "%'";
+                sWhere = sWhere + " And CustTypeName like '%" + AppGlobal.ToWildcard(stypename.ToString().Trim()).Replace("'", "''") + "%'";
             }
             #endregion
 
