@@ -18,5 +18,14 @@ namespace Libraries.Tests
             Site.Call("Class=CustType&Command=List&CommID=3&CustTypeName=&page=1&rows=10", out sql);
             Assert.DoesNotContain("like", Assert.Single(sql, l => l.Contains("view_HSPR_CustType_Filter")));
         }
+
+        [Fact]
+        public void ListFindsANameWithAQuote()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=CustType&Command=List&CommID=3&CustTypeName=O'Brien&page=1&rows=10", out sql);
+            Assert.Equal("{\"total\":0,\"rows\":[]}", answer);
+            Assert.DoesNotContain(sql, l => l.Contains("NOT RUN"));
+        }
     }
 }
