@@ -273,7 +273,7 @@ namespace Libraries
                     {
                         if (sCustName != "")
                         {
-                            sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName) + "%' ");
+                            sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName).Replace("'", "''") + "%' ");
                         }
                     }
                     if (AppGlobal.StrToLong(sRoomID.ToString()) != 0)
@@ -284,7 +284,7 @@ namespace Libraries
                     {
                         if (sRoomSign != "")
                         {
-                            sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign) + "%' ");
+                            sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign).Replace("'", "''") + "%' ");
                         }
                     }
                     if (sBuildSNum != "")
@@ -325,7 +325,7 @@ namespace Libraries
                     {
                         if (sCustName != "")
                         {
-                            sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName) + "%' ");
+                            sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName).Replace("'", "''") + "%' ");
                         }
                     }
                     if (AppGlobal.StrToLong(sRoomID.ToString()) != 0)
@@ -336,7 +336,7 @@ namespace Libraries
                     {
                         if (sRoomSign != "")
                         {
-                            sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign) + "%' ");
+                            sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign).Replace("'", "''") + "%' ");
                         }
                     }
                     if (AppGlobal.StrToLong(sHandID.ToString()) != 0)
@@ -441,7 +441,7 @@ namespace Libraries
                         {
                             if (sCustName != "")
                             {
-                                sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName) + "%' ");
+                                sbSQL.Append(" And CustName like '%" + AppGlobal.ToWildcard(sCustName).Replace("'", "''") + "%' ");
                             }
                         }
                         if (AppGlobal.StrToLong(sRoomID.ToString()) != 0)
@@ -452,7 +452,7 @@ namespace Libraries
                         {
                             if (sRoomSign != "")
                             {
-                                sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign) + "%' ");
+                                sbSQL.Append(" And RoomSign like '%" + AppGlobal.ToWildcard(sRoomSign).Replace("'", "''") + "%' ");
                             }
                         }
                         if (sBuildSNum != "")
