@@ -109,7 +109,7 @@ namespace Libraries
 
                     }
                     dt = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_Carpark_CutPage(out pageCount1, out records1, _SQLWhere.ToString(), Convert.ToInt32(_AttributeRow["page"]), Convert.ToInt32(_AttributeRow["rows"].ToString()));
-                    str = JSONHelper.DataTableToEasyUiJson(dt);
+                    str = JSONHelper.DataTableToEasyUiJson(records1, dt);
                     break;
 
 
