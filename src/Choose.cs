@@ -2671,7 +2671,7 @@ namespace Libraries
 
             DataTable dt = busilogic.HSPR_CostItem_CutPage(out iPages, out iRows, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
 
-            return JSONHelper.DataTableToEasyUiJson(dt);
+            return JSONHelper.DataTableToEasyUiJson(iRows, dt);
         }
 
         /// <summary>
