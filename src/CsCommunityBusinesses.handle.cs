@@ -165,7 +165,7 @@ namespace Libraries
             }
             DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr).HSPR_CommunityBuss_CutPage(out intRecordCount, out intPageCount, whereSQL.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
 
-            retStr = JSONHelper.DataTableToEasyUiJson(mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
 
             return retStr;
         }
@@ -183,7 +183,7 @@ namespace Libraries
 
             DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
 
             return retStr;
         }
@@ -247,7 +247,7 @@ namespace Libraries
             string strWhere = GetCommunityBusinessesBrowseOtherSQL(Row);
             DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
 
             return retStr;
         }
@@ -311,7 +311,7 @@ namespace Libraries
             string strWhere = GetCommunityBusinessesBrowseOtherforthisSQL(Row);
              DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
 
             return retStr;
         }
@@ -441,7 +441,7 @@ namespace Libraries
             mtb.Columns.Remove("BussShortName");
             mtb.Columns.Remove("RegBigType");
 
-            retStr = JSONHelper.DataTableToEasyUiJson(mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
 
             return retStr;
         }
