@@ -354,7 +354,7 @@ namespace Libraries
                         IncidentStr = string.Format(" and CustID = {0} and PrecAmount >0 ", AppGlobal.StrToInt(dr["CustID"].ToString()));
                         using (DataTable dataTable = new TWBusinRule(Bp.LoginSQLConnStr).HSPR_PreCosts_CutPage(out totalRecords, out totalPages, IncidentStr, Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString())))
                         {
-                            result = JSONHelper.DataTableToEasyUiJson(dataTable);
+                            result = JSONHelper.DataTableToEasyUiJson(totalPages, dataTable);
                         }
                     }
                     else
