@@ -361,7 +361,7 @@ namespace Libraries
             int iTotal = 0;
             int iPages = 0;
             DataTable dt =new TWBusinRule(Bp.LoginSQLConnStr).HSPR_Fees_MultiSearch_CutPage(out iPages, out iTotal, Filter_SQL.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), viewName);
-            Result = JSONHelper.DataTableToEasyUiJson(dt);
+            Result = JSONHelper.DataTableToEasyUiJson(iTotal, dt);
             return Result;
         }
 
