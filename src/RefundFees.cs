@@ -211,7 +211,7 @@ namespace Libraries
             DataTable dtResult = ds.Tables[0];
             dtResult.DefaultView.Sort = "CostSNum asc";
 
-            return JSONHelper.DataTableToEasyUiJson(dtResult.Rows.Count, dtResult);
+            return JSONHelper.DataTableToEasyUiJson(intTotalPage, dtResult);
         }
         #endregion
         #region 多岗位退款审核查询
@@ -310,7 +310,7 @@ namespace Libraries
 
 
             }
-            return JSONHelper.DataTableToEasyUiJson(dtSearch.Rows.Count, dtSearch);
+            return JSONHelper.DataTableToEasyUiJson(intTotalPage, dtSearch);
         }
 
         private bool GetIsMayAudit(string strRoles, string RefundRoleCodes)
