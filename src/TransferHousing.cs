@@ -91,7 +91,7 @@ namespace Libraries
 
             BusinessRule.TWBusinRule rule = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr);
             var db = rule.HSPR_HousingProj_CutPage(out total, out totalPage, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
-            ret = JSONHelper.DataTableToEasyUiJson(db);
+            ret = JSONHelper.DataTableToEasyUiJson(totalPage, db);
 
             return ret;
         }
@@ -191,7 +191,7 @@ namespace Libraries
 
             BusinessRule.TWBusinRule rule = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr);
             var db = rule.HSPR_DataTransfer_CutPage(out total, out totalPage, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
-            ret = JSONHelper.DataTableToEasyUiJson(db);
+            ret = JSONHelper.DataTableToEasyUiJson(totalPage, db);
 
             return ret;
         }
