@@ -138,17 +138,17 @@ namespace Libraries
             DataRow dr = Data.Rows[0];
 
             int iTotal;
-            int iAllDueAmount;
+            int iSumCount;
 
             //搜索条件
             StringBuilder sbWhere = new StringBuilder();
             sbWhere.Append(string.Format(" and CommID = {0}", AppGlobal.StrToInt(dr["CommID"].ToString()).ToString()));
             sbWhere.Append(string.Format(" and SurrID = {0}", AppGlobal.StrToLong(dr["SurrID"].ToString()).ToString()));
 
-            using (DataTable dt = new TWBusinRule(Bp.ContionString_Burst_Charge_Main).HSPR_BankRecordBatch_CutPage(out iTotal, out iAllDueAmount, sbWhere.ToString()
+            using (DataTable dt = new TWBusinRule(Bp.ContionString_Burst_Charge_Main).HSPR_BankRecordBatch_CutPage(out iTotal, out iSumCount, sbWhere.ToString()
                 , AppGlobal.StrToInt(dr["page"].ToString()), AppGlobal.StrToInt(dr["rows"].ToString())))
             {
-                flag = JSONHelper.DataTableToEasyUiJson(iAllDueAmount, dt);
+                flag = JSONHelper.DataTableToEasyUiJson(iSumCount, dt);
             }
 
             return flag;

@@ -127,7 +127,7 @@ namespace Libraries
 
                     string tabname = "View_Corp_InfoDynamic_Filter";
 
-                    ds = Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out  intRecordCount, out  intPageCount, myStringBuilder.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, tabname, "InfoID");
+                    ds = Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out  intPageCount, out  intRecordCount, myStringBuilder.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, tabname, "InfoID");
                     Json = Libraries.JSONHelper.ToEasyUiGrid(ds);
 
                     #region Info
@@ -152,7 +152,7 @@ namespace Libraries
                         rownew["HitCount"] = datarow["HitCount"].ToString();
                         tablenew.Rows.Add(rownew);
                     }
-                    Json = Libraries.JSONHelper.DataTableToEasyUiJson(intPageCount, tablenew);
+                    Json = Libraries.JSONHelper.DataTableToEasyUiJson(intRecordCount, tablenew);
                     #endregion
 
                     break;

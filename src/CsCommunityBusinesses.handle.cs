@@ -163,9 +163,9 @@ namespace Libraries
             {
                 whereSQL.Append(" and EndDate <= '" + AppGlobal.ChkStr(Row["endEndDate"].ToString()) + "'");
             }
-            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr).HSPR_CommunityBuss_CutPage(out intRecordCount, out intPageCount, whereSQL.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
+            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr).HSPR_CommunityBuss_CutPage(out intPageCount, out intRecordCount, whereSQL.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
 
-            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intRecordCount, mtb);
 
             return retStr;
         }
@@ -181,9 +181,9 @@ namespace Libraries
 
             string strWhere = GetCommunityBusinessesBrowseLmSQL(Row);
 
-            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
+            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intPageCount, out intRecordCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intRecordCount, mtb);
 
             return retStr;
         }
@@ -245,9 +245,9 @@ namespace Libraries
             string retStr = "";
             int intRecordCount = 0, intPageCount = 0;
             string strWhere = GetCommunityBusinessesBrowseOtherSQL(Row);
-            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
+            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intPageCount, out intRecordCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intRecordCount, mtb);
 
             return retStr;
         }
@@ -309,9 +309,9 @@ namespace Libraries
             int intRecordCount = 0, intPageCount = 0;
 
             string strWhere = GetCommunityBusinessesBrowseOtherforthisSQL(Row);
-             DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intRecordCount, out intPageCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
+             DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Order_CutPage(out intPageCount, out intRecordCount, strWhere, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
-            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intRecordCount, mtb);
 
             return retStr;
         }
@@ -390,7 +390,7 @@ namespace Libraries
             {
                 whereSQL.Append(" and IsRecommendName='" + AppGlobal.ChkStr(Row["IsRecommendName"].ToString()) + "'");
             }
-            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Buss_CutPage(out intRecordCount, out intPageCount, whereSQL.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
+            DataTable mtb = new BusinessRule.TWBusinRule(BP.LoginSQLBussConnStr).HSPR_NTW_Buss_CutPage(out intPageCount, out intRecordCount, whereSQL.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));//安联数据库
 
             mtb.Columns.Remove("Province");
             mtb.Columns.Remove("City");
@@ -441,7 +441,7 @@ namespace Libraries
             mtb.Columns.Remove("BussShortName");
             mtb.Columns.Remove("RegBigType");
 
-            retStr = JSONHelper.DataTableToEasyUiJson(intPageCount, mtb);
+            retStr = JSONHelper.DataTableToEasyUiJson(intRecordCount, mtb);
 
             return retStr;
         }

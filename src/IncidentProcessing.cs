@@ -352,9 +352,9 @@ namespace Libraries
                     if (Data.Columns.Contains("CustID") && !string.IsNullOrEmpty(dr["CustID"].ToString()))
                     {
                         IncidentStr = string.Format(" and CustID = {0} and PrecAmount >0 ", AppGlobal.StrToInt(dr["CustID"].ToString()));
-                        using (DataTable dataTable = new TWBusinRule(Bp.LoginSQLConnStr).HSPR_PreCosts_CutPage(out totalRecords, out totalPages, IncidentStr, Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString())))
+                        using (DataTable dataTable = new TWBusinRule(Bp.LoginSQLConnStr).HSPR_PreCosts_CutPage(out totalPages, out totalRecords, IncidentStr, Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString())))
                         {
-                            result = JSONHelper.DataTableToEasyUiJson(totalPages, dataTable);
+                            result = JSONHelper.DataTableToEasyUiJson(totalRecords, dataTable);
                         }
                     }
                     else
@@ -636,14 +636,14 @@ namespace Libraries
                         }
                     }
 
-                    ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out totalRecords, out totalPages, where.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()),
+                    ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out totalPages, out totalRecords, where.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()),
                         "IncidentDate", 1, "view_HSPR_IncidentProcessing_Filter", "IncidentID");
                     result = JSONHelper.ToEasyUiGrid(ds);
                     break;
                 case "searchPrecost":
                     long IncID = AppGlobal.StrToLong(CustID);
                     string IncidentDataWhere = " and CustID = " + IncID + " and PrecAmount >0 ";
-                    ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out totalRecords, out totalPages, IncidentDataWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()),
+                    ds = BaseGetData.GetList(Bp.LoginSQLConnStr, out totalPages, out totalRecords, IncidentDataWhere.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()),
                        "PrecID", 1, "view_HSPR_PreCosts_Filter", "PrecID");
                     result = JSONHelper.ToEasyUiGrid(ds);
                     break;

@@ -203,7 +203,7 @@ namespace Libraries
             int intTotal;
             int intTotalPage;
             string tbNames = "view_HSPR_PreCosts_Filter";
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(),
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(),
                                                         System.Convert.ToInt32(dr["page"]), System.Convert.ToInt32(dr["rows"].ToString()),
                                                         "PrecID", 0, tbNames, "PrecID");
 
@@ -211,7 +211,7 @@ namespace Libraries
             DataTable dtResult = ds.Tables[0];
             dtResult.DefaultView.Sort = "CostSNum asc";
 
-            return JSONHelper.DataTableToEasyUiJson(intTotalPage, dtResult);
+            return JSONHelper.DataTableToEasyUiJson(intTotal, dtResult);
         }
         #endregion
         #region 多岗位退款审核查询
@@ -265,7 +265,7 @@ namespace Libraries
             int intTotal;
             int intTotalPage;
             string tbNames = "view_HSPR_RefundMultiAudit_Filter";
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(),
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(),
                                                         System.Convert.ToInt32(dr["page"]), System.Convert.ToInt32(dr["rows"].ToString()),
                                                         "IID", 1, tbNames,
                                                         "IID");
@@ -310,7 +310,7 @@ namespace Libraries
 
 
             }
-            return JSONHelper.DataTableToEasyUiJson(intTotalPage, dtSearch);
+            return JSONHelper.DataTableToEasyUiJson(intTotal, dtSearch);
         }
 
         private bool GetIsMayAudit(string strRoles, string RefundRoleCodes)
@@ -566,7 +566,7 @@ namespace Libraries
 
 
             string tbNames = "view_HSPR_RefundFees_Audit_Filter";
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(),
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(),
                                                         AppGlobal.StrToInt(dr["Pages"].ToString()), AppGlobal.StrToInt(dr["PageSize"].ToString()),
                                                         "RefundID", 0, tbNames, "RefundID");
 
@@ -616,7 +616,7 @@ namespace Libraries
             int intTotal;//总记录数
             int intTotalPage;//总页数
             string tbNames = "View_HSPR_RefundFeesApply_Filter";//选择表名
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(),
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(),
                 System.Convert.ToInt32(dr["page"]), System.Convert.ToInt32(dr["rows"].ToString()), "WorkStartDate", 1, tbNames, "ID");//执行查询方法
             return JSONHelper.ToEasyUiGrid(ds);
         }
@@ -680,7 +680,7 @@ namespace Libraries
                         string PrecSQLEx = " and isnull(IsCharge,0) = 0 and isnull(IsPrec,0) = 1 and FeesID = " + AppGlobal.StrToLong(drResult["FeesID"].ToString()).ToString() + " ";
                         int intTotal;//总记录数
                         int intTotalPage;//总页数
-                        DataTable PrecdtSearch = new BusinessRule.TWBusinRule(Bp.ContionString_Burst_Charge_Main).HSPR_PreCostsFees_CutPage(out intTotal, out intTotalPage, PrecSQLEx, 1, 1);
+                        DataTable PrecdtSearch = new BusinessRule.TWBusinRule(Bp.ContionString_Burst_Charge_Main).HSPR_PreCostsFees_CutPage(out intTotalPage, out intTotal, PrecSQLEx, 1, 1);
                         if (PrecdtSearch.Rows.Count > 0)
                         {
                             PrecID = AppGlobal.StrToLong(PrecdtSearch.Rows[0]["PrecID"].ToString());
@@ -730,7 +730,7 @@ namespace Libraries
             int intTotal;//总记录数
             int intTotalPage;//总页数
             string tbNames = "Tb_HSPR_RefundFeesApplyDetail";//查询表名
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
             return JSONHelper.ToEasyUiGrid(ds);
         }
         #endregion
@@ -761,7 +761,7 @@ namespace Libraries
             int intTotal;//总记录数
             int intTotalPage;//总页数
             string tbNames = "View_HSPR_RefundFeesApplyDetail_Filter";//查询表名
-            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
+            DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
             return JSONHelper.ToEasyUiGrid(ds);
         }
         #endregion
@@ -1052,7 +1052,7 @@ namespace Libraries
                 int intTotal;//总记录数
                 int intTotalPage;//总页数
                 string tbNames = "Tb_HSPR_RefundFeesApplyDetail";//查询表名
-                DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotal, out intTotalPage, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
+                DataSet ds = DBUtility.BaseGetData.GetList(Bp.ContionString_Burst_Charge_Main, out intTotalPage, out intTotal, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
                 strResult = JSONHelper.ToEasyUiGrid(ds);
                 result = "true" + "|" + strResult;
             }
@@ -1106,7 +1106,7 @@ namespace Libraries
                 int intTotal;//总记录数
                 int intTotalPage;//总页数
                 string tbNames = "Tb_HSPR_RefundFeesApplyDetail";//查询表名
-                DataSet ds = DBUtility.BaseGetData.GetList(Bp.LoginSQLConnStr, out intTotal, out intTotalPage, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
+                DataSet ds = DBUtility.BaseGetData.GetList(Bp.LoginSQLConnStr, out intTotalPage, out intTotal, SQLEx.ToString(), 1, 100, "CreateDate", 1, tbNames, "ID");//执行查询方法
                 strResult = JSONHelper.ToEasyUiGrid(ds);
                 result = "true" + "|" + strResult;
             }

@@ -89,8 +89,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_Pass_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere,
                  Convert.ToInt32(row["Page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -151,8 +151,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_Room_NoRenoFilter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -208,8 +208,8 @@ namespace Libraries
             string view_right_filter = "view_Tb_HSPR_RenoCustAudit_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -240,8 +240,8 @@ namespace Libraries
             string view_right_filter = "View_HSPR_RenoFees_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -272,8 +272,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_Pass_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -323,8 +323,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_RenoCustRule_filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -355,8 +355,8 @@ namespace Libraries
             string view_right_filter = "View_HSPR_RenoCustAccept_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -725,8 +725,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_RoomRentalSetting_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -927,8 +927,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_LeaseContractNew_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -1038,8 +1038,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_Room_LeaseFilter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -1072,8 +1072,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_CostStanSetting_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
                  Bp.LoginSQLConnStr,
-                out total,
                 out totalPage,
+                out total,
                  strWhere.ToString(),
                  Convert.ToInt32(row["page"]),
                 Convert.ToInt32(row["rows"].ToString()),
@@ -1121,8 +1121,8 @@ namespace Libraries
             string view_right_filter = "view_HSPR_CustomerLive_Filter";
             System.Data.DataSet ds = BaseGetData.GetList(
              Bp.LoginSQLConnStr,
-            out total,
             out totalPage,
+            out total,
              strWhere.ToString(),
              Convert.ToInt32(row["page"]),
             Convert.ToInt32(row["rows"].ToString()),
@@ -1146,7 +1146,7 @@ namespace Libraries
                     dr["ReletDate"] = AppGlobal.StrToDate(dr["ReletDate"].ToString());
                 }
             }
-            return JSONHelper.DataTableToEasyUiJson(totalPage, mydb).Replace(" 0:00:00", "");
+            return JSONHelper.DataTableToEasyUiJson(total, mydb).Replace(" 0:00:00", "");
         }
         /// <summary>
         /// 租赁书-修改入住日期

@@ -90,8 +90,8 @@ namespace Libraries
             }
 
             BusinessRule.TWBusinRule rule = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr);
-            var db = rule.HSPR_HousingProj_CutPage(out total, out totalPage, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
-            ret = JSONHelper.DataTableToEasyUiJson(totalPage, db);
+            var db = rule.HSPR_HousingProj_CutPage(out totalPage, out total, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
+            ret = JSONHelper.DataTableToEasyUiJson(total, db);
 
             return ret;
         }
@@ -190,8 +190,8 @@ namespace Libraries
             model.SQLEx = sbSql.ToString();
 
             BusinessRule.TWBusinRule rule = new BusinessRule.TWBusinRule(BP.LoginSQLConnStr);
-            var db = rule.HSPR_DataTransfer_CutPage(out total, out totalPage, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
-            ret = JSONHelper.DataTableToEasyUiJson(totalPage, db);
+            var db = rule.HSPR_DataTransfer_CutPage(out totalPage, out total, sbSql.ToString(), Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()));
+            ret = JSONHelper.DataTableToEasyUiJson(total, db);
 
             return ret;
         }
@@ -320,7 +320,7 @@ namespace Libraries
             int totalPage;
             string sWhere = GetHousingInspBrowseSQL(Row);
 
-            DataSet dss = BaseGetData.GetDefinitionList(Bp.LoginSQLConnStr, out total, out totalPage, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "InspID", 1, "select InspID,CustName,RoomSign,BuildArea,InspDate,InspRepr,AccoRepr,RectificationState,'' as Detail,'' as TDetail From view_HSPR_HousingInsp_Filter where 1>0 " + sWhere, "InspID");
+            DataSet dss = BaseGetData.GetDefinitionList(Bp.LoginSQLConnStr, out totalPage, out total, Convert.ToInt32(Row["page"]), Convert.ToInt32(Row["rows"].ToString()), "InspID", 1, "select InspID,CustName,RoomSign,BuildArea,InspDate,InspRepr,AccoRepr,RectificationState,'' as Detail,'' as TDetail From view_HSPR_HousingInsp_Filter where 1>0 " + sWhere, "InspID");
             ret = JSONHelper.ToEasyUiGrid(dss);
 
             return ret;
