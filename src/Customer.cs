@@ -108,19 +108,19 @@ namespace Libraries
                     }
                     if (Data.Columns.Contains("RoomSigns") && CMDR["RoomSigns"] != null && CMDR["RoomSigns"].ToString() != "")
                     {
-                        SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSigns"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSigns"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("RoomNames") && CMDR["RoomNames"] != null && CMDR["RoomNames"].ToString() != "")
                     {
-                        SQLEx.Append(" and NewRoomNames like '%" + CMDR["RoomNames"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and NewRoomNames like '%" + CMDR["RoomNames"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("MobilePhone") && CMDR["MobilePhone"] != null && CMDR["MobilePhone"].ToString() != "")
                     {
-                        SQLEx.Append(" and MobilePhone like '%" + CMDR["MobilePhone"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and MobilePhone like '%" + CMDR["MobilePhone"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("PaperCode") && CMDR["PaperCode"] != null && CMDR["PaperCode"].ToString() != "")
                     {
-                        SQLEx.Append(" and PaperCode like '" + CMDR["PaperCode"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and PaperCode like '" + CMDR["PaperCode"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("SupplierType") && CMDR["SupplierType"] != null && CMDR["SupplierType"].ToString() != "") SQLEx.Append(" and SupplierType ='" + CMDR["SupplierType"].ToString().ChkStr() + "' ");
                     TableName = "view_HSPR_Customer_LiveFilter";
@@ -151,11 +151,11 @@ namespace Libraries
                     SQLEx.Append(" and IsDelLive = 0 and CustID = " + CMDR["CustID"].ToString().StrToLong().ToString() + " and LiveType = " + TypeRule.TWLiveType.Owner.ToString() + " ");
                     if (Data.Columns.Contains("RoomSign") && CMDR["RoomSign"] != null && CMDR["RoomSign"].ToString() != "")
                     {
-                        SQLEx.Append(" and RoomSign like '%" + CMDR["RoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and RoomSign like '%" + CMDR["RoomSign"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("RoomName") && CMDR["RoomName"] != null && CMDR["RoomName"].ToString() != "")
                     {
-                        SQLEx.Append(" and RoomName like '%" + CMDR["RoomName"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and RoomName like '%" + CMDR["RoomName"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     TableName = "view_HSPR_CustomerLive_Filter";
                     #endregion
@@ -182,7 +182,7 @@ namespace Libraries
                     }
                     if (Data.Columns.Contains("RoomSigns") && CMDR["RoomSigns"] != null && CMDR["RoomSigns"].ToString() != "")
                     {
-                        SQLEx.Append(" and RoomSigns  like '%" + CMDR["RoomSigns"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and RoomSigns  like '%" + CMDR["RoomSigns"].ToString().ChkStr().ToWildcard() + "%'");
                     }
 
                     //独栋客户
@@ -234,19 +234,19 @@ namespace Libraries
                     SQLEx.Append("  and CommID = " + Bp.LoginCommID + " and  isnull(DeleteReasons,'') = '' and isnull(DeleteUser,'')='' ");
                     if (Data.Columns.Contains("CustName") && CMDR["CustName"] != null && CMDR["CustName"].ToString() != "")
                     {
-                        SQLEx.Append(" and CustName like '%" + CMDR["CustName"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and CustName like '%" + CMDR["CustName"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("yzRoomSign") && CMDR["yzRoomSign"] != null && CMDR["yzRoomSign"].ToString() != "")
                     {
-                        SQLEx.Append(" and yzRoomSign like '%" + CMDR["yzRoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and yzRoomSign like '%" + CMDR["yzRoomSign"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("MemberName") && CMDR["MemberName"] != null && CMDR["MemberName"].ToString() != "")
                     {
-                        SQLEx.Append(" and MemberName like '%" + CMDR["MemberName"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and MemberName like '%" + CMDR["MemberName"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     if (Data.Columns.Contains("CPaperCode") && CMDR["CPaperCode"] != null && CMDR["CPaperCode"].ToString() != "")
                     {
-                        SQLEx.Append(" and PaperCode like '%" + CMDR["CPaperCode"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                        SQLEx.Append(" and PaperCode like '%" + CMDR["CPaperCode"].ToString().ChkStr().ToWildcard() + "%'");
                     }
                     
                     #region 门禁卡管理搜索
@@ -407,11 +407,11 @@ namespace Libraries
                     }
                     if (Data.Columns.Contains("RoomSign") && CMDR["RoomSign"] != null && CMDR["RoomSign"].ToString() != "")
                     {
-                        SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ToWildcard().Replace("'", "''") + "%' ");
+                        SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ChkStr().ToWildcard() + "%' ");
                     }
                     if (Data.Columns.Contains("RoomNames") && CMDR["RoomNames"] != null && CMDR["RoomNames"].ToString() != "")
                     {
-                        SQLEx.Append(" and NewRoomNames like '%" + CMDR["RoomNames"].ToString().ToWildcard().Replace("'", "''") + "%' ");
+                        SQLEx.Append(" and NewRoomNames like '%" + CMDR["RoomNames"].ToString().ChkStr().ToWildcard() + "%' ");
                     }
                     if (Data.Columns.Contains("PaperCode") && CMDR["PaperCode"] != null && CMDR["PaperCode"].ToString() != "")
                     {
@@ -743,7 +743,7 @@ namespace Libraries
                     {
                         roomSign = CMDR["RoomSign"].ToString();
                     }
-                    if (roomSign != "") SQLEx.Append(" and RoomSign like '%" + roomSign.ToWildcard().Replace("'", "''") + "%' ");
+                    if (roomSign != "") SQLEx.Append(" and RoomSign like '%" + roomSign.ChkStr().ToWildcard() + "%' ");
                     if (AstartArea != "")
                     {
                         SQLEx.Append(" and PropertyArea > = " + ToSqlNumber(AstartArea) + " ");
@@ -1118,23 +1118,23 @@ namespace Libraries
             SQLEx.Append("  and CommID = " + Bp.LoginCommID + " and ISNULL(IsDelete,0) = 0 ");
             if (Data.Columns.Contains("CustName") && CMDR["CustName"] != null && CMDR["CustName"].ToString() != "")
             {
-                SQLEx.Append(" and CustName like '%" + CMDR["CustName"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CustName like '%" + CMDR["CustName"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("MemberName") && CMDR["MemberName"] != null && CMDR["MemberName"].ToString() != "")
             {
-                SQLEx.Append(" and MemberName like '%" + CMDR["MemberName"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and MemberName like '%" + CMDR["MemberName"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("CyRoomSign") && CMDR["CyRoomSign"] != null && CMDR["CyRoomSign"].ToString() != "")
             {
-                SQLEx.Append(" and CyRoomSign like '%" + CMDR["CyRoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CyRoomSign like '%" + CMDR["CyRoomSign"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("CardType") && CMDR["CardType"] != null && CMDR["CardType"].ToString() != "")
             {
-                SQLEx.Append(" and CardType like '%" + CMDR["CardType"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CardType like '%" + CMDR["CardType"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("CardStyle") && CMDR["CardStyle"] != null && CMDR["CardStyle"].ToString() != "")
             {
-                SQLEx.Append(" and CardStyle like '%" + CMDR["CardStyle"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CardStyle like '%" + CMDR["CardStyle"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("CardStartDate") && CMDR["CardStartDate"] != null && CMDR["CardStartDate"].ToString() != "")
             {
@@ -1150,7 +1150,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("CardNum") && CMDR["CardNum"] != null && CMDR["CardNum"].ToString() != "")
             {
-                SQLEx.Append(" and CardNum like '%" + CMDR["CardNum"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CardNum like '%" + CMDR["CardNum"].ToString().ChkStr().ToWildcard() + "%'");
             }
             TableName = "View_HSPR_CustCard_Filter";
             CMDS = BaseGetData.GetList(Bp.ContionString_Burst_Charge_Read, out PageCount, out RowCount, SQLEx.ToString(), Convert.ToInt32(CMDR["page"]), Convert.ToInt32(CMDR["rows"].ToString()), "CardDate", 1, TableName, "Id");
@@ -1173,7 +1173,7 @@ namespace Libraries
             SQLEx.Append("  and CommID = " + Bp.LoginCommID + " AND CustID='" + CMDR["CustID"].ToString().Replace("'", "''") + "' AND HoldID='" + CMDR["HoldID"].ToString().Replace("'", "''") + "' and ISNULL(IsDelete,0) = 0 ");
             if (Data.Columns.Contains("CardNum") && CMDR["CardNum"] != null && CMDR["CardNum"].ToString() != "")
             {
-                SQLEx.Append(" and CardNum like '%" + CMDR["CardNum"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and CardNum like '%" + CMDR["CardNum"].ToString().ChkStr().ToWildcard() + "%'");
             }
             SQLEx.Append(Help.QuerySplitSql(CMDR, new string[,] {                                       
                         { "AddCompany", "=" }
@@ -1478,7 +1478,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("RoomSign") && CMDR["RoomSign"] != null && CMDR["RoomSign"].ToString() != "")
             {
-                SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("PaperCode") && CMDR["PaperCode"] != null && CMDR["PaperCode"].ToString() != "")
             {
@@ -1648,7 +1648,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("RoomSign") && CMDR["RoomSign"] != null && CMDR["RoomSign"].ToString() != "")
             {
-                SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and RoomSigns like '%" + CMDR["RoomSign"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("PaperCode") && CMDR["PaperCode"] != null && CMDR["PaperCode"].ToString() != "")
             {
@@ -1790,7 +1790,7 @@ namespace Libraries
             }
             if (Data.Columns.Contains("RoomSign") && CMDR["RoomSign"] != null && CMDR["RoomSign"].ToString() != "")
             {
-                SQLEx.Append(" and RoomSign like '%" + CMDR["RoomSign"].ToString().ToWildcard().Replace("'", "''") + "%'");
+                SQLEx.Append(" and RoomSign like '%" + CMDR["RoomSign"].ToString().ChkStr().ToWildcard() + "%'");
             }
             if (Data.Columns.Contains("MemberName") && CMDR["MemberName"] != null && CMDR["MemberName"].ToString() != "")
             {

@@ -768,7 +768,7 @@ namespace Libraries
                 }
                 if (UserNames != "")
                 {
-                    strAndFilter.Append(" and UserName like '%" + AppGlobal.ToWildcard(UserNames).Replace("'", "''") + "%' ");
+                    strAndFilter.Append(" and UserName like '%" + AppGlobal.ToWildcard(SqlText(UserNames)) + "%' ");
                 }
                 string BuildSNums = "";
                 if (dr.Table.Columns.Contains("BuildSNum"))
@@ -785,7 +785,7 @@ namespace Libraries
                 }
                 if (RoomSign != "")
                 {
-                    strAndFilter.Append(" and RoomSign like '%" + AppGlobal.ToWildcard(RoomSign).Replace("'", "''") + "%' ");
+                    strAndFilter.Append(" and RoomSign like '%" + AppGlobal.ToWildcard(SqlText(RoomSign)) + "%' ");
                 }
                 if (dr.Table.Columns.Contains("CustNames"))//业主名称
                 {

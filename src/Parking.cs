@@ -398,7 +398,7 @@ namespace Libraries
                     if (strParkType != "")
                         sb.Append(" and ParkType='" + AppGlobal.ChkStr(strParkType) + "'");
                     if (ParkName != "")
-                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(ParkName).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkName)) + "%'");
                     if (StanAmount1 != "" && StanAmount2 != "")
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     if (CustID != "")
@@ -412,9 +412,9 @@ namespace Libraries
                     if (drUse != "")
                         sb.Append(" and UseName='" + AppGlobal.ChkStr(drUse) + "' ");
                     if (ParkingCarSign != "")
-                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(ParkingCarSign).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkingCarSign)) + "%'");
                     if (CarSign != "")
-                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(CarSign.Trim()).Replace("'", "''") + "%'");
+                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(CarSign.Trim())) + "%'");
                     if (ParkStartDate != "")
                         sb.Append(" And ParkStartDate >= '" + AppGlobal.StrToDate(AppGlobal.ChkStr(ParkStartDate)).ToString() + "' ");
                     if (ParkStartEndDate != "")
@@ -469,7 +469,7 @@ namespace Libraries
                     if (strParkType != "")
                         sb.Append(" and ParkType='" + AppGlobal.ChkStr(strParkType) + "'");
                     if (ParkName != "")
-                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(ParkName).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkName)) + "%'");
                     if (StanAmount1 != "" && StanAmount2 != "")
                         sb.Append(" and StanAmount between '" + AppGlobal.ChkStr(StanAmount1) + "' and '" + AppGlobal.ChkStr(StanAmount2) + "' ");
                     if (CustID != "")
@@ -483,9 +483,9 @@ namespace Libraries
                     if (drUse != "")
                         sb.Append(" and UseName='" + AppGlobal.ChkStr(drUse) + "' ");
                     if (ParkingCarSign != "")
-                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(ParkingCarSign).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkingCarSign)) + "%'");
                     if (CarSign != "")
-                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(CarSign.Trim()).Replace("'", "''") + "%'");
+                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(CarSign.Trim())) + "%'");
                     if (ParkStartDate != "")
                         sb.Append(" And ParkStartDate >= '" + AppGlobal.StrToDate(AppGlobal.ChkStr(ParkStartDate)).ToString() + "' ");
                     if (ParkStartEndDate != "")
@@ -547,7 +547,7 @@ namespace Libraries
                     if (strParkType != "")
                         sb.Append(" and ParkType='" + AppGlobal.ChkStr(strParkType) + "'");
                     if (ParkName != "")
-                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(ParkName).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkName like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkName)) + "%'");
                     if (CustID != "")
                         sb.Append(" and NCustID=" + AppGlobal.StrToLong(CustID));
                     if (RoomID != "")
@@ -559,9 +559,9 @@ namespace Libraries
                     if (drUse != "")
                         sb.Append(" and UseName='" + AppGlobal.ChkStr(drUse) + "' ");
                     if (ParkingCarSign != "")
-                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(ParkingCarSign).Replace("'", "''") + "%'");
+                        sb.Append(" and ParkingCarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(ParkingCarSign)) + "%'");
                     if (CarSign != "")
-                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(CarSign.Trim()).Replace("'", "''") + "%'");
+                        sb.Append(" and CarSign like '%" + AppGlobal.ToWildcard(AppGlobal.ChkStr(CarSign.Trim())) + "%'");
                     if (ParkStartDate != "")
                         sb.Append(" And ParkStartDate >= '" + AppGlobal.StrToDate(AppGlobal.ChkStr(ParkStartDate)).ToString() + "' ");
                     if (ParkStartEndDate != "")
