@@ -73,7 +73,7 @@ namespace Libraries
                 case "delete":
                     try
                     {
-                        Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out intRecordCount, out intPageCount, string.Format(" AND CorpID = {0} AND InfoID = {1} ", tbCorpInfoDynamicVedio.CorpID, AppGlobal.StrToLong(InfoID)), 1, 1, "IssueDate", 1, "Tb_Corp_InfoDynamicVedio", "InfoID");
+                        Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out intPageCount, out intRecordCount, string.Format(" AND CorpID = {0} AND InfoID = {1} ", tbCorpInfoDynamicVedio.CorpID, AppGlobal.StrToLong(InfoID)), 1, 1, "IssueDate", 1, "Tb_Corp_InfoDynamicVedio", "InfoID");
                         if (intRecordCount > 0)
                         {
                             new BusinessRule.TWBusinRule().Corp_InfoDynamicVedio_Base_Delete(AppGlobal.StrToLong(InfoID));
@@ -126,7 +126,7 @@ namespace Libraries
 
                     string tabname = "Tb_Corp_InfoDynamicVedio";
 
-                    ds = Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out  intRecordCount, out  intPageCount, myStringBuilder.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, tabname, "InfoID");
+                    ds = Libraries.BaseGetData.GetList(KernelDev.AppKDev.AppWebSettings("SQLContionString").ToString(), out  intPageCount, out  intRecordCount, myStringBuilder.ToString(), Convert.ToInt32(dr["page"]), Convert.ToInt32(dr["rows"].ToString()), "IssueDate", 1, tabname, "InfoID");
                     Json = Libraries.JSONHelper.ToEasyUiGrid(ds);
                     break;
             }

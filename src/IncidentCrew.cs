@@ -106,7 +106,7 @@ namespace Libraries
                         // Delete only a crew member that belongs to the login community.
                         int delRecord = 0;
                         int delPage = 0;
-                        BaseGetData.GetList(Bp.LoginSQLConnStr, out delRecord, out delPage, " And CommID = " + Bp.LoginCommID + " and CrewID = " + AppGlobal.StrToLong(CrewID), 1, 1, "CrewID", 0, "Tb_HSPR_IncidentCrew", "CrewID");
+                        BaseGetData.GetList(Bp.LoginSQLConnStr, out delPage, out delRecord, " And CommID = " + Bp.LoginCommID + " and CrewID = " + AppGlobal.StrToLong(CrewID), 1, 1, "CrewID", 0, "Tb_HSPR_IncidentCrew", "CrewID");
                         if (delRecord > 0)
                         {
                             new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentCrew_Delete(AppGlobal.StrToLong(CrewID));
