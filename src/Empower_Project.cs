@@ -110,10 +110,7 @@ namespace Libraries
 				// 批量增加
 				if (dtData.Rows.Count > 0)
 				{
-					SqlBulkCopy bulkCopy = new SqlBulkCopy(conn, SqlBulkCopyOptions.Default, tran);
-					bulkCopy.DestinationTableName = "Tb_Sys_RoleData";
-					foreach (DataColumn dc in dtData.Columns) bulkCopy.ColumnMappings.Add(dc.ColumnName, dc.ColumnName);
-					bulkCopy.WriteToServer(dtData);
+					Common.BatchOperate.InsertSingleTable(conn, tran, dtData, "Tb_Sys_RoleData");
 				}
 
 				tran.Commit();
