@@ -260,8 +260,6 @@ namespace Libraries
                     sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
                     if (hiIsSQLData == "1")
                     {
-                        sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
-
                         string RegionSNums = drCond["RegionSNums"].ToString();
                         if (RegionSNums != "")
                         {
@@ -432,8 +430,6 @@ namespace Libraries
                     sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
                     if (hiIsSQLData == "1")
                     {
-                        sqlwhere = "  and CommID = " + Bp.LoginCommID + " ";
-
                         string RegionSNums = drCond["RegionSNums"].ToString();
                         if (RegionSNums != "")
                         {
