@@ -105,7 +105,7 @@ namespace Libraries
                         DataTable dt = bll.GetList("UserCode='" + SqlStr(DataRow0["UserCode"].ToString()) + "'").Tables[0];
                         if (dt.Rows.Count > 0)
                         {
-                            Result = dt.Rows[0]["PassWord"].ToString();
+                            Result = dt.Rows[0]["UserName"].ToString();
                         }
                     }
 

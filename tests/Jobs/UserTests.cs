@@ -53,6 +53,14 @@ namespace Libraries.Tests
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
 
+        // the chat room is given the user's name to show, never the password
+        [Fact]
+        public void GetUserCodeAnswersTheNameNotThePassword()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, UserName, PassWord, IsDelete) VALUES ('r4user', 'Zhou', 'r4secret', 0)"));
+            Assert.Equal("Zhou", Site.Call("Class=User&Command=GetUserCode&UserCode=r4user"));
+        }
+
         // each new user gets the next user code; a login code another user holds is refused
         [Fact]
         public void SaveUserAddGivesTheNextUserCodeAndRefusesATakenLoginCode()
