@@ -176,6 +176,10 @@ namespace Libraries
             }
             if (hCkFilter != "")//按筛选条件
             {
+                if (!PaymentNotice.IsConditionFragment(hCkFilter))
+                {
+                    return "false|搜索条件无效";
+                }
                 strFilter = strFilter + " and (1<0 " + hCkFilter + ")";
             }
 

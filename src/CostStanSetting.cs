@@ -894,6 +894,10 @@ namespace Libraries
             {
                 tmpSQL1 = myRow["tmpSQL1"].ToString();
             }
+            if (!PaymentNotice.IsConditionFragment(tmpSQL1))
+            {
+                return "false|搜索条件无效";
+            }
             strsql = strsql + tmpSQL1 + " )";
 
             DataSet ds = new DataSet();

@@ -717,7 +717,7 @@ namespace Libraries
         /// <summary>
         /// 额外搜索条件只能是一组括号配对、无语句分隔和注释的条件
         /// </summary>
-        private static bool IsConditionFragment(string s)
+        internal static bool IsConditionFragment(string s)
         {
             if (s.Contains(";") || s.Contains("--") || s.Contains("/*"))
                 return false;
