@@ -538,7 +538,7 @@ namespace Libraries
             }
             else
             {
-                if (Bp.LoginCommID.ToString().Substring(0, 4) == "1215")
+                if (Bp.LoginCommID.ToString().StartsWith("1215"))
                 {
                     strFilter = " and CommID = " + Bp.LoginCommID.ToString() + " and IsDelete = 0 and CustID = " + Temp_HisCustID.ToString() + " ";
                     fetchDT = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_Room_AllFilter(strFilter);

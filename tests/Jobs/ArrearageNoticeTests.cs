@@ -1,0 +1,16 @@
+using Xunit;
+
+namespace Libraries.Tests
+{
+    public class ArrearageNoticeTests
+    {
+        [Fact]
+        public void ArrearagetOneWithoutRoomTakesTheCustomerInAShortCommunityNumber()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=ArrearageNotice&Command=ArrearagetOne&CustID=5", out sql);
+            Assert.StartsWith("true|", answer);
+            Assert.Contains(sql, l => l.StartsWith("RPC Proc_HSPR_Customer_Base_Filter") && l.Contains("and CustID = 5"));
+        }
+    }
+}
