@@ -643,7 +643,7 @@ namespace Libraries
             }
             else
             {
-                if (Bp.LoginCommID.ToString().Substring(0, 4) == "1215")
+                if (Bp.LoginCommID.ToString().StartsWith("1215"))
                 {
                     tmpSQL = " and CommID = " + Bp.LoginCommID.ToString() + " and IsDelete = 0 and CustID = " + CustID.ToString() + " ";
 

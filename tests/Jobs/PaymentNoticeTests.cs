@@ -16,5 +16,14 @@ namespace Libraries.Tests
             Assert.Contains("RoomState = 2", line);
             Assert.Contains(sql, l => l.StartsWith("RPC Proc_Report_Payment_Base_DeleteMain") && l.Contains("UserCode = ''admin''"));
         }
+
+        [Fact]
+        public void PaymentOneWithoutRoomTakesTheCustomerInAShortCommunityNumber()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=PaymentNotice&Command=PaymentOne&CustID=5", out sql);
+            Assert.StartsWith("true|", answer);
+            Assert.Contains(sql, l => l.StartsWith("RPC Proc_HSPR_Customer_Base_Filter") && l.Contains("and CustID = 5"));
+        }
     }
 }
