@@ -135,6 +135,8 @@ namespace Libraries
         private string Edit(DataTable Data)
         {
             DataRow dataRow0 = Data.Rows[0];
+            if (!IsLoginCommActivity(dataRow0))
+                return "false:保存活动信息失败";
 
             DBComTables.HSPR.TbHSPRCommActivities model = new DBComTables.HSPR.TbHSPRCommActivities();
             model = BaseModel<DBComTables.HSPR.TbHSPRCommActivities>.ToModel(dataRow0);
@@ -179,6 +181,8 @@ namespace Libraries
         private string Del(DataTable Data)
         {
             DataRow dataRow0 = Data.Rows[0];
+            if (!IsLoginCommActivity(dataRow0))
+                return "false";
             BusinessRule.TWBusinRule h1 = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr);
             h1.HSPR_CommActivities_Delete(dataRow0["ActivitiesID"].ToString());
             return "true";
@@ -190,6 +194,8 @@ namespace Libraries
         private string Shield(DataTable Data)
         {
             DataRow dataRow0 = Data.Rows[0];
+            if (!IsLoginCommActivity(dataRow0))
+                return "false";
             BusinessRule.TWBusinRule h1 = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr);
             h1.HSPR_CommActivities_Shield(dataRow0["ActivitiesID"].ToString());
             return "true";
@@ -201,9 +207,20 @@ namespace Libraries
         private string IsRun(DataTable Data)
         {
             DataRow dataRow0 = Data.Rows[0];
+            if (!IsLoginCommActivity(dataRow0))
+                return "false";
             BusinessRule.TWBusinRule h1 = new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr);
             h1.HSPR_CommActivities_IsRun(dataRow0["ActivitiesID"].ToString());
             return "true";
+        }
+
+        /// <summary>
+        /// 活动属于登录小区
+        /// </summary>
+        private bool IsLoginCommActivity(DataRow dataRow0)
+        {
+            return new ELBELIA.DBUtility.DbHelperSQLP(Bp.LoginSQLConnStr).GetSingle("SELECT 1 FROM Tb_HSPR_CommActivities WHERE ActivitiesID=@ActivitiesID AND CommID=@CommID",
+                new System.Data.SqlClient.SqlParameter("@ActivitiesID", dataRow0["ActivitiesID"].ToString()), new System.Data.SqlClient.SqlParameter("@CommID", AppGlobal.StrToLong(Bp.LoginCommID))) != null;
         }
     }
 }

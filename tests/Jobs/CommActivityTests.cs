@@ -16,5 +16,19 @@ namespace Libraries.Tests
             Assert.Contains("AND ActivitiesTheme like ''%Run%''", line);
             Assert.Contains("AND (IsDelete=0 or IsDelete is null)", line);
         }
+
+        // an activity of another community is not edited, deleted, shielded or ended
+        [Fact]
+        public void EditDelShieldAndIsRunLeaveAnotherCommunitysActivity()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_CommActivities (ActivitiesID, CommID) VALUES ('act9402', 9402)"));
+            string[] sql;
+            foreach (string command in new[] { "Save&OpType=edit", "Del", "Shield", "IsRun" })
+            {
+                Assert.StartsWith("false", Site.Call("Class=CommActivity&Command=" + command + "&ActivitiesID=act9402", out sql));
+                Assert.DoesNotContain(sql, l => l.Contains("Proc_HSPR_CommActivities_"));
+            }
+            Assert.Equal("true", Site.Call("Class=CommActivity&Command=Del&ActivitiesID=act9402", Site.SignIn.Replace("LoginCommID=3", "LoginCommID=9402")));
+        }
     }
 }
