@@ -297,10 +297,6 @@ namespace Libraries
             {
                 whereSQL.Append(" and BussId NOT in (" + bussidstr + ")");
             }
-            else
-            {
-                whereSQL.Append(" and BussId=9999");
-            }
             return whereSQL.ToString();
         }
         private string GetCommunityBusinessesBrowseOtherforthis(DataRow Row)

@@ -34,5 +34,14 @@ namespace Libraries.Tests
             Assert.Contains(sql, l => l.Contains("Proc_HSPR_NTW_Buss_CutPage") && l.Contains("BussName like ''%h25%''"));
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
+
+        // a community with no businesses of its own excludes none from the other communities' orders
+        [Fact]
+        public void BrowseOtherListsOtherOrdersWhenTheCommunityHasNoBusinesses()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_NTW_Order (BussId, BussName, CommID, ProcessingStatus) VALUES (17, 'Rk9504Shop', 9504, '已确认')"));
+            string answer = Site.Call("Class=CsCommunityBusinessesHandle&Command=GetCommunityBusinessesBrowseOther&BussName=Rk9504Shop&page=1&rows=10", Site.SignIn.Replace("LoginCommID=3", "LoginCommID=9503"));
+            Assert.StartsWith("{\"total\":1,", answer);
+        }
     }
 }
