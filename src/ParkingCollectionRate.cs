@@ -212,6 +212,19 @@ namespace Libraries
                 {
                     strWhere += " and b.ConventionalCharges  = '" + SqlText(SfType) + "'";
                 }
+                if (Pjdj != "")
+                {
+                    // Pjdj and Jgsc are "low-high" spans: the house or commercial price, and whole years since ActualProperty.
+                    string SPriceHouse = (Pjdj.Split('-'))[0];
+                    string EPriceHouse = (Pjdj.Split('-'))[1];
+                    strWhere += " and ((b.HousePrice >= '" + SqlText(SPriceHouse) + "' and b.HousePrice < '" + SqlText(EPriceHouse) + "') or (b.CommercialPrice >= '" + SqlText(SPriceHouse) + "' and b.CommercialPrice < '" + SqlText(EPriceHouse) + "')) ";
+                }
+                if (Jgsc != "")
+                {
+                    string SPriceHouse = (Jgsc.Split('-'))[0];
+                    string EPriceHouse = (Jgsc.Split('-'))[1];
+                    strWhere += " and DATEDIFF(year,ActualProperty,getdate())  >= '" + SqlText(SPriceHouse) + "' and DATEDIFF(year,ActualProperty,getdate())  < '" + SqlText(EPriceHouse) + "' ";
+                }
                 string CommIDs = "";
                 // Basic-info rows marked deleted do not join, so an attribute filter on them drops
                 // that community.
