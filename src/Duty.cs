@@ -562,6 +562,7 @@ namespace Libraries
 
             string[] ID = dr["ID"].ToString().Split(',');
             string[] Content = dr["Content"].ToString().Split(',');
+            if (Content.Length != ID.Length) return ResultMsg(false, "内容中不能含有英文逗号(,)", "");
             string UpdateUserId = Bp.LoginUserCode.ToString();
             try
             {
@@ -617,6 +618,7 @@ namespace Libraries
 
             string[] ID = dr["ID"].ToString().Split(',');
             string[] Content = dr["Content"].ToString().Split(',');
+            if (Content.Length != ID.Length) return ResultMsg(false, "内容中不能含有英文逗号(,)", "");
             string UpdateUserId = Bp.LoginUserCode.ToString();
             try
             {

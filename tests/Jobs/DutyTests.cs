@@ -65,5 +65,23 @@ namespace Libraries.Tests
             Assert.StartsWith("{\"result\":true,", Site.Call("Class=Duty&Command=DelDutyInformationRegistration&ID=" + id));
             Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Duty&Command=GetDutyInformationRegistrationList&CommId=9322&page=1&rows=10"));
         }
+
+        // a duty register entry whose text holds a comma is not stored against the wrong record
+        [Fact]
+        public void DutyRegisterContentWithACommaIsNotStoredAgainstOtherEntries()
+        {
+            string[] sql;
+            Assert.StartsWith("{\"result\":false", Site.Call("Class=Duty&Command=SaveDutyRecordRegistration&ID=R1,R2&Content=Gate,locked,ok", out sql));
+            Assert.DoesNotContain(sql, l => l.Contains("Pro_Duty_RecordDutyRegister_Update"));
+        }
+
+        // a handover register entry whose text holds a comma is not stored against the wrong record
+        [Fact]
+        public void HandoverRegisterContentWithACommaIsNotStoredAgainstOtherEntries()
+        {
+            string[] sql;
+            Assert.StartsWith("{\"result\":false", Site.Call("Class=Duty&Command=SaveDutyRecordHandoverRegister&ID=R1,R2&Content=Keys,cards,ok", out sql));
+            Assert.DoesNotContain(sql, l => l.Contains("Pro_Duty_RecordHandoverRegister_Update"));
+        }
     }
 }
