@@ -64,12 +64,10 @@ namespace Libraries
                 CrewMemo = dr["CrewMemo"].ToString();
             }
             DBComTables.HSPR.TbHSPRIncidentCrew tb = new DBComTables.HSPR.TbHSPRIncidentCrew();
-            // TypeID is read but never copied to the model, so saving does not change a member's
-            // crew type.
             tb.CrewID = AppGlobal.StrToLong(CrewID);
             tb.CommID = AppGlobal.StrToInt(Bp.LoginCommID);
             tb.CrewSNum = CrewSNum;
-            
+            tb.TypeID = AppGlobal.StrToLong(TypeID);
             tb.Departments = Departments;
             tb.CrewName = CrewName;
             tb.CrewPhone = CrewPhone;

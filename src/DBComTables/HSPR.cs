@@ -252,6 +252,7 @@ namespace DBComTables.HSPR
         public string CrewPhone { get; set; }
         public string CrewSNum { get; set; }
         public string Departments { get; set; }
+        public long TypeID { get; set; }
     }
 
     [Table("Tb_HSPR_IncidentCrewType")]

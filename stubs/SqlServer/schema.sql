@@ -318,7 +318,7 @@ CREATE TABLE Tb_HSPR_IncidentAcceptType (IncidentID bigint, CommID int);
 CREATE TABLE Tb_HSPR_IncidentAuditingSet (OrderId int, AuditType int, RoleCode nvarchar, TypeCode int, AuditID INTEGER PRIMARY KEY);
 CREATE TABLE Tb_HSPR_IncidentCloseGoBack (CommID int, IncidentID bigint, CloseGoBackTime datetime, GoBackIID bigint);
 CREATE TABLE Tb_HSPR_IncidentCoordinate (CommID int, IsDelete int DEFAULT 0);
-CREATE TABLE Tb_HSPR_IncidentCrew (CommID int, CrewID INTEGER PRIMARY KEY, CrewMemo nvarchar, CrewName nvarchar, CrewPhone nvarchar, CrewSNum nvarchar, Departments nvarchar, IsDelete int DEFAULT 0);
+CREATE TABLE Tb_HSPR_IncidentCrew (CommID int, CrewID INTEGER PRIMARY KEY, CrewMemo nvarchar, CrewName nvarchar, CrewPhone nvarchar, CrewSNum nvarchar, Departments nvarchar, TypeID bigint, IsDelete int DEFAULT 0);
 CREATE TABLE Tb_HSPR_IncidentCrewType (CommID int, CrewMemo nvarchar, CrewType nvarchar, TypeID INTEGER PRIMARY KEY, IsDelete int DEFAULT 0);
 CREATE TABLE Tb_HSPR_IncidentDeskTopRate_Brataren (CommID int, OrganCode nvarchar, IID bigint, Count1 nvarchar, Count2 nvarchar, Count3 nvarchar, IncidentRate1 nvarchar, IncidentRate2 nvarchar);
 CREATE TABLE Tb_HSPR_IncidentForward (ID nvarchar, CommID int, ForwardDate datetime, IncidentID bigint);

@@ -14,5 +14,13 @@ namespace Libraries.Tests
             Assert.Contains("and IsDelete = 0 And CommID = 3", line);
             Assert.Contains("and CrewName like ''%Sun%''", line);
         }
+
+        // a crew member added with a crew type is listed with that type
+        [Fact]
+        public void AddedCrewMemberKeepsItsCrewType()
+        {
+            Assert.Equal("true", Site.Call("Class=IncidentCrew&Command=add&TypeID=7&CrewSNum=1&Departments=Repair&CrewName=Zhao&CrewPhone=1&CrewMemo="));
+            Assert.Contains("\"TypeID\":7", Site.Call("Class=IncidentCrew&Command=search&CrewName=Zhao&page=1&rows=10"));
+        }
     }
 }
