@@ -85,9 +85,6 @@ namespace Libraries
                     try
                     {
                         DBComTables.HSPR.TbHSPRIncidentTypeWarning Model = new DBComTables.HSPR.TbHSPRIncidentTypeWarning();
-                        //先删除该数据在删除规则表
-                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentTypeWarning_Delete(AppGlobal.StrToLong(row["WarningID"].ToString()));
-                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentTypeWarningRule_DeleteALL(AppGlobal.StrToLong(row["WarningID"].ToString()));
                         if (Data.Columns.Contains("TypeID"))
                         {
                             string[] TypeID = row["TypeID"].ToString().Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries);
@@ -145,6 +142,9 @@ namespace Libraries
                                 new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentTypeWarningRule_Insert(ref modeChain);
                             }
                         }
+                        //新数据保存后再删除原数据及其规则表
+                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentTypeWarning_Delete(AppGlobal.StrToLong(row["WarningID"].ToString()));
+                        new BusinessRule.TWBusinRule(Bp.LoginSQLConnStr).HSPR_IncidentTypeWarningRule_DeleteALL(AppGlobal.StrToLong(row["WarningID"].ToString()));
                         result = "true";
                     }
                     catch
