@@ -112,6 +112,18 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void PlanCallBackMarksTheChangeFailedOnlyWhenItDoesNotPass()
+        {
+            string[] sql;
+            Site.Sql(() => new HM.BLL.Plan.Bll_Tb_Plan_Change().Add(new HM.Model.Plan.Tb_Plan_Change { ChangeId = "PC-11", AuditingState = "审核中" }));
+            Assert.Equal("", Stage("Class=PlanCallBack&Stage=CheckPass&Id=PC-11", out sql));
+            Assert.Equal("true", Stage("Class=PlanCallBack&Stage=CheckNoPass&Id=PC-11", out sql));
+            HM.Model.Plan.Tb_Plan_Change change = null;
+            Site.Sql(() => change = new HM.BLL.Plan.Bll_Tb_Plan_Change().GetModel("PC-11"));
+            Assert.Equal("审核不通过", change.AuditingState);
+        }
+
+        [Fact]
         public void PlanEvaluationCallBack()
         {
             StartReads("PlanEvaluationCallBack", "SELECT TOP 1 * FROM Tb_Plan_Evaluation WHERE EvaId=@Key");
