@@ -15,11 +15,11 @@ namespace Libraries
         CsPlan clplan = new CsPlan();
         //方法
         /// <summary>
-        /// 检查未通过
+        /// 检查通过
         /// </summary>
         /// <param name="Id">流程Id</param>
         /// <returns>空字符串</returns>
-        public override string CheckNoPass(string Id)
+        public override string CheckPass(string Id)
         {
             return "";
         }
@@ -28,7 +28,7 @@ namespace Libraries
         /// </summary> 
         ///  <param name="Id">流程Id</param>
         /// <returns>true</returns>
-        public override string CheckPass(string Id)
+        public override string CheckNoPass(string Id)
         {
             clplan.SubmittedForReview(Id, "审核不通过");
             return "true";

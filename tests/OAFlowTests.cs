@@ -106,6 +106,15 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void PlanAdjustmentCallBackMarksTheAdjustmentFailedOnlyWhenItDoesNotPass()
+        {
+            string[] sql;
+            CheckPassKeepsState("PlanAdjustmentCallBack");
+            Assert.Equal("true", Stage("Class=PlanAdjustmentCallBack&Stage=CheckNoPass&Id=ADJ-2", out sql));
+            Assert.Contains(sql, l => l.StartsWith("RPC Proc_Plan_SubmittedForReview @AdjustmentID=N'ADJ-2'") && l.Contains("审核不通过"));
+        }
+
+        [Fact]
         public void PlanCallBack()
         {
             StartReads("PlanCallBack", "SELECT TOP 1 * FROM Tb_Plan_Change WHERE ChangeId=@Key");
