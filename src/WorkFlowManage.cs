@@ -120,7 +120,6 @@ namespace Libraries
                         return "false:此流程分类为系统配置，不能删除。";
                     }
                 }
-                new TWOAWorkFlow(Bp.LoginSQLConnStr).OAWorkFlow_OAWorkFlow_DeleteWorkFlow(AppGlobal.StrToInt(Dr["InfoId"].ToString()), "0001");
                 try
                 {
                     new TWOAWorkFlow(Bp.LoginSQLConnStr).OAWorkFlow_FlowSort_Base_Delete(AppGlobal.StrToInt(Dr["InfoId"].ToString()));
@@ -129,6 +128,7 @@ namespace Libraries
                 {
                     return "false:已应用于公共办公模块，不能删除";
                 }
+                new TWOAWorkFlow(Bp.LoginSQLConnStr).OAWorkFlow_OAWorkFlow_DeleteWorkFlow(AppGlobal.StrToInt(Dr["InfoId"].ToString()), "0001");
                 return "true";
             }
         }

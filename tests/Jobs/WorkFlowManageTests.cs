@@ -25,5 +25,15 @@ namespace Libraries.Tests
             Assert.Contains("RPC Proc_OAWorkFlow_FlowSort_Base_Delete @InfoId=" + id, sql);
             Assert.DoesNotContain(sql, l => l.StartsWith("NOT RUN"));
         }
+
+        [Fact]
+        public void DeleteRemovesTheSortsFlowsOnlyAfterTheSortIsGone()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=WorkFlowManage&Command=Delete&InfoId=9024", out sql));
+            int sort = System.Array.FindIndex(sql, l => l.StartsWith("RPC Proc_OAWorkFlow_FlowSort_Base_Delete @InfoId=9024"));
+            int flows = System.Array.FindIndex(sql, l => l.StartsWith("RPC Proc_OAWorkFlow_OAWorkFlow_DeleteWorkFlow @InfoId=9024"));
+            Assert.True(sort >= 0 && flows > sort);
+        }
     }
 }
