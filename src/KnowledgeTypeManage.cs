@@ -113,35 +113,15 @@ namespace Libraries
         {
             DataRow dr = Data.Rows[0];
 
-            TbHSPRCorpCostItem Model = new TbHSPRCorpCostItem();
-            Model = BaseModel<TbHSPRCorpCostItem>.ToModel(dr);
-            int DelinMonth = AppGlobal.StrToInt(dr["DelinMonth"].ToString());
-            int DelinDay = AppGlobal.StrToInt(dr["DelinDay"].ToString());
-            Model.DelinDay = DelinMonth * 100 + DelinDay;
+            TbSysKnowledgeType Model = new TbSysKnowledgeType();
+            Model = BaseModel<TbSysKnowledgeType>.ToModel(dr);
             if (dr["OpType"].ToString() == "edit")
             {
-                new TWBusinRule(Bp.LoginSQLConnStr).HSPR_CorpCostItem_Base_Update(ref Model);
+                new TWBusinRule(Bp.LoginSQLConnStr).Sys_KnowledgeType_Base_Update(ref Model);
             }
             else
             {
-                TbHSPRCorpCostStandard TmpModel = new TbHSPRCorpCostStandard();
-                TmpModel.SQLEx = " AND CorpCostID=" + AppGlobal.StrToLong(Model.CorpCostID.ToString()) + " AND ISNULL(IsDelete,0)=0";
-                DataTable dt = new TWBusinRule(Bp.LoginSQLConnStr).HSPR_CorpCostStandard_Base_Filter(ref TmpModel);
-                if (dt.Rows.Count > 0)
-                {
-                    return "false:当前收费项目已设有收费标准";
-                }
-                if (dr["ChkRoot"].ToString() == "0")
-                {
-                    if (Model.CostCode != "" && Model.CostCode != null)
-                    {
-                        if (Model.CostCode.Length >= 4)
-                        {
-                            Model.CostCode = Model.CostCode.Substring(0, Model.CostCode.Length - 4);
-                        }
-                    }
-                }
-                new TWBusinRule(Bp.LoginSQLConnStr).HSPR_CorpCostItem_Base_Insert(ref Model);
+                new TWBusinRule(Bp.LoginSQLConnStr).Sys_KnowledgeType_Base_Insert(ref Model);
             }
             return "true";
         }
