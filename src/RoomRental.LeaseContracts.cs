@@ -37,8 +37,8 @@ namespace Libraries
             string RoomSigns = "";
             int RoomCount = 0;
             System.Data.DataTable RoomSignsList = new TWBusinRule(SQLConnStr).HSPR_CustomerRoomSigns_Seach(CustID, IsDelLive);
-            // With no rooms, the customer's stored labels and count are left as they were, unlike
-            // the contract version, which writes empty values.
+            // With no rooms, the update still runs and writes an empty label and a count of 0, as the
+            // contract version does.
             if (RoomSignsList.Rows.Count > 0)
             {
                 RoomCount = RoomSignsList.Rows.Count;
@@ -58,8 +58,8 @@ namespace Libraries
                     else
                         RoomSigns = RoomSign;
                 }
-                new TWBusinRule(SQLConnStr).HSPR_Customer_UpdateRoomSigns(CommID, CustID, RoomSigns, RoomCount);
             }
+            new TWBusinRule(SQLConnStr).HSPR_Customer_UpdateRoomSigns(CommID, CustID, RoomSigns, RoomCount);
             RoomSignsList.Dispose();
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace Libraries
             }
             ContRoomList.Dispose();
             // This update runs even when no rooms were found, so a contract without rooms gets an
-            // empty label and a count of 0. The customer version skips its update in that case.
+            // empty label and a count of 0, as in the customer version.
             new TWBusinRule(SQLConnStr).HSPR_LeaseContract_UpdateRoomSigns(CommID, ContID, RoomSigns, RoomCount);
         }
         /// <summary>

@@ -141,6 +141,14 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void CustomerLeaseExpireClearsTheRoomSignsOfACustomerLeftWithoutRooms()
+        {
+            string[] sql;
+            Assert.Equal("true|退租成功", Site.Call("Class=RoomRental&Command=CustomerLeaseExpire&AllData=[{\"LiveID\":\"13\",\"CustID\":\"23\"}]", out sql));
+            Assert.Contains("RPC Proc_HSPR_Customer_UpdateRoomSigns @CommID=3, @CustID=23, @RoomSigns=N'', @RoomCount=0", sql);
+        }
+
+        [Fact]
         public void EditSingleDecorationInsertsWithANewIdElseUpdatesTheCommunitysRow()
         {
             string[] added, edited;
