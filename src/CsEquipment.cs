@@ -644,12 +644,12 @@ namespace Libraries
                             string sql = " update Tb_Eq_EquipmentFile set IsDelete=1,DelUserId='" + bp.LoginUserCode + "',DelTime=getdate() where id ='" + dr["Id"].ToString().Replace("'", "''") + "'";
                             new DbHelperSQLP(bp.LoginSQLConnStr).ExecuteSql(sql);
                         }
+                        ReStr = "true";
                     }
                     catch (Exception msg)
                     {
                         ReStr = msg.Message.ToString();
                     }
-                    ReStr = "true";
                     #endregion
                     break;
                 case "GetEquipmentFileList_App":

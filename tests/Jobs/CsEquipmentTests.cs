@@ -1,3 +1,5 @@
+using System.Data;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -80,6 +82,25 @@ namespace Libraries.Tests
             string list = Site.Call("Class=CsEquipment&Command=GetEquipmentStatusList&EquipmentId=r2Eq&page=1&rows=10", out sql);
             Assert.StartsWith("{\"total\":1,", list);
             Assert.DoesNotContain(id, list);
+        }
+
+        // with the database out of reach (the class's own BasePage field) the file delete fails and must not answer "true"
+        [Fact]
+        public void DelEquipmentFileDoesNotAnswerSuccessWhenTheUpdateFails()
+        {
+            string[] sql;
+            string answer = Site.Run(() =>
+            {
+                CsEquipment c = new CsEquipment();
+                BasePage bp = (BasePage)typeof(CsEquipment).GetField("bp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+                bp.LoginSQLConnStr = "Data Source=127.0.0.1,1;Initial Catalog=HM_Main;User ID=sa;Password=stand-in;Connect Timeout=2";
+                DataTable t = new DataTable();
+                t.Columns.Add("Id");
+                t.Rows.Add("f1");
+                return c.Operate("DelEquipmentFile", t);
+            }, out sql);
+            Assert.NotEqual("true", answer);
+            Assert.NotEqual("", answer);
         }
     }
 }
