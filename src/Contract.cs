@@ -447,7 +447,7 @@ namespace Libraries
                             string strsql =
                                 " SELECT * FROM view_HSPR_Fees_Filter WHERE CommID='" + dtFeesWhereabout.Rows[0]["CommID"].ToString() + "' AND ContID = '" + AppGlobal.ChkStr(sContID) + "' AND FeesID='" +
                                  AppGlobal.ChkStr(sIDList[i]) + "' " +
-                                 "AND isnull(IsCharge, 0) <> 0 AND isnull(IsFreeze, 0) <> 0 AND isnull(IsProperty, 0) <> 0 AND isnull(IsPrec, 0) <> 0 AND DueAmount <> DebtsAmount AND isnull(IsBank, 0) <> 0 ";
+                                 "AND (isnull(IsCharge, 0) <> 0 OR isnull(IsFreeze, 0) <> 0 OR isnull(IsProperty, 0) <> 0 OR isnull(IsPrec, 0) <> 0 OR DueAmount <> DebtsAmount OR isnull(IsBank, 0) <> 0) ";
                             DataTable dtChargeStatus = new DbHelperSQLP(commBurstConnectonStr).Query(strsql).Tables[0];
                             if (dtChargeStatus.Rows.Count>0)
                             {

@@ -289,7 +289,7 @@ CREATE TABLE Tb_HSPR_ElegantDemeanor (CommID int, IID bigint PRIMARY KEY);
 CREATE TABLE Tb_HSPR_Entrust (IsDelete int DEFAULT 0, DelUserId nvarchar, DelTime datetime, ID nvarchar);
 CREATE TABLE tb_HSPR_Entrustdetail (EntrustId nvarchar, HandleDate datetime, ID nvarchar);
 CREATE TABLE Tb_HSPR_EntrustType (IsDelete int DEFAULT 0, DeleteTime datetime, DeleteUser nvarchar, ID nvarchar, TypeCode int, TypeName nvarchar, AddTime datetime, AddUser nvarchar, UpdateTime datetime, UpdateUser nvarchar);
-CREATE TABLE Tb_HSPR_Fees (CommID int, CostID bigint, DueAmount decimal(18,2), FeesDueDate nvarchar, FeesEndDate nvarchar, FeesStateDate nvarchar, RoomID bigint, StanID bigint, FeesID bigint, IsBank int, SourceType nvarchar, CustTypeID bigint, LiveType1 nvarchar, LiveType2 nvarchar, LiveType3 nvarchar, CustID bigint, RepName nvarchar, HandID bigint, IsCharge int, OrderCode nvarchar);
+CREATE TABLE Tb_HSPR_Fees (CommID int, CostID bigint, DueAmount decimal(18,2), FeesDueDate nvarchar, FeesEndDate nvarchar, FeesStateDate nvarchar, RoomID bigint, StanID bigint, FeesID bigint, IsBank int, SourceType nvarchar, CustTypeID bigint, LiveType1 nvarchar, LiveType2 nvarchar, LiveType3 nvarchar, CustID bigint, RepName nvarchar, HandID bigint, IsCharge int, OrderCode nvarchar, ContID bigint, DebtsAmount decimal(18,2));
 CREATE TABLE Tb_HSPR_FeesArrearsType (ArrearsTypeCode nvarchar PRIMARY KEY, ArrearsTypeName nvarchar);
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRate_BRATAREN (UserCode nvarchar, ViewType nvarchar, OrganCode nvarchar, CommID int, StatMonth nvarchar, SortID bigint, IID bigint);
 CREATE TABLE Tb_HSPR_FeesCommissCorpPropertyChargeRate_BRATAREN_New (UserCode nvarchar, ViewType nvarchar, OrganCode nvarchar, CommID int, SortID bigint, IID bigint);

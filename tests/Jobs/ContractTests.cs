@@ -24,5 +24,16 @@ namespace Libraries.Tests
             Assert.Contains("CorpCostIDs  in (''5'')", Assert.Single(sql, l => l.Contains("view_HSPR_FeesCont_Filter")));
             Assert.DoesNotContain(sql, l => l.Contains("NOT RUN"));
         }
+
+        // a charged fee (neither frozen nor with the bank) of the contract is kept by the change audit's fee delete
+        [Fact]
+        public void AuditionChangeDelFeesKeepsAChargedFee()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_ContractFeesWhereabouts (ContID, FeesID, CommID) VALUES ('93771', 93771, 3)"));
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_HSPR_Fees (CommID, FeesID, ContID, IsCharge, IsBank, DueAmount, DebtsAmount) VALUES (3, 93771, 93771, 1, 0, 100, 100)"));
+            string[] sql;
+            Assert.Equal("true|有费用已被收取或部分收取等未删除成功！", Site.Call("Class=Contract&Command=AuditionChangeDelFees&ContID=93771&IDList=93771", out sql));
+            Assert.DoesNotContain(sql, l => l.Contains("delete Tb_HSPR_ContractFeesTemp"));
+        }
     }
 }
