@@ -499,10 +499,10 @@ namespace Libraries
         /// </summary>
         public bool CheckPollingPlanSort_Inspection(string PlanId, string Sort)
         {
-            // Returns true only when no other plan has this Sort. The count includes deleted plans
-            // and plans of every CommId.
+            // Returns true only when no other plan has this Sort. The count leaves out deleted plans,
+            // as GetPlanMaxSort_Inspection does, and takes plans of every CommId.
             bool ret = true;
-            string strSql = "SELECT COUNT(1) FROM dbo.Tb_Eq_Plan_Inspection WHERE Id<>'" + (PlanId ?? "").Replace("'", "''") + "' AND Sort='" + (Sort ?? "").Replace("'", "''") + "'";
+            string strSql = "SELECT COUNT(1) FROM dbo.Tb_Eq_Plan_Inspection WHERE ISNULL(IsDelete,0)=0 AND Id<>'" + (PlanId ?? "").Replace("'", "''") + "' AND Sort='" + (Sort ?? "").Replace("'", "''") + "'";
             int num = 0;
             num = int.Parse(new DbHelperSQLP(Bp.LoginSQLConnStr).Query(strSql).Tables[0].Rows[0][0].ToString());
             if (num > 0) ret = false;

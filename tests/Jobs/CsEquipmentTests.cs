@@ -102,5 +102,14 @@ namespace Libraries.Tests
             Assert.NotEqual("true", answer);
             Assert.NotEqual("", answer);
         }
+
+        // a deleted inspection plan no longer holds its sort number, as the next-sort suggestion already leaves it out
+        [Fact]
+        public void CheckPollingPlanSortInspectionLeavesOutDeletedPlans()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Eq_Plan_Inspection (Id, CommID, Sort, IsDelete) VALUES ('r37Del', 3, 9377, 1)"));
+            string[] sql;
+            Assert.Equal("True", Site.Run(() => new CsEquipment().CheckPollingPlanSort_Inspection("r37New", "9377"), out sql));
+        }
     }
 }
