@@ -1438,6 +1438,10 @@ namespace Libraries
                     strSQL = strSQL + " and a.RoomID = " + AppGlobal.StrToLong(RoomID.ToString()).ToString() + " ";
                 }
 
+                if (Data.Columns.Contains("ParkIDs") && Row["ParkIDs"].ToString() != "")
+                {
+                    strSQL = strSQL + " and a.ParkID in(" + ToIdList(Row["ParkIDs"].ToString()) + ") ";
+                }
 
                 if (CustTypeID.ToString() != "")
                 {
@@ -1470,7 +1474,12 @@ namespace Libraries
                     strSQL = strSQL + " and datediff(day,'" + AppGlobal.ChkStr(sqlBeginDate2) + "',m.AccountsDueDate) <= 0 ";
                 }
 
-                strSQL += " and isnull(m.DebtsAmount,0) > 0 ";
+                if (Data.Columns.Contains("FeesDueDateStart") && Data.Columns.Contains("FeesDueDateEnd") && Row["FeesDueDateStart"].ToString() != "" && Row["FeesDueDateEnd"].ToString() != "")
+                {
+                    strSQL = strSQL + " and m.FeesDueDate between '" + AppGlobal.StrDateToDate(Row["FeesDueDateStart"].ToString()) + "' and '" + AppGlobal.StrDateToDate(Row["FeesDueDateEnd"].ToString()) + "'";
+                }
+
+                strSQL += " and isnull(m.DebtsAmount,0) > 0 and IsLockBank= 1";
 
                 if (IsPay.ToString() != "")
                 {

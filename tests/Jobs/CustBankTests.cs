@@ -23,5 +23,16 @@ namespace Libraries.Tests
             Assert.Equal("true", Site.Call("Class=CustBank&Command=UpdateAllIsPay&hiIsSelectSQL=-1&IsPay=0&IsNoPay=1", out sql));
             Assert.Contains(" and 1<0 ", Assert.Single(sql, l => l.Contains("RPC Proc_HSPR_BankFeesSearch_UpdateAllIsPay")));
         }
+
+        [Fact]
+        public void UpdateAllIsPayKeepsToTheListsDueDateParkingAndLockedAccounts()
+        {
+            string[] sql;
+            Assert.Equal("true", Site.Call("Class=CustBank&Command=UpdateAllIsPay&ParkIDs=7,8&FeesDueDateStart=2024-01-01&FeesDueDateEnd=2024-01-31&IsNoPay=1", out sql));
+            string line = Assert.Single(sql, l => l.Contains("RPC Proc_HSPR_BankFeesSearch_UpdateAllIsPay"));
+            Assert.Contains(" and a.ParkID in(7,8) ", line);
+            Assert.Contains(" and m.FeesDueDate between ''2024-01-01'' and ''2024-01-31''", line);
+            Assert.Contains(" and IsLockBank= 1", line);
+        }
     }
 }
