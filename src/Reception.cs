@@ -177,6 +177,7 @@ namespace Libraries
                     }
                     else
                     {
+                        tIL.ProcessCode = drParam["ProcessCode"].ToString();
                         new BusinessRule.TWIncident(Bp.LoginSQLConnStr).TaskProcessUpdate(ref tIL);
                     }
                      

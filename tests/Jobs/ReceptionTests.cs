@@ -104,6 +104,17 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void SaveLitigationEditsTheNoticeItIsGiven()
+        {
+            object memo = null;
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Incident_TaskProcess (ProcessCode, TaskCode, LitigationMemo) VALUES ('r25Proc', 'T-25', 'old')"));
+            Site.Call("Class=Reception&Command=SaveLitigation&Type=edit&ProcessCode=r25Proc&TaskCode=T-25&LitigationMemo=new&LitigationStartDate=2020-01-01&NetAddr=&LitigationDocs="
+                + "&LitigationNoticeUser=&LitigationNoticeUserCode=&NegotiationNoticeSys=0&NegotiationNoticeMsg=0&LitigationStartUser=x");
+            Site.Sql(() => memo = Site.Db().GetSingle("SELECT LitigationMemo FROM Tb_Incident_TaskProcess WHERE ProcessCode='r25Proc'"));
+            Assert.Equal("new", memo);
+        }
+
+        [Fact]
         public void GetAssignUserListTakesTheAfterDeliveryRolesOnlyForADeliveredRoom()
         {
             string[] delivered, undelivered;
