@@ -3443,7 +3443,7 @@ drParam["StartDate"].ToString(), drParam["EndDate"].ToString(), drParam["Complet
                     }
                     else
                     {
-                        dtIS15 = new BusinessRule.TWIncident(Bp.LoginSQLConnStr).Incident_Stat14(
+                        dtIS15 = new BusinessRule.TWIncident(Bp.LoginSQLConnStr).Incident_Stat15(
                         drParam["StartDate"].ToString(), drParam["EndDate"].ToString(), drParam["PayStateName"].ToString());
                         DataTable dtNow = dtIS15.Clone();
                         //计算增加了合计行的数据源

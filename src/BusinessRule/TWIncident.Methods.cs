@@ -69,6 +69,9 @@ namespace BusinessRule
         public DataTable Incident_Stat14(string StartDate, string EndDate, string PayStateName)
             => Table(nameof(Incident_Stat14), StartDate, EndDate, PayStateName);
 
+        public DataTable Incident_Stat15(string StartDate, string EndDate, string PayStateName)
+            => Table(nameof(Incident_Stat15), StartDate, EndDate, PayStateName);
+
         public DataTable Incident_Stat3(string JFStartDate, string JFEndDate, string CommID, string JGStartDate, string JGEndDate)
             => Table(nameof(Incident_Stat3), JFStartDate, JFEndDate, CommID, JGStartDate, JGEndDate);
 

@@ -115,6 +115,14 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void IncidentStat15ReadsTheStat15Figures()
+        {
+            string[] sql;
+            Site.Call("Class=Reception&Command=IncidentStat15&hiIsSQLData=&StartDate=2024-01-01&EndDate=2024-01-31&PayStateName=", out sql);
+            Assert.StartsWith("RPC Proc_Incident_Stat15 ", Assert.Single(sql));
+        }
+
+        [Fact]
         public void GetAssignUserListTakesTheAfterDeliveryRolesOnlyForADeliveredRoom()
         {
             string[] delivered, undelivered;
