@@ -372,6 +372,14 @@ namespace Libraries
                     strFilter += " And (isnull(BankIDs,'') = '' or isnull(BankAccount,'') = '') ";
                 }
             }
+            if (hCkFilter != "")//按筛选条件
+            {
+                if (!PaymentNotice.IsConditionFragment(hCkFilter))
+                {
+                    return "false|搜索条件无效";
+                }
+                strFilter = strFilter + " and (1<0 " + hCkFilter + ")";
+            }
             DataTable fetchDT;
             DBComTables.House.TbHSPRCustomer model = new DBComTables.House.TbHSPRCustomer();
             model.SQLEx = strFilter;
