@@ -1872,7 +1872,7 @@ namespace Libraries
                     }
                     if (drParam["LiableUser"] != null && drParam["LiableUser"].ToString() != "")
                     {
-                        strSQLWhere = strSQLWhere + " and LiableUserName like '%" + AppGlobal.ChkStr(drParam["LiableUserName"].ToString()) + "%'";
+                        strSQLWhere = strSQLWhere + " and LiableUserName like '%" + AppGlobal.ChkStr(drParam["LiableUser"].ToString()) + "%'";
                     }
 
                     if (drParam["PostItUser"] != null && drParam["PostItUser"].ToString() != "")

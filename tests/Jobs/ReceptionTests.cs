@@ -133,6 +133,15 @@ namespace Libraries.Tests
             Assert.EndsWith("| @TypeCode=N'af', @ReasonCodeList=N'01', @CommID=3", Assert.Single(undelivered));
         }
 
+        [Fact]
+        public void GetControlListFiltersByTheLiableUserItIsGiven()
+        {
+            string[] sql;
+            Assert.Equal("{\"total\":0,\"rows\":[]}", Site.Call("Class=Reception&Command=GetControlList&LiableUser=Li&CommID=&BuildSNum=&TaskNum=&TaskLevelCode=&IsProduct=&IsDesign="
+                + "&BigReasonCode=&SmallReasonCode=&LiableCompanyCode=&PostItUser=&RegUser=&AssignUser=&TaskType=&loginDepType=&page=1&rows=10", out sql));
+            Assert.Contains("View_Incident_Task_Filter WHERE 1=1  and TaskState=''已完结'' and LiableUserName like ''%Li%''',", Assert.Single(sql));
+        }
+
         // the users a system message went to whose line holds both marks, in sending order
         static string[] Recipients(string[] sql, string title, string type)
         {
