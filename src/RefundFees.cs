@@ -980,7 +980,7 @@ namespace Libraries
                             TB2.CommID = AppGlobal.StrToInt(Bp.LoginCommID);
                             TB2.CustID = AppGlobal.StrToLong(strCustID);
                             TB2.RoomID = AppGlobal.StrToLong(strRoomID);
-                            TB2.PrecID = AppGlobal.StrToLong(drData["PrecID"].ToString());
+                            TB2.PrecID = iPrecID;
                             TB2.SubAmount = AppGlobal.StrToDec(strCanRefundAllAmount);
                             TB2.SubDate = DateTime.Now.ToString();
                             TB2.SubUserCode = Bp.LoginUserCode;

@@ -29,5 +29,18 @@ namespace Libraries.Tests
             Assert.Contains(sql, l => l.Contains("Proc_HSPR_PrecRefundAudit_Delete") && l.Contains("93631"));
             Assert.DoesNotContain(sql, l => l.Contains("Proc_HSPR_RefundFees_Base_Delete"));
         }
+
+        // a prepayment refund row (type 2) carries its prepayment id in RecdID: the audit record keeps that id
+        [Fact]
+        public void AddRefundFeesApplyStoresThePrepaymentIdCarriedInRecdID()
+        {
+            string[] sql;
+            string row = "[{\"ID\":\"r28Apply\",\"ReceID\":\"0\",\"PrecID\":\"0\",\"RecdID\":\"93641\",\"BusinessType\":\"2\",\"CanRefundAllAmount\":\"20\",\"ChargeAmount\":\"20\",\"isCanRefundAmount\":\"20\","
+                + "\"LateFeeAmount\":\"0\",\"CostType\":\"1\",\"CanRefundLateFeeAmount\":\"0\",\"CostID\":\"7\",\"CustID\":\"501\",\"RoomID\":\"601\",\"FeesID\":\"93642\"}]";
+            Assert.StartsWith("true|", Site.Call("Class=RefundFees&Command=AddRefundFeesApply&ID=r28Apply&AllData=" + System.Uri.EscapeDataString(row), out sql));
+            object precID = null;
+            Site.Sql(() => precID = Site.Db().GetSingle("SELECT PrecID FROM Tb_HSPR_PrecRefundAudit WHERE FeesID=93642"));
+            Assert.Equal("93641", precID.ToString());
+        }
     }
 }
