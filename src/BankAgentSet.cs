@@ -1919,7 +1919,7 @@ namespace Libraries
                                     MyModel.SubDatatime = System.DateTime.Now.ToString();
                                     MyModel.SubUserCode = this.Bp.LoginUserCode;
                                     MyModel.RefundMemo = "";
-                                    MyModel.CanRefundAmount = PaySuccess;
+                                    MyModel.CanRefundAmount = dr.Tables[0].Rows[0]["ChargeAmount"].ToString();
                                     MyModel.CanRefundLateFeeAmount = "0";
 
                                     TWBusinRule MyDal = new TWBusinRule(this.Bp.LoginSQLConnStr);
@@ -2002,7 +2002,7 @@ namespace Libraries
                                 MyModel.SubDatatime = System.DateTime.Now.ToString();
                                 MyModel.SubUserCode = this.Bp.LoginUserCode;
                                 MyModel.RefundMemo = "";
-                                MyModel.CanRefundAmount = PaySuccess;
+                                MyModel.CanRefundAmount = dr.Tables[0].Rows[0]["ChargeAmount"].ToString();
                                 MyModel.CanRefundLateFeeAmount = "0";
 
                                 TWBusinRule MyDal = new TWBusinRule(this.Bp.LoginSQLConnStr);
