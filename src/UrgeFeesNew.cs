@@ -660,6 +660,22 @@ namespace Libraries
             {
                 strwhere.AppendFormat(" and ArrearsTypeCode='{0}'", ArrearsTypeCode.Replace("'", "''"));
             }
+            if (!string.IsNullOrEmpty(CutDueDate1))
+            {
+                strwhere.AppendFormat(" and CutEndDate>='{0}'", CutDueDate1.Replace("'", "''"));
+            }
+            if (!string.IsNullOrEmpty(CutDueDate2))
+            {
+                strwhere.AppendFormat(" and CutEndDate<='{0}'", CutDueDate2.Replace("'", "''"));
+            }
+            if (!string.IsNullOrEmpty(RegionSNums))
+            {
+                strwhere.AppendFormat(" and RegionSNum in('{0}')", string.Join("','", RegionSNums.Replace("'", "''").Split(',').Select(s => s.Trim())));
+            }
+            if (!string.IsNullOrEmpty(RoomStates))
+            {
+                strwhere.AppendFormat(" and RoomState in('{0}')", string.Join("','", RoomStates.Replace("'", "''").Split(',').Select(s => s.Trim())));
+            }
 
             Bp.LoginExcelSQL = strwhere.ToString();
 

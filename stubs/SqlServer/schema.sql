@@ -689,7 +689,7 @@ CREATE VIEW view_HSPR_RoomNew_Filter AS SELECT t.*, NULL AS FloorSNum, NULL AS R
 CREATE TABLE View_HSPR_TaxRateSetting_CostList (CorpCostComms nvarchar, IsDelete int DEFAULT 0, CorpCostID bigint, CostCode nvarchar, CostName nvarchar, SysCostSign nvarchar, CorpStanID int);
 CREATE TABLE View_HSPR_Unreturned_tmp_Filter (IsSub int, CommID int, OrganCode nvarchar, CustName nvarchar, RoomSign nvarchar, RefundBillSNum int, CostName nvarchar, IID bigint);
 CREATE TABLE view_HSPR_UrgeFeesFollowUpDetail (ArrearsID bigint, RegionSNum int, CustTypeID bigint, ChargeTypeID bigint, RoomState int, ArrearsSubID bigint, RoomID bigint, CustID bigint, OptUserCode_ee nvarchar, OptCode_ee nvarchar, OptUserCode_mm nvarchar, OptCode_mm nvarchar, ISUrgeFees decimal(18,2), FeesStartDate datetime, FeesEndDate datetime, FeesEndYearMonth nvarchar, IID bigint, Result nvarchar, CommID int);
-CREATE TABLE view_HSPR_UrgeFeesGenerateDetail (ID nvarchar, CommID int, ISUrgeFees nvarchar, IID bigint, FeesStateDate datetime, FeesEndDate datetime, CostID bigint, CustID bigint, RoomID bigint, ArrearsTypeCode nvarchar);
+CREATE TABLE view_HSPR_UrgeFeesGenerateDetail (ID nvarchar, CommID int, ISUrgeFees nvarchar, IID bigint, FeesStateDate datetime, FeesEndDate datetime, CostID bigint, CustID bigint, RoomID bigint, ArrearsTypeCode nvarchar, CutEndDate datetime, RegionSNum int, RoomState int);
 CREATE TABLE View_HSPR_Waiv_tmp_Filter (IsSub int, CommID int, OrganCode nvarchar, CustName nvarchar, RoomSign nvarchar, CostName nvarchar, IID bigint);
 CREATE TABLE View_Incident_CustomerRece_Filter (ID nvarchar, CustHoldID bigint, RoomSign nvarchar, ReceState nvarchar, CommID int, ReceDate nvarchar);
 CREATE TABLE View_Incident_TaskBack_Filter (ID nvarchar);
