@@ -456,6 +456,14 @@ namespace Libraries
                 }
             }
 
+            if (tmpSQL1 != "")
+            {
+                if (!IsConditionFragment(tmpSQL1))
+                {
+                    return "false|搜索条件无效";
+                }
+                tmpSQL = tmpSQL + " and (1<0 " + tmpSQL1 + ")";
+            }
 
             //获得房屋信息，并生成数据集
             string strWhere = " select CommID,custid from Tb_HSPR_Fees with(nolock) where CommID = " +

@@ -18,6 +18,16 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void PaymentCustAllGathersOnlyTheCustomersOfTheExtraCondition()
+        {
+            string[] sql;
+            string answer = Site.Call("Class=PaymentNotice&Command=PaymentCustAll&tmpSQL1=" + System.Uri.EscapeDataString(" or CustID = 93731"), out sql);
+            Assert.Equal("true|生成成功", answer);
+            string line = Assert.Single(sql, l => l.Contains("from Tb_HSPR_Fees with(nolock)"));
+            Assert.Contains("and (1<0  or CustID = 93731)", line);
+        }
+
+        [Fact]
         public void PaymentOneWithoutRoomTakesTheCustomerInAShortCommunityNumber()
         {
             string[] sql;
