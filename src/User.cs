@@ -445,7 +445,7 @@ namespace Libraries
                 Bll_Tb_Sys_User Bll = new Bll_Tb_Sys_User();
 
                 Mdl = Bll.GetModel(DataRow0["UserCode"].ToString());
-                Mdl = BaseModel<Tb_Sys_User>.ToModel(DataRow0);
+                BaseModel<Tb_Sys_User>.ToModel(ref Mdl, DataRow0);
                 string pwd = Mdl.PassWord;
                 if (DataRow0["LoginPwd"].ToString() != "")
                 {
@@ -453,17 +453,17 @@ namespace Libraries
                 }
                 if (DataRow0["OpType"].ToString() == "edit")
                 {
-                    if (pwd != DataRow0["LoginPwd"].ToString())
+                    Bll.Update(Mdl);
+                    //添加用户小区表
+                    string del = "delete from Tb_Sys_UserCommunity where UserCode='" + SqlStr(Mdl.UserCode) + "'";
+                    string insert = "insert into Tb_Sys_UserCommunity select '" + SqlStr(Mdl.UserCode) + "',[value] from F_Split('" + SqlStr(DataRow0["CommIDs"].ToString()) + "',',')";
+                    new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(del);
+                    new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(insert);
+                    if (DataRow0["LoginPwd"].ToString() != "" && pwd != DataRow0["LoginPwd"].ToString())
                     {
                         //添加记录修改密码的历史表
                         string historysql = "insert into Tb_Sys_UserEditHistory values('" + SqlStr(Mdl.UserCode) + "','" + SqlStr(pwd) + "','"+DateTime.Now.ToString("yyyy-MM-dd")+"','" + Bp.LoginUserCode + "')";
                         new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(historysql);
-                        Bll.Update(Mdl);
-                        //添加用户小区表
-                        string del = "delete from Tb_Sys_UserCommunity where UserCode='" + SqlStr(Mdl.UserCode) + "'";
-                        string insert = "insert into Tb_Sys_UserCommunity select '" + SqlStr(Mdl.UserCode) + "',[value] from F_Split('" + SqlStr(DataRow0["CommIDs"].ToString()) + "',',')";
-                        new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(del);
-                        new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(insert);
                         //添加或更改用户权限时间
                         string usersql = "select * from Tb_Sys_UserSubsidiary where UserCode='" + SqlStr(Mdl.UserCode) + "'";
                         DataTable dt = new DbHelperSQLP(PubConstant.PrivateConnectionString).Query(usersql).Tables[0];

@@ -72,5 +72,34 @@ namespace Libraries.Tests
             Assert.NotEqual(first, second);
             Assert.Equal("false:此登录帐号已经重复,请重新输入登录帐号!", Site.Call(add + "codes1login"));
         }
+
+        // an edit without a new password saves the user and the communities and keeps the stored password and other fields
+        [Fact]
+        public void SaveUserEditWithoutANewPasswordSavesTheUserAndKeepsThePassword()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, UserName, LoginCode, PassWord, HeadImg, IsDelete) VALUES ('m26user', 'Old', 'm26login', 'm26pwd', 'm26.png', 0)"));
+            foreach (string given in new[] { "", "m26pwd" })
+            {
+                string[] sql;
+                Assert.Equal("m26user", Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=m26user&UserName=New" + given + "&LoginCode=m26login&OldLoginCode=m26login&EmployeeCode=&OldEmployeeCode=&LoginPwd=" + given + "&CommIDs=3&UserRoleList=[]", out sql));
+                Assert.DoesNotContain(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory"));
+                Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserCommunity select 'm26user'"));
+                System.Data.DataRow row = null;
+                Site.Sql(() => row = Site.Db().Query("SELECT * FROM Tb_Sys_User WHERE UserCode='m26user'").Tables[0].Rows[0]);
+                Assert.Equal("New" + given, row["UserName"].ToString());
+                Assert.Equal("m26pwd", row["PassWord"].ToString());
+                Assert.Equal("m26.png", row["HeadImg"].ToString());
+            }
+        }
+
+        // an edit with a new password records the stored old one
+        [Fact]
+        public void SaveUserNewPasswordRecordsTheStoredOldOne()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, UserName, LoginCode, PassWord, IsDelete) VALUES ('m30user', 'M30', 'm30login', 'm30old', 0)"));
+            string[] sql;
+            Assert.Equal("m30user", Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=m30user&UserName=M30&LoginCode=m30login&OldLoginCode=m30login&EmployeeCode=&OldEmployeeCode=&LoginPwd=m30new&CommIDs=3&UserRoleList=[]", out sql));
+            Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory values('m30user','m30old'"));
+        }
     }
 }
