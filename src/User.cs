@@ -472,7 +472,7 @@ namespace Libraries
                             string termTime = DateTime.Now.ToString("yyyy-MM-dd");
                             string sql = "update Tb_Sys_UserSubsidiary set TermTime='" + termTime + "',IsDisable=0,InvalidTime='' where UserCode='" + SqlStr(Mdl.UserCode) + "'";
                             new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(sql);
-                            sql = "DELETE Tb_Sys_UserLogPswError WHERE LoginUserCode='" + Bp.LoginSignCode + "'";
+                            sql = "DELETE Tb_Sys_UserLogPswError WHERE LoginUserCode='" + SqlStr(Mdl.LoginCode) + "'";
                             new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(sql);
                         }
                         else

@@ -101,5 +101,19 @@ namespace Libraries.Tests
             Assert.Equal("m30user", Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=m30user&UserName=M30&LoginCode=m30login&OldLoginCode=m30login&EmployeeCode=&OldEmployeeCode=&LoginPwd=m30new&CommIDs=3&UserRoleList=[]", out sql));
             Assert.Contains(sql, l => l.Contains("insert into Tb_Sys_UserEditHistory values('m30user','m30old'"));
         }
+
+        // an admin's password reset clears the edited user's failed sign-ins, not the admin's
+        [Fact]
+        public void SaveUserNewPasswordUnlocksTheEditedUser()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, UserName, LoginCode, PassWord, IsDelete) VALUES ('m34user', 'M34', 'm34login', 'm34old', 0);"
+                + "INSERT INTO Tb_Sys_UserSubsidiary (UserCode, TermTime, IsDisable) VALUES ('m34user', '2020-01-01', 1);"
+                + "INSERT INTO Tb_Sys_UserLogPswError (LoginUserCode) VALUES ('m34login'); INSERT INTO Tb_Sys_UserLogPswError (LoginUserCode) VALUES ('m34admin')"));
+            Site.Call("Class=User&Command=SaveUser&OpType=edit&UserCode=m34user&UserName=M34&LoginCode=m34login&OldLoginCode=m34login&EmployeeCode=&OldEmployeeCode=&LoginPwd=m34new&CommIDs=3&UserRoleList=[]",
+                Site.SignIn + ";LoginSignCode=m34admin");
+            object left = null;
+            Site.Sql(() => left = Site.Db().GetSingle("SELECT group_concat(LoginUserCode) FROM Tb_Sys_UserLogPswError WHERE LoginUserCode LIKE 'm34%'"));
+            Assert.Equal("m34admin", left.ToString());
+        }
     }
 }
