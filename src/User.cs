@@ -320,7 +320,7 @@ namespace Libraries
                     }
 
                     //更改初次登录
-                    string updateSql = string.Format("update  Tb_Sys_User set IsFirstLogin=1 where UserCode='{0}'", LoginCode);
+                    string updateSql = string.Format("update  Tb_Sys_User set IsFirstLogin=1 where UserCode='{0}'", Bp.LoginUserCode);
 
                     int resultCount = new DbHelperSQLP(PubConstant.PrivateConnectionString).ExecuteSql(updateSql);
                 }

@@ -115,5 +115,17 @@ namespace Libraries.Tests
             Site.Sql(() => left = Site.Db().GetSingle("SELECT group_concat(LoginUserCode) FROM Tb_Sys_UserLogPswError WHERE LoginUserCode LIKE 'm34%'"));
             Assert.Equal("m34admin", left.ToString());
         }
+
+        // a property account's first password change clears the signed-in user's first-login flag
+        [Fact]
+        public void FirstLoginChangePasswordOfAPropertyAccountClearsTheFirstLoginFlag()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_User (UserCode, LoginCode, PassWord, IsFirstLogin, IsDelete) VALUES ('m33user', 'm33login', 'x', 0, 0);"
+                + "INSERT INTO Tb_System_Corp (CorpID, IsDelete, LoginCode, LoginPassWD, RegType) VALUES (33033, 0, 'm33corp', 'm33old', 1)"));
+            Assert.Equal("", Site.Call("Class=User&Command=FirstLoginChangePassword&OldPWD=m33old&NewPWD=m33new", "LoginUserCode=m33user;LoginSysCode=m33corp"));
+            object flag = null;
+            Site.Sql(() => flag = Site.Db().GetSingle("SELECT IsFirstLogin FROM Tb_Sys_User WHERE UserCode='m33user'"));
+            Assert.Equal("1", flag.ToString());
+        }
     }
 }
