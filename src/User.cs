@@ -752,7 +752,7 @@ namespace Libraries
                 SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
-            if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
+            if (Data.Columns.Contains("CkMobile") && DataRow0["CkMobile"].ToString() != "")
             {
                 SQLEx = SQLEx + " and Isnull(isMobile,0) = 1 ";
             }

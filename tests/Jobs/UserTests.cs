@@ -127,5 +127,16 @@ namespace Libraries.Tests
             Site.Sql(() => flag = Site.Db().GetSingle("SELECT IsFirstLogin FROM Tb_Sys_User WHERE UserCode='m33user'"));
             Assert.Equal("1", flag.ToString());
         }
+
+        // an unchecked mobile box filters nothing; a checked one keeps the mobile users
+        [Fact]
+        public void KeeperListFiltersMobileUsersOnlyWhenAsked()
+        {
+            string[] sql;
+            Site.Call("Class=User&Command=KeeperList&DepCode=all&CkMobile=&page=1&rows=10", out sql);
+            Assert.DoesNotContain(sql, l => l.Contains("isMobile,0) = 1"));
+            Site.Call("Class=User&Command=KeeperList&DepCode=all&CkMobile=1&page=1&rows=10", out sql);
+            Assert.Contains(sql, l => l.Contains("isMobile,0) = 1"));
+        }
     }
 }
