@@ -818,7 +818,7 @@ namespace Libraries
                 SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
-            if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
+            if (Data.Columns.Contains("CkMobile") && DataRow0["CkMobile"].ToString() != "")
             {
                 SQLEx = SQLEx + " and Isnull(isMobile,0) = 1 ";
             }
@@ -890,7 +890,7 @@ namespace Libraries
                 SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
-            if (Data.Columns.Contains("CkMobile") && Data.Columns.Contains("CkMobile").ToString() != "")
+            if (Data.Columns.Contains("CkMobile") && DataRow0["CkMobile"].ToString() != "")
             {
                 SQLEx = SQLEx + " and Isnull(isMobile,0) = 1 ";
             }
@@ -1006,7 +1006,7 @@ namespace Libraries
                 SQLEx = SQLEx + " and UserSysRoleNames like '%" + AppGlobal.ToWildcard(DataRow0["SysRoleName"].ToString().Trim()).Replace("'", "''") + "%'";
             }
 
-            if (Data.Columns.Contains("CkMobile"))
+            if (Data.Columns.Contains("CkMobile") && DataRow0["CkMobile"].ToString() != "")
             {
                 SQLEx = SQLEx + " and Isnull(isMobile,0) = 1 ";
             }

@@ -138,5 +138,19 @@ namespace Libraries.Tests
             Site.Call("Class=User&Command=KeeperList&DepCode=all&CkMobile=1&page=1&rows=10", out sql);
             Assert.Contains(sql, l => l.Contains("isMobile,0) = 1"));
         }
+
+        [Fact]
+        public void UserListsFilterMobileUsersOnlyWhenAsked()
+        {
+            foreach (string command in new[] { "UserList", "UserList_Role", "QYUserList" })
+            {
+                string[] sql;
+                string query = "Class=User&Command=" + command + "&DepCode=all&DepName=&UserName=&LoginCode=&RoleName=&SysRoleName=&page=1&rows=10&CkMobile=";
+                Site.Call(query, out sql);
+                Assert.DoesNotContain(sql, l => l.Contains("isMobile,0) = 1"));
+                Site.Call(query + "1", out sql);
+                Assert.Contains(sql, l => l.Contains("isMobile,0) = 1"));
+            }
+        }
     }
 }
