@@ -386,7 +386,7 @@ namespace Libraries
             Bll_Tb_Sys_UserRole Bll = new Bll_Tb_Sys_UserRole();
 
             Mdl = Bll.GetModel(DataRow0["UserRoleCode"].ToString());
-            Mdl = BaseModel<Tb_Sys_UserRole>.ToModel(DataRow0);
+            BaseModel<Tb_Sys_UserRole>.ToModel(ref Mdl, DataRow0);
             if (DataRow0["UserRoleCode"].ToString() == "")
             {
                 Mdl.UserRoleCode = Guid.NewGuid().ToString();

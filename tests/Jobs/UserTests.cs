@@ -152,5 +152,14 @@ namespace Libraries.Tests
                 Assert.Contains(sql, l => l.Contains("isMobile,0) = 1"));
             }
         }
+
+        // a role edit that names only the role keeps the role's user
+        [Fact]
+        public void SaveUserRoleEditKeepsTheRolesUser()
+        {
+            Site.Sql(() => Site.Db().ExecuteSql("INSERT INTO Tb_Sys_UserRole (UserRoleCode, UserCode, RoleCode) VALUES ('m32code', 'm32user', '01')"));
+            Assert.Equal("true", Site.Call("Class=User&Command=SaveUserRole&UserRoleCode=m32code&RoleCode=02"));
+            Assert.Contains("\"RoleCode\":\"02\"", Site.Call("Class=User&Command=RoleList&UserCode=m32user"));
+        }
     }
 }
